@@ -1,0 +1,12 @@
+/// <summary>
+/// Result of a break attempt.
+/// </summary>
+public enum BreakupStatus
+{
+	
+	Success,
+	
+	NotEnoughSoul,
+	
+	MaxBreakLevel,
+}

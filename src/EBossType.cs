@@ -1,0 +1,10 @@
+/// <summary>
+/// Boss kinds, numbered from 0.
+/// </summary>
+public enum EBossType
+{
+	
+	Yuji,
+	
+	Zhangjiao,
+}

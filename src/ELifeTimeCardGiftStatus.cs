@@ -1,0 +1,12 @@
+/// <summary>
+/// Same members and order as EMonthCardGiftStatus.
+/// </summary>
+public enum ELifeTimeCardGiftStatus
+{
+	
+	CanNotBuy,
+	
+	CanBuy,
+	
+	CanReceive
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Same members and order as ELifeTimeCardGiftStatus.
+/// </summary>
+public enum EMonthCardGiftStatus
+{
+	
+	CanNotBuy,
+	
+	CanBuy,
+	
+	CanReceive
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Text effect kinds, none first.
+/// </summary>
+public enum Effect
+{
+	
+	None,
+	
+	Outline,
+	
+	Shadow,
+}

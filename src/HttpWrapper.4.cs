@@ -1,0 +1,833 @@
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using Pathfinding.Serialization.JsonFx;
+using ProtoBuf;
+using UnityEngine;
+
+public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
+{
+
+    public void readMail(bool isPersonal, long mailId, Action onFinished, Action onError)
+    {
+        HttpRequest<MailReq, PlayerMailDetail>("readMail", new MailReq()
+        {
+            isPersonal = isPersonal, mailId = mailId
+        }, (resp)=> {
+            if(isPersonal) {
+                // Marks the mail read in the cached personal or global list, chosen by isPersonal,
+                // after the server confirms the read.
+                playerInfo.mail.personalMails.FindOrNullor(m=>m.id == mailId).status = PlayerMailDetail.READED;
+            } else {
+                playerInfo.mail.globalMails.FindOrNullor(m=>m.id == mailId).status = PlayerMailDetail.READED;
+            }
+            if(onFinished != null) {
+                onFinished();
+            }
+        }, onError, true, true, true, false);
+    }
+
+    public void syncSysInfo(ServerAccept req, Action<SysNotice> onFinished, Action onError)
+    {
+        HttpRequest<ServerAccept, SysNoticeEx>("syncSysInfo", req, (resp)=> {
+            if(onFinished != null) {
+                // Only strNotices is carried over into the SysNotice handed to the caller.
+                onFinished(new SysNotice(){ strNotices = resp.strNotices });
+            }
+        }, onError, true, true, false, false);
+    }
+
+    public void GetSignInitResp(Action<SignInitResp> onFinished, Action onError) {
+        if(onFinished != null) {
+            onFinished(signCache.signInitResp);
+        }
+    }
+
+
+    public void SignToday(int day, Action<bool> onFinished, Action onError) {
+        HttpRequest<SignReq, SignResp>("SignToday", new SignReq() {
+            day = day,
+        },(resp)=> {
+            // Mirrors the sign-in locally, with todayIsSign set to 1 and the server's count and
+            // day, before CheckSign runs. That way the check sees the updated state.
+            signCache.day = resp.day;
+            signCache.signInitResp.totalData.todayIsSign = 1;
+            signCache.signInitResp.totalData.signCount = resp.signCount;
+            AssetChange(resp.assets);
+            CheckSign();
+            if(onFinished != null) {
+                onFinished(true);
+            }
+        }, onError);
+    }
+
+    public void GetTotalSignReward(Action<bool> onFinished, Action onError) {
+        HttpRequest<ServerAccept, GetTotalSignRewardResp>("GetTotalSignReward", new ServerAccept(),(resp)=> {
+            // totalSignGot is set to 1 before CheckSign so the check sees the reward as taken.
+            signCache.signInitResp.totalData.totalSignGot = 1;
+            AssetChange(resp.assets);
+            CheckSign();
+            if(onFinished != null) {
+                onFinished(true);
+            }
+        }, onError);
+    }
+
+   
+    public void getPlayerLevelUp(ServerAccept req, Action<PlayerLevelUpInfo> onFinished, Action onError) {
+        HttpRequest<ServerAccept, PlayerLevelupInfoExt>("getPlayerLevelUp", req, (resp)=> {
+            // A power of 0 or less is ignored and leaves the stored power unchanged.
+            if(resp.power > 0) {
+                OfflineData.Instance.SetPowerValue(resp.power);
+            }
+            if(onFinished != null) {
+            }
+        }, onError);
+    }
+
+    public void InitSummon(Action<List<WuJiangBase>> onFinished, Action onError) {
+        if(onFinished != null) {
+            onFinished(GetSummonWuJiangs());
+        }
+    }
+
+    public void SummonWuJiang(string wuJiangName, Action<bool> onFinished, Action onError) {
+        HttpRequest<SummonReq, SummonResp>("SummonWuJiang", new SummonReq() {
+            name = wuJiangName
+        }, (resp)=> {
+            // The name is added without a duplicate check. CheckCanStarUp then runs against the
+            // updated assets.
+            playerInfo.summonWuJiangs.list.Add(wuJiangName);
+            AssetChange(resp.assets);
+            CheckCanStarUp(wuJiangName);
+            if(onFinished != null) {
+                onFinished(true);
+            }
+        }, onError);
+    }
+
+    public List<WuJiangBase> GetFreePowerWuJiangs() {
+        List<WuJiangBase> ret = GetAllWuJiangs();
+        // The primary key is FreePowerCount, descending; ties break by level, descending.
+        Func<WuJiangBase, WuJiangBase, int> lc = (x, y) => y.level.CompareTo(x.level);
+        Func<WuJiangBase, WuJiangBase, int> fc = (x, y) => AssetHelper.FreePowerCount(y).CompareTo(AssetHelper.FreePowerCount(x));
+        // GetAllWuJiangs is sorted in place, so the returned list is in this order.
+        ret.Sort((IComparer<WuJiangBase>)Sort<WuJiangBase>.By(fc, lc));
+        return ret;
+    }
+
+    public void InitFreePower(Action<FreePowerResp> onFinished, Action onError) {
+        if(onFinished != null) {
+            onFinished(freePowerInit);
+        }
+    }
+
+    public void GetFreePower(int id, string wuJiangName, int clickCount, Action<GetFreePowerResp> onFinished, Action onError) {
+        HttpRequest<GetFreePowerReq, GetFreePowerResp>("GetFreePower", new GetFreePowerReq() {
+            id = id, wuJiangName = wuJiangName, clickCount = clickCount
+        } , (resp)=> {
+            // The cached free-power state is replaced with the server's copy, so InitFreePower
+            // later returns this response.
+            freePowerInit = resp.resp;
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void LoadHengSaoDaGuanInfo(Action<HengSaoDaGuanAll, HengSaoDaGuanAll> onFinished, Action onError) {
+        // Served from the cache with no request. onFinished is invoked without a null check here.
+        onFinished(hengsaoCache.initPb.changbanpo, hengsaoCache.initPb.qixingguan);
+    }
+
+    public void HengSaoBattleEnd(HengSaoEndPB req, Action<HengSaoBattleEnd> onFinished, Action onError) {
+        HttpRequest<HengSaoEndPB, HengSaoBattleEndResp>("HengSaoBattleEnd", req, (resp)=> {
+            // Cache progress is updated from the response together with the daguanId the client
+            // sent, before the assets are applied.
+            ExchangeHengSaoDaGuanInfo(resp.succeed, req.daguanId, resp.key, resp.next);
+            AssetChange(resp.assets);
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+
+    public Formation QunXiongFormation(int daguanID) {
+        return qunxiongCache.initPb.FindFormation(daguanID);
+    }
+
+    public void LoadQunXiongInfo(Action<QunXiongInitPB> onFinished, Action onError) {
+        onFinished(qunxiongCache.initPb);
+    }
+
+    public void QunXiongBattleEnd(int daGuanId, int xiaoGuanId, bool isWin, int activeCount, List<KillWuJiangItem> killItems, int duration, Action<BattleEndResp> onFinished, Action onError) {
+        HttpRequest<QunXiongEndPB, QunXiongBattleEndResp>("QunXiongBattleEnd", new QunXiongEndPB() {
+            daguanID = daGuanId, xiaoguanID = xiaoGuanId, isWin = isWin, activePlayerCount = activeCount, killItems = killItems, duration = duration
+        }, (resp)=> {
+            UpdateQunXiongInfo(resp);
+            AssetChange(resp.assets);
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void InitMoWangResp(Action<MoWangResp> onFinished, Action onError) {
+        onFinished(moWangCache.resp);
+    }
+
+    public MoWangResp GetMoWangResp() {
+        return moWangCache.resp;
+    }
+
+    public void LoadMoWangResp(Action<MoWangResp> onFinished, Action onError) {
+        HttpRequest<MoWangReq, MoWangResp>("LoadMoWangResp", new MoWangReq() { playerId = playerInfo.playerId }, (resp)=> {
+            // The whole cached response is replaced, then observers are notified with the new
+            // object.
+            moWangCache.resp = resp;
+            ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, resp);
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError, true, true, true, false);
+    }
+
+    public void MoWangBattleEnd(int hurt, Action<MoWangBattleEndResp> onFinished, Action onError) {
+        HttpRequest<MoWangBattleEndReq, MoWangBattleEndResp>("MoWangBattleEnd", new MoWangBattleEndReq() { hurt = hurt }, (resp)=> {
+            // Only these fields are merged into the cached response. Everything else keeps its
+            // earlier value, and observers get the merged object.
+            moWangCache.rewards = resp.rewards;
+            moWangCache.resp.opponents = resp.opponents;
+            moWangCache.resp.hurtCount = resp.hurtCount;
+            moWangCache.resp.battleCount = resp.battleCount;
+            moWangCache.resp.myRank = resp.myRank;
+            ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, moWangCache.resp);
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void MoWangBuff(int buffType, Action<bool> onFinished, Action onError) {
+        HttpRequest<MoWangBuffReq, MoWangBuffResp>("MoWangBuff", new MoWangBuffReq() { buffType = buffType }, (resp)=> {
+            // Only the three known buff types update the cache. Any other value changes nothing,
+            // but observers are still notified and onFinished still gets true.
+            switch(buffType) {
+                case AppConst.BUFF_MO_HP:
+                    moWangCache.resp.hpBuffPercent = resp.percent;
+                    moWangCache.resp.hpBuffCount = resp.count;
+                    break;
+                case AppConst.BUFF_MO_HURT:
+                    moWangCache.resp.hurtBuffPercent = resp.percent;
+                    moWangCache.resp.hurtBuffCount = resp.count;
+                    break;
+                case AppConst.BUFF_MO_COOL:
+                    moWangCache.resp.coolBuffPercent = resp.percent;
+                    moWangCache.resp.coolBuffCount = resp.count;
+                    break;
+            }
+            ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, moWangCache.resp);
+            if(onFinished != null) {
+                onFinished(true);
+            }
+        }, onError, true, true, true, false);
+    }
+
+    public CheckRewardResp GetMoWangReward() {
+        CheckRewardResp ret = new CheckRewardResp();
+        // Records are copied into a fresh CheckRewardResp so that adding to it leaves the cached
+        // list untouched.
+        foreach(RewardRecord r in moWangCache.rewards) {
+            ret.records.Add(r);
+        }
+        ret.myRank = moWangCache.resp.myRank;
+        return ret;
+    }
+
+    public CheckRewardResp GetWangZheReward() {
+        CheckRewardResp ret = new CheckRewardResp();
+        foreach(RewardRecord r in wangZheCache.wangZheInfo.records) {
+            ret.records.Add(r);
+        }
+        ret.myRank = wangZheCache.wangZheInfo.info.rank;
+        return ret;
+    }
+
+    public void GetMoWangRank(int count, Action<SingleRankResp> onFinished, Action onError) {
+        HttpRequest<SingleRankReq, SingleRankResp>("GetMoWangRank", new SingleRankReq() { count = count}, onFinished, onError);
+    }
+
+    public Formation MoWangFormation {
+        get {
+            return moWangCache.resp.formation;
+        }
+    }
+
+    public int TopFight {
+        get {
+            List<WuJiangBase> list = GetAllWuJiangs();
+            Func<WuJiangBase, WuJiangBase, int> fc = (x, y) => y.Fight.CompareTo(x.Fight);
+            list.Sort((IComparer<WuJiangBase>)Sort<WuJiangBase>.By(fc));
+            // Sums the fight values of at most the five strongest heroes. With three heroes all
+            // three are summed; with none the result is 0.
+            int count = Math.Min(5, list.Count);
+            int fight = 0;
+            for(int i = 0 ;i<count; ++i) {
+                fight += list[i].Fight;
+            }
+            return fight;
+        }
+    }
+
+    public int GetFormationFight(Formation formation) {
+        int fight = 0;
+        // Names with no cached hero info add nothing, so the total covers only known heroes.
+        for(int pos = 0; pos < formation.wuJiangs.Count; ++pos) {
+            string wjName = formation.wuJiangs[pos];
+            WuJiangBase info = wuJCache.FindWuJiangInfo(wjName);
+            if(info != null) {
+                fight += info.Fight;
+            }
+        }
+        return fight;
+    }
+
+    public FightSoulItem[] checkFightSouls() {
+        return fightSoulCache.getFightSoulItems();
+    }
+
+    public int FightSoulCount() {
+        return fightSoulCache.size();
+    }
+
+    public bool ExistCanEquipFightSoul(List<int> equipedSoulTypes) {
+        List<int> types = new List<int>();
+        // Soul types run from 1 to 5. This collects the types not yet equipped, and it returns
+        // false when all five are taken or when no souls are owned.
+        for(int i = 1; i <= 5; ++i) {
+            if(!equipedSoulTypes.Exists(e => e == i)) {
+                types.Add(i);
+            }
+        }
+        if(fightSoulCache.soulItems.Count == 0 || types.Count == 0) {
+            return false;
+        }
+        return fightSoulCache.soulItems.Exists(s => types.Exists(t => t == s.type));
+    }
+
+    public int FightSoulCount(int type, int star) {
+        return fightSoulCache.soulItems.FindAll(s => s.star == star && s.type == type).Count;
+    }
+
+    public void EquipFightSoul(string wuJiang, int pos, int soulId, Action<bool> onFinished, Action onError) {
+        HttpRequest<EquipFightSoulReq, EquipFightSoulResp>("EquipFightSoul", new EquipFightSoulReq() {
+            wuJiang = wuJiang, pos = pos, soulId = soulId
+        }, resp=> {
+            if(resp.succeed) {
+                // The formation is located by any formation containing this hero. If no cached
+                // formation holds the hero, the server result is not mirrored locally, but the
+                // success flag is still reported.
+                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
+                if(form != null) {
+                    form.fightSouls[pos] = resp.fightSoul;
+                }
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public void UnloadFightSoul(string wuJiang, int pos, Action<bool> onFinished, Action onError) {
+        HttpRequest<UnloadFightSoulReq, EquipFightSoulResp>("UnloadFightSoul", new UnloadFightSoulReq() {
+            wuJiang = wuJiang, pos = pos
+        }, resp=> {
+            if(resp.succeed) {
+                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
+                if(form != null) {
+                    form.fightSouls[pos] = resp.fightSoul;
+                }
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public void autoEatFightSoulExp(string wuJiang, int pos, Action<bool, bool, List<FightSoulItem>> onFinished, Action onError) {
+        HttpRequest<AutoEatFightSoulExpReq, AutoEatFightSoulExpResp>("autoEatFightSoulExp", new AutoEatFightSoulExpReq() {
+            wuJiang = wuJiang, pos = pos
+        }, resp=> {
+            if(resp.succeed) {
+                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
+                // Only replaces the slot if it still holds the same soul id as the response. A
+                // soul swapped out while the request was pending is not overwritten. ContainsKey
+                // guards against an empty slot.
+                if(form != null && form.fightSouls.ContainsKey(pos) && form.fightSouls[pos].id == resp.fightSoul.id) {
+                    form.fightSouls[pos] = resp.fightSoul;
+                }
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed, resp.isMax, resp.exceptSouls);
+            }
+        }, onError);
+    }
+
+    public void eatFightSoulExp(string wuJiang, int pos, int star, Action<bool, bool, FightSoulItem> onFinished, Action onError) {
+        HttpRequest<EatFightSoulExpReq, EatFightSoulExpResp>("EatFightSoulExp", new EatFightSoulExpReq() {
+            wuJiang = wuJiang, pos = pos, star = star
+        }, resp=> {
+            if(resp.succeed) {
+                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
+                if(form != null) {
+                    form.fightSouls[pos] = resp.fightSoul;
+                }
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed, resp.isMax, resp.exceptSoul);
+            }
+        }, onError);
+    }
+
+    public void eatFightSoul(string wuJiang, int pos, List<int> eatIds, Action<bool, bool> onFinished, Action onError) {
+        HttpRequest<EatFightSoulReq, EatFightSoulResp>("EatFightSoul", new EatFightSoulReq() {
+            wuJiang = wuJiang, pos = pos, eatSoulIds = eatIds
+        }, resp=> {
+            if(resp.succeed) {
+                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
+                if(form != null) {
+                    form.fightSouls[pos] = resp.fightSoul;
+                }
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed, resp.isMax);
+            }
+        }, onError);
+    }
+
+    public void equipFightSoulOne(string wuJiang, Action<bool> onFinished, Action onError) {
+        HttpRequest<EquipFightSoulOneReq, EquipFightSoulOneResp>("EquipFightSoulOne", new EquipFightSoulOneReq() {
+            wuJiang = wuJiang
+        }, resp=> {
+            if(resp.succeed) {
+                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
+                if(form != null) {
+                    // Walks exactly five slots and copies only the non-null ones, so an empty
+                    // entry in the response keeps the soul already cached in that slot. The
+                    // response array must have at least five entries.
+                    for(int i = 0; i < 5; ++i) {
+                        if(resp.fightSouls[i] != null)
+                            form.fightSouls[i] = resp.fightSouls[i];
+                    }
+                }
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public HuBaoResp GetHuBaoResp() {
+        return huBaoCache.resp;
+    }
+    
+    public void LoadHuBao(Action<HuBaoResp> onFinished, Action onError) {
+        HttpRequest<HuBaoReq, HuBaoResp>("LoadHuBaoResp", new HuBaoReq() { playerId = playerInfo.playerId }, (resp)=> {
+            huBaoCache.resp = resp;
+            huBaoCache.showZiYuan();
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError, true, true);
+    }
+
+    public List<HuSongItem> GetHuSongItems() {
+        return huBaoCache.huSongItems;
+    }
+
+    public void StartHuSong(StartHuSongReq req, Action<bool> onFinished, Action onError) {
+        HttpRequest<StartHuSongReq, EndHuSongResp>("StartHuSong", req, (resp)=> {
+            if(resp.succeed) {
+                foreach(AssetItem item in resp.assets) {
+                    // Each returned asset's count is subtracted from the weight of the slot at
+                    // req.pos, so req.pos is 1-based: pos 1 updates items[0]. A pos of 0 or past
+                    // the list would throw here.
+                    huBaoCache.resp.items[req.pos - 1].weight -= (int)item.count;
+                }
+                huBaoCache.resp.items[req.pos - 1].bonus = req.reward;
+                huBaoCache.resp.items[req.pos - 1].formation = req.formation;
+                huBaoCache.resp.items[req.pos - 1].status = HuBaoItem.STATUS_WAITING;
+                // huSongItems is indexed with the same 1-based pos as resp.items and must stay the
+                // same length and order for the two to line up.
+                huBaoCache.huSongItems[req.pos - 1] = resp.item;
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public void GetHuBaoReward(int pos, Action<HuBaoRewardResp> onFinished, Action onError) {
+        HttpRequest<HuBaoRewardReq, HuBaoRewardResp>("GetHuBaoReward", new HuBaoRewardReq() {
+            pos = pos
+        }, resp=> {
+            if(resp.succeed) {
+                // pos is 1-based here too, matching StartHuSong; the slot is marked stopped only
+                // when the server reports success.
+                huBaoCache.resp.items[pos - 1].status = HuBaoItem.STATUS_STOPPED;
+            }
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void HuBaoSearch(string playerId, Action<HuBaoSearchResp> onFinished, Action onError) {
+        HttpRequest<HuBaoSearchReq, HuBaoSearchResp>("HuBaoSearch", new HuBaoSearchReq() {
+            playerId = playerId
+        }, resp=> {
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void HuBaoBattleEnd(string playerId, bool isWin, Action<HuBaoBattleEndResp> onFinished, Action onError) {
+        HttpRequest<HuBaoBattleEndReq, HuBaoBattleEndResp>("HuBaoBattleEnd", new HuBaoBattleEndReq() {
+            playerId = playerId, isWin = isWin
+        }, resp=> {
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void GetRobRecords(int count, Action<RobRecordResp> onFinished, Action onError) {
+        HttpRequest<RobRecordReq, RobRecordResp>("GetRobRecords", new RobRecordReq() {
+            count = count
+        }, resp=> {
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+
+    public bool HuBaoWuJiangExist(string wuJiangName) {
+        foreach(HuBaoItem item in huBaoCache.resp.items) {
+            if(item.status != 0 && item.formation.wuJiangs.Exists(wj=>wj == wuJiangName)) {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public Formation HuBaoFormation {
+        get {
+            return huBaoCache.resp.formation;
+        }
+    }
+
+    public TongTianInfo GetTongTianInfo() {
+        return tongTianCache.info;
+    }
+
+    
+
+    public TongTianFloorItem GetTongTianFloorItem(int floorID) {
+        return tongTianCache.findFloor(floorID);
+    }
+
+    public void ResetTongTian(Action onFinished, Action onError) {
+        HttpRequest<ServerAccept, TongTianResetResp>("ResetTongTian", new ServerAccept() {
+        }, resp=> {
+            if(resp.succeed) {
+                // A successful reset clears the current midden id and hp to 0 locally. On failure
+                // the cached progress is left as it was, but onFinished is still called.
+                tongTianCache.info.currMiddenID = 0;
+                tongTianCache.info.middenHP = 0;
+            }
+            if(onFinished != null) {
+                onFinished();
+            }
+        }, onError);
+    }
+
+    public void TongTianFormation(Action<FormationResp<TongTianWuJiangEx>> onFinished, Action onError) {
+        FormationResp<TongTianWuJiangEx> ret = new FormationResp<TongTianWuJiangEx>();
+        TongTianInfo info = tongTianCache.info;
+        // Heroes below the configured "tongTianLevel" are excluded. 15 is used when the parameter
+        // is absent.
+        List<WuJiangBase> wjs = wuJCache.FindWuJiangs(wj => { return wj.level >= AppConst.P("tongTianLevel", 15); });
+        for(int i = 0; i < wjs.Count ; ++i) {
+            TongTianWuJiangEx wjEx = new TongTianWuJiangEx();
+            wjEx.wuJiang = wjs[i];
+            wjEx.isDead = info.isDead(wjs[i].name);
+            ret.wuJiangs.Add(wjEx);
+        }
+        // Keeps only formation names that also passed the level filter, in formation order. A hero
+        // below the level threshold drops out of the returned formation.
+        ret.formationWuJiangs = info.formation.wuJiangs.FindAll(n => ret.wuJiangs.Exists(w=>w.wuJiang.name == n));
+        // Living heroes come before dead ones. Within each group the order is higher star first,
+        // then higher level first, because the difference is negated.
+        ret.wuJiangs.Sort(delegate(TongTianWuJiangEx x, TongTianWuJiangEx y) {  
+            if(x.isDead && !y.isDead) 
+                return 1;  
+            else if(!x.isDead && y.isDead) 
+                return -1;  
+  
+            int result = -(x.wuJiang.star - y.wuJiang.star);  
+            if (result == 0)  
+                result = -(x.wuJiang.level - y.wuJiang.level);  
+            return result;   
+        });
+        if(onFinished != null) {
+            onFinished(ret);
+        }
+    }
+
+    
+
+    public void TongTianBattleEnd(TongTianBattleEndReq req, Action<TongTianBattleEndRespEx> onFinished, Action onError) {
+        HttpRequest<TongTianBattleEndReq, TongTianBattleEndRespEx>("TongTianBattleEnd", req, resp=> {
+            if(resp.succeed) {
+                tongTianCache.info.currMiddenID = resp.currMiddenId;
+                tongTianCache.info.middenHP = resp.middenHp;
+            }
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    
+
+    public void TongTianSaoDang(Action<TongTianSaoDangResp> onFinished, Action onError) {
+        HttpRequest<TongTianSaoDangReq, TongTianSaoDangResp>("TongTianSaoDang", new TongTianSaoDangReq() {
+            playerId = playerInfo.playerId
+        }, resp=> {
+            if(resp.succeed) {
+                tongTianCache.info.currMiddenID = resp.currMiddenId;
+                tongTianCache.info.middenHP = resp.middenHp;
+            }
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError, true, true, true, false);
+    }
+
+    public WangZhePB GetWangZheInfo() {
+        // Hands out a copy of the cached info rather than the cache itself.
+        return wangZheCache.wangZheInfo.Copied();
+    }
+
+    public float WangZheNextFightTime {
+        get { return wangZheCache.wangZheInfo.info.nextFightTime; }
+    }
+    
+
+    public void wangzheChangeFormation(List<Formation> formations, Action<bool> onFinished, Action onError) {
+        HttpRequest<WangZheChangeFormationReq, WangZheChangeFormationResp>("WangZheChangeFormation", new WangZheChangeFormationReq() {
+            formations = formations
+        }, resp=> {
+            if(resp.succeed) {
+                // Marks the formation as changed so that the next opponent or battle request can
+                // send the new formations.
+                wangZheCache.changed = true;
+                playerInfo.power = resp.power;
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public void LoadWangZheRank(Action<int> onFinished, Action onError) {
+        HttpRequest<ServerAccept, WangZheRank>("LoadWangZheRank", new ServerAccept(), resp=> {
+            if(onFinished != null) {
+                onFinished(resp.rank);
+            }
+        }, onError);
+    }
+
+    public void BuyWangZheCount(Action<bool> onFinished, Action onError) {
+        HttpRequest<ServerAccept, BuyWangZheResp>("BuyWangZheCount", new ServerAccept(), resp=> {
+            if(resp.succeed) {
+                // The count is set to -1 first and becomes 1 only when the VIP gift check passes,
+                // so the cached value depends on the VIP state at the moment the purchase
+                // succeeds.
+                wangZheCache.wangZheInfo.info.fightCount = -1;
+                if(VIPLevelGiftWrapper.Instance.isVIPLevelGiftOpen(AssetHelper.VIP_STATUS_WANGZHE_NUM, 1)) {
+                    wangZheCache.wangZheInfo.info.fightCount = 1;
+                }
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public void WangZheResetCD(Action<bool> onFinished, Action onError) {
+        HttpRequest<ServerAccept, WangZheResetCDResp>("WangZheResetCD", new ServerAccept(), resp=> {
+            if(resp.succeed) {
+                wangZheCache.wangZheInfo.info.nextFightTime = 0;
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError, true, true, true, false);
+    }
+
+    public void LoadOpp(List<Formation> formations, bool changed, Action<SelectWangZheOppResp> onFinished, Action onError) {
+        HttpRequest<WangZheSelectOppReq, SelectWangZheOppResp>("SelectWangZheOpp", new WangZheSelectOppReq() {
+            changeFormation = changed, formations = changed ? formations : new List<Formation>()
+        }, resp=> {
+            if(resp.succeed) {
+                // Clears the changed flag only after the server accepts, so a failed request sends
+                // the formations again next time.
+                wangZheCache.changed = false;
+                wangZheCache.oppItems = resp.opponents;
+            }
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void StartWangZheBattle(string oppId, List<Formation> formations, bool changed, Action<WangZheBattleResp> onFinished, Action onError) {
+        HttpRequest<WangZheBattleReq, WangZheBattleResp>("WangZheBattle", new WangZheBattleReq() {
+            changeFormation = changed, formations = changed ? formations : new List<Formation>(), oppId = oppId
+        }, resp=> {
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void WangZheBattleEnd(string oppId, int winCount, int loseCount, List<HurtRecord> hurtRecords, Action<WangZheBattleEndResp> onFinished, Action onError) {
+        HttpRequest<WangZheBattleEndReq, WangZheBattleEndResp>("WangZheBattleEnd", new WangZheBattleEndReq() { oppId = oppId, winCount = winCount, loseCount = loseCount, hurtRecords = hurtRecords }, resp=> {
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void PVPChangeFormation(List<string> wuJiangs, Action onFinished, Action onError) {
+        HttpRequest<ChangeFormationReq, Formation>("PVPChangeFormation", new ChangeFormationReq() {
+            wuJiangs = wuJiangs
+        }, resp=> {
+            if(onFinished != null) {
+                onFinished();
+            }
+        }, onError);
+    }
+
+    public void RewardVIPLevelGift(int vipLevel, Action<bool> onFinished, Action onError) {
+        HttpRequest<RewardVIPLevelGiftReq, RewardVIPLevelGiftResp>("RewardVIPLevelGift", new RewardVIPLevelGiftReq() {
+            vipLevel = vipLevel
+        }, resp=> {
+            if(resp.succeed) {
+                // vipLevel is 1-based: claiming level 3 sets items[2] to 1. The local flag and the
+                // asset change are applied only on success, so a failed claim leaves the gift
+                // unclaimed locally.
+                playerInfo.vipLevelGift.items[vipLevel - 1] = 1;
+                AssetChange(resp.assets);
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public List<VIPLevelGiftItem> GetVIPLevelGiftItems() {
+        // Sorts the cached list in place and returns that same list, so callers share and reorder
+        // the cached items. Status 1 sorts first, then 0, then 2, and ties sort by ascending
+        // vipLevel. For statuses (2, 1, 0) at levels (1, 2, 3) the result is level 2, then 3, then
+        // 1.
+        payCache.vipLevelGiftResp.items.Sort((x,y)=>{
+            if(x.status == 1 && y.status != 1)
+                return -1;
+            else if(x.status == 0 && y.status == 2)
+                return -1;
+            else if(x.status != 1 && y.status == 1)
+                return 1;
+            else if(x.status == 2 && y.status == 0)
+                return 1;
+            else
+                return x.vipLevel.CompareTo(y.vipLevel);
+        });
+        return payCache.vipLevelGiftResp.items;
+    }
+
+    public VIPLevelGiftItem GetVIPLevelGiftItem(int vipLevel) {
+        return payCache.vipLevelGiftResp.items.Find(i=>i.vipLevel == vipLevel);
+    }
+
+    public void GetDaguanReward(int daguanId, int star, Action<bool> onFinished, Action onError) {
+        HttpRequest<GetDaguanRewardReq, GetDaguanRewardResp>("GetDaguanReward", new GetDaguanRewardReq() {
+            daguanID = daguanId, star = star
+        }, resp=> {
+            if(resp.succeed) {
+                info.daguanInfoCache.RewardDaguan(daguanId, star);
+                AssetChange(resp.assets);
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public void GetPassReward(int levelId, Action<bool> onFinished, Action onError) {
+        HttpRequest<GetPassRewardReq, GetPassRewardResp>("GetPassReward", new GetPassRewardReq() {
+            levelId = levelId
+        }, resp=> {
+            if(resp.succeed) {
+                playerInfo.getedGotOldUserBonus();
+                AssetChange(resp.assets);
+            }
+            if(onFinished != null) {
+                onFinished(resp.succeed);
+            }
+        }, onError);
+    }
+
+    public RewardWuJiangInitResp GetRewardWuJiangInit() {
+        return rewardWuJiangInit;
+    }
+
+    public void RewardWuJiang(Action<bool> onFinished, Action onError) {
+        HttpRequest<ServerAccept, RewardWuJiangResp>("RewardWuJiang", new ServerAccept() {
+        }, (resp)=> {
+            AssetChange(resp.assets);
+            // Increments expireTillNow and resets received to 0 locally after the reward, without
+            // waiting for a reload.
+            rewardWuJiangInit.expireTillNow++;
+            rewardWuJiangInit.received = 0;
+            if(onFinished != null) {
+                onFinished(true);
+            }
+        }, onError);
+    }
+
+    public void RewardGiftCode(string code, Action<GiftCodeResp> onFinished, Action onError) {
+        HttpRequest<GiftCodeReq, GiftCodeResp>("RewardGiftCode", new GiftCodeReq() {
+            code = code
+        }, resp=> {
+            if(resp.succeed) {
+                AssetChange(resp.assets);
+            }
+            if(onFinished != null) {
+                onFinished(resp);
+            }
+        }, onError);
+    }
+
+    public void InitGrowthFund(Action<GrowthFundResp> onFinished, Action onError) {
+        if(onFinished != null) {
+            // Always hands out the first growth fund response. This throws if the list is empty.
+            onFinished(payCache.growthFundResps[0]);
+        }
+    }
+
+}

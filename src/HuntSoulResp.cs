@@ -1,0 +1,37 @@
+using ProtoBuf;
+using System.Collections.Generic;
+
+[ProtoContract]
+public sealed class HuntSoulResp
+{
+    /// <summary>
+    /// Values for type; any other number matches none of these.
+    /// </summary>
+    public const int Result_success = 1;// 成功
+    public const int Result_noMoney = 2;// 钱不够
+    public const int Result_full = 3;// 格子不足
+
+    [ProtoMember(1, IsRequired = true)]
+    public int type;
+
+    [ProtoMember(2, IsRequired = true)]
+    public List<HuntSoulRespItem> items = new List<HuntSoulRespItem>();
+
+    [ProtoMember(3, IsRequired = true)]
+    public List<FightSoulItem> addFightSouls = new List<FightSoulItem>();
+
+    /// <summary>
+    /// Updated player data and prices returned together with the draw result.
+    /// </summary>
+    [ProtoMember(4, IsRequired = true)]
+    public PlayerInfo playerInfo;
+
+    [ProtoMember(5, IsRequired = true)]
+    public HuntSoulInitResp resp;
+
+    /// <summary>
+    /// Number of draws already made today.
+    /// </summary>
+    [ProtoMember(6, IsRequired = true)]
+    public int todayHuntSoulCount;
+}

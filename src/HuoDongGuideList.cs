@@ -1,0 +1,28 @@
+using UnityEngine;
+using System;
+using UILib = UILib_Project.UILib;
+
+
+
+/// <summary> 玩法指引list </summary>
+public sealed class HuoDongGuideList : ListBase<HuoDongGuideItem>
+{
+    /// <summary>
+    /// Prefab for each row. The manager caches it before the list is filled.
+    /// </summary>
+    protected override string PrefabName
+    {
+        get
+        {
+            return "ui_item_huodongguide";
+        }
+    }
+
+    protected override Type ItemType
+    {
+        get
+        {
+            return typeof(HuoDongGuideItemProp);
+        }
+    }
+}

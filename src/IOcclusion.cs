@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class IOcclusion : MonoBehaviour
+{
+    public virtual List<GameObject> GetOcclusions()
+    {
+        return null;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A plain holder for a flag name.
+/// </summary>
+public sealed class LegionFlag
+{
+    public string name;
+}

@@ -1,0 +1,11 @@
+namespace NativeDialogModes
+{
+	/// <summary>
+	/// Web view dialog is 0.
+	/// </summary>
+	public enum eModes
+	{
+		WEBVIEW_DIALOG_MODE = 0,
+		FAST_APP_SWITCH_SHARE_DIALOG = 1,
+	}
+}

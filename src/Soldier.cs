@@ -1,0 +1,1131 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public sealed partial class Soldier : AnimationBehaviour
+{
+	private const int MaxAttackSlots = 4;
+
+	private const int MaxExtraClips = 4;
+
+	private const float SteerInterval = 0.05f;
+
+	private const float PvpBossScale = 2.5f;
+
+	private const float WideScale = 1.3f;
+
+	private const float EliteScale = 1.2f;
+
+	private const float RadiusPadding = 0.2f;
+
+	private const float GroundHeight = 0f;
+
+	private bool isGirl;
+
+	private PlaneShadow planeShadow;
+
+	private bool isRanged;
+
+	private float[] rangedAttackTimes;
+
+	private float projectileSpeed;
+
+	private float projectileRange;
+
+	private LocalUtils.FrameTest[] attackFrames;
+
+	private int attackCount;
+
+	private Vector2 position2D;
+
+	private float engageRange;
+
+	private Vector2 targetPosition;
+
+	private Vector2 velocity;
+
+	private float moveSpeed;
+
+	private float baseMoveSpeed;
+
+	private float hitSize;
+
+	private float halfHeight;
+
+	private float radius;
+
+	private SoldierSteer steer;
+
+	private CharacterController characterController;
+
+	private FightData fightData;
+
+	private FightData baseFightData;
+
+	private Soldier.CampType camp;
+
+	private string job;
+
+	private float attackRange;
+
+	private float alertRange;
+
+	private FightMode fightMode;
+
+	private int warriorType;
+
+	private LocalUtils.EveryDeltaTime steerTimer;
+
+	private string mainWeaponName;
+
+	private string offWeaponName;
+
+	private WeaponBinder mainWeapon;
+
+	private WeaponBinder offWeapon;
+
+	private Transform rootBone;
+
+	private Transform spineBone;
+
+	private Transform chestBone;
+
+	private Transform headBone;
+
+	private Transform neckBone;
+
+	private Transform pelvisBone;
+
+	private Transform forearmLBone;
+
+	private Transform forearmRBone;
+
+	private Transform shoulderLBone;
+
+	private Transform shoulderRBone;
+
+	private Transform waistBone;
+
+	private Transform handLBone;
+
+	private Transform handRBone;
+
+	private Transform weaponBone;
+
+	private float spawnX;
+
+	private float attackAnimLength;
+
+	private Soldier focusTarget;
+
+	private Soldier.SkillManager skills;
+
+	private bool isEngaged;
+
+	private bool isPaused;
+
+	private bool isHidden;
+
+	private Soldier.Buffs buffs;
+
+	private int deathCount;
+
+	private float reviveTimer;
+
+	private float idleTimer;
+
+	private AudioSource stateAudio;
+
+	private AudioSource effectAudio;
+
+	private AudioSource dubAudio;
+
+	private float savedStateVolume;
+
+	private float savedEffectVolume;
+
+	private float savedDubVolume;
+
+	private int muteCount;
+
+	private AudioClip[] stateClips;
+
+	private float[] stateClipDelays;
+
+	private AudioClip[] extraClips;
+
+	private float[] extraClipDelays;
+
+	private Soldier.DubManager dubManager;
+
+	private Soldier summoner;
+
+	private Soldier.AttackState attackState;
+
+	private Soldier.DoorIdleState doorIdleState;
+
+	private float doorTimer;
+
+	private int attackIndex;
+
+	private int instanceId;
+
+	private int killCount;
+
+	private int pendingHits;
+
+	private static int nextInstanceId;
+
+	private HitListener hitListener;
+
+	private LocalUtils.AdditionalMath.RangeBox2D rangeBox;
+
+	private bool isLocked;
+
+	private bool isKnockedBack;
+
+	private bool isSlowed;
+
+	private Soldier.MoveState moveState;
+
+	private bool isRetreating;
+
+	private bool hasEntered;
+
+	private int stateFrame;
+
+	private int steerPriority;
+
+	private float animSpeed;
+
+	private float stateTime;
+
+	private Soldier.ShaderType shaderType;
+
+	private int effectCount;
+
+	private bool isCasting;
+
+	private Soldier.HitBySkillState hitBySkillState;
+
+	private Soldier currentTarget;
+
+	private Soldier lastAttacker;
+
+	private int targetId;
+
+	private bool autoCastEnabled;
+
+	private float lifeTime;
+
+	private int mainSkillLevel;
+
+	private int level;
+
+	private int stackCount;
+
+	private int markCount;
+
+	private int chargeCount;
+
+	private readonly Vector3 defaultScale = Vector3.one;
+
+	private static readonly Vector4 greyTint = new Vector4(0.6f, 0.6f, 0.6f, 1f);
+
+	private static readonly Vector4 frozenTint = new Vector4(0.5176f, 1.0196f, 2f, 1f);
+
+	private static readonly Vector4 goldTint = new Vector4(255f, 224f, 64f, 100f) / 255f;
+
+	private static readonly Vector4 ghostTint = new Vector4(1f, 1f, 1f, 0.4f);
+
+	private static readonly Vector4 darkTint = new Vector4(0.3f, 0.3f, 0.3f, 0f);
+
+	private static readonly Vector4 normalTint = Vector4.one;
+
+	public float K
+	{
+		get
+		{
+			return this.moveSpeed;
+		}
+		set
+		{
+			this.moveSpeed = value;
+		}
+	}
+
+	private float MoveSpeed
+	{
+		get
+		{
+			if (this.moveSpeed > 8f)
+			{
+				this.moveSpeed = 8f;
+			}
+			if (this.moveSpeed < 0f)
+			{
+				this.moveSpeed = 0f;
+			}
+			return this.moveSpeed;
+		}
+		set
+		{
+			this.moveSpeed = value;
+		}
+	}
+
+	private float AnimSpeed
+	{
+		get
+		{
+			if (this.animSpeed > 2f)
+			{
+				return 2f;
+			}
+			if (this.animSpeed < 0.5f)
+			{
+				return 0.5f;
+			}
+			return this.animSpeed;
+		}
+		set
+		{
+			this.animSpeed = value;
+		}
+	}
+
+	private bool CanAutoCast
+	{
+		get
+		{
+			return this.autoCastEnabled && this.attackState != Soldier.AttackState.B && !this.isCasting && !this.IsControlled && this.CanUseSkill;
+		}
+	}
+
+	private bool IsRooted
+	{
+		get
+		{
+			return this.buffs.jfp(35).C;
+		}
+	}
+
+	private bool IsControlled
+	{
+		get
+		{
+			return this.hitBySkillState == Soldier.HitBySkillState.C || this.hitBySkillState == Soldier.HitBySkillState.D || this.buffs.jfp(34).C || this.buffs.jfp(31).C || this.buffs.jfp(32).C || this.buffs.jfp(33).C || ((Soldier.Enchant)this.buffs.jfp(39)).C;
+		}
+	}
+
+	private bool IsImmobile
+	{
+		get
+		{
+			return this.IsControlled || this.IsRooted;
+		}
+	}
+
+	private bool IsBusy
+	{
+		get
+		{
+			return this.IsControlled || this.isCasting;
+		}
+	}
+
+	private bool CannotAct
+	{
+		get
+		{
+			return this.IsControlled;
+		}
+	}
+
+	private bool CanUseSkill
+	{
+		get
+		{
+			return this.skills.A && !this.buffs.jfp(14).C;
+		}
+	}
+
+	private bool CanMove
+	{
+		get
+		{
+			return !this.buffs.jfp(16).C;
+		}
+	}
+
+	private bool IsAutoControlled
+	{
+		get
+		{
+			return SingletonBehaviour<LevelBehaviour>.instance.H || ((this.warriorType & 323) > 0 && !this.Q);
+		}
+	}
+
+	private bool IsInMidRange
+	{
+		get
+		{
+			return this.isRanged && 3f < this.attackRange && this.attackRange < 5f;
+		}
+	}
+
+	private bool CanBeHitBy(Soldier attacker)
+	{
+		return !this.buffs.jfp(14).C && !((Soldier.ImmuneBuff)this.buffs.jfp(40)).C(attacker.fightData);
+	}
+
+	public void A(bool stopCoroutines = true)
+	{
+		this.A(Soldier.ShaderType.A);
+		base.E();
+		if (stopCoroutines)
+		{
+			base.StopAllCoroutines();
+		}
+		this.ResetState();
+	}
+
+	public void A()
+	{
+		this.A(true);
+		if (!WarriorData.K(this.warriorType))
+		{
+			SingletonBehaviour<ObjectCache>.instance.Recycle(base.gameObject);
+		}
+	}
+
+	private void ResetState()
+	{
+		this.summoner = null;
+		this.skills.C();
+		this.buffs.A();
+		this.SetWeaponsVisible(false);
+		this.U();
+		base.collider.enabled = false;
+		this.characterController.enabled = false;
+		this.attackIndex = 0;
+		this.pendingHits = 0;
+		if (this.hitListener.collider != null)
+		{
+			this.hitListener.collider.enabled = false;
+		}
+		this.isEngaged = false;
+		this.stateFrame = 0;
+		this.isLocked = false;
+		this.AnimSpeed = 1f;
+		this.isCasting = false;
+		this.attackState = Soldier.AttackState.A;
+		this.hitBySkillState = Soldier.HitBySkillState.A;
+		base.transform.localScale = this.defaultScale;
+		this.effectCount = 0;
+		this.stateTime = 0f;
+		this.isKnockedBack = false;
+		this.E(1f);
+		this.hasEntered = false;
+		this.muteCount = 0;
+		this.lastAttacker = null;
+		this.currentTarget = null;
+		this.moveState = Soldier.MoveState.A;
+		MsgCenterT<int>.instance.Unsubscribe(135, this.OnExclusiveSound);
+		if (SingletonBehaviour<LevelBehaviour>.instance.LastSlow == this)
+		{
+			SingletonBehaviour<LevelBehaviour>.instance.LastSlow = null;
+			SingletonBehaviour<LevelBehaviour>.instance.A.Clear();
+			SingletonBehaviour<LevelBehaviour>.instance.A.B();
+			SingletonBehaviour<BattleCamera>.instance.A(this, 0.1f);
+		}
+	}
+
+	private bool IsSkillSlot(int index)
+	{
+		int skillCount = this.skills.C;
+		return skillCount > 0 && 10 <= index && index < 10 + skillCount;
+	}
+
+	protected override void Awake()
+	{
+		base.Awake();
+		this.steerTimer = new LocalUtils.EveryDeltaTime(0.05f);
+		this.steer = new SoldierSteer(this);
+		this.skills = new Soldier.SkillManager(this);
+		this.steerPriority = 2000;
+	}
+
+	public void A(float x, float z, Vector2 direction)
+	{
+		if (WarriorData.K(this.warriorType))
+		{
+			return;
+		}
+		this.position2D = new Vector2(x, z);
+		this.spawnX = x;
+		base.transform.position = new Vector3(x, 0f, z);
+		base.transform.rotation = Quaternion.LookRotation(new Vector3(direction.x, 0f, direction.y));
+		this.velocity = direction * this.MoveSpeed;
+	}
+
+	private void RefreshWeapons(WarriorData data)
+	{
+		if (data.ayc == "wujiang_xiaoqiao")
+		{
+			if (this.mainSkillLevel == 1)
+			{
+				this.V(null, "");
+			}
+			else
+			{
+				this.V(null, data.ayg.weaponName);
+			}
+		}
+		else if (data.ayc == "wujiang_zhugeliang")
+		{
+			if (this.mainSkillLevel == 1)
+			{
+				this.V(null, "");
+			}
+			else
+			{
+				this.V(null, data.ayg.weaponName);
+			}
+		}
+		else
+		{
+			this.V(data.ayd ? data.ayf.weaponName : null, data.aye ? data.ayg.weaponName : null);
+		}
+		this.AttachStarEffects();
+	}
+
+	public void B(WarriorData data)
+	{
+		this.buffs.A();
+		List<Soldier> allies = SingletonBehaviour<LevelBehaviour>.instance.jer(this.camp);
+		allies.ForEach(jfk);
+		if (data.ayi.Count > 0)
+		{
+			this.mainSkillLevel = data.ayi[0].PB;
+			this.skills.A(data.ayi, data.ayj, data.ayu);
+			this.RefreshWeapons(data);
+		}
+	}
+
+	public void C(WarriorData data)
+	{
+		if (!QualityManager.ActorShadow && this.planeShadow != null)
+		{
+			LocalUtils.Utils.FreeAndNull<PlaneShadow>(ref this.planeShadow);
+		}
+		base.collider.enabled = true;
+		this.fightData = FightData.B(data.ayh);
+		this.baseFightData = FightData.B(data.ayh);
+		this.instanceId = ++Soldier.nextInstanceId;
+		if (this.skills.C == 0)
+		{
+			this.skills.A(data.ayi, data.ayj, data.ayu);
+		}
+		Transform hitListenerTransform = LocalUtils.Utils.Find(base.transform, "hitListener");
+		this.hitListener = hitListenerTransform.GetComponent<HitListener>();
+		if (this.hitListener.collider != null)
+		{
+			this.hitListener.collider.enabled = true;
+		}
+		this.hasEntered = false;
+		MsgCenterT<int>.instance.Subscribe(135, this.OnExclusiveSound);
+		this.killCount = 0;
+		this.lifeTime = 0f;
+	}
+
+	public static Soldier A(WarriorData data, Soldier.CampType camp, GameObject model)
+	{
+		Soldier soldier = DecorateBehaviour.Decorate<Soldier>(model);
+		soldier.Initialize(data, camp);
+		return soldier;
+	}
+
+	public static Soldier A(WarriorData data, Soldier.CampType camp)
+	{
+		GameObject gameObject = ModelWrapper.CreateModel3D(data.ayc, camp);
+		PlaneShadow shadow = QualityManager.ActorShadow ? PlaneShadow.Decorate(gameObject, 0.03f) : null;
+		Soldier soldier = Soldier.A(data, camp, gameObject);
+		soldier.planeShadow = shadow;
+		return soldier;
+	}
+
+	private void PlayStateSound(int index)
+	{
+		this.PlayClip(this.stateAudio, this.stateClips[index], this.stateClipDelays[index], 0.3f, false);
+	}
+
+	private float PlayClip(AudioSource source, AudioClip clip, float delay, float volume, bool ignoreMute = false)
+	{
+		if (clip != null && SingletonBehaviour<AudioManager>.instance.SoundEnabled)
+		{
+			source.volume = ((ignoreMute || this.muteCount <= 0) ? volume : 0f);
+			source.clip = clip;
+			source.PlayDelayed(delay);
+			return clip.length;
+		}
+		return 0f;
+	}
+
+	private float PlayOneShot(AudioSource source, string clipName, float volume, bool ignoreMute = false)
+	{
+		if (!string.IsNullOrEmpty(clipName) && SingletonBehaviour<AudioManager>.instance.SoundEnabled)
+		{
+			AudioClip audioClip = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(clipName);
+			if (audioClip != null)
+			{
+				source.volume = ((ignoreMute || this.muteCount <= 0) ? volume : 0f);
+				source.PlayOneShot(audioClip);
+				return audioClip.length;
+			}
+		}
+		return 0f;
+	}
+
+	private float PlayClip(AudioSource source, string clipName, float delay, float volume, bool ignoreMute = false)
+	{
+		if (!string.IsNullOrEmpty(clipName) && SingletonBehaviour<AudioManager>.instance.SoundEnabled)
+		{
+			AudioClip audioClip = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(clipName);
+			return this.PlayClip(source, audioClip, delay, volume, ignoreMute);
+		}
+		return 0f;
+	}
+
+	private static float GetJobBonus(string jobName)
+	{
+		if (jobName == "job19" || jobName == "job26")
+		{
+			return 1f;
+		}
+		return 0f;
+	}
+
+	private void Initialize(WarriorData data, Soldier.CampType camp)
+	{
+		Soldier.od boneFinder = new Soldier.od();
+		boneFinder.gqq = this;
+		this.level = data.ayv;
+		this.camp = camp;
+		base.name = data.ayc;
+		this.buffs = new Soldier.Buffs(this);
+		switch (SingletonBehaviour<LevelBehaviour>.instance.A)
+		{
+		case LevelBehaviour.Mode.PVP:
+		case LevelBehaviour.Mode.PVE_LIEZHUAN:
+		case LevelBehaviour.Mode.PVP_TONGTIAN:
+			this.autoCastEnabled = false;
+			break;
+		default:
+			this.autoCastEnabled = camp != Soldier.CampType.A;
+			break;
+		}
+		this.AnimSpeed = 1f;
+		this.alertRange = data.ayo;
+		this.attackRange = data.ayp;
+		this.radius = data.ayl;
+		this.hitSize = data.aym;
+		this.MoveSpeed = (this.baseMoveSpeed = data.ayn);
+		this.fightData = FightData.B(data.ayh);
+		this.baseFightData = FightData.B(data.ayh);
+		this.warriorType = data.ays;
+		this.engageRange = data.ayt;
+		string item = ResTableFullNameWrapper.GetItem("actor", data.ayc, "isgirl");
+		if (!string.IsNullOrEmpty(item))
+		{
+			this.isGirl = (LocalUtils.Utils.TryParse<int>(item, 0) > 0);
+		}
+		IResTable iResTable = ResTableContainer.jgv("actor");
+		this.job = iResTable.Get(base.name, "job");
+		this.isRanged = data.ayq > 0f;
+		this.LoadJobActions(this.job);
+		this.attackCount = 4;
+		while (this.attackCount > 0)
+		{
+			string startFrameText = ResTableFullNameWrapper.GetItem("job", this.job, string.Format("atk{0}StartF", this.attackCount));
+			bool flag = string.IsNullOrEmpty(startFrameText);
+			if (flag)
+			{
+				this.attackCount--;
+			}
+			else
+			{
+				break;
+			}
+		}
+		if (this.isRanged)
+		{
+			this.rangedAttackTimes = new float[this.attackCount];
+			for (int i = 0; i < this.attackCount; i++)
+			{
+				this.rangedAttackTimes[i] = (float)ResTableFullNameWrapper.GetIntItem("job", this.job, string.Format("atk{0}StartF", i + 1)) / 30f;
+			}
+			this.projectileSpeed = data.ayq;
+			this.projectileRange = data.ayr;
+		}
+		else
+		{
+			this.attackFrames = new LocalUtils.FrameTest[this.attackCount];
+			for (int j = 0; j < this.attackCount; j++)
+			{
+				int startFrame = ResTableFullNameWrapper.GetIntItem("job", this.job, string.Format("atk{0}StartF", j + 1));
+				int endFrame = ResTableFullNameWrapper.GetIntItem("job", this.job, string.Format("atk{0}EndF", j + 1));
+				this.attackFrames[j] = new LocalUtils.FrameTest(startFrame, endFrame, 30);
+			}
+		}
+		base.gameObject.layer = LayerManager.GetBodyLayer(camp);
+		this.instanceId = ++Soldier.nextInstanceId;
+		this.halfHeight = data.ayk * 0.5f;
+		this.characterController = LocalUtils.Utils.GetOrAddComponent<CharacterController>(base.gameObject);
+		this.characterController.center = new Vector3(0f, this.halfHeight, 0f);
+		this.characterController.height = data.ayk;
+		this.characterController.radius = this.radius;
+		this.characterController.slopeLimit = 0f;
+		this.characterController.stepOffset = 0f;
+		this.characterController.isTrigger = false;
+		float listenerRadius = this.radius + 0.2f;
+		if (WarriorData.J(data.ays))
+		{
+			this.hitListener = HitListener.A(this, this.hitSize, new Vector3(0f, 2.76f, 0f), new Vector3(10.78f, 6f, 3.55f));
+			BoxCollider component = this.hitListener.gameObject.GetComponent<BoxCollider>();
+			this.rangeBox = new LocalUtils.AdditionalMath.AABB2D(component.size.z, component.size.x);
+			this.position2D = new Vector2(component.center.x, component.center.z) + new Vector2(component.transform.position.x, component.transform.position.z);
+		}
+		else if (WarriorData.B(data.ays))
+		{
+			this.hitListener = HitListener.B(this, this.hitSize, data.ayk, listenerRadius);
+			Vector3 vector = Vector3.one;
+			bool isWorldBoss = SingletonBehaviour<LevelBehaviour>.instance.A == LevelBehaviour.Mode.PVE_WORLDBOSS || SingletonBehaviour<LevelBehaviour>.instance.A == LevelBehaviour.Mode.PVE_LIMIT_WORLDBOSS;
+			if (isWorldBoss)
+			{
+				IResTable iResTable2 = ResTableContainer.jgv("deploy_world_boss");
+				string[] rowAll = iResTable2.GetRowAll(base.name);
+				if (rowAll != null)
+				{
+					vector = new Vector3(float.Parse(rowAll[0]), float.Parse(rowAll[1]), float.Parse(rowAll[2]));
+					SingletonBehaviour<BattleCamera>.instance.WorldBossFocusLength = float.Parse(rowAll[3]);
+				}
+				this.A(vector, false);
+			}
+			else if (SingletonBehaviour<LevelBehaviour>.instance.A == LevelBehaviour.Mode.PVP && base.name.Contains("boss"))
+			{
+				vector = Vector3.one * 2.5f;
+				this.A(vector, false);
+			}
+			else
+			{
+				if (this.X && !WarriorData.I(this.warriorType))
+				{
+					vector *= 1.2f;
+				}
+				this.A(vector, true);
+			}
+			this.autoCastEnabled = false;
+			this.rangeBox = new LocalUtils.AdditionalMath.Circle2D(this.radius);
+		}
+		else
+		{
+			this.hitListener = HitListener.B(this, this.hitSize, data.ayk, listenerRadius);
+			if (data.ays == 0)
+			{
+				this.rangeBox = new LocalUtils.AdditionalMath.Circle2D(this.radius + 0.2f);
+			}
+			else
+			{
+				this.rangeBox = new LocalUtils.AdditionalMath.Circle2D(this.radius);
+			}
+		}
+		boneFinder.gqp = 0;
+		LocalUtils.Utils.Traverse(base.transform, new Func<Transform, bool>(boneFinder.A));
+		if (data.ayd)
+		{
+			this.mainWeapon = ModelWrapper.EquipWeapon(base.gameObject, data.ayf, false, camp, !this.isRanged);
+			this.mainWeaponName = data.ayf.weaponName;
+			this.mainWeapon.gameObject.layer = LayerManager.GetWeaponLayerBy(base.gameObject.layer);
+		}
+		if (data.aye)
+		{
+			this.offWeapon = ModelWrapper.EquipWeapon(base.gameObject, data.ayg, true, camp, !this.isRanged);
+			this.offWeaponName = data.ayg.weaponName;
+			this.offWeapon.gameObject.layer = LayerManager.GetWeaponLayerBy(base.gameObject.layer);
+		}
+		this.AttachStarEffects();
+		this.skills.A(data.ayi, data.ayj, data.ayu);
+		this.stateAudio = base.gameObject.AddComponent<AudioSource>();
+		this.effectAudio = base.gameObject.AddComponent<AudioSource>();
+		this.dubAudio = base.gameObject.AddComponent<AudioSource>();
+		this.dubAudio.priority = 0;
+		this.stateAudio.priority = 60;
+		this.effectAudio.priority = 200;
+		this.dubManager = new Soldier.DubManager(base.name, this.dubAudio);
+		MsgCenterT<int>.instance.Subscribe(135, this.OnExclusiveSound);
+	}
+
+	private bool IsStarFxDisabled()
+	{
+		return !QualityManager.StarFx;
+	}
+
+	private void AttachStarEffects()
+	{
+		if (!QualityManager.StarFx)
+		{
+			return;
+		}
+		string key = base.name + "_" + this.baseFightData.awn.ToString();
+		IResTable iResTable = ResTableContainer.jgv("wujiangfx_zd");
+		string[] row = iResTable.GetRow(key, new string[]
+		{
+			"head",
+			"chest",
+			"shoulderL",
+			"shoulderR",
+			"waist",
+			"forearmL",
+			"forearmR"
+		});
+		if (row != null)
+		{
+			if (!string.IsNullOrEmpty(row[0]))
+			{
+				SingletonBehaviour<FXManager>.instance.B(row[0], this.headBone, new Func<bool>(this.IsStarFxDisabled), null);
+			}
+			if (!string.IsNullOrEmpty(row[1]))
+			{
+				SingletonBehaviour<FXManager>.instance.B(row[1], this.chestBone, new Func<bool>(this.IsStarFxDisabled), null);
+			}
+			if (!string.IsNullOrEmpty(row[2]))
+			{
+				SingletonBehaviour<FXManager>.instance.B(row[2], this.shoulderLBone, new Func<bool>(this.IsStarFxDisabled), null);
+			}
+			if (!string.IsNullOrEmpty(row[3]))
+			{
+				SingletonBehaviour<FXManager>.instance.B(row[3], this.shoulderRBone, new Func<bool>(this.IsStarFxDisabled), null);
+			}
+			if (!string.IsNullOrEmpty(row[4]))
+			{
+				SingletonBehaviour<FXManager>.instance.B(row[4], this.waistBone, new Func<bool>(this.IsStarFxDisabled), null);
+			}
+			if (!string.IsNullOrEmpty(row[5]))
+			{
+				SingletonBehaviour<FXManager>.instance.B(row[5], this.forearmLBone, new Func<bool>(this.IsStarFxDisabled), null);
+			}
+			if (!string.IsNullOrEmpty(row[6]))
+			{
+				SingletonBehaviour<FXManager>.instance.B(row[6], this.forearmRBone, new Func<bool>(this.IsStarFxDisabled), null);
+			}
+		}
+	}
+
+	private static void AccumulateLength(AnimationState state, ref float totalLength, ref int count)
+	{
+		if (state != null)
+		{
+			totalLength = totalLength + state.length;
+			count = count + 1;
+		}
+	}
+
+	private void LoadJobActions(string jobName)
+	{
+		if (jobName == "job60")
+		{
+			base.A(0, "@job60_hit1", 0.1f);
+			base.A(1, "@job60_hit3", 0.1f);
+			base.A(2, "@job60_die1", 0.1f);
+			base.A(3, "@job60_hit1_a", 0.1f);
+			base.A(4, "@job60_hit2_a", 0.1f);
+			base.A(5, "@job60_hit3_a", 0.1f);
+			return;
+		}
+		this.LoadStateResources(jobName);
+	}
+
+	private void OnExclusiveSound(object message)
+	{
+		object[] array = (object[])message;
+		Soldier soldier = (Soldier)array[0];
+		bool flag = this != soldier;
+		if (flag)
+		{
+			bool flag2 = (bool)array[1];
+			if (flag2)
+			{
+				bool flag3 = this.muteCount <= 0;
+				if (flag3)
+				{
+					this.savedDubVolume = this.dubAudio.volume;
+					this.savedEffectVolume = this.effectAudio.volume;
+					this.savedStateVolume = this.stateAudio.volume;
+					this.dubAudio.volume = 0f;
+					this.effectAudio.volume = 0f;
+					this.stateAudio.volume = 0f;
+				}
+				this.muteCount++;
+			}
+			else
+			{
+				this.muteCount--;
+				bool flag4 = this.muteCount <= 0;
+				if (flag4)
+				{
+					this.dubAudio.volume = this.savedDubVolume;
+					this.effectAudio.volume = this.savedEffectVolume;
+					this.stateAudio.volume = this.savedStateVolume;
+				}
+			}
+		}
+	}
+
+	private void LoadStateResources(string jobName)
+	{
+		string[] soundNames = ResTableFullNameWrapper.GetResFullNamesFromStateTbl(jobName, ResType.Sound);
+		this.stateClips = new AudioClip[soundNames.Length];
+		this.stateClipDelays = new float[soundNames.Length];
+		this.extraClips = new AudioClip[4];
+		this.extraClipDelays = new float[4];
+		IResTable iResTable = ResTableContainer.jgv("sound_state");
+		string[] rowAll = iResTable.GetRowAll(base.name);
+		if (rowAll != null)
+		{
+			if (!string.IsNullOrEmpty(rowAll[0]))
+			{
+				this.stateClips[0] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[0]);
+				this.stateClipDelays[0] = LocalUtils.Utils.TryParse<float>(rowAll[1], 0f);
+			}
+			if (!string.IsNullOrEmpty(rowAll[2]))
+			{
+				this.stateClips[1] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[2]);
+				this.stateClipDelays[1] = LocalUtils.Utils.TryParse<float>(rowAll[3], 0f);
+			}
+			if (!string.IsNullOrEmpty(rowAll[4]))
+			{
+				this.stateClips[2] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[4]);
+				this.stateClipDelays[2] = LocalUtils.Utils.TryParse<float>(rowAll[5], 0f);
+			}
+			if (!string.IsNullOrEmpty(rowAll[6]))
+			{
+				this.stateClips[16] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[6]);
+				this.stateClipDelays[16] = LocalUtils.Utils.TryParse<float>(rowAll[7], 0f);
+			}
+			if (!string.IsNullOrEmpty(rowAll[8]))
+			{
+				this.extraClips[0] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[8]);
+				this.extraClipDelays[0] = LocalUtils.Utils.TryParse<float>(rowAll[9], 0f);
+			}
+			if (!string.IsNullOrEmpty(rowAll[10]))
+			{
+				this.extraClips[1] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[10]);
+				this.extraClipDelays[1] = LocalUtils.Utils.TryParse<float>(rowAll[11], 0f);
+			}
+			if (!string.IsNullOrEmpty(rowAll[12]))
+			{
+				this.extraClips[2] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[12]);
+				this.extraClipDelays[2] = LocalUtils.Utils.TryParse<float>(rowAll[13], 0f);
+			}
+			if (!string.IsNullOrEmpty(rowAll[14]))
+			{
+				this.extraClips[3] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[14]);
+				this.extraClipDelays[3] = LocalUtils.Utils.TryParse<float>(rowAll[15], 0f);
+			}
+		}
+		string[] actionNames = ResTableFullNameWrapper.GetResFullNamesFromStateTbl(jobName, ResType.Action);
+		string[] fxNames = ResTableFullNameWrapper.GetResFullNamesFromStateTbl(jobName, ResType.Fx);
+		bool flag = actionNames.Length != 17;
+		if (flag)
+		{
+			this.E("Default Animation unmatched. " + actionNames.Length);
+			return;
+		}
+		iResTable = ResTableContainer.jgv("actor_res");
+		string[] array = new string[actionNames.Length];
+		if (iResTable != null)
+		{
+			rowAll = iResTable.GetRowAll(base.name);
+			if (rowAll != null)
+			{
+				if (!string.IsNullOrEmpty(rowAll[0]))
+				{
+					fxNames[0] = rowAll[0];
+				}
+				if (!string.IsNullOrEmpty(rowAll[1]))
+				{
+					fxNames[1] = rowAll[1];
+				}
+				if (!string.IsNullOrEmpty(rowAll[2]))
+				{
+					fxNames[2] = rowAll[2];
+				}
+				if (!string.IsNullOrEmpty(rowAll[3]))
+				{
+					fxNames[16] = rowAll[3];
+				}
+				array[0] = ((!string.IsNullOrEmpty(rowAll[4])) ? rowAll[4] : null);
+				array[1] = ((!string.IsNullOrEmpty(rowAll[5])) ? rowAll[5] : null);
+				array[2] = ((!string.IsNullOrEmpty(rowAll[6])) ? rowAll[6] : null);
+				array[16] = ((!string.IsNullOrEmpty(rowAll[7])) ? rowAll[7] : null);
+			}
+		}
+		for (int i = 0; i < actionNames.Length; i++)
+		{
+			base.B(i, actionNames[i], 0.1f, fxNames[i], array[i]);
+		}
+		this.attackAnimLength = 0f;
+		int num = 0;
+		if (this.isRanged)
+		{
+			Soldier.AccumulateLength(this.jdk(0), ref this.attackAnimLength, ref num);
+		}
+		else
+		{
+			Soldier.AccumulateLength(this.jdk(0), ref this.attackAnimLength, ref num);
+			Soldier.AccumulateLength(this.jdk(1), ref this.attackAnimLength, ref num);
+			Soldier.AccumulateLength(this.jdk(2), ref this.attackAnimLength, ref num);
+			Soldier.AccumulateLength(this.jdk(16), ref this.attackAnimLength, ref num);
+		}
+		this.attackAnimLength = Mathf.Max(this.attackAnimLength * 2f / (float)num, this.fightData.awk);
+	}
+
+	private void SetWeaponsVisible(bool visible)
+	{
+		if (this.isRanged)
+		{
+			return;
+		}
+		if (this.mainWeapon != null)
+		{
+			this.mainWeapon.OnOff(visible);
+		}
+		if (this.offWeapon != null)
+		{
+			this.offWeapon.OnOff(visible);
+		}
+	}
+
+	private float AbsorbDamage(float damage, Soldier.DamType type)
+	{
+		float num = damage;
+		bool fullyAbsorbed = false;
+		if (type == Soldier.DamType.B)
+		{
+			Soldier.MagShield magShield = (Soldier.MagShield)this.buffs.jfp(9);
+			num = magShield.C(num, type);
+			fullyAbsorbed = num == 0f;
+		}
+		else if (type == Soldier.DamType.A)
+		{
+			Soldier.PhyShield phyShield = (Soldier.PhyShield)this.buffs.jfp(41);
+			num = phyShield.C(num, type);
+			fullyAbsorbed = num == 0f;
+		}
+		if (!fullyAbsorbed)
+		{
+			Soldier.HpShield hpShield = (Soldier.HpShield)this.buffs.jfp(8);
+			num = hpShield.C(num);
+		}
+		float num2 = damage - num;
+		if (num2 > 0f)
+		{
+			GlobalDelegate.showFightHUDText(this, SingletonBehaviour<LevelBehaviour>.instance.jex(this.camp), FightHUDInfoType.Enbuff, 8);
+		}
+		return num;
+	}
+
+	private void TakeDamage(float damage, Soldier.HitDamType hitType, Soldier attacker)
+	{
+		if (!SingletonBehaviour<LevelBehaviour>.instance.N || this.fightData.awc <= 0L)
+		{
+			return;
+		}
+		int num;
+		if (damage > 0f)
+		{
+			Soldier.DamLamda damLamda = (Soldier.DamLamda)this.buffs.jfp(42);
+			float factor = damLamda.C(attacker.fightData.A ? Soldier.DamType.A : Soldier.DamType.B);
+			num = Mathf.RoundToInt(damage * factor);
+			this.fightData.awc -= (long)num;
+			if (this.fightData.awc <= 0L)
+			{
+				if (this.F(attacker))
+				{
+					if (attacker.camp == Soldier.CampType.A)
+					{
+						if (attacker.R)
+						{
+							if (attacker.summoner != null)
+							{
+								attacker.summoner.killCount++;
+							}
+						}
+						else
+						{
+							attacker.killCount++;
+						}
+					}
+					if (attacker.S)
+					{
+						attacker.skills.B();
+					}
+				}
+			}
+			else
+			{
+				this.skills.C((float)num);
+			}
+			MsgCenterT<int>.instance.Broadcast(115, new object[]
+			{
+				this,
+				hitType,
+				num
+			});
+		}
+		else
+		{
+			num = 0;
+		}
+		FightHUDInfoType type;
+		switch (hitType)
+		{
+		case Soldier.HitDamType.A:
+			type = FightHUDInfoType.Miss;
+			break;
+		case Soldier.HitDamType.B:
+			type = FightHUDInfoType.Hit;
+			break;
+		case Soldier.HitDamType.C:
+			type = FightHUDInfoType.CritHit;
+			break;
+		default:
+			this.E("Unreachable state");
+			type = FightHUDInfoType.Miss;
+			break;
+		}
+		if (hitType == Soldier.HitDamType.A || num > 0)
+		{
+			GlobalDelegate.showFightHUDText(this, SingletonBehaviour<LevelBehaviour>.instance.jex(this.camp), type, num);
+		}
+	}
+
+	private bool IsPathBlocked(Vector2 direction, float distance)
+	{
+		RaycastHit raycastHit;
+		Vector3 dir = new Vector3(direction.x, 0f, direction.y);
+		Vector3 position = base.transform.position;
+		Vector3 top = position + Vector3.up * this.F;
+		return Physics.CapsuleCast(position, top, this.radius + 0.1f, dir, out raycastHit, distance, 1 << base.gameObject.layer) && raycastHit.collider.enabled;
+	}
+
+	private bool IsPathToBlocked(Soldier target)
+	{
+		Vector2 direction = target.position2D - this.position2D;
+		float num = direction.magnitude;
+		direction /= num;
+		num -= target.radius + 0.2f;
+		return this.IsPathBlocked(direction, num);
+	}
+}

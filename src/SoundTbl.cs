@@ -1,0 +1,8 @@
+internal sealed class SoundTbl
+{
+	public const string soundTblName = "sound";
+
+	public const string sound_id = "id";
+
+	public const string sound_name = "sound";
+}
