@@ -4,7 +4,7 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using LocalUtils;
-using JeffWilcox.Utilities.Silverlight;
+using System.Security.Cryptography;
 using UnityEngine;
 
 public sealed partial class HttpBehaviour : SingletonBehaviour<HttpBehaviour>

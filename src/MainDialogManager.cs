@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using LocalUtils;
 
 /// <summary>
 /// Loads all hero greeting lines once from the "dialog" table and hands out random picks, steering

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DogeMMO.Code.LocalUtils;
+using LocalUtils;
 
 #region
 [AddComponentMenu("NGUI/Interaction/MyGrid")]
