@@ -1,5 +1,4 @@
 using LocalUtils;
-using Pathfinding;
 using UnityEngine;
 
 public abstract class ISkill

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using WarGame;
-using HttpProto;
 
 /// <summary>
 /// Carries a battle request through the loading screen, starts the matching battle, and on level

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using HttpProto;
 
 /// <summary>
 /// Lose screen that shows, for the heroes used in the battle, how far each upgrade path has gone as

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LocalNet.ClientData;
 using LocalUtils;
 
 public sealed class BuffFxPlayer {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using ProtoBuf;
-using KXSG;
-using KXSGCodec;
 
 
 /// <summary>

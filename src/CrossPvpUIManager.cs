@@ -2,16 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using AppDto;
 using UnityEngine;
 using Pathfinding.Serialization.JsonFx;
-using Zalvatro.Toolkit;
-using DG.Tweening.Core;
-using DG.Tweening;
 using LocalUtils;
 using ProtoBuf;
 using ProtoBuf.Meta;
-using Dt.CombatEvent;
 
 public sealed class CrossPvpUIManager : UIManager {
     private UILabel officialRank;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Orc;
 
 public sealed class GuoGuanFormationUIManager : tongtianformationUIManager
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Orc;
 
 /// <summary>
 /// One stage node on the map; it shows the stage title and icon according to where the stage sits

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Orc;
 /// <summary>
 /// One reward slot; a null drop leaves the slot blank, and pressing a filled slot shows its detail
 /// panel only while held.

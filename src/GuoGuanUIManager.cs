@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Orc;
 
 /// <summary>
 /// Map screen for the mode: five stage nodes, four daily reward slots, the reward chest, reset and

@@ -3,7 +3,6 @@ using DebugOption = PlayerHudText.DebugOption;
 using Object = UnityEngine.Object;
 using LocalUtils;
 using UnityEngine;
-using UnityEngine.Scripting;
 using ObjType = PlayerHudText.ObjType;
 
 public sealed class HengSaoTbl

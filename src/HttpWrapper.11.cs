@@ -1,27 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Welvalia.utils;
 using UnityEngine;
-using Welvalia.data;
-using Welvalia.net.model;
-using Facebook.Unity;
 using System;
 using System.Security.Cryptography;
-using Welvalia.net;
-using com.lanvimex.chienn2.muwushouhu;
-using Welvalia.net.ex;
-using ICSharpCode.SharpZipLib.Zip;
-using Welvalia.net.matchidesign;
-using com.lanvimex.chienn2.muwushouhu.wangzhe;
-using Welvalia.net.pay;
-using Welvalia.widget;
-using com.lanvimex.chienn2.muwushouhu.explore;
-using JsonFx.Json;
-using BestHTTP;
-using com.lanvimex.chienn2.muwushouhu.activity;
 
-using Pyratron.Frameworker.Messaging;
-using com.lanvimex.chienn2.muwushouhu.announce;
 using Object = UnityEngine.Object;
 
 

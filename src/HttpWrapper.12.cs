@@ -1,7 +1,5 @@
 using System;
-using JsonFx.Json;
 using UnityEngine;
-using IFacebook;
 using ProtoBuf.Meta;
 
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using ICSharpCode.SharpZipLib.GZip;
 
 public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ICSharpCode.SharpZipLib.GZip;
 using ProtoBuf;
 using Pathfinding.Serialization.JsonFx;
 using System.Security;

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Utils;
 using UnityEngine;
-using SanguoHttpProto.Message;
-using SanguoHttpProto;
-using SanguoProto.Common;
 
 
 public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>

@@ -1,6 +1,5 @@
 using System;
 using Pathfinding.Serialization.JsonFx;
-using ICSharpCode.SharpZipLib.GZip;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UILib = UILib_Project.UILib;
 
 /// <summary>
 /// Bottom tab bar of the events area. Each tab checks the player's level before it switches

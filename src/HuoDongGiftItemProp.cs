@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using UILib = UILib_Project.UILib;
 
 /// <summary>
 /// One gift row. It shows up to four reward slots, a claim button whose look follows

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UILib = UILib_Project.UILib;
 
 public sealed class HuoDongGiftList : ListBase<HuoDongGift>
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UILib = UILib_Project.UILib;
 
 
 

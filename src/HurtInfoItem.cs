@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using LocalUtils.Animations;
-using prototype;
 using UnityEngine;
 
 /// <summary>

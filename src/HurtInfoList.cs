@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using prototype;
 
 /// <summary>
 /// Passes its IsEnemy and MaxHurt to every row before the base binding, so that DoBindValue already

@@ -1,5 +1,4 @@
 using UnityEngine;
-using prototype;
 
 /// <summary>
 /// One ranking entry. Ranks 1 to 3 show a badge sprite instead of a number, and the name and score

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using prototype;
 
 /// <summary>
 /// A list of HurtRankItem rows built from the ui_item_hurtrank prefab.

@@ -5,8 +5,6 @@ using ProtoBuf;
 using Pathfinding.Serialization.JsonFx;
 using LocalUtils;
 using System;
-using FastString;
-using BigNum;
 
 [ProtoContract]
 public sealed class MapInfo

@@ -1,5 +1,4 @@
 using System;
-using DraraLia;
 using UnityEngine;
 
 public sealed class LevelGiftList : ListBase<LevelGiftItem>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ProtoBuf;
 using System.Collections.Generic;
-using KXSGSoldier;
 
 
 //达成指定等级领取礼包//--------------------------------

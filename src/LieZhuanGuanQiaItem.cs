@@ -1,4 +1,3 @@
-using DraraLia;
 using UnityEngine;
 
 /// <summary>

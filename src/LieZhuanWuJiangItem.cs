@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClassLibrary;
 using UnityEngine;
 using LocalUtils;
 

@@ -1,4 +1,3 @@
-using ClassLibrary;
 
 using System;
 using LocalUtils;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ProtoBuf;
 using System.Collections.Generic;
-using KXSGSoldier;
 
 //7天登录礼包----------------------------------------------------
 [ProtoContract]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DogeMMO.Code;
 using UnityEngine;
 
 public sealed class MyUIRoot : MonoBehaviour

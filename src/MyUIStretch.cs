@@ -1,5 +1,4 @@
 using UnityEngine;
-using DogeMMO.Code;
 
 public sealed class MyUIStretch : MonoBehaviour
 {

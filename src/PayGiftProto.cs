@@ -1,7 +1,6 @@
 using UnityEngine;
 using ProtoBuf;
 using System.Collections.Generic;
-using KXSGSoldier;
 
 //VIP福利----------------------------------------------------
 [ProtoContract]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using pomelo.area;
 
 
 public sealed class PlatformWrapper

@@ -1,4 +1,3 @@
-using LocalModels.Bean;
 using System;
 using System.Collections;
 using System.Collections.Generic;

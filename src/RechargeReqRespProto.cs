@@ -1,7 +1,6 @@
 using UnityEngine;
 using ProtoBuf;
 using System.Collections.Generic;
-using KXSGSoldier;
 
 /// <summary>
 /// Request to claim the first top-up gift; val is sent as field 1 and its meaning is set by the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ProtoBuf;
 using System.Collections.Generic;
-using KXSGSoldier;
 
 /// <summary>
 /// Reply to a month card claim; playerInfo, infos, packageItems and rewardItemList are the state to

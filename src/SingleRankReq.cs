@@ -1,6 +1,5 @@
 using System;
 using ProtoBuf;
-using protocol;
 
 /// <summary>
 /// Request for a single ranking list; count is field 1 and always serialized.

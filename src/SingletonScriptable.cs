@@ -1,4 +1,3 @@
-using cs;
 using UnityEngine;
 
 public abstract class SingletonScriptable<T> : UnityEngine.ScriptableObject where T : SingletonScriptable<T>

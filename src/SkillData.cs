@@ -1,6 +1,5 @@
 using System.IO;
 using System.Collections.Generic;
-using LocalFile;
 using LocalUtils;
 using ProtoBuf;
 using UnityEngine;

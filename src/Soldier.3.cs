@@ -3,9 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using LocalUtils.AdditionalMath;
-using LocalUtils.MultistagePath;
-using BehaviorTreeSolution;
-using GameDef.Data;
 
 public sealed partial class Soldier : AnimationBehaviour
 {

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Pathfinding;
-using AssemblyCSharp;
 using LocalUtils;
-using LevelScripts7;
 
 public sealed partial class Soldier : AnimationBehaviour
 {

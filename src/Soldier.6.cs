@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using LocalUtils;
-using LocalModels.Bean;
-using EventUtil;
 
 public sealed partial class Soldier : AnimationBehaviour
 {

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using LocalModels.Bundle;
 using ProtoBuf;
 
 /// <summary>

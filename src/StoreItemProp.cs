@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LocalModels.Bundle;
 using UnityEngine;
 
 /// <summary>

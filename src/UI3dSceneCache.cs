@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using cs;
  
 
 public sealed class UI3dSceneCache : SingletonBehaviour<UI3dSceneCache>

@@ -1,5 +1,4 @@
 using ProtoBuf;
-using LocalPersistence;
 
 /// <summary>
 /// 校验数据

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ProtoBuf;
-using ResoureSystem;
 using System;
-using Game.UI;
 
 /// <summary>
 /// Upgrade screen for one hero's weapon (equipType 0), cloth (1) or accessory (2); equipType picks

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using StateMgr;
-using cs;
 
 public sealed class WindowRecord
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using MsgPacket;
 
 /// <summary>
 /// Stage button: shows a stage's name when it is open, or a lock overlay with the reason when it is

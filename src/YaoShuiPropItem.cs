@@ -1,5 +1,4 @@
 using UnityEngine;
-using MsgPacket;
 
 /// <summary>
 /// Potion entry: when the potion is owned, its count is shown; otherwise the get button is shown

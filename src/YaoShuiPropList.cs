@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using MsgPacket;
 
 /// <summary>
 /// Binds the potion list to the "ui_item_exp" prefab, with one YaoShuiPropItem per entry.

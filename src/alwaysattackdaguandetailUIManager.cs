@@ -1,5 +1,4 @@
 using UnityEngine;
-using MsgPacket;
 using System.Collections.Generic;
 using System;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LocalUtils.UI;
 using LocalUtils.Animations;
 
 internal sealed class bigMillionaireUIManager : UIManager

@@ -1,4 +1,3 @@
-using ActClient;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using LocalServices.Sound;
 using UnityEngine;
-using LocalModels.Bean;
 using LocalUtils;
 /// <summary>
 /// Pre-battle screen. It shows five lineup slots for each side with their power, and starts the

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Proto;
 
 /// <summary>
 /// The giftcodeUIManager class.//GiftCode

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Proto;
 
 /// <summary>
 /// The goaltaskUIManager property.//目标任务

@@ -5,7 +5,6 @@ using DebugOption = PlayerHudText.DebugOption;
 using Object = UnityEngine.Object;
 using LocalUtils;
 using UnityEngine;
-using UnityEngine.Scripting;
 using ObjType = PlayerHudText.ObjType;
 using System.Linq;
 using Debug = UnityEngine.Debug;

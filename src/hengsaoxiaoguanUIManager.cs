@@ -1,4 +1,3 @@
-using common;
 using System;
 using System.Collections.Generic;
 

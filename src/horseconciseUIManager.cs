@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using SimpleJson;
-using LitJson;
 
 /// <summary>
 /// Screen for choosing target values for each of a hero's mount stats and a repeat count, then

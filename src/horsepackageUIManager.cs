@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using UnityEngine;
-using SimpleJson;
-using LitJson;
 
 /// <summary>
 /// One row of the mount bag, built from either an owned mount or a soul fragment stack; isHorse

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Mec;
 
 /// <summary>
 /// Rewards screen: builds the tab list from the jiangli table and keeps each tab's panel object so

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Common.Struct;
-using Game.UI;
 using LocalUtils;
 using LocalUtils.Animations;
 using UnityEngine;

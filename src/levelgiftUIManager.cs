@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common.Struct;
-using Game.UI;
 using LocalUtils;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ClientServiceProtocol;
 
 public sealed class lookforUIManager : BaseUIManager {
 	private const float EPS = 10;

@@ -1,11 +1,6 @@
-using com.net.u3d;
-using com.net.u3d.common;
-using com.nucleus;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.net.interfac;
-using pomelo.area;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
-using ICSharpCode.SharpZipLib.GZip;
 using Hashtable = System.Collections.Hashtable;
 using ProtoBuf;
 

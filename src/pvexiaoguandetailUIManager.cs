@@ -1,20 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WPFramework;
-using WPFramework.Core.MessageCenter;
-using WPFramework.Core.Events;
-using WPFramework.Core.StateMachine;
-using WPFramework.Core.AssetBundles;
-using WPFramework.Core.Res;
-using WPFramework.Core.Utils;
-using WPFramework.Core.Stage;
-using WPFramework.Core.Net;
-using WPFramework.Core.FileCompress;
-using WPFramework.Core.Crypto;
-using WPFramework.Core.Localize;
-using WPFramework.Core.Services;
-using WPFramework.Core.Timer;
 
 /// <summary>
 /// Detail window for one PVE stage: stars, drops, remaining attempts, stamina cost, plus fight,

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using Debug = DebugEx;
 
 /// <summary>
 /// Arena screen: rank, team strength, remaining challenges, buying extra challenges, skipping the

@@ -1,9 +1,7 @@
 using System;
-using PCustomDataType;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using PNetwork;
 
 /// <summary>
 /// Opponent picker for ranked duels; it shows three candidates and the formation of the one

@@ -1,4 +1,3 @@
-using Assets.Script.Serialize.ResourceEntry;
 using LocalUtils.Animations;
 using System;
 using System.Collections;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using LocalUtils;
-using protocol;
 
 /// <summary>
 /// Window showing a limited-time hero: a texture, three skill panels and a gain button, all

@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LocalUtils;
 using System;
-using srliefframwork.unity3d;
-using srliefframwork.unity3d.asynengine;
-using protocol;
 
 /// <summary>
 /// Skill preview window: lists a hero's three skills and drives a battle demo in the shared level,

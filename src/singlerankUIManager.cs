@@ -1,6 +1,4 @@
 using LocalUtils;
-using protocol;
-using srliefframwork.unity3d;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

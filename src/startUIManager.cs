@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LocalCommon;
-using LocalModels.Bean;
-using LocalServices;
-using Engine;
-using Engine.Utility;
-using Engine.Network;
-using Driver;
 using LocalUtils;
 
 public sealed class startUIManager : UIManager

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using LocalUtils.Animations;
 using LocalUtils;
-using LocalModels.Bean;
 using UnityEngine;
 
 /// <summary>

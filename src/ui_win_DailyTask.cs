@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System;
-using AppDto;
 using UnityEngine;
-using Zalvatro.Toolkit;
-using DG.Tweening.Core;
-using DG.Tweening;
 using LocalUtils;
 using ProtoBuf;
 using ProtoBuf.Meta;

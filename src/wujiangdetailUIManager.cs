@@ -3,11 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LocalUtils.Animations;
-using LocalResource;
 using LocalUtils;
-using LocalModel;
-using LocalConcurrent;
-using LocalConfig;
 
 /// <summary>
 /// 武将总界面

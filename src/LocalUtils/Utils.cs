@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using UnityEngine;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Text;
 using System.IO;
 using Pathfinding.Serialization.JsonFx;
