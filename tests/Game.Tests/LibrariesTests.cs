@@ -1,0 +1,63 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+public class LibrariesTests
+{
+#if ORDERS_COMPILES // OrdersCache.cs and LocalUtils/Utils.cs are still in Game.csproj's Compile Remove list
+    [Fact]
+    public void OrdersSurviveTheJsonRoundTrip()
+    {
+        Orders orders = new Orders();
+        orders.addOrder("SN-1", "receipt-1");
+        orders.addOrder("SN-2", "receipt-2");
+
+        Orders back = LocalUtils.Utils.FromJson<Orders>(LocalUtils.Utils.ToJson(orders));
+
+        Assert.Equal(2, back.allOrders.Count);
+        Assert.Equal("SN-2", back.findOrder("receipt-2").orderSN);
+        Assert.Null(LocalUtils.Utils.FromJson<Orders>(string.Empty));
+    }
+#endif
+
+    [Fact]
+    public async Task RequestGetsBytesAndStatusWithoutBlocking()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        using HttpListener server = new HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        server.Start();
+        SemaphoreSlim release = new SemaphoreSlim(0);
+        Task serve = Task.Run(async () =>
+        {
+            HttpListenerContext ctx = await server.GetContextAsync();
+            await release.WaitAsync(5000);
+            ctx.Response.StatusCode = 202;
+            ctx.Response.OutputStream.Write(new byte[] { 1, 2, 3 });
+            ctx.Response.Close();
+        });
+
+        HTTP.Request req = new HTTP.Request("get", "http://127.0.0.1:" + port + "/file");
+        req.Send(null);
+        Assert.False(req.isDone);
+        release.Release();
+        DateTime deadline = DateTime.UtcNow.AddSeconds(10);
+        while (!req.isDone && DateTime.UtcNow < deadline)
+        {
+            await Task.Delay(10);
+        }
+        await serve;
+
+        Assert.Null(req.exception);
+        Assert.Equal(202, req.response.status);
+        Assert.Equal(new byte[] { 1, 2, 3 }, req.response.bytes);
+        Assert.Equal(1f, req.progress);
+        req.Close();
+    }
+}
