@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using ProtoTest;
 
 public sealed class AttachementProp : ItemBase
 {

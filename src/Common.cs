@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ProtoBuf;
+using ProtoTest;
 
 /// <summary>
 /// Startup response read once at login. Field numbers are the wire contract with the server, so

@@ -613,7 +613,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     #region 冒险
     public void GetDaGuanReward(int daGuanId, System.Action<bool> onFinished = null)
     {
-        SendRequestWithReqObject<GetDaguanRewardResp>(new GetDaGuanRewardReq
+        SendRequestWithReqObject<GetDaguanRewardResp>(new GetDaguanRewardReq
         {
            daguanId = daGuanId
         }, HttpCmdProto.CMD_GET_DA_GUAN_REWARD,

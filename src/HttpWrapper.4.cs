@@ -4,6 +4,7 @@ using System;
 using Pathfinding.Serialization.JsonFx;
 using ProtoBuf;
 using UnityEngine;
+using ProtoTest;
 
 public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 {

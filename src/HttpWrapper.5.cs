@@ -697,7 +697,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         // Roulette, LimitWuJiang and BigMillionaire each answer from their own cache when its
         // reward list is non-empty and ask the server otherwise. Any other rankRewardType gets no
         // callback at all. The server responses are not written back into the caches.
-        if (rankRewardType == (int)RankRewardType.Roulette)
+        if (rankRewardType == (int)ERankRewardType.Roulette)
         {
             if (rouletteCache.rewards.Count > 0)
             {
@@ -724,7 +724,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 }, null);
             }
         }
-        else if (rankRewardType == (int)RankRewardType.LimitWuJiang)
+        else if (rankRewardType == (int)ERankRewardType.LimitWuJiang)
         {
             if (limitWuJiangCache.rewards.Count > 0)
             {
@@ -748,7 +748,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 }, null);
             }
         }
-        else if (rankRewardType == (int)RankRewardType.BigMillionaire)
+        else if (rankRewardType == (int)ERankRewardType.BigMillionaire)
         {
             if (bigMillionaireCache.rewards.Count > 0)
             {

@@ -5,6 +5,7 @@ using UnityEngine;
 using SanguoHttpProto.Message;
 using SanguoHttpProto;
 using SanguoProto.Common;
+using ProtoTest;
 
 
 public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>

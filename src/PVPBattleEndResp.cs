@@ -1,4 +1,5 @@
 using ProtoBuf;
+using ProtoTest;
 
 /// <summary>
 /// Battle result with the updated PVP state and the rank before and after.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ProtoBuf;
+using ProtoTest;
 
 /// <summary>
 /// Field numbers are the wire identity. Renumbering or reusing a number breaks compatibility with

@@ -62,6 +62,7 @@ namespace ProtoTest
         /// 3 means hidden. Both windows remove or hide mails with this status.
         /// </summary>
         public const int Status_DontShow = 3;//客户端删除时需要将该状态至3，代表不显示
+        public const int READED = Status_Read;
         //条件
         public const int MailCond_None = 0;
         public const int MailCond_PlayerLevel = 1;
@@ -109,6 +110,9 @@ namespace ProtoTest
 
         [ProtoMember(13, IsRequired = true)]
         public string sendTime;
+
+        [ProtoMember(14, IsRequired = true)]
+        public bool success;
 
         public PlayerMailDetail()
         {
@@ -158,9 +162,16 @@ namespace ProtoTest
     {
         [ProtoMember(1, IsRequired = true)]
         public List<PlayerMailDetail> listMail;
+        [ProtoMember(2, IsRequired = true)]
+        public bool success;
+        [ProtoMember(3, IsRequired = true)]
+        public PlayerMailInfo playerMailInfo;
+        [ProtoMember(4, IsRequired = true)]
+        public List<PlayerMailDetail> mails;
         public ListPlayerMail()
         {
             listMail = new List<PlayerMailDetail>();
+            mails = new List<PlayerMailDetail>();
         }
     }
 
@@ -199,12 +210,21 @@ namespace ProtoTest
         public List<WuJiangBase> infos;
         [ProtoMember(4, IsRequired = true)]
         public List<PackageItemInfo> packageItems;//手上有的道具信息
+        [ProtoMember(5, IsRequired = true)]
+        public bool success;
+        [ProtoMember(6, IsRequired = true)]
+        public PlayerMailInfo playerMailInfo;
+        [ProtoMember(7, IsRequired = true)]
+        public List<RewardItem> items;
+        [ProtoMember(8, IsRequired = true)]
+        public int time;
 
 
         public ClickMailAttachementResp()
         {
             infos = new List<WuJiangBase>();
             packageItems = new List<PackageItemInfo>();
+            items = new List<RewardItem>();
         }
     }
 
@@ -218,6 +238,8 @@ namespace ProtoTest
         /// </summary>
         [ProtoMember(2, IsRequired = true)]
         public PlayerMailDetail mail;//如果之前的状态为已读，将可以领取的也传回来，方便直接领取。
+        [ProtoMember(3, IsRequired = true)]
+        public List<RewardItem> items = new List<RewardItem>();
     }
 
     [ProtoContract]
@@ -237,9 +259,16 @@ namespace ProtoTest
 
         [ProtoMember(4, IsRequired = true)]
         public List<PackageItemInfo> packageItems;//手上有的道具信息
+        [ProtoMember(5, IsRequired = true)]
+        public bool success;
+        [ProtoMember(6, IsRequired = true)]
+        public PlayerMailInfo playerMailInfo;
+        [ProtoMember(7, IsRequired = true)]
+        public List<MailResult> results;
         public GetAllMailItemResp()
         {
             result = new List<MailResult>();
+            results = new List<MailResult>();
             infos = new List<WuJiangBase>();
             packageItems = new List<PackageItemInfo>();
         }

@@ -1,0 +1,4 @@
+public static class CalAttrType
+{
+	public const int RewardWuJiang = 77;
+}

@@ -1,0 +1,4 @@
+public static class ECamp
+{
+	public const Soldier.CampType LEFT = Soldier.CampType.A;
+}

@@ -1,0 +1,4 @@
+public static class GetItemStatus
+{
+	public const int HasGet = 2;
+}

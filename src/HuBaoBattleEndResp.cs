@@ -1,0 +1,16 @@
+using ProtoBuf;
+
+[ProtoContract]
+public sealed class HuBaoBattleEndResp
+{
+	[ProtoMember(1, IsRequired = true)]
+	public bool isWin;
+	[ProtoMember(2, IsRequired = true)]
+	public HuBaoItem resp;
+	[ProtoMember(3, IsRequired = true)]
+	public int type;
+	[ProtoMember(4, IsRequired = true)]
+	public int val;
+	[ProtoMember(5, IsRequired = true)]
+	public int gold;
+}

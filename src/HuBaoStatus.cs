@@ -1,0 +1,4 @@
+public enum HuBaoStatus
+{
+	UnLocked = 0,
+}

@@ -1,0 +1,4 @@
+public static class LegionWarContants
+{
+	public const int PVP_TYPE = 1;
+}

@@ -1,0 +1,4 @@
+public enum PackageItemType
+{
+	soul = 5,
+}

@@ -1,0 +1,5 @@
+public enum RetStatus
+{
+	LegionWarOver = LegionWarBattleEndStatus.Success,
+	LegionWarCanBuyInspire = 5,
+}

@@ -1,0 +1,4 @@
+public static class SceneNames
+{
+	public const string PVE = "PVE";
+}

@@ -1,0 +1,4 @@
+public static class TaskType
+{
+	public const string ReadMail = "ReadMail";
+}

@@ -1,0 +1,4 @@
+public static class UIPanelName
+{
+	public const string PayPanel = "ui_win_pay";
+}

@@ -1,0 +1,4 @@
+public enum VIPLevelGiftItemStatus
+{
+	CanGet = 1,
+}
