@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public sealed class GameObjectContainer : MonoBehaviour {
+	public List<GameObject> pars;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public sealed class UIButtonContainer : MonoBehaviour {
+	public List<UIButton> buttons;
+}
