@@ -41,29 +41,48 @@ public static class MarkChangedHelper
 	}
 
 	/// <summary>
-	/// Re-enables the enabled widgets, so each drops its old panel and finds the one it is under now.
+	/// Re-enables the panels and widgets that are enabled, so each widget drops its old panel,
+	/// finds the one it is under now and is drawn anew.
 	/// </summary>
 	public static void Reshow(GameObject go)
 	{
+		foreach (UIPanel p in go.GetComponentsInChildren<UIPanel>(true))
+		{
+			if (p.enabled)
+			{
+				p.enabled = false;
+				p.enabled = true;
+			}
+		}
 		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true))
 		{
 			if (w.enabled)
 			{
-				w.enabled = false;
-				w.enabled = true;
-				w.CreatePanel();
-				w.MarkAsChanged();
+				Relink(w);
 			}
 		}
 	}
 
+	/// <summary>
+	/// After go moved under another parent: its widgets attach to the panel they are under now.
+	/// </summary>
 	public static void ResetAnchor(GameObject go)
 	{
-		foreach (UIRect r in go.GetComponentsInChildren<UIRect>(true))
+		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true))
 		{
-			r.ResetAnchors();
-			r.UpdateAnchors();
+			if (w.enabled && w.panel != NGUITools.FindInParents<UIPanel>(w.gameObject))
+			{
+				Relink(w);
+			}
 		}
+	}
+
+	private static void Relink(UIWidget w)
+	{
+		w.enabled = false;
+		w.enabled = true;
+		w.CreatePanel();
+		w.MarkAsChanged();
 	}
 
 	public static void Update(GameObject go)

@@ -1,0 +1,8 @@
+
+/// <summary>
+/// MsgCenterT<int> message ids.
+/// </summary>
+public enum MsgIDEnum
+{
+	rouletteListUpdate = 121,
+}
