@@ -16,7 +16,7 @@ public abstract class ISkill
     public abstract void PlaySkillBoxEnableSound();
 }
 
-public abstract class ISkillCollider : MonoBehaviour5
+public abstract class ISkillCollider : MonoBehaviour
 {
     public abstract ISkill skill { get; set; }
     public abstract bool IsIndependent { get; }

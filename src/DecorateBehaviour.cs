@@ -1,7 +1,7 @@
 using LocalUtils;
 using UnityEngine;
 
-public abstract class DecorateBehaviour : MonoBehaviour5
+public abstract class DecorateBehaviour : MonoBehaviour
 {
 	protected virtual void Awake()
 	{

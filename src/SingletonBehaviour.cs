@@ -29,7 +29,7 @@ internal sealed class MultiObjectsOfSingletonBehaviourCreated<T> : Exception whe
 	}
 }
 
-public abstract class SingletonBehaviour<T> : MonoBehaviour5 where T : SingletonBehaviour<T>
+public abstract class SingletonBehaviour<T> : MonoBehaviour where T : SingletonBehaviour<T>
 {
 	private static T _instance;
 

@@ -1,0 +1,135 @@
+// Stand-in for Unity's player loop: runs frames (Start, Update, Invoke, coroutines, LateUpdate, end of frame, Destroy) for the player and tests.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class InputEvent
+	{
+		public string kind;
+		public GameObject target;
+		public string text;
+	}
+
+	public static class EngineLoop
+	{
+		public static float deltaStep = 1f / 30f;
+		public static int frameCount { get; private set; }
+		public static bool quitRequested;
+		public static readonly Queue<InputEvent> input = new Queue<InputEvent>();
+		public static Exception lastException;
+		public static int exceptionCount;
+
+		internal static readonly List<GameObject> roots = new List<GameObject>();
+		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<(Object obj, float due)> pendingDestroy = new List<(Object, float)>();
+		internal static readonly List<Invocation> invokes = new List<Invocation>();
+		internal static bool atEndOfFrame;
+
+		internal class Invocation
+		{
+			public MonoBehaviour target;
+			public string method;
+			public float due, repeat;
+		}
+
+		public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.destroyed).ToList();
+
+		public static GameObject Find(string nameOrPath)
+		{
+			if (string.IsNullOrEmpty(nameOrPath)) return null;
+			var path = nameOrPath.TrimStart('/');
+			if (path.Contains('/'))
+			{
+				int i = path.IndexOf('/');
+				foreach (var r in Roots)
+					if (r.name == path.Substring(0, i) && r.activeInHierarchy && r.transform.Find(path.Substring(i + 1)) is Transform t && t.gameObject.activeInHierarchy)
+						return t.gameObject;
+				if (nameOrPath[0] == '/') return null;
+			}
+			foreach (var r in Roots)
+				foreach (var t in r.transform.Walk(false))
+					if (t.name == path) return t.gameObject;
+			return null;
+		}
+
+		public static void RunFrame()
+		{
+			frameCount++;
+			Time.Advance(deltaStep);
+			foreach (var b in behaviours.ToList())
+				if (!b.destroyed && b.awoken && !b.started && b.isActiveAndEnabled)
+				{
+					b.started = true;
+					Messages.Call(b, "Start");
+				}
+			Each("FixedUpdate");
+			Each("Update");
+			foreach (var i in invokes.ToList())
+			{
+				if (i.due > Time.time || !invokes.Contains(i)) continue;
+				if (i.repeat < 0) invokes.Remove(i); else i.due += Math.Max(i.repeat, 0.0001f);
+				if (i.target.destroyed) { invokes.Remove(i); continue; }
+				var m = Messages.Find(i.target.GetType(), i.method, null);
+				if (m != null) Messages.Invoke(i.target, m, null);
+			}
+			StepCoroutines(false);
+			Each("LateUpdate");
+			atEndOfFrame = true;
+			StepCoroutines(true);
+			atEndOfFrame = false;
+			foreach (var d in pendingDestroy.ToList())
+				if (d.due <= Time.time)
+				{
+					pendingDestroy.Remove(d);
+					if (d.obj) d.obj.DestroyNow();
+				}
+		}
+
+		static void Each(string method)
+		{
+			foreach (var b in behaviours.ToList())
+				if (!b.destroyed && b.started && b.isActiveAndEnabled) Messages.Call(b, method);
+		}
+
+		static void StepCoroutines(bool endPhase)
+		{
+			for (bool progress = true; progress;)
+			{
+				progress = false;
+				foreach (var c in coroutines.ToList())
+					if (c.Ready(endPhase)) { c.Step(); progress = true; }
+			}
+		}
+
+		internal static void Report(Exception e)
+		{
+			lastException = e;
+			exceptionCount++;
+			Debug.LogException(e);
+		}
+
+		public static void Reset()
+		{
+			foreach (var r in roots.ToList())
+				foreach (var t in r.transform.Walk())
+				{
+					t.gameObject.destroyed = true;
+					foreach (var c in t.gameObject.components) c.destroyed = true;
+				}
+			roots.Clear();
+			behaviours.Clear();
+			coroutines.Clear();
+			pendingDestroy.Clear();
+			invokes.Clear();
+			input.Clear();
+			frameCount = 0;
+			quitRequested = false;
+			lastException = null;
+			exceptionCount = 0;
+			Time.Reset();
+		}
+	}
+}

@@ -1,0 +1,98 @@
+// Stand-in for Unity's UnityEngine API: Resources (files under Resources/ beside the assembly), TextAsset, AssetBundle.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static readonly string[] textExts = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			var key = path + "|" + systemTypeInstance.Name;
+			if (cache.TryGetValue(key, out var hit) && hit) return hit;
+			return cache[key] = Read(path, systemTypeInstance);
+		}
+
+		static Object Read(string path, Type type)
+		{
+			var file = Path.Combine(root, path);
+			bool wantsGo = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+			if (wantsGo && File.Exists(file + ".prefab"))
+			{
+				var go = Prefab.Load(File.ReadAllText(file + ".prefab"));
+				return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
+			}
+			if (type == typeof(Object) || type == typeof(TextAsset))
+				foreach (var ext in textExts)
+					if (File.Exists(file + ext))
+						return new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
+			return Blank(path, type);
+		}
+
+		internal static Object Blank(string path, Type type)
+		{
+			var name = path.Split('/').Last();
+			if (type == typeof(Object) || type == typeof(GameObject)) return new GameObject(name, true);
+			if (typeof(Component).IsAssignableFrom(type)) return new GameObject(name, true).AddComponent(type);
+			if (type == typeof(TextAsset)) return new TextAsset(new byte[0]) { name = name };
+			var o = (Object)Activator.CreateInstance(type, true);
+			o.name = name;
+			return o;
+		}
+
+		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+		public static Object[] LoadAll(string path, Type type)
+		{
+			var dir = Path.Combine(root, path);
+			if (!Directory.Exists(dir)) return new Object[0];
+			return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'))
+				.Distinct().Select(p => Load(p, type)).Where(o => type.IsInstanceOfType(o)).ToArray();
+		}
+		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+		public static void UnloadAsset(Object assetToUnload) { }
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset() : this(new byte[0]) { }
+		internal TextAsset(byte[] data) { this.data = data; }
+		public string text => Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
+		public byte[] bytes => data;
+		public override string ToString() => text;
+	}
+
+	public class AssetBundle : Object
+	{
+		readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		public Object mainAsset => Load(name ?? "main");
+		public Object Load(string name) => Load(name, typeof(Object));
+		public Object Load(string name, Type type) => LoadAsset(name, type);
+		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+		public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
+		public Object LoadAsset(string name, Type type)
+		{
+			if (!assets.TryGetValue(name + "|" + type.Name, out var o)) assets[name + "|" + type.Name] = o = Resources.Blank(name, type);
+			return o;
+		}
+		public bool Contains(string name) => false;
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects) foreach (var o in assets.Values) o.destroyed = true;
+			assets.Clear();
+		}
+		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) => new AssetBundle();
+		public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle();
+		public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileNameWithoutExtension(path) };
+	}
+}
