@@ -68,7 +68,7 @@ public sealed class FloatView : SingletonBehaviour<FloatView>
             float ratio = (Time.realtimeSinceStartup - start) / moveTime;
             // Rises from y = 0 to 230 over moveTime; with the default of 2 s it moves about 115
             // units per second.
-            float y = Animations.MyTween.Linear(0, 230f, ratio);
+            float y = LocalUtils.Animations.MyTween.Linear(0, 230f, ratio);
             content.gameObject.transform.localPosition = new Vector3(currentPos.x, y, currentPos.z);
             yield return null;
         }

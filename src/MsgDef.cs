@@ -41,6 +41,12 @@ public static class MsgDef
 	public const int GB = 137;
 	public const int HB = 138;
 	public const int IB = 139;
+
+	public enum MsgType
+	{
+		ReconnectSuccess = 1,
+		reConnect = 2,
+	}
 }
 
 /// <summary>
