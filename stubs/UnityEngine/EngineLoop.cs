@@ -63,7 +63,7 @@ namespace UnityEngine
 				if (!b.destroyed && b.awoken && !b.started && b.isActiveAndEnabled)
 				{
 					b.started = true;
-					Messages.Call(b, "Start");
+					MessageCalls.Call(b, "Start");
 				}
 			Each("FixedUpdate");
 			Each("Update");
@@ -72,8 +72,8 @@ namespace UnityEngine
 				if (i.due > Time.time || !invokes.Contains(i)) continue;
 				if (i.repeat < 0) invokes.Remove(i); else i.due += Math.Max(i.repeat, 0.0001f);
 				if (i.target.destroyed) { invokes.Remove(i); continue; }
-				var m = Messages.Find(i.target.GetType(), i.method, null);
-				if (m != null) Messages.Invoke(i.target, m, null);
+				var m = MessageCalls.Find(i.target.GetType(), i.method, null);
+				if (m != null) MessageCalls.Invoke(i.target, m, null);
 			}
 			StepCoroutines(false);
 			Each("LateUpdate");
@@ -91,7 +91,7 @@ namespace UnityEngine
 		static void Each(string method)
 		{
 			foreach (var b in behaviours.ToList())
-				if (!b.destroyed && b.started && b.isActiveAndEnabled) Messages.Call(b, method);
+				if (!b.destroyed && b.started && b.isActiveAndEnabled) MessageCalls.Call(b, method);
 		}
 
 		static void StepCoroutines(bool endPhase)

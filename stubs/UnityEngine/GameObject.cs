@@ -48,7 +48,7 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-		public Component AddComponent(string className) => AddComponent(Prefab.FindType(className));
+		public Component AddComponent(string className) => AddComponent(PrefabAssets.FindType(className));
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -64,7 +64,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && Prefab.IsNamed(c.GetType(), type));
+		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && PrefabAssets.IsNamed(c.GetType(), type));
 		public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 		public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
 		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
@@ -92,19 +92,19 @@ namespace UnityEngine
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => Messages.Send(new[] { this }, methodName, value, options);
+		public void SendMessage(string methodName, object value, SendMessageOptions options) => MessageCalls.Send(new[] { this }, methodName, value, options);
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			var list = new List<GameObject>();
 			for (var t = transform; t != null; t = t.parent) list.Add(t.gameObject);
-			Messages.Send(list, methodName, value, options);
+			MessageCalls.Send(list, methodName, value, options);
 		}
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
 		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) =>
-			Messages.Send(transform.Walk().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToList(), methodName, parameter, options);
+			MessageCalls.Send(transform.Walk().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToList(), methodName, parameter, options);
 
 		public static GameObject Find(string name) => EngineLoop.Find(name);
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);

@@ -19,19 +19,19 @@ namespace UnityEngine
 			if (live && !awoken)
 			{
 				awoken = true;
-				Messages.Call(this, "Awake");
+				MessageCalls.Call(this, "Awake");
 				if (destroyed || !go.activeInHierarchy) return;
 			}
 			bool on = live && enabled && awoken;
 			if (on != onEnabled)
 			{
 				onEnabled = on;
-				Messages.Call(this, on ? "OnEnable" : "OnDisable");
+				MessageCalls.Call(this, on ? "OnEnable" : "OnDisable");
 			}
 			if (!live) StopAllCoroutines();
 			if (destroying)
 			{
-				if (awoken) Messages.Call(this, "OnDestroy");
+				if (awoken) MessageCalls.Call(this, "OnDestroy");
 				CancelInvoke();
 				destroyed = true;
 				EngineLoop.behaviours.Remove(this);
@@ -43,9 +43,9 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			var m = Messages.Find(GetType(), methodName, value);
+			var m = MessageCalls.Find(GetType(), methodName, value);
 			if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
-			var r = Messages.Invoke(this, m, value) as IEnumerator;
+			var r = MessageCalls.Invoke(this, m, value) as IEnumerator;
 			return r == null ? null : StartCoroutine(r, methodName);
 		}
 		Coroutine StartCoroutine(IEnumerator routine, string methodName)
@@ -89,20 +89,20 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(string className) => CreateInstance(Prefab.FindType(className));
+		public static ScriptableObject CreateInstance(string className) => CreateInstance(PrefabAssets.FindType(className));
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var o = (ScriptableObject)Activator.CreateInstance(type, true);
 			o.name = "";
-			Messages.Call(o, "Awake");
-			Messages.Call(o, "OnEnable");
+			MessageCalls.Call(o, "Awake");
+			MessageCalls.Call(o, "OnEnable");
 			return o;
 		}
 		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 	}
 
 	// Calls to methods by name, whatever their access, as Unity's messages do.
-	internal static class Messages
+	internal static class MessageCalls
 	{
 		static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
 

@@ -47,14 +47,14 @@ namespace UnityEngine
 
 		internal virtual void DestroyNow() => destroyed = true;
 
-		public static Object Instantiate(Object original) => Prefab.Clone(original, null, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Prefab.Clone(original, position, rotation, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Prefab.Clone(original, position, rotation, parent);
-		public static Object Instantiate(Object original, Transform parent) => Prefab.Clone(original, null, null, parent);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Prefab.Clone(original, null, null, parent, instantiateInWorldSpace);
-		public static T Instantiate<T>(T original) where T : Object => (T)Prefab.Clone(original, null, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Prefab.Clone(original, null, null, parent);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Prefab.Clone(original, position, rotation, null);
+		public static Object Instantiate(Object original) => PrefabAssets.Clone(original, null, null, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => PrefabAssets.Clone(original, position, rotation, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => PrefabAssets.Clone(original, position, rotation, parent);
+		public static Object Instantiate(Object original, Transform parent) => PrefabAssets.Clone(original, null, null, parent);
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => PrefabAssets.Clone(original, null, null, parent, instantiateInWorldSpace);
+		public static T Instantiate<T>(T original) where T : Object => (T)PrefabAssets.Clone(original, null, null, null);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)PrefabAssets.Clone(original, null, null, parent);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)PrefabAssets.Clone(original, position, rotation, null);
 
 		internal static IEnumerable<Component> SceneComponents(Type type)
 		{

@@ -204,6 +204,13 @@ namespace UnityEngine
 		public static Texture2D whiteTexture => new Texture2D(4, 4);
 		public static Texture2D blackTexture => new Texture2D(4, 4);
 		public Color[] GetPixels() => (Color[])pixels.Clone();
+		public Color[] GetPixels(int miplevel)
+		{
+			int w = Math.Max(1, width >> miplevel), h = Math.Max(1, height >> miplevel), f = 1 << miplevel;
+			var r = new Color[w * h];
+			for (int y = 0; y < h; y++) for (int x = 0; x < w; x++) r[y * w + x] = GetPixel(x * f, y * f);
+			return r;
+		}
 		public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
 		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }

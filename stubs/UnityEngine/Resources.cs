@@ -28,7 +28,7 @@ namespace UnityEngine
 			bool wantsGo = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 			if (wantsGo && File.Exists(file + ".prefab"))
 			{
-				var go = Prefab.Load(File.ReadAllText(file + ".prefab"));
+				var go = PrefabAssets.Load(File.ReadAllText(file + ".prefab"));
 				return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			if (type == typeof(Object) || type == typeof(TextAsset))
