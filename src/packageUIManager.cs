@@ -473,7 +473,7 @@ public sealed class packageUIManager : BaseUIManager
 		if (currentItem.itemId.StartsWith("soul_"))
 		{
 			// Removes the five-character "soul_" prefix to get the hero key.
-			WuJiangInfo wuJiang = instance.GetWuJiang(currentItem.itemId.Substring(5));
+			WuJiangBase wuJiang = instance.GetWuJiang(currentItem.itemId.Substring(5));
 			PackageItemInfo packageItemInfo = instance.transSoulToPackageItem(wuJiang);
 			if (packageItemInfo.count <= 0)
 			{
