@@ -98,9 +98,18 @@ public static class ModelWrapper
 	/// </summary>
 	public static AnimationBehaviour BindAni(GameObject model, int id, string actionFullName, float speed = 0.1f)
 	{
-		AnimationBehaviour ani = AnimationBehaviour.CheckComponent(model);
+		AnimationBehaviour ani = Animated(model);
 		ani.Add(id, actionFullName, speed);
 		return ani;
+	}
+
+	/// <summary>
+	/// An imported model carries an Animation for its clips; a placeholder model gets one here.
+	/// </summary>
+	private static AnimationBehaviour Animated(GameObject model)
+	{
+		Utils.GetOrAddComponent<Animation>(model);
+		return AnimationBehaviour.CheckComponent(model);
 	}
 
 	/// <summary>
@@ -111,7 +120,7 @@ public static class ModelWrapper
 		string job = ResTableContainer.GetResTable(ResTableContainer.actor).Get(name, ResTableContainer.job);
 		string action = ResTableFullNameWrapper.GetResFullNameFromStateTbl(job, state, ResType.Action);
 		string fx = ResTableFullNameWrapper.GetResFullNameFromStateTbl(job, state, ResType.Fx);
-		AnimationBehaviour ani = AnimationBehaviour.CheckComponent(model);
+		AnimationBehaviour ani = Animated(model);
 		ani.Add(id, action, speed, fx, null);
 		return ani;
 	}

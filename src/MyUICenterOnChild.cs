@@ -34,7 +34,7 @@ public sealed class MyUICenterOnChild : MonoBehaviour
 		mGrid = GetComponent<MyUIGrid>();
 		if (mScrollView != null)
 		{
-			mScrollView.onDrag += OnDrag;
+			mScrollView.onDrag += OnScrollDrag;
 		}
 	}
 
@@ -92,7 +92,7 @@ public sealed class MyUICenterOnChild : MonoBehaviour
 		}
 	}
 
-	void OnDrag()
+	void OnScrollDrag()
 	{
 		if (!mDragging)
 		{
