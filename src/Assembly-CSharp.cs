@@ -303,7 +303,7 @@ public sealed class hubaoUIManager : UIManager
   private void ReloadValue()
   {
     // The response argument is not read; LoadValue renders from myResp.
-    SingletonBehaviour<HttpWrapper>.instance.LoadHuBao((System.Action<HuBaoResp>) (resp => this.LoadValue()), (System.Action<HttpError>) null);
+    SingletonBehaviour<HttpWrapper>.instance.LoadHuBao((System.Action<HuBaoResp>) (resp => this.LoadValue()), (System.Action) null);
   }
 
   protected override void DeActive()
@@ -436,7 +436,7 @@ public sealed class hubaoUIManager : UIManager
           // viewObj is kept through the callback so the received-item view can be reused next
           // time.
           ReceivedItemView.ShowReceivedItemView(this.gameObject, this.viewObj, this.getRewardItems(itemType, resp), allWuJiangNames, (System.Action<GameObject>) (o => this.viewObj = o), false);
-        }), (System.Action<HttpError>) null);
+        }), (System.Action) null);
       }
     }
   }
@@ -516,7 +516,7 @@ public sealed class hubaoUIManager : UIManager
       }
       else
         SingletonBehaviour<FloatView>.instance.Show(Localization.instance.Get("hubaosearchfail"), 2f, 0.5f);
-    }), (System.Action<HttpError>) null);
+    }), (System.Action) null);
   }
 
   private void OnRobRecordClick(GameObject sender)
