@@ -34,7 +34,13 @@ namespace UnityEngine
 		internal bool playing;
 		public AnimationClip clip;
 		public string name;
-		public float time, speed = 1f, weight;
+		float timeAt;
+		public float speed = 1f, weight;
+		public float time
+		{
+			get => playing ? timeAt + (Time.time - startTime) * speed : timeAt;
+			set { timeAt = value; startTime = Time.time; }
+		}
 		public int layer;
 		public bool enabled;
 		public WrapMode wrapMode;
@@ -42,8 +48,7 @@ namespace UnityEngine
 		public float length => clip != null ? clip.length : 0f;
 		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
 		public float normalizedSpeed { get => length > 0 ? speed / length : 0; set => speed = value * length; }
-		internal bool running => playing && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever
-			|| (Time.time - startTime) * Math.Abs(speed) < length);
+		internal bool running => playing && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever || time < length);
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -78,10 +83,9 @@ namespace UnityEngine
 			var s = this[animation];
 			if (s == null) return false;
 			foreach (var o in states) o.playing = false;
+			s.time = 0;
 			s.playing = true;
 			s.enabled = true;
-			s.startTime = Time.time;
-			s.time = 0;
 			return true;
 		}
 		AnimationState AddState(AnimationClip c) { AddClip(c, c.name); return this[c.name]; }
@@ -91,8 +95,8 @@ namespace UnityEngine
 		public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { Play(animation); return this[animation]; }
 		public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer) { Play(animation); return this[animation]; }
 		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f) { if (this[animation] is AnimationState s) s.weight = targetWeight; }
-		public void Stop() { foreach (var s in states) { s.playing = false; s.enabled = false; } }
-		public void Stop(string name) { if (this[name] is AnimationState s) { s.playing = false; s.enabled = false; } }
+		public void Stop() { foreach (var s in states) Stop(s.name); }
+		public void Stop(string name) { if (this[name] is AnimationState s) { s.time = 0; s.playing = false; s.enabled = false; } }
 		public void Rewind() { foreach (var s in states) s.time = 0; }
 		public void Rewind(string name) { if (this[name] is AnimationState s) s.time = 0; }
 		public void Sample() { }

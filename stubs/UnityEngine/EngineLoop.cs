@@ -37,21 +37,20 @@ namespace UnityEngine
 
 		public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.destroyed).ToList();
 
+		// An active object by name, or by path from a root ("/a/b") or from any active object ("a/b").
 		public static GameObject Find(string nameOrPath)
 		{
 			if (string.IsNullOrEmpty(nameOrPath)) return null;
 			var path = nameOrPath.TrimStart('/');
-			if (path.Contains('/'))
+			int i = path.IndexOf('/');
+			var all = Roots.SelectMany(r => r.transform.Walk(false)).ToList();
+			foreach (var t in all)
 			{
-				int i = path.IndexOf('/');
-				foreach (var r in Roots)
-					if (r.name == path.Substring(0, i) && r.activeInHierarchy && r.transform.Find(path.Substring(i + 1)) is Transform t && t.gameObject.activeInHierarchy)
-						return t.gameObject;
-				if (nameOrPath[0] == '/') return null;
+				if (i < 0) { if (t.name == path) return t.gameObject; continue; }
+				if (t.name != path.Substring(0, i) || (nameOrPath[0] == '/' && t.parent != null)) continue;
+				var hit = t.Find(path.Substring(i + 1));
+				if (hit != null && hit.gameObject.activeInHierarchy) return hit.gameObject;
 			}
-			foreach (var r in Roots)
-				foreach (var t in r.transform.Walk(false))
-					if (t.name == path) return t.gameObject;
 			return null;
 		}
 
@@ -126,6 +125,7 @@ namespace UnityEngine
 			invokes.Clear();
 			input.Clear();
 			frameCount = 0;
+			deltaStep = 1f / 30f;
 			quitRequested = false;
 			lastException = null;
 			exceptionCount = 0;

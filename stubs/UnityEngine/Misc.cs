@@ -28,7 +28,7 @@ namespace UnityEngine
 		static LayerMask()
 		{
 			var fixedNames = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-			var game = new[] { "Body", "Weapon", "SBody", "Body1", "Weapon1", "SWeapon", "Dialog3D", "Ground", "SDefault", "UI3DFX", "MainScene", "Occlusion", "BeforeUILayer", "UILayer", "HudText", "SysNotice", "NoShow" };
+			var game = new[] { "Body", "Weapon", "SBody", "Body1", "Weapon1", "SWeapon", "Dialog3D", "Ground", "SDefault", "UI3DFX", "MainScene", "Occlusion", "BeforeUILayer", "UILayer", "HudText", "SysNotice", "NoShow", "SBody1", "WuJiang" };
 			for (int i = 0; i < 32; i++) names[i] = i < fixedNames.Length ? fixedNames[i] : i - 8 >= 0 && i - 8 < game.Length ? game[i - 8] : "";
 		}
 		int mask;

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			var key = path + "|" + systemTypeInstance.Name;
+			var key = root + "|" + path + "|" + systemTypeInstance.FullName;
 			if (cache.TryGetValue(key, out var hit) && hit) return hit;
 			return cache[key] = Read(path, systemTypeInstance);
 		}
