@@ -51,6 +51,7 @@ namespace UnityEngine
 		public Component AddComponent(string className) => AddComponent(PrefabAssets.FindType(className));
 		public Component AddComponent(Type type)
 		{
+			if (type == null) return null;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);

@@ -92,6 +92,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(string className) => CreateInstance(PrefabAssets.FindType(className));
 		public static ScriptableObject CreateInstance(Type type)
 		{
+			if (type == null) return null;
 			var o = (ScriptableObject)Activator.CreateInstance(type, true);
 			o.name = "";
 			MessageCalls.Call(o, "Awake");
