@@ -72,6 +72,7 @@ public static class NGUITools
 public class Localization : MonoBehaviour
 {
 	public const string path = "Localization/Chinese";
+	public const string onlinegift = "onlinegift";
 	static Localization mInstance;
 	Dictionary<string, string> mDictionary;
 

@@ -180,6 +180,7 @@ public class UILabel : UIWidget
 	public Overflow overflowMethod { get { return mOverflow; } set { if (mOverflow != value) { mOverflow = value; hasChanged = true; } } }
 
 	protected void ProcessAndRequest() { MarkAsChanged(); }
+	public void OnReshow() { hasChanged = true; ProcessAndRequest(); }
 }
 
 public class UISpriteData
