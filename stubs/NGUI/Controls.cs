@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
@@ -104,7 +105,7 @@ public class UIProgressBar : UIWidgetContainer
 	public FillDirection fillDirection = FillDirection.LeftToRight;
 	public int numberOfSteps;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	protected float mValue = 1f;
+	[SerializeField] protected float mValue = 1f;
 
 	// 0 to 1; with numberOfSteps above 1 it snaps to one of that many evenly spaced values.
 	public float value

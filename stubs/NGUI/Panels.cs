@@ -13,8 +13,8 @@ public class UIPanel : UIRect
 	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
 	public Vector4 baseClipRegion = Vector4.zero;
 	public Vector2 clipOffset = Vector2.zero;
-	protected int mDepth;
-	protected float mAlpha = 1f;
+	[SerializeField] protected int mDepth;
+	[SerializeField] protected float mAlpha = 1f;
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }

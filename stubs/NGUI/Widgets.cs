@@ -49,12 +49,12 @@ public class UIWidget : UIRect
 {
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
-	protected Color mColor = Color.white;
-	protected Pivot mPivot = Pivot.Center;
-	protected int mWidth = 100;
-	protected int mHeight = 100;
-	protected int mDepth;
-	protected Material mMat;
+	[SerializeField] protected Color mColor = Color.white;
+	[SerializeField] protected Pivot mPivot = Pivot.Center;
+	[SerializeField] protected int mWidth = 100;
+	[SerializeField] protected int mHeight = 100;
+	[SerializeField] protected int mDepth;
+	[SerializeField] protected Material mMat;
 	protected UIPanel mPanel;
 	protected bool mChanged = true;
 	protected UIGeometry mGeom = new UIGeometry();
@@ -135,12 +135,12 @@ public class UILabel : UIWidget
 	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
 	public enum Effect { None, Shadow, Outline }
 
-	protected string mText = "";
-	protected UIFont mFont;
-	protected Font mTrueTypeFont;
+	[SerializeField] protected string mText = "";
+	[SerializeField] protected UIFont mFont;
+	[SerializeField] protected Font mTrueTypeFont;
 	protected string mFontName;
-	protected int mFontSize = 16;
-	protected Overflow mOverflow = Overflow.ShrinkContent;
+	[SerializeField] protected int mFontSize = 16;
+	[SerializeField] protected Overflow mOverflow = Overflow.ShrinkContent;
 	public Effect effectStyle = Effect.None;
 	public Color effectColor = Color.black;
 	public Color gradientTop = Color.white;
@@ -183,6 +183,7 @@ public class UILabel : UIWidget
 	public void OnReshow() { hasChanged = true; ProcessAndRequest(); }
 }
 
+[System.Serializable]
 public class UISpriteData
 {
 	public string name = "Sprite";
@@ -202,12 +203,12 @@ public class UIAtlas : MonoBehaviour
 
 public class UISprite : UIWidget
 {
-	protected UIAtlas mAtlas;
-	protected string mSpriteName;
+	[SerializeField] protected UIAtlas mAtlas;
+	[SerializeField] protected string mSpriteName;
 	protected string mAtlasName;
 	protected UISpriteData mSprite;
 	protected bool mSpriteSet;
-	protected float mFillAmount = 1f;
+	[SerializeField] protected float mFillAmount = 1f;
 
 	public virtual UIAtlas atlas
 	{
@@ -262,7 +263,7 @@ public class UISprite : UIWidget
 
 public class UITexture : UIWidget
 {
-	protected Texture mTexture;
+	[SerializeField] protected Texture mTexture;
 	protected string mTextureName;
 
 	public virtual Texture mainTexture
