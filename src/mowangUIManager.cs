@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
+using LocalUtils;
 
 /// <summary>
 /// Screen for the two timed boss challenges: id 0 uses XianRen data and id 1 uses MoWang data, and

@@ -111,12 +111,12 @@ public sealed class tongtianUIManager : UIManager
         if (tongTianInfo.CanSaoDang)
         {
             fightLabel.text = loc.Get("saodang");
-            fightBtn.SetButtonEnabledYellowExt(true, false);
+            ButtonHelper.SetButtonEnabledYellowExt(fightBtn, true, false);
         }
         else if (tongTianInfo.CanFight)
         {
             fightLabel.text = loc.Get("tiaozhan");
-            fightBtn.SetButtonEnabledYellowExt(true, false);
+            ButtonHelper.SetButtonEnabledYellowExt(fightBtn, true, false);
         }
         else
         {
@@ -128,9 +128,9 @@ public sealed class tongtianUIManager : UIManager
             {
                 fightLabel.text = loc.Get("tiaozhan");
             }
-            fightBtn.SetButtonEnabledYellowExt(false, false);
+            ButtonHelper.SetButtonEnabledYellowExt(fightBtn, false, false);
         }
-        resetBtn.SetButtonEnabledPink(tongTianInfo.CanRestart, false);
+        ButtonHelper.SetButtonEnabledPink(resetBtn, tongTianInfo.CanRestart, false);
     }
 
 

@@ -264,7 +264,7 @@ namespace LocalUtils
         }
         
         //设置父子关系
-        public static void MakeRelation(Transform son, Transform parent, bool withScale = true)
+        public static void MakeRelation(this Transform son, Transform parent, bool withScale = true)
         {
             son.parent = parent;
             son.localPosition = son.position; //设置PosRot，涉及矩阵变化
@@ -274,7 +274,7 @@ namespace LocalUtils
                 son.localScale = son.lossyScale;
             }
         }
-        public static void MakeParent(GameObject son, GameObject parent, bool withScale = true)
+        public static void MakeParent(this GameObject son, GameObject parent, bool withScale = true)
         {
             Utils.MakeRelation(son.transform, parent.transform, withScale);
         }
@@ -285,7 +285,7 @@ namespace LocalUtils
             son.localRotation = Quaternion.identity;
             son.localScale = Vector3.one;
         }
-        public static T FindInParents<T>(GameObject go) where T: Component
+        public static T FindInParents<T>(this GameObject go) where T: Component
         {
             if (go == null)
             {
@@ -313,7 +313,7 @@ namespace LocalUtils
             son.localScale = Vector3.one;
         }
 
-        public static void MakeRelation(GameObject son, GameObject parent, bool useTrans = true)
+        public static void MakeRelation(this GameObject son, GameObject parent, bool useTrans = true)
         {
             // The whole son subtree takes parent's layer before it is reparented.
             Utils.SetLayer(son, parent.layer);
@@ -517,7 +517,7 @@ namespace LocalUtils
                 Utils.SetLayer(trans.gameObject, layer);
             }
         }
-        public static void SetLayer(GameObject go, int layer)
+        public static void SetLayer(this GameObject go, int layer)
         {
             go.layer = layer;
             foreach (Transform trans in go.transform)
