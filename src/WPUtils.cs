@@ -13,7 +13,7 @@ public static class WPUtils
 		return result;
 	}
 
-	public static List<TOut> ConvertAll1<TIn, TOut>(List<TIn> list, Func<TIn, TOut> convert)
+	public static List<TOut> ConvertAll1<TIn, TOut>(this List<TIn> list, Func<TIn, TOut> convert)
 	{
 		List<TOut> result = new List<TOut>(list.Count);
 		for (int i = 0; i < list.Count; i++)

@@ -478,7 +478,7 @@ namespace LocalUtils
             }
         }
 
-        public static void Free(UnityEngine.Object obj)
+        public static void Free(this UnityEngine.Object obj)
         {
             if (obj != null)
             {
@@ -581,7 +581,7 @@ namespace LocalUtils
         /*
          * 设置Root下的子对象
          */
-        public static void SetChildrenActive(GameObject root, bool active)
+        public static void SetChildrenActive(this GameObject root, bool active)
         {
             for (var i = 0; i < root.transform.childCount; ++i)
             {
