@@ -6,9 +6,8 @@ namespace UnityEngine
 		public float length { get; set; }
 		public int samples { get; set; }
 		public int channels { get; set; } = 1;
-		public int frequency { get; set; } = 44100;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-			new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+			new AudioClip { name = name, samples = lengthSamples, channels = channels, length = (float)lengthSamples / frequency };
 	}
 
 	public class AudioSource : Behaviour
@@ -25,10 +24,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public void Stop() => playStart = -1f;
-		public void Pause() => playStart = -1f;
-		public void UnPause() { }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
 	}
 
 	public class AudioListener : Behaviour

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set { if (go != null) go.name = value; } }
 		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.tag == t;
 
 		internal virtual void Sync(bool destroying = false)
 		{

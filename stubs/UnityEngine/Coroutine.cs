@@ -15,22 +15,6 @@ namespace UnityEngine
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; } = true;
-		public float progress => isDone ? 1f : 0f;
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
@@ -69,7 +53,7 @@ namespace UnityEngine
 					continue;
 				}
 				var y = stack.Peek().Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
+				if (y is IEnumerator nested) { stack.Push(nested); continue; }
 				waitFor = y;
 				if (y is WaitForSeconds w) resumeTime = Time.time + w.seconds;
 				return;
@@ -85,8 +69,6 @@ namespace UnityEngine
 			{
 				case Coroutine c: return c.done;
 				case WWW w: return w.isDone;
-				case AsyncOperation a: return a.isDone;
-				case CustomYieldInstruction y: return !y.keepWaiting;
 			}
 			if (stepFrame == EngineLoop.frameCount) return false;
 			return !(waitFor is WaitForSeconds) || Time.time >= resumeTime;

@@ -12,7 +12,6 @@ namespace UnityEngine
 		bool selfActive = true;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -33,17 +32,11 @@ namespace UnityEngine
 		public bool activeSelf => selfActive;
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy => selfActive && !destroyed && (transform.parent is Transform p ? p.gameObject.activeInHierarchy : !isAsset);
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
 			if (selfActive == value || destroyed) return;
 			selfActive = value;
-			transform.Refresh();
-		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (var t in transform.Walk(true)) t.gameObject.selfActive = state;
 			transform.Refresh();
 		}
 
@@ -105,20 +98,12 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) =>
-			MessageCalls.Send(transform.Walk().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToList(), methodName, parameter, options);
+			MessageCalls.Send(transform.Walk().Select(t => t.gameObject).ToList(), methodName, parameter, options);
 
 		public static GameObject Find(string name) => EngineLoop.Find(name);
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string tag) =>
 			EngineLoop.Roots.SelectMany(r => r.transform.Walk()).Select(t => t.gameObject).Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			return go;
-		}
 
 		internal override void DestroyNow()
 		{
@@ -143,5 +128,4 @@ namespace UnityEngine
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

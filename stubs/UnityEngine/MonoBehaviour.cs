@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started, onEnabled;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		public bool useGUILayout { get; set; } = true;
 
 		internal override void Sync(bool destroying = false)
 		{
@@ -39,7 +38,6 @@ namespace UnityEngine
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -102,7 +100,7 @@ namespace UnityEngine
 		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 	}
 
-	// Calls to methods by name, whatever their access, as Unity's messages do.
+	// Calls to methods by name, whatever their access, as Unity's messages do (messages reach active objects only).
 	internal static class MessageCalls
 	{
 		static readonly Dictionary<(Type, string), MethodInfo[]> cache = new Dictionary<(Type, string), MethodInfo[]>();
@@ -143,7 +141,7 @@ namespace UnityEngine
 		internal static void Send(IList<GameObject> objects, string name, object arg, SendMessageOptions options)
 		{
 			bool found = false;
-			foreach (var go in objects)
+			foreach (var go in objects.Where(g => g.activeInHierarchy))
 				foreach (var c in go.components.OfType<MonoBehaviour>().ToList())
 				{
 					var m = Find(c.GetType(), name, arg);

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public virtual string name { get; set; }
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() => id;
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
 		public override int GetHashCode() => id;
 		public override string ToString() => $"{name} ({GetType().FullName})";
@@ -39,7 +38,6 @@ namespace UnityEngine
 		{
 			if (Alive(obj)) obj.DestroyNow();
 		}
-		public static void DestroyObject(Object obj) => Destroy(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			if ((object)target != null) target.dontDestroy = true;

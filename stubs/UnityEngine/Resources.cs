@@ -49,17 +49,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type type)
-		{
-			var dir = Path.Combine(root, path);
-			if (!Directory.Exists(dir)) return new Object[0];
-			return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'))
-				.Distinct().Select(p => Load(p, type)).Where(o => type.IsInstanceOfType(o)).ToArray();
-		}
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-		public static void UnloadAsset(Object assetToUnload) { }
+		public static void UnloadUnusedAssets() { }
 	}
 
 	public class TextAsset : Object
@@ -75,7 +65,6 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-		public Object mainAsset => Load(name ?? "main");
 		public Object Load(string name) => Load(name, typeof(Object));
 		public Object Load(string name, Type type) => LoadAsset(name, type);
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
@@ -91,8 +80,5 @@ namespace UnityEngine
 			if (unloadAllLoadedObjects) foreach (var o in assets.Values) o.destroyed = true;
 			assets.Clear();
 		}
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) => new AssetBundle();
-		public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle();
-		public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileNameWithoutExtension(path) };
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		byte[] data = new byte[0];
 		string err;
 		public string url { get; }
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
@@ -33,7 +32,6 @@ namespace UnityEngine
 			try
 			{
 				using var resp = await client.SendAsync(req).ConfigureAwait(false);
-				foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 				data = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 				if (!resp.IsSuccessStatusCode) err = $"{(int)resp.StatusCode} {resp.ReasonPhrase}";
 			}
@@ -42,14 +40,10 @@ namespace UnityEngine
 
 		public bool isDone => task.IsCompleted;
 		public float progress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
 		public string error => isDone ? err : null;
 		public byte[] bytes => isDone ? data : new byte[0];
 		public string text => System.Text.Encoding.UTF8.GetString(bytes);
 		public Texture2D texture => new Texture2D(2, 2);
-		public AssetBundle assetBundle => new AssetBundle();
 		public void Dispose() { }
-		public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-		public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 	}
 }
