@@ -22,19 +22,34 @@ namespace UnityEngine
 			return cache[key] = Read(path, systemTypeInstance);
 		}
 
+		// Unity's resource paths ignore case.
+		static string Locate(string path, string ext)
+		{
+			string dir = root;
+			var parts = (path + ext).Split('/');
+			foreach (var part in parts)
+			{
+				var next = Path.Combine(dir, part);
+				if (!File.Exists(next) && !Directory.Exists(next))
+					next = Directory.Exists(dir) ? Directory.EnumerateFileSystemEntries(dir).FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) : null;
+				if (next == null) return null;
+				dir = next;
+			}
+			return File.Exists(dir) ? dir : null;
+		}
+
 		static Object Read(string path, Type type)
 		{
-			var file = Path.Combine(root, path);
 			bool wantsGo = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
-			if (wantsGo && File.Exists(file + ".prefab"))
+			if (wantsGo && Locate(path, ".prefab") is string prefab)
 			{
-				var go = PrefabAssets.Load(File.ReadAllText(file + ".prefab"));
+				var go = PrefabAssets.Load(File.ReadAllText(prefab));
 				return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			if (type == typeof(Object) || type == typeof(TextAsset))
 				foreach (var ext in textExts)
-					if (File.Exists(file + ext))
-						return new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
+					if (Locate(path, ext) is string file)
+						return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 			return Blank(path, type);
 		}
 
