@@ -6,9 +6,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }
+	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers }
 
 	public class AnimationClip : Object
 	{
@@ -34,7 +34,7 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 		public float length => clip != null ? clip.length : 0f;
 		public float normalizedTime { get => length > 0 ? time / length : 0; set => time = value * length; }
-		internal bool running => playing && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever || time < length);
+		internal bool running => playing && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.ClampForever || time < length);
 	}
 
 	public class Animation : Behaviour, IEnumerable

@@ -71,7 +71,7 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { None = 0, DontSave = 52 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class UnityException : Exception

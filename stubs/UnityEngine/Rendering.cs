@@ -5,24 +5,21 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
 	public enum TransparencySortMode { Default, Perspective, Orthographic }
-	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13 }
+	public enum RenderingPath { UsePlayerSettings = -1, Forward = 1 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth, orthographicSize = 5f, aspectValue;
+		float aspectValue;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth, orthographicSize = 5f;
 		public bool orthographic;
-		public int cullingMask = -1, eventMask = -1;
+		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public TransparencySortMode transparencySortMode;
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-
-		public static Camera main => allCameras.FirstOrDefault(c => c.tag == "MainCamera");
-		public static Camera current => main;
-		public static Camera[] allCameras => Object.SceneComponents(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray();
 
 		public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
 		public float pixelWidth => pixelRect.width;
@@ -161,7 +158,6 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps) { }
 		public byte[] EncodeToPNG() => PlainImage.Png(width, height, pixels);
 	}
-
 
 	// A minimal PNG encoder for Texture2D.EncodeToPNG (uncompressed deflate blocks).
 	static class PlainImage
