@@ -37,21 +37,20 @@ namespace UnityEngine
 
 		public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.destroyed).ToList();
 
+		// An active object by name, or by path from a root ("/a/b") or from any active object ("a/b").
 		public static GameObject Find(string nameOrPath)
 		{
 			if (string.IsNullOrEmpty(nameOrPath)) return null;
 			var path = nameOrPath.TrimStart('/');
-			if (path.Contains('/'))
+			int i = path.IndexOf('/');
+			var all = Roots.SelectMany(r => r.transform.Walk(false)).ToList();
+			foreach (var t in all)
 			{
-				int i = path.IndexOf('/');
-				foreach (var r in Roots)
-					if (r.name == path.Substring(0, i) && r.activeInHierarchy && r.transform.Find(path.Substring(i + 1)) is Transform t && t.gameObject.activeInHierarchy)
-						return t.gameObject;
-				if (nameOrPath[0] == '/') return null;
+				if (i < 0) { if (t.name == path) return t.gameObject; continue; }
+				if (t.name != path.Substring(0, i) || (nameOrPath[0] == '/' && t.parent != null)) continue;
+				var hit = t.Find(path.Substring(i + 1));
+				if (hit != null && hit.gameObject.activeInHierarchy) return hit.gameObject;
 			}
-			foreach (var r in Roots)
-				foreach (var t in r.transform.Walk(false))
-					if (t.name == path) return t.gameObject;
 			return null;
 		}
 
@@ -63,7 +62,7 @@ namespace UnityEngine
 				if (!b.destroyed && b.awoken && !b.started && b.isActiveAndEnabled)
 				{
 					b.started = true;
-					Messages.Call(b, "Start");
+					MessageCalls.Call(b, "Start");
 				}
 			Each("FixedUpdate");
 			Each("Update");
@@ -72,8 +71,8 @@ namespace UnityEngine
 				if (i.due > Time.time || !invokes.Contains(i)) continue;
 				if (i.repeat < 0) invokes.Remove(i); else i.due += Math.Max(i.repeat, 0.0001f);
 				if (i.target.destroyed) { invokes.Remove(i); continue; }
-				var m = Messages.Find(i.target.GetType(), i.method, null);
-				if (m != null) Messages.Invoke(i.target, m, null);
+				var m = MessageCalls.Find(i.target.GetType(), i.method, null);
+				if (m != null) MessageCalls.Invoke(i.target, m, null);
 			}
 			StepCoroutines(false);
 			Each("LateUpdate");
@@ -91,7 +90,7 @@ namespace UnityEngine
 		static void Each(string method)
 		{
 			foreach (var b in behaviours.ToList())
-				if (!b.destroyed && b.started && b.isActiveAndEnabled) Messages.Call(b, method);
+				if (!b.destroyed && b.started && b.isActiveAndEnabled) MessageCalls.Call(b, method);
 		}
 
 		static void StepCoroutines(bool endPhase)
@@ -126,6 +125,7 @@ namespace UnityEngine
 			invokes.Clear();
 			input.Clear();
 			frameCount = 0;
+			deltaStep = 1f / 30f;
 			quitRequested = false;
 			lastException = null;
 			exceptionCount = 0;
