@@ -1,7 +1,7 @@
 // Stand-in for the NGUI UI kit: panels and layout (UIPanel, UIScrollView, UIDragScrollView, SpringPanel,
 // UIWidgetContainer, UIGrid). A panel's clip region is kept in its local space as NGUI keeps it
-// (baseClipRegion centre/size moved by clipOffset); scrolling moves the panel and shifts clipOffset back.
-using System.Collections.Generic;
+// (baseClipRegion centre/size moved by clipOffset); scrolling moves the panel and shifts clipOffset back,
+// then calls the scroll view's onMove.
 using UnityEngine;
 
 public class UIPanel : UIRect
