@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Utils;
 using UnityEngine;
-using SanguoHttpProto.Message;
-using SanguoHttpProto;
-using SanguoProto.Common;
+using ProtoTest;
 
 
 public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>

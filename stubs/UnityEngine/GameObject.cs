@@ -12,7 +12,6 @@ namespace UnityEngine
 		bool selfActive = true;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -33,7 +32,6 @@ namespace UnityEngine
 		public bool activeSelf => selfActive;
 		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public bool activeInHierarchy => selfActive && !destroyed && (transform.parent is Transform p ? p.gameObject.activeInHierarchy : !isAsset);
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -41,16 +39,12 @@ namespace UnityEngine
 			selfActive = value;
 			transform.Refresh();
 		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (var t in transform.Walk(true)) t.gameObject.selfActive = state;
-			transform.Refresh();
-		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(string className) => AddComponent(PrefabAssets.FindType(className));
 		public Component AddComponent(Type type)
 		{
+			if (type == null) return null;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
 					if (need != null && GetComponent(need) == null) AddComponent(need);
@@ -104,20 +98,12 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) =>
-			MessageCalls.Send(transform.Walk().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToList(), methodName, parameter, options);
+			MessageCalls.Send(transform.Walk().Select(t => t.gameObject).ToList(), methodName, parameter, options);
 
 		public static GameObject Find(string name) => EngineLoop.Find(name);
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
+		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string tag) =>
 			EngineLoop.Roots.SelectMany(r => r.transform.Walk()).Select(t => t.gameObject).Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			return go;
-		}
 
 		internal override void DestroyNow()
 		{
@@ -142,5 +128,4 @@ namespace UnityEngine
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }
