@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class BetterList<T>
 {
-	public List<T> buffer = new List<T>();
+	readonly List<T> buffer = new List<T>();
 	public int size { get { return buffer.Count; } }
 	public void Add(T item) { buffer.Add(item); }
 	public void Clear() { buffer.Clear(); }
