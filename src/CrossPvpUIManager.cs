@@ -464,6 +464,6 @@ public sealed class CrossPvpUIManager : UIManager {
         SingletonBehaviour<HttpWrapper>.instance.InitCrossPVPFightRecord(20, (PVPFightRecordResp resp) =>
         {
             ShowWindow(gameObject, "ui_win_fightrecord", new object[] { resp, false }, true, null);
-        });
+        }, null);
     }
 }

@@ -386,7 +386,7 @@ public sealed class storeUIManager : BaseUIManager
 				jgTab.gameObject.SetActive(false);
 				jtTab.gameObject.SetActive(false);
 			}
-		});
+		}, null);
 	}
 
     void LoadPackageItems()
@@ -418,7 +418,7 @@ public sealed class storeUIManager : BaseUIManager
         {
             storeResp = resp;
             initList(storeResp.items);
-        });
+        }, null);
     }
 
     //入口判断是否显示军团科技tab（收购\军工）
@@ -437,7 +437,7 @@ public sealed class storeUIManager : BaseUIManager
                 jgTab.gameObject.SetActive(false);
                jtTab.gameObject.SetActive(false);
 			}
-		});
+		}, null);
     }
 
     void OnPageChanged(int index, GameObject target)
@@ -772,7 +772,7 @@ public sealed class storeUIManager : BaseUIManager
 				storeItemList.UpdateValue(currentItem);
 				ReceivedItemView.ShowReceivedItemView(gameObject, viewObj, getRewardItems(), allWuJiangNames, o => viewObj = o, false);
 				SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
-			});
+			}, null);
         }
     }
 
@@ -829,7 +829,7 @@ public sealed class storeUIManager : BaseUIManager
             // Reloading recomputes the total and hides the panel once nothing is left.
             LoadPackageItems();
             SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
-        });
+        }, null);
     }
 
     void OnSellCloseBtnClick(GameObject sender)
@@ -860,7 +860,7 @@ public sealed class storeUIManager : BaseUIManager
                         initList(storeResp.items);
                         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                     }
-                });
+                }, null);
             }, false, RefreshMoneyIcon);
         }
     }

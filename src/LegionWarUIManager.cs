@@ -140,7 +140,7 @@ internal sealed class legionWarUIManager : UIManager
         }
 
         LoadValue();
-      });
+      }, null);
   }
 
   /// <summary>
@@ -432,7 +432,7 @@ internal sealed class legionWarUIManager : UIManager
               ButtonHelper.SetButtonEnabledOrange(mutilBtnObj,
                 !selfInfo.memberType.Equals("Soldier") && !myLegionWarInfo.registered,true);
             }
-          });
+          }, null);
       }
     }
     else if (myLegionWarInfo.step.Equals(3))
@@ -450,7 +450,7 @@ internal sealed class legionWarUIManager : UIManager
         {
           SingletonBehaviour<FloatView>.instance.Show(Localization.instance.Get("legionwar_enemyteamalldead"));
         }
-      });
+      }, null);
     }
   }
 
@@ -515,7 +515,7 @@ internal sealed class legionWarUIManager : UIManager
           SingletonBehaviour<FloatView>.instance.Show(
             Localization.instance.Get("legionwar_ChangeFormationStatus" + resp.status));
         }
-      });
+      }, null);
   }
 
   private bool IsUsedWujiang(LegionWarFormation val, string wujiangName)
@@ -675,7 +675,7 @@ internal sealed class legionWarUIManager : UIManager
       (LegionWarRankResp resp) =>
       {
         ShowWindow(sender, "ui_win_LegionWarRank", new object[] {resp, legionInfo, myLegionWarInfo});
-      });
+      }, null);
   }
 
   private void OnWarRecordBtnClick(GameObject sender)
@@ -687,7 +687,7 @@ internal sealed class legionWarUIManager : UIManager
       {
         //打开页面
         ShowWindow(gameObject, "ui_win_legionWarBattleRecord", new object[] {resp, myLegionWarInfo});
-      });
+      }, null);
   }
 
   #endregion

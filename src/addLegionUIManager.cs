@@ -225,7 +225,7 @@ public sealed class addLegionUIManager : UIManager {
 					this.legions.Remove(legion);
 					this.legionList.Remove(legion);
 				}
-			});
+			}, null);
 		}
 	}
 
@@ -252,7 +252,7 @@ public sealed class addLegionUIManager : UIManager {
 				BindInfo();
 				BindDetail();
 				UpdateList();
-			});
+			}, null);
 		} else {
 			var reqData = new LegionAddReq();
 			reqData.legionId = detail.legion.id;
@@ -284,7 +284,7 @@ public sealed class addLegionUIManager : UIManager {
 					// resp.level fills the format argument, e.g. for needLevel.
 					ShowWarning(loc.Get("warning"), string.Format(loc.Get("addStatus_" + resp.status), resp.level), loc.Get("sure"));
 				}
-			});
+			}, null);
 		}
 	}
 

@@ -165,7 +165,7 @@ public sealed class alwaysattackUIManager : UIManager
 				onFinished();
 				RuleDialogView.ShowRuleDialogView(gameObject, ERuleDialogType.GCBZ);
 			}, assets.ToArray());
-        });
+        }, null);
     }
 	
 	public override void AfterReloadValue()
@@ -174,7 +174,7 @@ public sealed class alwaysattackUIManager : UIManager
 		{
 			initResp = resp;
 			LoadValue(initResp);
-		});
+		}, null);
 	}
 	
 	protected override void DoShowUI()
@@ -249,7 +249,7 @@ public sealed class alwaysattackUIManager : UIManager
 					SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
 					ShowWindow(gameObject, "ui_win_alwaysattacksaodang", new object[]{resp, allWuJiangNames});
                 }
-            });
+            }, null);
         }
 		else if (info.CanFight)
 		{
@@ -308,7 +308,7 @@ public sealed class alwaysattackUIManager : UIManager
 						LoadValue(initResp);
 						SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
 					}
-				});
+				}, null);
 			});
         }
     }

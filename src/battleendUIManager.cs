@@ -251,19 +251,19 @@ public sealed class battleendUIManager : BattleEndManager
             // The result screen is filled only when the server answers. Until then the buttons and
             // the kill group stay hidden by the resets above.
             SingletonBehaviour<HttpWrapper>.instance.DoPVEBattleEnd(starPVEPB.daguanID, starPVEPB.xiaoguanID, info.isWin,
-                    info.alivePlayerCnt, killItems, qiang, resp => LoadValue(resp, onFinished));
+                    info.alivePlayerCnt, killItems, qiang, resp => LoadValue(resp, onFinished), null);
         }
         else if (info.info is StartLieZhuanReq)
         {
             StartLieZhuanReq req = (StartLieZhuanReq)info.info;
             SingletonBehaviour<HttpWrapper>.instance.LieZhuanBattleEnd(req.wuJiangName, req.xiaoguanId,
-                info.isWin, info.alivePlayerCnt, killItems, qiang, resp => LoadValue(resp, onFinished));
+                info.isWin, info.alivePlayerCnt, killItems, qiang, resp => LoadValue(resp, onFinished), null);
         }
         else if (info.info is StartQunXiongReq)
         {
             StartQunXiongReq qxReq = (StartQunXiongReq)info.info;
             SingletonBehaviour<HttpWrapper>.instance.QunXiongBattleEnd(qxReq.daGuanId, qxReq.xiaoGuanId,
-                info.isWin, info.alivePlayerCnt, killItems, qiang, resp => LoadValue(resp, onFinished));
+                info.isWin, info.alivePlayerCnt, killItems, qiang, resp => LoadValue(resp, onFinished), null);
         }
     }
 

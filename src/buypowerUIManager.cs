@@ -77,7 +77,7 @@ public sealed class buypowerUIManager : UIManager
 			myResp = resp;
 			InitValue ();
 			onFinished ();
-		});
+		}, null);
 	}
 
 	public override void AfterReloadValue ()
@@ -86,7 +86,7 @@ public sealed class buypowerUIManager : UIManager
 		{
 			myResp = resp;
 			InitValue ();
-		});
+		}, null);
 	}
 
 	protected override void DoAfterEnable ()
@@ -230,7 +230,7 @@ public sealed class buypowerUIManager : UIManager
 				ShowWindow(gameObject, "ui_win_pay", new object[]{update}, true); 
 			}, false);
 		} else {
-			SingletonBehaviour<HttpWrapper>.instance.BuyPower (LoadValue);
+			SingletonBehaviour<HttpWrapper>.instance.BuyPower (LoadValue, null);
 		}
 	}
 

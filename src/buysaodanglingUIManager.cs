@@ -149,7 +149,7 @@ public sealed class buysaodanglingUIManager : UIManager
 						
 						SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
 					}
-				});
+				}, null);
 			}, false, "ui_com_yuanbao1");
 		}
 		

@@ -73,14 +73,14 @@ public sealed class caishenUIManager : JiangLiUIBase<caishenUIManager> {
 			this.myResp = resp;
 			BindValue();
 			RefreshCaiShen();
-		});
+		}, null);
 	}
 	
 	private void RefreshCaiShen(){
 		SingletonBehaviour<HttpWrapper>.instance.RefreshCaiShen ((refreshResp)=>{
 			this.myResp = refreshResp;
 			BindValue();
-		});
+		}, null);
 	}	
 	
 	private void BindValue()
@@ -160,7 +160,7 @@ public sealed class caishenUIManager : JiangLiUIBase<caishenUIManager> {
 			SingletonBehaviour<HttpWrapper>.instance.InitCaiShen((resp)=>{
 				this.myResp = resp;
 				BindValue();
-			});
+			}, null);
 		}
 	}
 	
@@ -217,7 +217,7 @@ public sealed class caishenUIManager : JiangLiUIBase<caishenUIManager> {
 							viewObj = o;
 						},false);
 					}
-				});	
+				}, null);	
 			}
 		}else
 		{	

@@ -279,7 +279,7 @@ public sealed class chatUIManager : UIManager
         SingletonBehaviour<HttpWrapper>.instance.BlockPlayer(string.Empty, resp =>
         {
             blockedPlayers = resp.blockPlayers;
-        });
+        }, null);
     }
 
 
@@ -337,7 +337,7 @@ public sealed class chatUIManager : UIManager
                     this.currentTime = x.time;
                 }
                 isInSyncChat = false;
-            });
+            }, null);
         }
         else
         {
@@ -417,7 +417,7 @@ public sealed class chatUIManager : UIManager
                 {
                     SingletonBehaviour<FloatView>.instance.Show(string.Format(Localization.instance.Get("chatsilencedhour"), x.silenceHour), 2.0f, 0.5f);
                 }
-            });
+            }, null);
         }
         else
         {
@@ -550,7 +550,7 @@ public sealed class chatUIManager : UIManager
             selectDetail = null;
             this.addWindow.SetActive(false);
 
-        });
+        }, null);
     }
 
     void UnBlockPlayer(PlayerBaseInfo player)
@@ -562,7 +562,7 @@ public sealed class chatUIManager : UIManager
             blockedPlayers = resp.blockPlayers;
             blockPlayerList.UpdateList(blockedPlayers, 0);
             blockPlayerList.Reposition();
-        });
+        }, null);
     }
 
     /// <summary>

@@ -69,7 +69,7 @@ public sealed class chooseheadUIManager : UIManager {
                 headsGrid.Reposition();
                 onFinished();
             }, assets.ToArray());
-        });
+        }, null);
     }
 
     protected override void DoShowUI() {
@@ -100,7 +100,7 @@ public sealed class chooseheadUIManager : UIManager {
                     updateChat(x);
                 }
             });
-        });
+        }, null);
     }
 
     protected override void DoAfterEnable() {

@@ -53,7 +53,7 @@ public sealed class dailypayUIManager : JiangLiUIBase<dailypayUIManager> {
 		SingletonBehaviour<HttpWrapper>.instance.DailyPayGift((resp) => {
 			myResp = resp;
 			BindValue();
-		});
+		}, null);
 	}
 
 	void BindValue() {
@@ -121,7 +121,7 @@ public sealed class dailypayUIManager : JiangLiUIBase<dailypayUIManager> {
 						viewObj = o;
 					}, false);
 				}
-			});
+			}, null);
 		} else {
 			SingletonBehaviour<FloatView>.instance.Show(Localization.instance.Get("huodongjieshu"), 2f, 0.5f);
 		}

@@ -429,7 +429,7 @@ public sealed class eatsoulUIManager : UIManager {
 			else {
 				FloatView.instance.Show (Localization.instance.Get ("FightSoul_eatExpFail"), 2f, 0.5f);
 			}
-		});
+		}, null);
 	}
 
     /// <summary>
@@ -497,7 +497,7 @@ public sealed class eatsoulUIManager : UIManager {
             LoadFightSoulItems ();
                 checkEatBtnStatus();
                 onUpdate();
-            });
+            }, null);
 		}
 		else {
             // Unloading puts the item back into the inventory, so it is refused once the listed
@@ -515,7 +515,7 @@ public sealed class eatsoulUIManager : UIManager {
                     } else {
                         FloatView.instance.Show(Localization.instance.Get("FightSoul_unloadFail"), 2f, 0.5f);
                     }
-				});
+				}, null);
 			}
 		}
 	}
@@ -612,7 +612,7 @@ public sealed class eatsoulUIManager : UIManager {
 				else {
 					FloatView.instance.Show (Localization.instance.Get ("FightSoul_eatExpFail"), 2f, 0.5f);
 				}
-			});
+			}, null);
 		}
 	}
     
@@ -652,7 +652,7 @@ public sealed class eatsoulUIManager : UIManager {
 			LoadFightSoulItems ();
 			checkEatBtnStatus ();
 			onUpdate();
-		});
+		}, null);
 	}
 	
 	/// <summary>

@@ -184,7 +184,7 @@ public sealed class eatwatermelonUIManager : UIManager
 
                 Utils.SetLayer(backObj, LayerManager.After3DUILayer);
             }, assets.ToArray());
-        });
+        }, null);
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ public sealed class eatwatermelonUIManager : UIManager
         SingletonBehaviour<HttpWrapper>.instance.InitFreePower((resp) =>
         {
             myResp = resp;
-        });
+        }, null);
     }
 
     #endregion
@@ -450,7 +450,7 @@ public sealed class eatwatermelonUIManager : UIManager
             SingletonBehaviour<HttpWrapper>.instance.GetFreePower(myResp.id, wuJiangName, clickCount, (resp) =>
             {
                 StartCoroutine(Success(resp.addPower));
-            });
+            }, null);
         });
     }
 

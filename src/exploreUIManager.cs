@@ -122,7 +122,7 @@ public sealed class exploreUIManager : UIManager
                 RuleDialogView.ShowRuleDialogView(gameObject, ERuleDialogType.Explore);
                 ReloadValue();
             }, assets.ToArray());
-        });
+        }, null);
     }
 
     public override void AfterReloadValue()
@@ -134,7 +134,7 @@ public sealed class exploreUIManager : UIManager
     {
         SingletonBehaviour<HttpWrapper>.instance.LoadExploreResp(resp =>
         {
-        });
+        }, null);
     }
 
     protected override void DeActive()
@@ -719,7 +719,7 @@ public sealed class exploreUIManager : UIManager
                     ReceivedItemView.ShowReceivedItemView(gameObject, viewObj, resp.rewardItems, namelist, o => viewObj = o, true);
                     LoadValue();
                 }
-            });
+            }, null);
         }
     }
 
@@ -795,7 +795,7 @@ public sealed class exploreUIManager : UIManager
                 // Restarts the countdown, since a visit may have started a new cooldown.
                 StartCoroutine(ShowFreeTime());
             }
-        });
+        }, null);
     }
 
     /// <summary>
@@ -894,7 +894,7 @@ public sealed class exploreUIManager : UIManager
             SingletonBehaviour<HttpWrapper>.instance.ChangeExploreLevelId(daguan.id - 1, ret =>
             {
                 UpdateCurrentDaguan();
-            });
+            }, null);
         }
     }
 

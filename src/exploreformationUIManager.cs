@@ -144,7 +144,7 @@ public sealed class exploreformationUIManager : FormationBaseUIManager<Formation
 					onFinished ();
 				}
 			}, "ui_item_formationwujiang");
-		});
+		}, null);
 	}
 
 }

@@ -52,7 +52,7 @@ public sealed class exploregradeUIManager : UIManager
 				if(success){
 					updateValue();
 				}
-			});
+			}, null);
 		}
 	}
 

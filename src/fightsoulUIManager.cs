@@ -133,7 +133,7 @@ public sealed class fightsoulUIManager : WuJiangDetailUIBase<fightsoulUIManager>
             if (success) {
                 DoOnUpdate();
             }
-        });
+        }, null);
     }
 
 	public List<FightSoulScriptItem> fightSoulItems;

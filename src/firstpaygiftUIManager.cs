@@ -56,7 +56,7 @@ public sealed class firstpaygiftUIManager : JiangLiUIBase<firstpaygiftUIManager>
 		SingletonBehaviour<HttpWrapper>.instance.FirstPayGift ((resp) => {
 			firstPayGiftResp = resp;
 			this.BindFirstPayGift ();
-		});
+		}, null);
 	}
 
 	private void BindFirstPayGift ()
@@ -115,7 +115,7 @@ public sealed class firstpaygiftUIManager : JiangLiUIBase<firstpaygiftUIManager>
 				this.LoadFirstPayGift ();
 				ReceivedItemView.ShowReceivedItemView (this.gameObject, this.viewObj, this.firstPayGiftResp.rewardItemList, allWuJiangNames, o => this.viewObj = o, true);
 			}
-		});
+		}, null);
 	}
 
 	private void OnPayBtnClick (GameObject sender)

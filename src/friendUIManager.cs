@@ -227,7 +227,7 @@ public sealed class friendUIManager : UIManager
                 {
                     gameObject.SetActive(false);
                 });
-            });
+            }, null);
         }
     }
 
@@ -259,7 +259,7 @@ public sealed class friendUIManager : UIManager
             addFriendList.UpdateList(addFriends);
             addFriendList.Reposition();
             checkAddFriendBtn();
-        });
+        }, null);
     }
 
     private void AgreeFriend(PlayerRecord record)
@@ -288,7 +288,7 @@ public sealed class friendUIManager : UIManager
                 friendList.Reposition();
             }
             checkApplyFriendBtn();
-        });
+        }, null);
     }
 
     protected override void DoAfterEnable()
@@ -312,7 +312,7 @@ public sealed class friendUIManager : UIManager
             applyFriendList.UpdateList(applyFriends);
             applyFriendList.Reposition();
             checkApplyFriendBtn();
-        });
+        }, null);
     }
 
     private void OnGain(FriendRecord record)
@@ -332,7 +332,7 @@ public sealed class friendUIManager : UIManager
             friendList.Refresh();
             SingletonBehaviour<FloatView>.instance.Show(string.Format(Localization.instance.Get("GainPower"), resp.count), 2.0f, 0.5f);
             checkFriendBtn();
-        });
+        }, null);
     }
 
     private void OnReward(FriendRecord record)
@@ -353,7 +353,7 @@ public sealed class friendUIManager : UIManager
             friendList.UpdateValue(record);
             SingletonBehaviour<FloatView>.instance.Show(string.Format(Localization.instance.Get("RewardPower"), resp.count), 2.0f, 0.5f);
             checkFriendBtn();
-        });
+        }, null);
     }
 
     private void OnChat(FriendRecord record)
@@ -397,7 +397,7 @@ public sealed class friendUIManager : UIManager
                 oppInfo = players[record.playerId];
                 Action<PlayerBaseInfo, PlayerBaseInfo> cb = DoBattle;
                 ShowWindow(gameObject, "ui_win_friendbattle", new object[] { myInfo, players[record.playerId], cb }, true, null);
-            });
+            }, null);
         }
     }
 
@@ -507,7 +507,7 @@ public sealed class friendUIManager : UIManager
                         friendList.Reposition();
                         checkFriendBtn();
                     }, "ui_item_friend");
-                });
+                }, null);
             }
             else
             {
@@ -529,7 +529,7 @@ public sealed class friendUIManager : UIManager
                         addFriendList.Reposition();
                         checkAddFriendBtn();
                     }, "ui_item_addfriend");
-                });
+                }, null);
             }
             else
             {
@@ -551,7 +551,7 @@ public sealed class friendUIManager : UIManager
                          applyFriendList.Reposition();
                          checkApplyFriendBtn();
                      }, "ui_item_applyfriend");
-                });
+                }, null);
             }
             else
             {
@@ -579,7 +579,7 @@ public sealed class friendUIManager : UIManager
             addFriendList.UpdateList(resp.players);
             addFriendList.Reposition();
             checkAddFriendBtn();
-        });
+        }, null);
     }
 
     private void onSearchClick(GameObject sender)
@@ -613,7 +613,7 @@ public sealed class friendUIManager : UIManager
                 // This runs on both branches, so the apply-all button always reflects the current
                 // list.
                 checkAddFriendBtn();
-            });
+            }, null);
         }
     }
 
@@ -638,7 +638,7 @@ public sealed class friendUIManager : UIManager
                 addFriendList.UpdateList(addFriends);
                 addFriendList.Reposition();
                 checkAddFriendBtn();
-            });
+            }, null);
         }
     }
 
@@ -660,7 +660,7 @@ public sealed class friendUIManager : UIManager
                  applyFriendList.UpdateList(applyFriends);
                  applyFriendList.Reposition();
                  checkApplyFriendBtn();
-             });
+             }, null);
         }
     }
 
@@ -684,7 +684,7 @@ public sealed class friendUIManager : UIManager
                 friends.AddRange(resp.friends);
                 friendList.UpdateList(friends);
                 checkApplyFriendBtn();
-            });
+            }, null);
         }
     }
 
@@ -724,7 +724,7 @@ public sealed class friendUIManager : UIManager
                 }
                 friendList.UpdateList(friends);
                 checkFriendBtn();
-            });
+            }, null);
         }
     }
 
@@ -759,7 +759,7 @@ public sealed class friendUIManager : UIManager
                 friendList.Refresh();
                 SingletonBehaviour<FloatView>.instance.Show(string.Format(Localization.instance.Get("GainPower"), resp.count), 2.0f, 0.5f);
                 checkFriendBtn();
-            });
+            }, null);
         }
     }
 
@@ -783,7 +783,7 @@ public sealed class friendUIManager : UIManager
                 friendList.Refresh();
                 SingletonBehaviour<FloatView>.instance.Show(string.Format(Localization.instance.Get("RewardPower"), resp.count), 2.0f, 0.5f);
                 checkFriendBtn();
-            });
+            }, null);
         }
     }
 }

@@ -106,7 +106,7 @@ public sealed class giftcodeUIManager : JiangLiUIBase<giftcodeUIManager> {
                     // reads "giftcode_3".
                     SingletonBehaviour<FloatView>.instance.Show (Localization.instance.Get ("giftcode_" + resp.status), 2f, 0.5f);
                 }
-            });
+            }, null);
         }
     }
 }

@@ -134,7 +134,7 @@ public sealed class goaltaskUIManager : UIManager {
                     onFinished();
                 }
             }, assets.ToArray());
-        });
+        }, null);
     }
 
     /// <summary>

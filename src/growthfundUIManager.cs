@@ -75,7 +75,7 @@ public sealed class growthfundUIManager : JiangLiUIBase<growthfundUIManager>
             }
             growthFundResp.levelItems.Insert(0, item);
             BindGrowthFund(giftItem);
-        });
+        }, null);
     }
 
     void BindGrowthFund(GiftItem giftItem)
@@ -159,7 +159,7 @@ public sealed class growthfundUIManager : JiangLiUIBase<growthfundUIManager>
                             onUpdate();
                         }
                     }
-                });
+                }, null);
             }
             else
             {

@@ -85,7 +85,7 @@ public sealed class hengsaobattleendUIManager : UIManager
         SingletonBehaviour<HttpWrapper>.instance.HengSaoBattleEnd(reqInfo, resp =>
         {
             LoadValue(resp, onFinished);
-        });
+        }, null);
     }
 
     void LoadValue(HengSaoBattleEnd battleEnd, Action onFinished)

@@ -144,7 +144,7 @@ public sealed class horseconciseUIManager : UIManager
 								if (OnFinish != null) {
 										OnFinish (resp);
 								}
-						});
+						}, null);
 				}
 		}
 

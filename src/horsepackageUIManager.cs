@@ -130,7 +130,7 @@ public sealed class horsepackageUIManager : BaseUIManager
 								LoadHint();
 								onFinished();
 						}, assets.ToArray());
-				});
+				}, null);
 		}
 
 		List<HorseBase> horseList = new List<HorseBase> ();
@@ -264,7 +264,7 @@ public sealed class horsepackageUIManager : BaseUIManager
 										horseSoulList = resp.horseSouls;
 										currentItems = resp.horseSouls.ConvertAll(h => HorsePackageItem.transHorseSoul(h));
 										InitValue ();
-								});
+								}, null);
 						}
 				}
 		}
@@ -294,7 +294,7 @@ public sealed class horsepackageUIManager : BaseUIManager
 										horseList.Add (resp.horse);
 										UpdateValue ();
 								}
-						});
+						}, null);
 				}
 		}
 		private void OndecomposeClick (GameObject sender)
@@ -316,7 +316,7 @@ public sealed class horsepackageUIManager : BaseUIManager
 										var rewards=resp.addFodders.ConvertAll(f => new RewardItem{itemName=f.fodderName,count=f.count});
 										ReceivedItemView.ShowReceivedItemView(gameObject, viewObj, rewards, allWuJiangNames, (o)=>{viewObj=o;}, true);
 								}
-						});
+						}, null);
 				}
 		}
 }

@@ -99,7 +99,7 @@ public sealed class hubaodetailUIManager : UIManager
                     // caller can refresh itself.
                     ReturnBack(SingletonBehaviour<UIController>.instance.uiManager.gameObject, 2, updateValue);
                 }
-            });
+            }, null);
         }
     }
 

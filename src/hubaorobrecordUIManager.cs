@@ -52,7 +52,7 @@ public sealed class hubaorobrecordUIManager : UIManager
                 LoadValue(robRecordResp);
                 if(onFinished != null) onFinished();
             }, assets.ToArray());
-        });        
+        }, null);        
     }
 
     protected override void DoShowUI()
@@ -94,7 +94,7 @@ public sealed class hubaorobrecordUIManager : UIManager
                         {
                             FloatView.instance.Show(Localization.instance.Get("hubaosearchfail"));
                         }
-                    });
+                    }, null);
                 }, false, "ui_com_yinbi1");
         }        
     }

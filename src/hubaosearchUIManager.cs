@@ -149,7 +149,7 @@ public sealed class hubaosearchUIManager : UIManager
                     LoadValue();
                     TopWindowContent.instance.UpdateValue();
                 }
-            });
+            }, null);
         }
     }
 

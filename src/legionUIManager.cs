@@ -242,7 +242,7 @@ public sealed class legionUIManager : UIManager {
 					OnCloseClick(this.gameObject);
 				});
 			}
-		});
+		}, null);
 	}
 
 	private void OnMemberBtnClick (LegionMember member) {
@@ -279,7 +279,7 @@ public sealed class legionUIManager : UIManager {
 					this.selfInfo.todayBattleCount,
 					this.selfInfo.maxBattleCount
 				});
-			});
+			}, null);
 		}
 	}
 
@@ -377,7 +377,7 @@ public sealed class legionUIManager : UIManager {
 					// example "pickPacket_3".
 					ShowWarning(loc.Get("tip"), loc.Get("pickPacket_" + resp.status), loc.Get("sure"), null);
 				}
-			});
+			}, null);
 		} else {
 			ShowWarning(loc.Get("tip"), loc.Get("NoPacket"), loc.Get("sure"), null);
 		}
@@ -428,7 +428,7 @@ public sealed class legionUIManager : UIManager {
 					}
 				}
 			}
-		});
+		}, null);
 	}
 
 	private void UpdateLegionInfo (LegionInfo info) {
@@ -462,7 +462,7 @@ public sealed class legionUIManager : UIManager {
 					resp,
 					legionInfo,
 					selfInfo});
-			});
+			}, null);
 		} else {
 			FloatView.instance.Show(string.Format(Localization.instance.Get("legionboss_leveltoolow"), HttpWrapper.instance.SysInfo.unlockLegionBossLevel), 2.0f, 0.5f);
 		}
@@ -478,7 +478,7 @@ public sealed class legionUIManager : UIManager {
 					this.selfInfo,
 					resp
 				});
-			});
+			}, null);
 		} else {
 			FloatView.instance.Show(Localization.instance.Get("lockedLegionFunc"), 2.0f, 0.5f);
 		}
@@ -531,7 +531,7 @@ public sealed class legionUIManager : UIManager {
 				this.updateAction,
 				resp,
 				this.legionInfo});
-		});
+		}, null);
 	}
 
 	private void DoOnPageShow (int index, GameObject sender) {
@@ -560,7 +560,7 @@ public sealed class legionUIManager : UIManager {
 							OnCloseClick(this.gameObject);
 						});
 					}
-				});
+				}, null);
 			}
 		} else if (index == 4) {
 			// Same rule as the log: applications are fetched only while the list is still null.
@@ -582,7 +582,7 @@ public sealed class legionUIManager : UIManager {
 							OnCloseClick(this.gameObject);
 						});
 					}
-				});
+				}, null);
 			}
 		}
 	}
@@ -632,7 +632,7 @@ public sealed class legionUIManager : UIManager {
 						OnCloseClick(this.gameObject);
 					});
 				}
-			});
+			}, null);
 		}
 	}
 

@@ -88,7 +88,7 @@ public sealed class legiondecUIManager : UIManager
                 // On failure the top UI is closed once the warning is confirmed.
                 ShowWarning(loc.Get("tip"), loc.Get("LegionDecStatus_" + resp.status),loc.Get("sure"),()=> SingletonBehaviour<WindowManager>.instance.CloseTopUI(),false);
             }
-        });
+        }, null);
     }
 
     private void OnCloseClick(GameObject sender)

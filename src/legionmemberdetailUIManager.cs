@@ -271,7 +271,7 @@ public sealed class legionmemberdetailUIManager : UIManager
                         ReturnBack(this.gameObject, 2);
                     }, false);
                 }
-            });
+            }, null);
         }, false);
     }
 
@@ -326,7 +326,7 @@ public sealed class legionmemberdetailUIManager : UIManager
                         ReturnBack(this.gameObject, 2);
                     }, false);
                 }
-            });
+            }, null);
         }, false);
     }
 
@@ -375,7 +375,7 @@ public sealed class legionmemberdetailUIManager : UIManager
                         ReturnBack(this.gameObject, 2);
                     }, false);
 				}
-            });
+            }, null);
         }, false);
     }
 
@@ -398,7 +398,7 @@ public sealed class legionmemberdetailUIManager : UIManager
                 {
                     ReturnBack(this.gameObject, 2);
                 }, false);
-            });
+            }, null);
         }, false);
     }
 

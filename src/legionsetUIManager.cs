@@ -213,7 +213,7 @@ public sealed class legionsetUIManager : UIManager
                     ReturnBack(gameObject, 2, null);
                 });
             }
-        });
+        }, null);
     }
 
 	private void OnCloseClick(GameObject sender)

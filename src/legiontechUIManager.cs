@@ -343,7 +343,7 @@ public sealed class legiontechUIManager : UIManager
 		                                                                                                                                                   loc.Get("legiontech_" + resp.result.status),
 		                                                                                                                                                   2, 0.5f);
 		                                                                                                   }
-		                                                                                               });
+		                                                                                               }, null);
 		}
 		else
 		{
@@ -412,7 +412,7 @@ public sealed class legiontechUIManager : UIManager
 		                                                                                                                                                              loc.Get("legiontech_" + resp.results[num-1].status),
 		                                                                                                                                                              2, 0.5f);
 		                                                                                                              }
-		                                                                                                          });
+		                                                                                                          }, null);
 		}
 	}
 

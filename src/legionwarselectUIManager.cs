@@ -183,7 +183,7 @@ public sealed class legionwarselectUIManager : UIManager
 			{
 				OnCloseBtnClick(base.gameObject);
 			}
-		});
+		}, null);
 	}
 
 	private void LoadValue()
@@ -424,7 +424,7 @@ public sealed class legionwarselectUIManager : UIManager
 					allTeam = resp.allTeam;
 					LoadValue();
 				}
-			});
+			}, null);
 		}
 	}
 

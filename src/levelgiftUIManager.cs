@@ -46,7 +46,7 @@ public sealed class levelgiftUIManager : JiangLiUIBase<levelgiftUIManager>
 		{
 			levelGiftResp = resp;
 			BindPayGift();
-		});
+		}, null);
 	}
 
 	private void BindPayGift()
@@ -91,6 +91,6 @@ public sealed class levelgiftUIManager : JiangLiUIBase<levelgiftUIManager>
 					viewObj = o;
 				}, isShowBagFullTips: false);
 			}
-		});
+		}, null);
 	}
 }

@@ -117,7 +117,7 @@ public sealed class liezhuanUIManager : UIManager
 				Load3DModel(liezhuanResp.liezhuanDetail);
 
 				checkIndex = FindIndex(liezhuanResp.liezhuanDetail.wuJiang);
-			});
+			}, null);
 	}
 
 	void OnLieZhuanDetail(WuJiangBase info)
@@ -207,7 +207,7 @@ public sealed class liezhuanUIManager : UIManager
                         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                         LoadWuJiangDetail(liezhuanResp.liezhuanDetail);
                     }
-                });
+                }, null);
             }, false);
 		}
 	}
@@ -458,7 +458,7 @@ public sealed class liezhuanUIManager : UIManager
 				                                                {
 				}, assets_delay.ToArray());
 			}, assets.ToArray());
-		});
+		}, null);
 	}
 
     public override void AfterReloadValue()
@@ -467,7 +467,7 @@ public sealed class liezhuanUIManager : UIManager
         {
             liezhuanResp = resp;
             LoadValue(liezhuanResp);
-        });
+        }, null);
     }
     protected override void DoShow3D()
     {

@@ -280,7 +280,7 @@ public sealed class liezhuanxiaoguandetailUIManager : UIManager
                                               ChangeValue();
                                               SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                                           }
-                                      });
+                                      }, null);
                                   }, false, "ui_com_yuanbao1");
         }
 	}

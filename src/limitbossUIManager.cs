@@ -106,7 +106,7 @@ public sealed class limitbossUIManager : UIManager
 	{
 		HttpWrapper.instance.LoadLimitBossResp(((resp)=>{
 			LoadValue();
-		}));
+		}), null);
 
 
 	}
@@ -312,7 +312,7 @@ public sealed class limitbossUIManager : UIManager
 		HttpWrapper.instance.GetLimitBossRank(30, ((resp) =>
 		{
 			ShowWindow(this.gameObject, "ui_win_singlerank", new object[] { 11, resp.players, Localization.instance.Get("xianrenrankformat") }, true, null);
-		}));
+		}), null);
 	}
 
 	private void OnFormationFight(object[] obj)

@@ -54,6 +54,6 @@ public sealed  class limitbossbattleendUIManager : BattleEndManager
 		HttpWrapper.instance.LimitBossBattleEnd(hurtValue, resp => {
 			battleResp = resp;
 			LoadValue(battleResp, onFinished);
-		});
+		}, null);
 	}
 }

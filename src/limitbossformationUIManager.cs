@@ -119,7 +119,7 @@ public sealed class limitbossformationUIManager : FormationBaseUIManager<Formati
                     onFinished();
 
             }, assets.ToArray());
-		}));
+		}), null);
         
         
 

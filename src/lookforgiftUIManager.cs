@@ -162,7 +162,7 @@ public sealed class lookforgiftUIManager : JiangLiUIBase<lookforgiftUIManager> {
 						viewObj = o;
 					});
 				}
-			});
+			}, null);
 		} else {
 			SingletonBehaviour<FloatView>.instance.Show(Localization.instance.Get("huodongjieshu"), 2, 0.5f);
 		}

@@ -78,7 +78,7 @@ public sealed class monthcardUIManager : JiangLiUIBase<monthcardUIManager> {
 					}, null);
 				}
 			}
-		);
+		, null);
 	}
 
 	private void BindMonthCard() {
@@ -141,7 +141,7 @@ public sealed class monthcardUIManager : JiangLiUIBase<monthcardUIManager> {
 						viewObj = o;
 					});
 				}
-			});
+			}, null);
 		} else {
 			SingletonBehaviour<TopWindowContent>.instance.AddGold(gameObject);
 		}

@@ -74,7 +74,7 @@ public sealed class monthcardgiftUIManager : UIManager {
 				onFinised();
 			}
 			BindMonthCard();
-		});
+		}, null);
 	}
 
 	private void BindMonthCard() {
@@ -136,7 +136,7 @@ public sealed class monthcardgiftUIManager : UIManager {
 				// The state is reloaded even when the claim fails, so the button matches the
 				// server.
 				UpdateValue();
-			});
+			}, null);
 		}
 	}
 

@@ -256,10 +256,10 @@ public sealed class mowangUIManager : UIManager
         switch (id)
         {
             case 1:
-                SingletonBehaviour<HttpWrapper>.instance.InitMoWangResp((resp) => { mowangResp = resp; });
+                SingletonBehaviour<HttpWrapper>.instance.InitMoWangResp((resp) => { mowangResp = resp; }, null);
                 break;
             case 0:
-                SingletonBehaviour<HttpWrapper>.instance.InitXianRenResp((resp) => { xianrenResp = resp; });
+                SingletonBehaviour<HttpWrapper>.instance.InitXianRenResp((resp) => { xianrenResp = resp; }, null);
                 break;
         }
     }
@@ -281,13 +281,13 @@ public sealed class mowangUIManager : UIManager
                 SingletonBehaviour<HttpWrapper>.instance.LoadXianRenResp((resp) =>
                 {
                     LoadValue();
-                });
+                }, null);
                 break;
             case 1:
                 SingletonBehaviour<HttpWrapper>.instance.LoadMoWangResp((resp) =>
                 {
                     LoadValue();
-                });
+                }, null);
                 break;
         }
     }
@@ -664,7 +664,7 @@ public sealed class mowangUIManager : UIManager
                 SingletonBehaviour<HttpWrapper>.instance.GetXianRenRank(30, (resp) =>
                 {
                     ShowWindow(gameObject, "ui_win_singlerank", new object[]{ ERankDialogType.XIANREN, resp.players, Localization.instance.Get("xianrenrankformat")}, true);
-                });
+                }, null);
                 break;
             case 1:
                 if (InTheCheckOutTime())
@@ -672,7 +672,7 @@ public sealed class mowangUIManager : UIManager
                     SingletonBehaviour<HttpWrapper>.instance.GetMoWangRank(30, (resp) =>
                     {
                         ShowWindow(gameObject, "ui_win_singlerank", new object[]{ ERankDialogType.MOWANG, resp.players, Localization.instance.Get("xianrenrankformat")}, true);
-                    });
+                    }, null);
                 }
                 break;
         }
@@ -735,7 +735,7 @@ public sealed class mowangUIManager : UIManager
                                                 LoadValue();
                                                 SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                                             }
-                                        });
+                                        }, null);
                                   }, false, "ui_com_yuanbao1");
         }
     }
@@ -766,7 +766,7 @@ public sealed class mowangUIManager : UIManager
                                                 SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                                             }
                                             
-                                        });
+                                        }, null);
                                   }, false, "ui_com_yuanbao1");
         }
     }

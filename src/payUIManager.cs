@@ -402,7 +402,7 @@ public sealed class payUIManager : UIManager
                     initList(giftList);
                     onFinished();
                 }, preRes.ToArray());
-            });
+            }, null);
         }
         else
         {
@@ -847,7 +847,7 @@ public sealed class payUIManager : UIManager
                             ShowWindow(gameObject, "ui_win_viplevelup", new object[] { resp.oldLevel });
                         }
                     });
-                });
+                }, null);
             }
         }
         else
@@ -912,7 +912,7 @@ public sealed class payUIManager : UIManager
                         {
                             onUpdate();
                         }
-                    });
+                    }, null);
                 }, false, "ui_com_yuanbao1");
             }
         }

@@ -348,7 +348,7 @@ public sealed class pveUIManager : BaseUIManager
 			LoadXiaoGuan();
 			LoadNextRewardInfo(pveInfo);
 			PlayFX();
-		});
+		}, null);
 	}
 
 	private void OnXiaoGuanClick(XiaoGuan xiaoguan)
@@ -482,7 +482,7 @@ public sealed class pveUIManager : BaseUIManager
 
 					SingletonBehaviour<TopWindowContent>.instance.UpdateValueWithOutOther();
 				}	
-			});
+			}, null);
 		}
 
 	}
@@ -784,7 +784,7 @@ public sealed class pveUIManager : BaseUIManager
 				LoadPassReward();
 				SingletonBehaviour<TopWindowContent>.instance.UpdateValueWithOutOther();
 			}
-		});
+		}, null);
 	}
 
 	private void OnNextPassRewardClick(GameObject sender)
@@ -870,7 +870,7 @@ public sealed class pveUIManager : BaseUIManager
 					}
 				}
 			}, assets.ToArray());
-		});
+		}, null);
 			
 	}
 

@@ -152,7 +152,7 @@ public sealed class pveformationUIManager : FormationBaseUIManager<FormationWuJi
                     onFinished ();
                 }
             }, resList.ToArray ());
-        });
+        }, null);
     }
 
     protected override void LoadFightBtn (int fightVal)

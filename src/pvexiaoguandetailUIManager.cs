@@ -319,7 +319,7 @@ public sealed class pvexiaoguandetailUIManager : UIManager
 							
 							TopWindowContent.instance.UpdateValue ();
 						}
-					});
+					}, null);
 				}, false, "ui_com_yuanbao1");
 			}
 		}

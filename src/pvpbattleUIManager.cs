@@ -376,7 +376,7 @@ public sealed class pvpbattleUIManager : BattleBaseUIManager
                         (UIController.instance.uiManager as legionwarselectUIManager).ReloadValue();
                     });
                 }
-            });
+            }, null);
         }
         else if (info.info is HuBaoBattleReq)
         {

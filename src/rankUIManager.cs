@@ -133,7 +133,7 @@ public sealed class rankUIManager : UIManager
                     // lands before the first reply returns.
                     players.Add(player.playerBaseInfo.playerID, resp);
                     ShowWindow(gameObject, "ui_win_wangzheoppformation", new object[] { resp }, true);
-                });
+                }, null);
             }
 
             return;
@@ -154,7 +154,7 @@ public sealed class rankUIManager : UIManager
                 player.playerBaseInfo.UpdatePlayerInfo(resp);
                 // This window hides itself as the detail window opens.
                 ShowWindowWithOthersHide(gameObject, "ui_win_playerdetail", new object[] { player.playerBaseInfo }, true, delegate () { gameObject.SetActive(false); });
-            });
+            }, null);
         }
         else
         {

@@ -369,7 +369,7 @@ public sealed class rewardwujiangUIManager : UIManager
 	            stretch.SetActive(true);
 				StartCoroutine(ShowResult());
 			}
-        });
+        }, null);
     }
 
     IEnumerator ShowResult()

@@ -315,7 +315,7 @@ public sealed class saodangUIManager : UIManager
                 SingletonBehaviour<HttpWrapper>.instance.PVESaoDang(pveXiaoguan.daguanID, pveXiaoguan.id, 1, (resp) =>
                 {
                     LoadValue(resp);
-                });
+                }, null);
             }
         }
         else if (saodangType == ESaodangType.qunxiong)
@@ -325,7 +325,7 @@ public sealed class saodangUIManager : UIManager
                 SingletonBehaviour<HttpWrapper>.instance.QunXiongSaoDang(qunxiongDaguan.id, qunxiongXiaoguan.id, 1, (resp) =>
                 {
                     LoadValue(resp);
-                });
+                }, null);
             }
         }
         else if (saodangType == ESaodangType.liezhuan)
@@ -339,7 +339,7 @@ public sealed class saodangUIManager : UIManager
                 SingletonBehaviour<HttpWrapper>.instance.LieZhuanSaoDang(wujiangName, liezhuanXiaoguan.xiaoguanId, 1, (resp) =>
                 {
                     LoadValue(resp);
-                });
+                }, null);
             }
         }
     }
@@ -367,7 +367,7 @@ public sealed class saodangUIManager : UIManager
                     {
                         SingletonBehaviour<FloatView>.instance.Show(string.Format(loc.Get("saodangCount"), resp.count), 2.0f, 0.5f);
                         LoadValue(resp);
-                    });
+                    }, null);
                 }
             }
             else if (saodangType == ESaodangType.qunxiong)
@@ -378,7 +378,7 @@ public sealed class saodangUIManager : UIManager
                     {
                         SingletonBehaviour<FloatView>.instance.Show(string.Format(loc.Get("saodangCount"), resp.count), 2.0f, 0.5f);
                         LoadValue(resp);
-                    });
+                    }, null);
                 }
             }
             else if (saodangType == ESaodangType.liezhuan)
@@ -393,7 +393,7 @@ public sealed class saodangUIManager : UIManager
                     {
                         SingletonBehaviour<FloatView>.instance.Show(string.Format(loc.Get("saodangCount"), resp.count), 2.0f, 0.5f);
                         LoadValue(resp);
-                    });
+                    }, null);
                 }
             }
         }
@@ -432,7 +432,7 @@ public sealed class saodangUIManager : UIManager
                                 OnBackChange();
                             }
                         }
-                    });
+                    }, null);
                 }, false, "ui_com_yuanbao1");
             }
         }
@@ -460,7 +460,7 @@ public sealed class saodangUIManager : UIManager
                                 OnBackChange();
                             }
                         }
-                    });
+                    }, null);
                 }, false, "ui_com_yuanbao1");
             }
         }

@@ -88,7 +88,7 @@ public sealed class signUIManager : UIManager
                    onFinished();
                }
              , prefabNames.ToArray());
-        });
+        }, null);
     }
 
     public override void AfterReloadValue()
@@ -97,7 +97,7 @@ public sealed class signUIManager : UIManager
         {
             signInitResp = resp;
             InitValue();
-        });
+        }, null);
     }
 
     void InitValue()
@@ -196,7 +196,7 @@ public sealed class signUIManager : UIManager
                     if (onUpdate != null)
                         onUpdate();
                 }
-            });
+            }, null);
         }
     }
 
@@ -220,7 +220,7 @@ public sealed class signUIManager : UIManager
                     if (onUpdate != null)
                         onUpdate();
                 }
-            });  
+            }, null);  
         }     
     }
 

@@ -351,7 +351,7 @@ public sealed class startUIManager : UIManager
                     Utils.SetActive(firstLogin, false);
                     afterLogin(x);
                     SingletonBehaviour<GenSDKHelper>.instance.doFaceBookLogin();
-                });
+                }, null);
             }
             else
             {

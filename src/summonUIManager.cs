@@ -253,7 +253,7 @@ public sealed class summonUIManager : UIManager
                   LoadValue();
                   onFinished();
               }, assets.ToArray());
-        });
+        }, null);
     }
 
     /// <summary>
@@ -311,7 +311,7 @@ public sealed class summonUIManager : UIManager
         {
             wujiangs = resp;
             LoadValue();
-        });
+        }, null);
     }
 
     protected override void DoShow3D()
@@ -446,7 +446,7 @@ public sealed class summonUIManager : UIManager
                         StartCoroutine(ShowResult());
                     }, true);
                 }
-            });
+            }, null);
         }
     }
 

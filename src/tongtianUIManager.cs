@@ -217,7 +217,7 @@ public sealed class tongtianUIManager : UIManager
             Localization loc = Localization.instance;
             ShowAlertView(loc.Get("tip"), loc.Get("tongtian_resethint"), loc.Get("cancel"), null, loc.Get("sure"), () =>
             {
-                HttpWrapper.instance.ResetTongTian(LoadDetail);
+                HttpWrapper.instance.ResetTongTian(LoadDetail, null);
             },true);
 
 
@@ -346,7 +346,7 @@ public sealed class tongtianUIManager : UIManager
                 rewardList.playFx();
             }
             
-        });
+        }, null);
     }
 
     void TiaoZhan()

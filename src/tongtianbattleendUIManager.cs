@@ -147,7 +147,7 @@ public sealed class tongtianbattleendUIManager : BattleEndManager
             {
                 LoadValue(resp, onFinished);
             }
-        );
+        , null);
 	}
 
     void DoFight(object[] obj)

@@ -110,7 +110,7 @@ public sealed class fightrewardUIManager : JiangLiUIBase<fightrewardUIManager>
 		SingletonBehaviour<HttpWrapper>.instance.InitFightReward ((resp) => {
 			this.fightRewardResp = resp;
 			BindPayGift ();
-		});
+		}, null);
 	}
 
 	private void BindPayGift ()
@@ -158,6 +158,6 @@ public sealed class fightrewardUIManager : JiangLiUIBase<fightrewardUIManager>
 				}
 				SingletonBehaviour<FloatView>.instance.Show (Localization.instance.Get ("FightRewardStatus_" + status), 2f, 0.5f);
 			}
-		});
+		}, null);
 	}
 }

@@ -161,7 +161,7 @@ public sealed class vipgiftUIManager : JiangLiUIBase<vipgiftUIManager>
                         BindVipGiftList();
 						this.onUpdate();
 							SingletonBehaviour<TopWindowContent>.instance.UpdateValueWithOutOther();
-                    });
+                    }, null);
                 },
                 false,
                 "ui_com_yuanbao1");

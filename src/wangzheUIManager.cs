@@ -144,7 +144,7 @@ public sealed class wangzheUIManager : UIManager
 				this.rank.gameObject.SetActive(true);
 				this.rank.text = rank.ToString();
 			}
-		});
+		}, null);
 	}
 		
 	protected override void DoEnable ()
@@ -210,7 +210,7 @@ public sealed class wangzheUIManager : UIManager
 				// second click before the first response arrived.
 				players.Add(rankInfo.playerBaseInfo.playerID, resp);
 				ShowWindow(UIController.instance.uiManager.gameObject, "ui_win_wangzheoppformation", new object[]{resp});
-			});
+			}, null);
 		}
 	}
 
@@ -221,7 +221,7 @@ public sealed class wangzheUIManager : UIManager
 		
 		HttpWrapper.instance.LoadLadder(3, 50, resp => {
 			ShowWindow(gameObject, "ui_win_singlerank", new object[] {3, resp.infos, string.Empty, action});
-		});
+		}, null);
 	}
 	
 	private void OnFightRecordBtnClick(GameObject sender) {		
@@ -229,7 +229,7 @@ public sealed class wangzheUIManager : UIManager
 			System.Action<FightRecord> action = new System.Action<FightRecord> (FightRecordDetail);
 
 			ShowWindow(gameObject, "ui_win_fightrecord", new object[] {resp, true, action});
-		});
+		}, null);
 	}
 	
 	private void FightRecordDetail(FightRecord record) {
@@ -248,7 +248,7 @@ public sealed class wangzheUIManager : UIManager
 				players.Add(record.oppInfo.playerID, resp);
 				record.wangzheInfo = resp;
 				ShowRecord(record);
-			});
+			}, null);
 		}
 	}
 	private void ShowRecord(FightRecord record) {
@@ -313,7 +313,7 @@ public sealed class wangzheUIManager : UIManager
 									
 									TopWindowContent.instance.UpdateValue();
 								}
-							});
+							}, null);
 						});
 				}
 			}
@@ -331,7 +331,7 @@ public sealed class wangzheUIManager : UIManager
 							this.info.info.CopyFrom(latest.info);
 							loadValue(this.info);
 							TopWindowContent.instance.UpdateValue();
-						});
+						}, null);
 					});
 		} else {
 			ChangeFormation();
@@ -341,7 +341,7 @@ public sealed class wangzheUIManager : UIManager
 	public void ChangeFormation() {
 		HttpWrapper.instance.wangzheChangeFormation(info.formations, success => {
 			
-		});
+		}, null);
 	}
 	
 	private void OnStoreBtnClick(GameObject sender) {
@@ -366,7 +366,7 @@ public sealed class wangzheUIManager : UIManager
 								loadValue(info);
 								TopWindowContent.instance.UpdateValue();
 							}
-						});
+						}, null);
 					});
 		}
 	}

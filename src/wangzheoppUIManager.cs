@@ -156,7 +156,7 @@ public sealed class wangzheoppUIManager : UIManager
 					SingletonBehaviour<BattleLoading>.instance.Hide ();
 				}
 			});
-		});
+		}, null);
 	}
 
 	protected override string groupName {

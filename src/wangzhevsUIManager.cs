@@ -90,7 +90,7 @@ public sealed class wangzhevsUIManager : UIManager {
 					BattleLoading.instance.Hide ();
 				}
 			});
-		});
+		}, null);
 	}
 
 	protected override string groupName {

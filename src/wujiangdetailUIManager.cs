@@ -561,7 +561,7 @@ public sealed class wujiangdetailUIManager : UIManager
 						// The status tip shows on success and failure alike, keyed by the returned
 						// status.
 						SingletonBehaviour<FloatView>.instance.Show(loc.Get("booktech_activestatus_" + resp.status), 2f, 0.5f);
-					});
+					}, null);
 				}, false);
             }
             else
@@ -955,7 +955,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("eatfodder_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
         }
     }
@@ -1034,7 +1034,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("equiphorse_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
             else//替换坐骑
             {
@@ -1063,7 +1063,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("changehorse_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
         }
         else if (canUnloadHorse())//卸下坐骑
@@ -1088,7 +1088,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("unloadhorse_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
     }
 
@@ -1133,7 +1133,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("horseconcise_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
     }
 
@@ -1325,7 +1325,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("horseconcise_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
         if (httpWrapper.PlayerInfo.gold < horseResp.conciseMoney)
         {
@@ -1390,7 +1390,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("eatfodder_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
         else//如果是马厩按钮状态下，点击突破按钮视为进行坐骑突破操作
         {
@@ -1428,7 +1428,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("horsebreakup_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
 
         }
@@ -1901,7 +1901,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     horseResp = resp;
                     LoadHorse(true, false);
-                });
+                }, null);
             }
             else
             {
@@ -2909,7 +2909,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     resp.star = info.star;
                     LoadSummonWuJiangDetail(resp);
                     AtlasHelper.BindHeadCircle(headIcon, info.name, true);
-                });
+                }, null);
             }
         }
         else//武将已招募
@@ -3155,7 +3155,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     CacheAssetsOk(wuJiangName, onFinished);
                 }, checkedAssets.ToArray());
             }, assets.ToArray());
-        });
+        }, null);
     }
 
     void CacheAssetsOk(string wuJiangName, Action onFinished)
@@ -3444,7 +3444,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     yaoshuiList.grid.Reposition();
 					yaoshuiList.Reposition();
                 }
-            });
+            }, null);
         }
     }
 
@@ -3927,7 +3927,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     killAfterFight.text = initResp.detail.Fight.ToString();
                     StartCoroutine(ShowKillLevelUp());
                 }
-            });
+            }, null);
         }
         else
         {
@@ -4034,7 +4034,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     yaoshuiList.grid.Reposition();
 					yaoshuiList.Reposition();
                 }
-            });
+            }, null);
         }
     }
     void OnShowSkillBtnClick(GameObject sender)
@@ -4065,7 +4065,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     wuJiangList.UpdateList(initResp.wujiangs);
                     wuJiangList.Reposition();
 
-                });
+                }, null);
             });
         }, delegate ()
         {

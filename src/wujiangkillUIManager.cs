@@ -159,7 +159,7 @@ public sealed class wujiangkillUIManager : UIManager
                     killList.playFx(wuJiang.CurKillDetail.level);
                 }
             }
-        });
+        }, null);
     }
 
     private void OnAddClick(YaoShuiItem yaoshuiItem)

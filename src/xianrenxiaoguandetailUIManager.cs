@@ -207,7 +207,7 @@ public sealed class xianrenxiaoguandetailUIManager : UIManager
 					ReceivedItemView.ShowReceivedItemView(gameObject, viewObj, allRewards, v, (o) => { viewObj = o; }
 							, true);
 				}
-			});
+			}, null);
 		}
 		else if (myResp.unlockLevelId <= xiaoGuan.xiaoguanId)
 		{

@@ -171,7 +171,7 @@ namespace LocalUtils
                         onUpdate(tempDetail);
                     }
                     ReturnBack(sender);
-                });
+                }, null);
             }
             else if (tempDetail.status == PlayerMailDetail.Status_DontShow)
             {
@@ -213,7 +213,7 @@ namespace LocalUtils
                     {
                         onUpdate(tempDetail);
                     }
-                });
+                }, null);
 
             }
         }

@@ -71,7 +71,7 @@ namespace LocalUtils
                     UpdateAlldeleteBtn();
                     onFinished();
                 }, "ui_win_mail_content");
-            });
+            }, null);
         }
 
         private void InitList(EmailType mailType)
@@ -179,7 +179,7 @@ namespace LocalUtils
                 var action = new Action<PlayerMailDetail>(UpdateValue);
                 LoadHint();
                 ShowWindow(gameObject, "ui_win_maildetail", new object[] { mail, action }, true, null);
-            });
+            }, null);
         }
 
         private void OnCloseClick(GameObject sender)
@@ -255,7 +255,7 @@ namespace LocalUtils
                 LoadHint();
                 UpdateAllattachBtn();
                 UpdateAlldeleteBtn();
-            });
+            }, null);
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace LocalUtils
                 }
                 UpdateAlldeleteBtn();
                 mailList.UpdateList(mails,0);
-            });
+            }, null);
         }
 
         private void OnPageChanged(int index, GameObject target)
