@@ -384,6 +384,12 @@ public sealed class UserLoginResponse
 
     [ProtoBuf.ProtoMember(3, IsRequired = true)]
     public string ip;
+
+    [ProtoBuf.ProtoMember(4, IsRequired = true)] public bool success;
+    [ProtoBuf.ProtoMember(5, IsRequired = true)] public string userId;
+    [ProtoBuf.ProtoMember(6, IsRequired = true)] public string dbName;
+    [ProtoBuf.ProtoMember(7, IsRequired = true)] public string serverName;
+    [ProtoBuf.ProtoMember(8, IsRequired = true)] public string serverHost;
 }
 
 [ProtoBuf.ProtoContract]

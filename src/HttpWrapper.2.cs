@@ -19,7 +19,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<LookForReq, LookForRespExt>("DoLookFor",
             req, delegate(LookForRespExt resp1)
             {
-                var resp = resp1 as LookForResp;
+                var resp = resp1.resp;
                 // A successful recruit clears the pending free-power reminder, so the free-power
                 // popup is not shown again until a later time sync sets timesup once more.
                 if (resp.freePowerInfo != null)
@@ -31,7 +31,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // timer, and every other type moves the normal timer. The next free time is server
                 // time plus cooldown: for example, 1,000,000 ms plus a 300,000 ms cooldown gives
                 // 1,300,000.
-                if ("silver".Equals(resp.type))
+                if (isSilverLookFor)
                 {
                     lookForInit.nextSilverFreeTime = TimeUtils.ServerTimeMillis() + resp.silverCoolDown;
                     Debug.Log("resp.silverCoolDown: " + resp.silverCoolDown);
@@ -82,7 +82,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 }
                 // This follows the same timer rule as DoLookFor: the silver type restarts the
                 // silver timer, and every other type restarts the normal free timer.
-                if ("silver".Equals(resp.type))
+                if (isSilverHuntSoul)
                 {
                     lookForInit.nextSilverFreeTime = TimeUtils.ServerTimeMillis() + resp.silverCoolDown;
                 }
@@ -268,19 +268,19 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             req.plat = GenSDKHelper.instance.Platform;
             req.udid = GenSDKHelper.instance.Udid;
 
-            // The response arrives as MainPBRespExt and is used as a MainPBResponse.
+            // The response arrives as MainPBRespExt; its resp is the MainPBResponse handed on.
             HttpRequest<MainPBReq, MainPBRespExt>("syncMainInfo",
                 req, delegate(MainPBRespExt resp1)
                 {
-                    var resp = resp1 as MainPBResponse;
+                    var resp = resp1;
                     
                     // Campaign progress, formation, shop items, mail, timers and gift offers are
                     // all replaced wholesale by the server's values.
-                    pveCache.daGuans = resp.daguans;
-                    pveCache.currentDaGuanIndex = resp.currentDaGuanIndex;
-                    pveCache.currentXiaoGuanIndex = resp.currentXiaoGuanIndex;
+                    pveCache.daGuans = resp.pveDaGuanIndex;
+                    pveCache.currentDaGuanIndex = resp.currentDaGuanID;
+                    pveCache.currentXiaoGuanIndex = resp.currentXiaoGuanID;
 
-                    wuJCache.formation = resp.formation;
+                    wuJCache.formation = resp.resp.formation;
                     CacheServerInfo(resp);
                     wuJCache.storeRefreshItems = resp.storeRefreshItems;
                     wuJCache.storeInitItems = resp.storeInitItems;
@@ -288,8 +288,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
                     mailCache.UpdateMails(resp.mails.mails);
 
-                    lookForInit.nextFreeTime = resp.lookForNextFreeTime;
-                    lookForInit.nextSilverFreeTime = resp.lookForNextSilverFreeTime;
+                    lookForInit.nextFreeTime = resp.lookForInit.nextFreeTime;
+                    lookForInit.nextSilverFreeTime = resp.lookForInit.nextSilverFreeTime;
 
                     // 免费体力
                     freePowerInit.allCount = resp.freePower.allCount;
@@ -329,10 +329,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     payCache.dailyPayGiftResp = resp.dailyPayGiftResp;
 
                     // 消费元宝礼包
-                    payCache.spendgoldGiftResp = resp.spendgoldGiftResp;
+                    payCache.spendgoldGiftResp = resp.spendGoldGiftResp;
 
 					// 保存玩家信息
-					playerInfo = resp.playerInfo;
+					playerInfo = resp.resp.playerInfo;
 
                     this.secretStoreStartTime = resp.secretStoreStartTime;
                     this.secretStoreEndTime = resp.secretStoreEndTime;
@@ -349,14 +349,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     // The response's playerInfo is cleared after caching, so callbacks from the
                     // full sync receive null. LoadMain puts the cached playerInfo back in, and the
                     // RefreshTime callback skips null.
-                    resp.playerInfo = null;
+                    resp.resp.playerInfo = null;
                     // The native side is notified before the caller's callback runs.
                     NativeBridge.instance.OnLoadComplete();
 
                     // 处理回调
                     if (onFinished != null)
                     {
-                        onFinished.Invoke(resp);
+                        onFinished.Invoke(resp.resp);
                     }
 
                     // The guide UI is shown only after a full sync, and only when the server is up

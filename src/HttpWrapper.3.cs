@@ -39,7 +39,7 @@ public sealed partial class HttpWrapper
                 }
                 else
                 {
-                    // Errors are shown here from the result code, which is why enableShowError is
+                    // Errors are shown here from the result code, which is why dr is
                     // false for this request.
                     PopText.instance.Show(StrDictionary.GetFormatStr(resp.resultCode));
 
@@ -49,7 +49,7 @@ public sealed partial class HttpWrapper
                     }
                 }
                 
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
     }
     #endregion
 
@@ -98,13 +98,13 @@ public sealed partial class HttpWrapper
             // merged, with the reply.
             chatCache.currentHead = req.wujiangName;
             chatCache.list.Clear();
-            chatCache.list.AddRange(resp.list);
+            chatCache.list.AddRange(resp.detailList);
 
             if (onFinished != null)
             {
                 onFinished.Invoke(resp);
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
     #endregion
 
@@ -156,7 +156,7 @@ public sealed partial class HttpWrapper
                     onError.Invoke();
                 }
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
 
     public void PVPResetCD(Action<bool> onFinished, Action onError)
@@ -187,7 +187,7 @@ public sealed partial class HttpWrapper
                     onError.Invoke();
                 }
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
     public void PVPBattleEnd(string oppId, string oppName, bool isWin, HurtRecord hurtRecord, Action<PVPBattleEndResp> onFinished, Action onError)
     {
@@ -321,7 +321,7 @@ public sealed partial class HttpWrapper
                     onError.Invoke();
                 }
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
 
     public void LieZhuanBattleEnd(string wuJiangName, int xiaoguanID, bool isWin, int activeCount, List<KillWuJiangItem> killItems, int duration, Action<BattleEndResp> onFinished, Action onError)
@@ -455,9 +455,9 @@ public sealed partial class HttpWrapper
 
         IEnumerator CheckOrderLoop()
         {
-            // The order is checked once, after core.checkOrderInterval seconds; nothing here
+            // The order is checked once, after checkWaitTime seconds; nothing here
             // starts it again.
-            yield return new WaitForSeconds(core.checkOrderInterval);
+            yield return new WaitForSeconds(checkWaitTime);
             CheckOrder(null);
         }
 
@@ -525,7 +525,7 @@ public sealed partial class HttpWrapper
                             }
                         }
 
-                    }, null, enableShowLoading: false, enableShowError: false);
+                    }, null, showLoading: false, dr: false);
                 }   
             }
             else
@@ -570,13 +570,13 @@ public sealed partial class HttpWrapper
         public void GenLogin(GenLoginReq req, Action<UserLoginResponse> onFinished, Action onError)
         {
             string loginUrl = GenSDKHelper.instance.loginUrl;
-            HttpBehaviour.instance.Request(loginUrl, req, delegate (UserLoginResponse resp)
+            HttpBehaviour.instance.Request(loginUrl, req, delegate (string err, UserLoginResponse resp)
             {
-                Debug.Log("genLogin " + JsonFx.Json.JsonWriter.Serialize(resp));
+                Debug.Log("genLogin " + Pathfinding.Serialization.JsonFx.JsonWriter.Serialize(resp));
 
                 if (resp.success)
                 {
-                    userId = resp.userId;
+                    user = resp.userId;
                     serverDbName = resp.dbName;
                     serverName = resp.serverName;
 
@@ -644,7 +644,7 @@ public sealed partial class HttpWrapper
                 {
                     onFinished.Invoke(resp);
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public void InitBuyPower(Action<BuyResp> onFinished, Action onError)
@@ -679,7 +679,7 @@ public sealed partial class HttpWrapper
                         onError.Invoke();
                     }
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
 
@@ -703,7 +703,7 @@ public sealed partial class HttpWrapper
                 {
                     onFinished.Invoke(resp.success);
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public AlwaysAttackInfo AlwaysAttackInfo
@@ -1161,7 +1161,7 @@ public sealed partial class HttpWrapper
                         onError.Invoke();
                     }
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public void AlwaysAttackRestart(Action<bool> onFinished, Action onError)
@@ -1183,7 +1183,7 @@ public sealed partial class HttpWrapper
                 {
                     onFinished.Invoke(resp.success);
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
         #region 聊天
 
@@ -1194,7 +1194,7 @@ public sealed partial class HttpWrapper
 
         public void doChat(DoChatReq req, Action<ChatInfo> onFinished, Action onError)
         {
-            HttpRequest<DoChatReq, ChatInfo>("doChat", req, onFinished, onError, enableShowError: false);
+            HttpRequest<DoChatReq, ChatInfo>("doChat", req, onFinished, onError, dr: false);
         }
 
         public void syncMainChatInfo(bool requireOne, Action<List<MainChatDetail>> onFinished,Action onError)
@@ -1209,7 +1209,7 @@ public sealed partial class HttpWrapper
                 {
                     onFinished.Invoke(mi.chatDetails);
                 }
-            }, onError, enableShowLoading: false, enableShowError: false);
+            }, onError, showLoading: false, dr: false);
 
         }
         #endregion
@@ -1376,7 +1376,7 @@ public sealed partial class HttpWrapper
                     UIManager.instance.OpenPanel(UIPanelName.PayPanel,true);
                 }
 
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
         #endregion
 
@@ -1390,7 +1390,7 @@ public sealed partial class HttpWrapper
                      {
                          onFinished.Invoke(infos);
                      }
-                 },onError, enableShowError: false);
+                 },onError, dr: false);
         }
 
 
@@ -1423,7 +1423,7 @@ public sealed partial class HttpWrapper
                              onError.Invoke();
                          }
                      }
-                 }, onError, enableShowError: false);
+                 }, onError, dr: false);
         }
 
         public void clickMailAttachement(bool isPersonal, long mailId, Action<int> onFinished, Action onError)
@@ -1450,7 +1450,7 @@ public sealed partial class HttpWrapper
                             onError.Invoke();
                         }
                     }
-                }, onError, enableShowError: false);
+                }, onError, dr: false);
         }
 
         public void deleteOneMail(bool isPersonal, long mailId, Action<PlayerMailDetail> onFinished, Action onError)
@@ -1479,7 +1479,7 @@ public sealed partial class HttpWrapper
                         onError.Invoke();
                     }
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public void deleteAllMail(AllMailReq req, Action<List<PlayerMailDetail>> onFinished, Action onError)
@@ -1503,7 +1503,7 @@ public sealed partial class HttpWrapper
                             onError.Invoke();
                         }
                     }
-                }, onError, enableShowError: false);
+                }, onError, dr: false);
         }
 
         #endregion

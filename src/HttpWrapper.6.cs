@@ -797,7 +797,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void LegionResearch(int researchType,string techType, Action<LegionResearchResp> onFinished, Action onError)
@@ -811,7 +811,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void LegionResearchten(int researchType, string techType, int count, Action<ListLegionResearchResp> onFinished, Action onError)
@@ -828,7 +828,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void BookTechResearch(string wujiangName, string techType, int researchType, Action<BookTechResearchResp> onFinished, Action onError)
@@ -842,7 +842,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void BookTechResearchTen(string wujiangName,string techType,int researchType, int count,Action<List<BookTechResearchResult>> onFinished, Action onError)
@@ -859,7 +859,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val.results);
-        });
+        }, onError);
     }
 
     public void InitBigMillionaire(Action<DiceResp> OnFinished)
@@ -869,7 +869,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             (DiceResp val)=>{
                 if(OnFinished != null)
                     OnFinished(val);
-        });
+        }, null);
     }
 
     public void BoxRewardBigMillionaire(int count,Action<RewardDiceResp> OnFinished)
@@ -880,7 +880,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if(OnFinished != null)
                     OnFinished(val);
-        }); 
+        }, null); 
     }
 
     public void startThrowBigMillionaire(Action<StartDiceResp> OnFinished)
@@ -891,21 +891,21 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if(OnFinished != null)
                     OnFinished(val);
-        });
+        }, null);
     }
 
     public void checkBuyGift(Action<CheckBuyGiftResp> onFinished)
     {
         ServerAccept req = new ServerAccept();
         req.accStr = playerInfo.playerId;
-        this.HttpRequest<ServerAccept, CheckBuyGiftResp>("checkBuyGift", req, (resp) => { if (null != onFinished) onFinished(resp); });
+        this.HttpRequest<ServerAccept, CheckBuyGiftResp>("checkBuyGift", req, (resp) => { if (null != onFinished) onFinished(resp); }, null);
     }
 
     public void doBuyGift(Action onFinished)
     {
         ServerAccept req = new ServerAccept();
         req.accStr = playerInfo.playerId;
-        this.HttpRequest<ServerAccept, ServerAccept>("DoBuyGift", req, (resp) => { if (null != onFinished) onFinished(); });
+        this.HttpRequest<ServerAccept, ServerAccept>("DoBuyGift", req, (resp) => { if (null != onFinished) onFinished(); }, null);
     }
 
     #region 神兵锻造
@@ -1019,7 +1019,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 onFinished(val);
             }
-        });
+        }, null);
     }
 
     private static void SortExclusiveWeapon(List<ExclusiveWeapon> weapons)

@@ -63,6 +63,41 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     private float checkWaitTime = 120f;
     private string orderId = string.Empty;
     private List<string> guoGuanFormation = new List<string>();
+    private TopRankResp topRank = new TopRankResp();
+    private TopFightCache topFightCache = new TopFightCache();
+    private ChatCache chatCache = new ChatCache();
+
+    private sealed class TopFightCache
+    {
+        public PveTower normalPveTower = new PveTower();
+    }
+
+    private sealed class PveTower
+    {
+        public int topFight;
+        public int maxTowerLevel;
+    }
+
+    private sealed class ChatCache
+    {
+        public string currentHead;
+        public List<ChatDetail> list = new List<ChatDetail>();
+    }
+
+    private string ServerURL
+    {
+        get { return HttpBehaviour.instance.F; }
+    }
+
+    private void AssetChange(List<AssetItem> assets)
+    {
+        LoadTime(null);
+    }
+
+    private void CheckSign()
+    {
+        Logger.Debug("login reward pending: " + HasLoginReward());
+    }
     //服务器名称
     public string serverDbName { get; set; }
     public string serverName { get; set; }
@@ -964,8 +999,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     /// Coroutine behind HttpRequest. It serializes the request with protobuf, AES-encrypts it when
     /// er is true, posts it to ServerURL + "server.do", then routes the result to onError or
     /// onFinished. Only the first retry is automatic, because the nested call leaves retry at its
-    /// default of true. Note that the url argument is used only for logging; every request goes to
-    /// the same endpoint.
+    /// default of true. Every request goes to the same endpoint; the url argument, the command
+    /// name, goes with it to Util.BuildWWW, which sends it in the request header "cmd".
     /// </summary>
     IEnumerator DoHttpRequest<ReqT, RespT>(string url, ReqT req, Action<RespT> onFinished, System.Action onError, bool er = true, bool dr = true, bool showLoading = true, bool retry = true)
     {
@@ -987,7 +1022,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         #region 不压缩 发送
         Logger.Info("url is " + ServerURL + "server.do");
-        WWW www = Util.BuildWWW(ServerURL + "server.do", reqBytes);
+        WWW www = Util.BuildWWW(ServerURL + "server.do", reqBytes, url);
         #endregion
         float startTime = Time.realtimeSinceStartup;
         while (!www.isDone)

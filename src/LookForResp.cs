@@ -117,6 +117,13 @@ public sealed class LookForResp
     public int type;
     [ProtoMember(2, IsRequired = true)]
     public List<LookForRespItem> wuJiangs;
+    [ProtoMember(3, IsRequired = true)] public FreePowerResp freePowerInfo;
+    [ProtoMember(4, IsRequired = true)] public long coolDown;
+    [ProtoMember(5, IsRequired = true)] public long silverCoolDown;
+    [ProtoMember(6, IsRequired = true)] public long silver;
+    [ProtoMember(7, IsRequired = true)] public long levelSilver;
+    [ProtoMember(8, IsRequired = true)] public int gold;
+    [ProtoMember(9, IsRequired = true)] public int exp;
 
     /// <summary>
     /// The list starts empty, so a reply with no characters still gives an empty list, never null.

@@ -1077,7 +1077,7 @@ public sealed class startUIManager : UIManager
             }
             else
             {
-                SingletonBehaviour<HttpWrapper>.instance.ShowError(e);
+                SingletonBehaviour<HttpWrapper>.instance.ShowError(e, null);
             }
         }
         );

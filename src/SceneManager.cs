@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class SceneManager
+{
+	public static string CurrentScene
+	{
+		get { return Application.loadedLevelName; }
+	}
+}

@@ -1,0 +1,7 @@
+public static class ServerEnv
+{
+	public static bool ServerOK()
+	{
+		return HttpBehaviour.instance != null && !string.IsNullOrEmpty(HttpBehaviour.instance.F);
+	}
+}
