@@ -245,7 +245,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		    {
                 onFinished.Invoke();
             }
-		});
+		}, null);
 	}
 
     ////////////////加载主城//////////////////
@@ -379,6 +379,115 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 onFinished.Invoke(resp);
             }
         }
+    }
+
+    /// <summary>
+    /// Applies the rest of a full main sync (syncMainInfo) to the local caches.
+    /// </summary>
+    private void CacheServerInfo(MainPBRespExt resp)
+    {
+        this.playerInfo.CopyFrom(resp.resp.playerInfo);
+        this.wuJCache.UpdateFormation(resp.resp.formation);
+        this.wuJCache.UpdateWuJiangs(resp.wuJiangs);
+        this.wuJCache.UpdatePackageItems(resp.packageItems);
+        this.wuJCache.UpdateWuJiangDetails(resp.wuJiangDetails);
+        this.wuJCache.UpdateLieZhuanItems(resp.lieZhuans);
+        this.wuJCache.updateLegionTechInfos(resp.legionInfos);
+        this.pveCache.daGuans = resp.pveDaGuanIndex;
+        this.pveCache.UpdateDaGuanDetails(resp.pveDaGuanDetails);
+        this.pveCache.currentDaGuanIndex = resp.currentDaGuanID;
+        this.pveCache.currentXiaoGuanIndex = resp.currentXiaoGuanID;
+        this.wuJCache.UpdateStoreRefreshItems(resp.storeRefreshItems);
+        this.wuJCache.UpdateYaoShuis(resp.yaoShuis);
+        this.wuJCache.UpdateWuJiangKillItems(resp.wuJiangKillItems);
+        this.payCache.UpdateGifts(resp.gifts);
+        this.payCache.UpdatePayGiftResp(resp.payGiftResp);
+        this.payCache.UpdateLookForGiftResp(resp.lookForGiftResp);
+        this.payCache.UpdateHuntSoulGiftResp(resp.huntSoulGiftResp);
+        this.payCache.UpdatePayDayGiftResp(resp.payDayGiftResp);
+        this.payCache.UpdateDailyPayGiftResp(resp.dailyPayGiftResp);
+        this.payCache.UpdateSpendGoldGiftResp(resp.spendGoldGiftResp);
+        this.payCache.UpdateOnlineGiftResp(resp.onlineGiftResp);
+        this.payCache.UpdateBuyPower(resp.buyPower);
+        this.payCache.UpdateBuySilver(resp.buySilver);
+        this.payCache.UpdateFirstPayGift(resp.firstPayGift);
+        this.payCache.UpdateMonthCard(resp.monthCard);
+        this.payCache.UpdateLifeTimeCard(resp.lifeTimeCardResp);
+        this.payCache.UpdateVIPGiftResp(resp.vipGiftResp);
+        this.payCache.UpdateVIPLevelGiftResp(resp.vipLevelGiftResp);
+        this.payCache.UpdateGrowthFunds(resp.growthFundResps);
+        this.pvpCache.UpdatePvpInfo(resp.pvpInfo);
+        this.pvpCache.AddRewardRecords(resp.rewards);
+        this.payCache.UpdateLevelGiftResp(resp.levelGiftResp);
+        this.payCache.UpdateLoginGiftResp(resp.loginGiftResp);
+        this.payCache.UpdateCaiShenResp(resp.caiShenResp);
+        this.payCache.UpdateFightRewardResp(resp.fightRewardResp);
+        this.lookForInit.CopyFrom(resp.lookForInit);
+        this.huntSoulInit.CopyFrom(resp.huntSoulInitResp);
+        this.freePowerInit.CopyFrom(resp.freePowerResp);
+        this.mailCache.UpdateMails(resp.mails.mails);
+        this.sysInfo = resp.sysInfo;
+        this.refreshTime = resp.refreshTime;
+        this.alwaysAttackCache.UpdateAlwaysAttackInfo(resp.alwaysAttackInfo);
+        this.alwaysAttackCache.AddDaGuans(resp.alwaysAttackDaGuans);
+        this.alwaysAttackCache.UpdateAlwaysAttackWuJiangs(resp.alwaysAttackWuJiangs);
+        this.signCache.UpdateSignInitResp(resp.signInitResp);
+        this.hengsaoCache.UpdateAll(resp.hengSaoInitPb);
+        this.qunxiongCache.UpdateAll(resp.qunxiong);
+        this.moWangCache.UpdateMoWangResp(resp.mowang);
+        this.moWangCache.AddRewardRecords(resp.mowangRewards);
+        this.xianRenCache.UpdateXianRenResp(resp.xianren);
+        this.fightSoulCache.UpdateFightSouls(resp.fightSouls);
+        this.huBaoCache.UpdateInitHuBaoResp(resp.initHuBaoResp);
+        this.tongTianCache.UpdateTongTianInfo(resp.tongTianInitResp.info);
+        this.tongTianCache.UpdateFloorItems(resp.tongTianInitResp.floorItems);
+        this.wangZheCache.UpdateInfo(resp.wangZheInfo);
+        this.ShowGoalTask = resp.showGoalTask;
+        this.ShowGiftCode = resp.showGiftCode;
+        // Setting info to null makes findFinishedGoalTask return null until info is filled in
+        // again.
+        this.info = null;
+        // An empty or missing activity list keeps the lists already held, since Clear is not
+        // shown to reset them.
+        if (resp.weekActivities != null && resp.weekActivities.Count > 0)
+        {
+            this.weekActivities = resp.weekActivities;
+        }
+        if (resp.newActivities != null && resp.newActivities.Count > 0)
+        {
+            this.newActivities = resp.newActivities;
+        }
+        this.ShowMainHuoDong = resp.showMainHuoDong;
+        this.ShowMainWuJiang = resp.showMainWuJiang;
+        this.ShowMainWuJiangType = resp.showMainWuJiangType;
+        this.ShowMainWuJiangName = resp.showMainWuJiangName;
+        this.SecretStoreMoneyId = resp.secretStoreMoneyId;
+        this.SecretStoreMoneyIcon = resp.secretStoreMoneyIcon;
+        this.secretStoreStartTime = resp.secretStoreStartTime;
+        this.secretStoreEndTime = resp.secretStoreEndTime;
+        this.NextPassRewardLevelId = resp.nextPassRewardLevelId;
+        if (resp.limitBossResp != null)
+            this.limitBossResp.CopyFrom(resp.limitBossResp);
+        this.showBuyGift = resp.showBuyGift;
+        // The recovery timers are only set when the value is below its cap. When it is full,
+        // the old timer value is left as it was.
+        if (this.playerInfo.power < this.playerInfo.maxPower)
+        {
+            this.nextPowerTime = HttpWrapper.reconvertime;
+        }
+        // This dereferences huBaoCache.resp, so it relies on UpdateInitHuBaoResp above having
+        // left resp non-null.
+        if (this.huBaoCache.resp.robPower < this.huBaoCache.resp.maxRobPower)
+        {
+            this.nextRobPowerTime = HttpWrapper.robrecovertime;
+        }
+        if (this.playerInfo.skillNum < this.playerInfo.maxSkillNum)
+        {
+            this.nextSkillNumTime = this.playerInfo.skillNumRecoverTime;
+        }
+        this.ServerTime = resp.serverTime;
+        this.ServerTimeFormat = resp.serverTimeFromat;
+        SingletonBehaviour<GenSDKHelper>.instance.IsPlatformPay = resp.isPlatformPay;
     }
 
     /// <summary>
@@ -1173,7 +1282,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.guideList = list;
 
         // 保存当前进行到的引导据不
-        Request<GuideFinishReq, GuideListPB>("GuideStepFinished", req, delegate(GuideListPB gl)
+        HttpRequest<GuideFinishReq, GuideListPB>("GuideStepFinished", req, delegate(GuideListPB gl)
             {
                 // Reads only the first guide entry, so the server reply must contain at least one.
                 // The error handler is empty on purpose, so a failed save changes nothing locally.
