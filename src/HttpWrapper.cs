@@ -1006,7 +1006,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         if (showLoading)
         {
-            SingletonBehaviour<Loading>.instance.ShowLoading(6);
+            SingletonBehaviour<Loading>.instance.ShowLoading();
         }
         Logger.Debug("request url:" + url + " object:" + req.GetType());
         byte[] reqBytes;
