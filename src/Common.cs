@@ -105,6 +105,8 @@ public sealed class MainPBRespExt
     /// safe for decoding but breaks code that references it.
     /// </summary>
     [ProtoMember(77, IsRequired = true)] public string serverTimeFromat;
+    [ProtoMember(78, IsRequired = true)] public List<StoreRefreshItem> storeInitItems;
+    [ProtoMember(79, IsRequired = true)] public int lastYaoShuiID;
 
     /// <summary>
     /// Lists are created up front so a response that omits a repeated field still yields an empty

@@ -41,6 +41,9 @@ public sealed class FreePowerResp
     public List<FreePowerTime> times;
     [ProtoMember(4, IsRequired = true)]
     public int freePowerType;
+    [ProtoMember(5, IsRequired = true)] public int allCount;
+    [ProtoMember(6, IsRequired = true)] public int usedCount;
+    [ProtoMember(7, IsRequired = true)] public long nextTime;
 
     public FreePowerResp()
     {

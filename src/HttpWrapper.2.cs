@@ -292,24 +292,24 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     lookForInit.nextSilverFreeTime = resp.lookForInit.nextSilverFreeTime;
 
                     // 免费体力
-                    freePowerInit.allCount = resp.freePower.allCount;
-                    freePowerInit.usedCount = resp.freePower.usedCount;
+                    freePowerInit.allCount = resp.freePowerResp.allCount;
+                    freePowerInit.usedCount = resp.freePowerResp.usedCount;
 
-                    freePowerInit.nextTime = resp.freePower.nextTime;
+                    freePowerInit.nextTime = resp.freePowerResp.nextTime;
 
                     // If freePowerInfo is missing, id, type and timesup keep the values from the
                     // previous sync.
-                    if (resp.freePower.freePowerInfo != null)
+                    if (resp.freePowerResp != null)
                     {
-                        freePowerInit.id = resp.freePower.freePowerInfo.id; ;
-                        freePowerInit.freePowerType = resp.freePower.freePowerInfo.freePowerType;
-                        freePowerInit.timesup = resp.freePower.freePowerInfo.timesup;
+                        freePowerInit.id = resp.freePowerResp.id; ;
+                        freePowerInit.freePowerType = resp.freePowerResp.freePowerType;
+                        freePowerInit.timesup = resp.freePowerResp.timesup;
                     }
 
                     freePowerInit.times.Clear();
-                    if (resp.freePower.freePowerTimes != null)
+                    if (resp.freePowerResp.times != null)
                     {
-                        foreach (var freePowerTime in resp.freePower.freePowerTimes)
+                        foreach (var freePowerTime in resp.freePowerResp.times)
                         {
                             freePowerInit.times.Add(freePowerTime);
                         }
@@ -522,7 +522,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 WPUtils.ConvertAll1<string, WuJiangBase>(wuJCache.formation.wuJiangs,
                     delegate(string wuJiang)
                     {
-                        return wuJCache.FindWuJiangDetail(wuJiang);
+                        return wuJCache.FindWuJiangInfo(wuJiang);
                     });
 
             selected.Sort(Sort<WuJiangBase>.By(cmp));
@@ -556,15 +556,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Adds the fetched hero to the cache if it is absent, or replaces the stale copy
                 // in place so its position in the list stays the same.
-                var index = wuJCache.IndexOf(wj);
-                if (index < 0)
-                {
-                    wuJCache.Add(wj);
-                }
-                else
-                {
-                    wuJCache.wuJiangs[index] = wj;
-                }
+                wuJCache.UpdateWuJiangDetail(wj);
 
                 var resp = new WuJiangInitResp();
                 resp.detail = wj;
@@ -604,15 +596,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<WuJiangReq, WuJiang>("WuJiangDetail", req, delegate(WuJiang wj)
             {
                 // 添加到缓存
-                var index = wuJCache.IndexOf(wj);
-                if (index < 0)
-                {
-                    wuJCache.Add(wj);
-                }
-                else
-                {
-                    wuJCache.wuJiangs[index] = wj;
-                }
+                wuJCache.UpdateWuJiangDetail(wj);
 
                 if (onFinished != null)
                 {
@@ -637,13 +621,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Only success and max star reach onFinished. Missing soul, missing silver and any
                 // other code end silently, without calling onError.
-                switch ((Command)resp.code)
+                switch ((Command)resp.breakupStatus)
                 {
                     case Command.SUC:
                     case Command.WUJIANG_BREAKUP_MAX_STAR:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.breakupStatus);
                         }
                         break;
                     case Command.WUJIANG_BREAKUP_SOUL_NOT_ENOUGH:
@@ -670,13 +654,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Success and max level reach onFinished. Missing items and any other code end
                 // silently.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.SUC:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                     case Command.WUJIANG_LEVELUP_ITEM_NOT_ENOUGH:
@@ -699,13 +683,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Only success and max level reach onFinished. All other codes produce no
                 // callback.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.SUC:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
 					if (onFinished != null)
 					{
-						onFinished(resp.code);
+						onFinished(resp.status);
 					}
                         break;
                     
@@ -748,7 +732,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // The code is forwarded unfiltered, so failure codes also reach onFinished.
                 if (onFinished != null)
                 {
-                    onFinished(resp.code);
+                    onFinished(resp.status);
                 }
             }, onError, true, true, true, false);
     }
@@ -767,13 +751,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // The fragment shortage is forwarded together with success, so the caller sees
                 // both. Any other code ends silently.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.WUJIANG_BREAKUP_FRAG_NOT_ENOUGH:
                     case Command.SUC:
                     if (onFinished != null)
                     {
-                        onFinished(resp.code);
+                        onFinished(resp.status);
                     }
                         break;
                 }
@@ -794,14 +778,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Silver shortage and max level are forwarded together with success. Any other
                 // code ends silently.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                 }
@@ -862,13 +846,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // This follows the same code filter as EquipBreakup: only fragment shortage and
                 // success reach onFinished.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.WUJIANG_BREAKUP_FRAG_NOT_ENOUGH:
                     case Command.SUC:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                 }
@@ -887,14 +871,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<SkillLevelupReq, SkillLevelupResp>("SkillLevelup", req, delegate(SkillLevelupResp resp)
             {
                 // This follows the same code filter as LevelupEquip.
-                switch ((Command) resp.code)
+                switch ((Command) resp.status)
                 {
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                 }
@@ -911,13 +895,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<ServerAccept, ResetSkillNumResp> ("ResetSkillNum", p, delegate(ResetSkillNumResp resp) {
             // When the player cannot pay, nothing is reported, so onFinished only ever receives
             // true.
-            if(!resp.hasMoney)
+            if(!resp.success)
             {
                 return;
             }
             if(onFinished != null)
             {
-                onFinished.Invoke(resp.hasMoney);
+                onFinished.Invoke(resp.success);
             }
         }, onError, true, true, true, false);
     }
@@ -1074,7 +1058,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp);
+                    onFinished.Invoke(resp.battleEndResp.resp);
                 }
             }, onError);
     }
@@ -1093,7 +1077,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp);
+                    onFinished.Invoke(resp.battleEndResp.resp);
                 }
             }, onError, true, true, true, false);
     }
@@ -1112,7 +1096,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp);
+                    onFinished.Invoke(resp.battleEndResp.resp);
                 }
             }, onError, true, true, true, false);
     }
@@ -1131,7 +1115,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             // 处理回调
             if (onFinished != null)
             {
-                onFinished.Invoke(resp);
+                onFinished.Invoke(resp.battleEndResp.resp);
             }
         }, onError, true, true, true, false);
     }
@@ -1150,7 +1134,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             pBReq.daguanID = daguanID;
             HttpRequest<DaGuanDetailReq, DaGuanDetail>("LoadPVEDaGuanDetail", pBReq, delegate(DaGuanDetail resp)
             {
-                var res = resp.FindXiaoGuanById(xiaoguanID);
+                var res = resp.xiaoGuans.Find(x => x.id == xiaoguanID);
                 onFinished(res);
             }, onError);
         }
@@ -1236,7 +1220,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp.hasmoney);
+                    onFinished.Invoke(resp.success);
                 }
             }, onError, true, true, true, false);
     }
@@ -1450,7 +1434,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if (onFinished != null)
                 {
-                    onFinished(pkResp.hasMoney);
+                    onFinished(pkResp.success);
                 }
             }, onError, true, true, true, false);
     }
@@ -1464,7 +1448,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if (onFinished != null)
                 {
-                    onFinished(pkResp.hasMoney);
+                    onFinished(pkResp.success);
                 }
             }, onError, true, true, true, false);
     }
@@ -1508,6 +1492,6 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         // Returns a new list that matches on type, and an empty list when no item matches. The
         // list stays empty until the main sync has filled storeRefreshItems.
-        return wuJCache.storeRefreshItems.FindAll(item => item.type == typeId);
+        return wuJCache.storeRefreshItems.FindAll(item => item.typeId == typeId);
     }
 }

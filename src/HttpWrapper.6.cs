@@ -167,6 +167,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		public List<PackageItemInfo> packageItems;
 		public List<StoreResp> storeResps;
 		public List<StoreRefreshItem> storeRefreshItems;
+		public List<StoreRefreshItem> storeInitItems;
+		public int lastYaoShuiID;
         public List<LegionTechInfo> legionInfos;
         public ExclusiveForgeResp exclusiveForgeInfo;
 	

@@ -655,6 +655,9 @@ public sealed class PlayerInfo
     [ProtoMember(24, IsRequired = true)] public bool guoGuanRewarded;
     [ProtoMember(25, IsRequired = true)] public int hb;
     [ProtoMember(26, IsRequired = true)] public int jg;
+    public int TopRank;
+    public int topFight;
+    public bool guideCompleted;
 
     public PlayerInfo()
     { }
