@@ -15,11 +15,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             isPersonal = isPersonal, mailId = mailId
         }, (resp)=> {
             if(isPersonal) {
-                // Marks the mail read in the cached personal or global list, chosen by isPersonal,
-                // after the server confirms the read.
-                playerInfo.mail.personalMails.FindOrNullor(m=>m.id == mailId).status = PlayerMailDetail.READED;
+                // The server's copy of the read mail replaces the cached one once the server
+                // confirms the read.
+                mailCache.UpdateMail(resp);
             } else {
-                playerInfo.mail.globalMails.FindOrNullor(m=>m.id == mailId).status = PlayerMailDetail.READED;
+                mailCache.UpdateMail(resp);
             }
             if(onFinished != null) {
                 onFinished();
@@ -31,8 +31,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         HttpRequest<ServerAccept, SysNoticeEx>("syncSysInfo", req, (resp)=> {
             if(onFinished != null) {
-                // Only strNotices is carried over into the SysNotice handed to the caller.
-                onFinished(new SysNotice(){ strNotices = resp.strNotices });
+                // Only the notice list is carried over into the SysNotice handed to the caller.
+                onFinished(new SysNotice(){ noticeList = resp.notice.noticeList });
             }
         }, onError, true, true, false, false);
     }
@@ -48,12 +48,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<SignReq, SignResp>("SignToday", new SignReq() {
             day = day,
         },(resp)=> {
-            // Mirrors the sign-in locally, with todayIsSign set to 1 and the server's count and
-            // day, before CheckSign runs. That way the check sees the updated state.
-            signCache.day = resp.day;
-            signCache.signInitResp.totalData.todayIsSign = 1;
-            signCache.signInitResp.totalData.signCount = resp.signCount;
-            AssetChange(resp.assets);
+            // Mirrors the sign-in locally for the signed day before CheckSign runs. That way the
+            // check sees the updated state.
+            signCache.UpdateSignInitResp(day, resp);
+            AssetChange(resp.playerInfo, new List<WuJiangBase> { resp.info }, new List<PackageItemInfo> { resp.packageItem });
             CheckSign();
             if(onFinished != null) {
                 onFinished(true);
@@ -63,9 +61,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void GetTotalSignReward(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, GetTotalSignRewardResp>("GetTotalSignReward", new ServerAccept(),(resp)=> {
-            // totalSignGot is set to 1 before CheckSign so the check sees the reward as taken.
-            signCache.signInitResp.totalData.totalSignGot = 1;
-            AssetChange(resp.assets);
+            // The total reward is updated before CheckSign so the check sees the reward as taken.
+            signCache.UpdateTotalSignReward(resp.totalSignReward);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             CheckSign();
             if(onFinished != null) {
                 onFinished(true);
@@ -95,10 +93,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<SummonReq, SummonResp>("SummonWuJiang", new SummonReq() {
             name = wuJiangName
         }, (resp)=> {
-            // The name is added without a duplicate check. CheckCanStarUp then runs against the
-            // updated assets.
-            playerInfo.summonWuJiangs.list.Add(wuJiangName);
-            AssetChange(resp.assets);
+            // The summoned hero is cached. CheckCanStarUp then runs against the updated assets.
+            wuJCache.UpdateWuJiangInfo(resp.wuJiangBase);
             CheckCanStarUp(wuJiangName);
             if(onFinished != null) {
                 onFinished(true);
@@ -128,7 +124,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         } , (resp)=> {
             // The cached free-power state is replaced with the server's copy, so InitFreePower
             // later returns this response.
-            freePowerInit = resp.resp;
+            freePowerInit = resp.freePowerResp;
             if(onFinished != null) {
                 onFinished(resp);
             }
@@ -142,12 +138,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void HengSaoBattleEnd(HengSaoEndPB req, Action<HengSaoBattleEnd> onFinished, Action onError) {
         HttpRequest<HengSaoEndPB, HengSaoBattleEndResp>("HengSaoBattleEnd", req, (resp)=> {
-            // Cache progress is updated from the response together with the daguanId the client
-            // sent, before the assets are applied.
-            ExchangeHengSaoDaGuanInfo(resp.succeed, req.daguanId, resp.key, resp.next);
-            AssetChange(resp.assets);
+            // Cache progress is updated from the response before the assets are applied.
+            ExchangeHengSaoDaGuanInfo(resp);
+            AssetChange(resp.playerInfo, null, resp.packageItems);
             if(onFinished != null) {
-                onFinished(resp);
+                onFinished(resp.battleEnd);
             }
         }, onError);
     }
@@ -166,9 +161,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             daguanID = daGuanId, xiaoguanID = xiaoGuanId, isWin = isWin, activePlayerCount = activeCount, killItems = killItems, duration = duration
         }, (resp)=> {
             UpdateQunXiongInfo(resp);
-            AssetChange(resp.assets);
+            AssetChange(resp.battleEndResp.playerInfo, resp.battleEndResp.infos, resp.battleEndResp.packageItems);
             if(onFinished != null) {
-                onFinished(resp);
+                onFinished(resp.battleEndResp.resp);
             }
         }, onError);
     }

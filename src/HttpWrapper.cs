@@ -88,9 +88,39 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         get { return HttpBehaviour.instance.F; }
     }
 
-    private void AssetChange(List<AssetItem> assets)
+    private void AssetChange(PlayerInfo info, List<WuJiangBase> infos, List<PackageItemInfo> items)
     {
-        LoadTime(null);
+        playerInfo.CopyFrom(info);
+        if (infos != null)
+            wuJCache.UpdateWuJiangs(infos);
+        if (items != null)
+            wuJCache.UpdatePackageItems(items);
+    }
+
+    private void ExchangeHengSaoDaGuanInfo(HengSaoBattleEndResp resp)
+    {
+        wuJCache.UpdateWuJiangDetails(resp.wuJiangDetails);
+        hengsaoCache.UpdateDaGuanInfo(resp.daGuanInfo);
+        hengsaoCache.UpdateXiaoGuanInfo(resp.xiaoGuanInfo);
+        foreach (var wuJiang in resp.battleEnd.wuJiangs)
+            wuJCache.UpdateWuJiangKillNum(wuJiang.name, wuJiang.killNum);
+    }
+
+    private void UpdateQunXiongInfo(QunXiongBattleEndResp resp)
+    {
+        wuJCache.UpdateWuJiangDetails(resp.battleEndResp.wuJiangDetails);
+        qunxiongCache.UpdateDaGuanInfo(resp.daGuanInfo);
+        qunxiongCache.UpdateXiaoGuanInfo(resp.xiaoGuanInfo);
+        foreach (var wuJiang in resp.battleEndResp.resp.wuJiangs)
+            wuJCache.UpdateWuJiangKillNum(wuJiang.name, wuJiang.killNum);
+    }
+
+    private void CheckCanStarUp(string wuJiangName)
+    {
+        WuJiangBase info = wuJCache.FindWuJiangInfo(wuJiangName);
+        WuJiang detail = wuJCache.FindWuJiangDetail(wuJiangName);
+        if (info != null && detail != null && info.soulCount >= detail.nextStarupSoul)
+            Logger.Debug(wuJiangName + " can star up");
     }
 
     private void CheckSign()
