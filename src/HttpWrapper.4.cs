@@ -190,13 +190,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void MoWangBattleEnd(int hurt, Action<MoWangBattleEndResp> onFinished, Action onError) {
         HttpRequest<MoWangBattleEndReq, MoWangBattleEndResp>("MoWangBattleEnd", new MoWangBattleEndReq() { hurt = hurt }, (resp)=> {
-            // Only these fields are merged into the cached response. Everything else keeps its
-            // earlier value, and observers get the merged object.
-            moWangCache.rewards = resp.rewards;
-            moWangCache.resp.opponents = resp.opponents;
-            moWangCache.resp.hurtCount = resp.hurtCount;
-            moWangCache.resp.battleCount = resp.battleCount;
-            moWangCache.resp.myRank = resp.myRank;
+            // The server's MoWang state is merged into the cached response, and observers get the
+            // merged object.
+            moWangCache.UpdateMoWangResp(resp.moWangResp);
             ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, moWangCache.resp);
             if(onFinished != null) {
                 onFinished(resp);
@@ -210,16 +206,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             // but observers are still notified and onFinished still gets true.
             switch(buffType) {
                 case AppConst.BUFF_MO_HP:
-                    moWangCache.resp.hpBuffPercent = resp.percent;
-                    moWangCache.resp.hpBuffCount = resp.count;
+                    moWangCache.UpdateMoWangResp(resp.moWangResp);
                     break;
                 case AppConst.BUFF_MO_HURT:
-                    moWangCache.resp.hurtBuffPercent = resp.percent;
-                    moWangCache.resp.hurtBuffCount = resp.count;
+                    moWangCache.UpdateMoWangResp(resp.moWangResp);
                     break;
                 case AppConst.BUFF_MO_COOL:
-                    moWangCache.resp.coolBuffPercent = resp.percent;
-                    moWangCache.resp.coolBuffCount = resp.count;
+                    moWangCache.UpdateMoWangResp(resp.moWangResp);
                     break;
             }
             ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, moWangCache.resp);
@@ -319,17 +312,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipFightSoulReq, EquipFightSoulResp>("EquipFightSoul", new EquipFightSoulReq() {
             wuJiang = wuJiang, pos = pos, soulId = soulId
         }, resp=> {
-            if(resp.succeed) {
-                // The formation is located by any formation containing this hero. If no cached
-                // formation holds the hero, the server result is not mirrored locally, but the
-                // success flag is still reported.
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                // The hero and the soul list from the server are mirrored locally, and the
+                // success flag is reported.
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                fightSoulCache.UpdateFightSouls(resp.soulItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -338,14 +328,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<UnloadFightSoulReq, EquipFightSoulResp>("UnloadFightSoul", new UnloadFightSoulReq() {
             wuJiang = wuJiang, pos = pos
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                fightSoulCache.UpdateFightSouls(resp.soulItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -354,17 +342,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<AutoEatFightSoulExpReq, AutoEatFightSoulExpResp>("autoEatFightSoulExp", new AutoEatFightSoulExpReq() {
             wuJiang = wuJiang, pos = pos
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                // Only replaces the slot if it still holds the same soul id as the response. A
-                // soul swapped out while the request was pending is not overwritten. ContainsKey
-                // guards against an empty slot.
-                if(form != null && form.fightSouls.ContainsKey(pos) && form.fightSouls[pos].id == resp.fightSoul.id) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                fightSoulCache.UpdateFightSoul(resp.fightSoul);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed, resp.isMax, resp.exceptSouls);
+                onFinished(resp.success, resp.isMax, resp.exceptSouls);
             }
         }, onError);
     }
@@ -373,14 +355,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EatFightSoulExpReq, EatFightSoulExpResp>("EatFightSoulExp", new EatFightSoulExpReq() {
             wuJiang = wuJiang, pos = pos, star = star
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                fightSoulCache.UpdateFightSoul(resp.item);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed, resp.isMax, resp.exceptSoul);
+                onFinished(resp.success, resp.isLevelup, resp.item);
             }
         }, onError);
     }
@@ -389,14 +369,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EatFightSoulReq, EatFightSoulResp>("EatFightSoul", new EatFightSoulReq() {
             wuJiang = wuJiang, pos = pos, eatSoulIds = eatIds
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                resp.removedSoulIds.ForEach(fightSoulCache.removeFightSoul);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed, resp.isMax);
+                onFinished(resp.success, resp.isLevelup);
             }
         }, onError);
     }
@@ -405,20 +383,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipFightSoulOneReq, EquipFightSoulOneResp>("EquipFightSoulOne", new EquipFightSoulOneReq() {
             wuJiang = wuJiang
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    // Walks exactly five slots and copies only the non-null ones, so an empty
-                    // entry in the response keeps the soul already cached in that slot. The
-                    // response array must have at least five entries.
-                    for(int i = 0; i < 5; ++i) {
-                        if(resp.fightSouls[i] != null)
-                            form.fightSouls[i] = resp.fightSouls[i];
-                    }
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                resp.removedSoulIds.ForEach(fightSoulCache.removeFightSoul);
+                fightSoulCache.UpdateFightSouls(resp.addedSoulItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -429,8 +400,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     
     public void LoadHuBao(Action<HuBaoResp> onFinished, Action onError) {
         HttpRequest<HuBaoReq, HuBaoResp>("LoadHuBaoResp", new HuBaoReq() { playerId = playerInfo.playerId }, (resp)=> {
-            huBaoCache.resp = resp;
-            huBaoCache.showZiYuan();
+            huBaoCache.UpdateHuBaoResp(resp);
             if(onFinished != null) {
                 onFinished(resp);
             }
@@ -443,22 +413,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void StartHuSong(StartHuSongReq req, Action<bool> onFinished, Action onError) {
         HttpRequest<StartHuSongReq, EndHuSongResp>("StartHuSong", req, (resp)=> {
-            if(resp.succeed) {
-                foreach(AssetItem item in resp.assets) {
-                    // Each returned asset's count is subtracted from the weight of the slot at
-                    // req.pos, so req.pos is 1-based: pos 1 updates items[0]. A pos of 0 or past
-                    // the list would throw here.
-                    huBaoCache.resp.items[req.pos - 1].weight -= (int)item.count;
-                }
-                huBaoCache.resp.items[req.pos - 1].bonus = req.reward;
-                huBaoCache.resp.items[req.pos - 1].formation = req.formation;
-                huBaoCache.resp.items[req.pos - 1].status = HuBaoItem.STATUS_WAITING;
-                // huSongItems is indexed with the same 1-based pos as resp.items and must stay the
-                // same length and order for the two to line up.
-                huBaoCache.huSongItems[req.pos - 1] = resp.item;
+            if(resp.success) {
+                // The escort slot the server started replaces the cached one.
+                huBaoCache.UpdateHuBaoItem(resp.item);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -467,10 +427,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<HuBaoRewardReq, HuBaoRewardResp>("GetHuBaoReward", new HuBaoRewardReq() {
             pos = pos
         }, resp=> {
-            if(resp.succeed) {
-                // pos is 1-based here too, matching StartHuSong; the slot is marked stopped only
-                // when the server reports success.
-                huBaoCache.resp.items[pos - 1].status = HuBaoItem.STATUS_STOPPED;
+            if(resp.success) {
+                // The slot is updated only when the server reports success.
+                huBaoCache.UpdateHuBaoItem(resp.item);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -537,11 +496,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     public void ResetTongTian(Action onFinished, Action onError) {
         HttpRequest<ServerAccept, TongTianResetResp>("ResetTongTian", new ServerAccept() {
         }, resp=> {
-            if(resp.succeed) {
-                // A successful reset clears the current midden id and hp to 0 locally. On failure
-                // the cached progress is left as it was, but onFinished is still called.
-                tongTianCache.info.currMiddenID = 0;
-                tongTianCache.info.middenHP = 0;
+            if(resp.success) {
+                // A successful reset takes the server's reset progress locally. On failure the
+                // cached progress is left as it was, but onFinished is still called.
+                tongTianCache.UpdateTongTianInfo(resp.info);
             }
             if(onFinished != null) {
                 onFinished();
@@ -586,9 +544,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void TongTianBattleEnd(TongTianBattleEndReq req, Action<TongTianBattleEndRespEx> onFinished, Action onError) {
         HttpRequest<TongTianBattleEndReq, TongTianBattleEndRespEx>("TongTianBattleEnd", req, resp=> {
-            if(resp.succeed) {
-                tongTianCache.info.currMiddenID = resp.currMiddenId;
-                tongTianCache.info.middenHP = resp.middenHp;
+            if(resp.info != null) {
+                tongTianCache.UpdateTongTianInfo(resp.info);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -602,9 +559,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<TongTianSaoDangReq, TongTianSaoDangResp>("TongTianSaoDang", new TongTianSaoDangReq() {
             playerId = playerInfo.playerId
         }, resp=> {
-            if(resp.succeed) {
-                tongTianCache.info.currMiddenID = resp.currMiddenId;
-                tongTianCache.info.middenHP = resp.middenHp;
+            if(resp.success) {
+                tongTianCache.UpdateTongTianInfo(resp.info);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -626,14 +582,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<WangZheChangeFormationReq, WangZheChangeFormationResp>("WangZheChangeFormation", new WangZheChangeFormationReq() {
             formations = formations
         }, resp=> {
-            if(resp.succeed) {
-                // Marks the formation as changed so that the next opponent or battle request can
-                // send the new formations.
-                wangZheCache.changed = true;
-                playerInfo.power = resp.power;
+            if(resp.success) {
+                // The cache takes the formations the caller sent once the server accepts them.
+                wangZheCache.UpdateFormation(formations);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -648,28 +602,24 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void BuyWangZheCount(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, BuyWangZheResp>("BuyWangZheCount", new ServerAccept(), resp=> {
-            if(resp.succeed) {
-                // The count is set to -1 first and becomes 1 only when the VIP gift check passes,
-                // so the cached value depends on the VIP state at the moment the purchase
-                // succeeds.
-                wangZheCache.wangZheInfo.info.fightCount = -1;
-                if(VIPLevelGiftWrapper.Instance.isVIPLevelGiftOpen(AssetHelper.VIP_STATUS_WANGZHE_NUM, 1)) {
-                    wangZheCache.wangZheInfo.info.fightCount = 1;
-                }
+            if(resp.success) {
+                // The bought count arrives with the server's WangZhe info and player state.
+                wangZheCache.UpdateInfo(resp.wangZheInfo);
+                playerInfo.CopyFrom(resp.playerInfo);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
 
     public void WangZheResetCD(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, WangZheResetCDResp>("WangZheResetCD", new ServerAccept(), resp=> {
-            if(resp.succeed) {
+            if(resp.success) {
                 wangZheCache.wangZheInfo.info.nextFightTime = 0;
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, false);
     }
@@ -678,11 +628,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<WangZheSelectOppReq, SelectWangZheOppResp>("SelectWangZheOpp", new WangZheSelectOppReq() {
             changeFormation = changed, formations = changed ? formations : new List<Formation>()
         }, resp=> {
-            if(resp.succeed) {
-                // Clears the changed flag only after the server accepts, so a failed request sends
-                // the formations again next time.
-                wangZheCache.changed = false;
-                wangZheCache.oppItems = resp.opponents;
+            if(changed) {
+                // The formations sent are committed to the cache only after the server answers.
+                wangZheCache.UpdateFormation(formations);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -722,15 +670,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<RewardVIPLevelGiftReq, RewardVIPLevelGiftResp>("RewardVIPLevelGift", new RewardVIPLevelGiftReq() {
             vipLevel = vipLevel
         }, resp=> {
-            if(resp.succeed) {
-                // vipLevel is 1-based: claiming level 3 sets items[2] to 1. The local flag and the
-                // asset change are applied only on success, so a failed claim leaves the gift
-                // unclaimed locally.
-                playerInfo.vipLevelGift.items[vipLevel - 1] = 1;
-                AssetChange(resp.assets);
+            if(resp.success) {
+                // The gift's state and the asset change are applied only on success, so a failed
+                // claim leaves the gift unclaimed locally.
+                payCache.UpdateVIPLevelGiftItem(resp.item);
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -763,12 +710,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<GetDaguanRewardReq, GetDaguanRewardResp>("GetDaguanReward", new GetDaguanRewardReq() {
             daguanID = daguanId, star = star
         }, resp=> {
-            if(resp.succeed) {
-                info.daguanInfoCache.RewardDaguan(daguanId, star);
-                AssetChange(resp.assets);
+            if(resp.success) {
+                pveCache.UpdateDaGuanDetailInfo(resp.daguan);
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -777,12 +724,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<GetPassRewardReq, GetPassRewardResp>("GetPassReward", new GetPassRewardReq() {
             levelId = levelId
         }, resp=> {
-            if(resp.succeed) {
-                playerInfo.getedGotOldUserBonus();
-                AssetChange(resp.assets);
+            if(resp.success) {
+                NextPassRewardLevelId = resp.nextPassRewardLevelId;
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -794,11 +741,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     public void RewardWuJiang(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, RewardWuJiangResp>("RewardWuJiang", new ServerAccept() {
         }, (resp)=> {
-            AssetChange(resp.assets);
-            // Increments expireTillNow and resets received to 0 locally after the reward, without
-            // waiting for a reload.
-            rewardWuJiangInit.expireTillNow++;
-            rewardWuJiangInit.received = 0;
+            wuJCache.UpdateWuJiangInfo(resp.info);
+            // Takes the server's reward status locally after the reward, without waiting for a
+            // reload.
+            rewardWuJiangInit.rewardWuJiangStatus = resp.rewardWuJiangStatus;
             if(onFinished != null) {
                 onFinished(true);
             }
@@ -809,8 +755,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<GiftCodeReq, GiftCodeResp>("RewardGiftCode", new GiftCodeReq() {
             code = code
         }, resp=> {
-            if(resp.succeed) {
-                AssetChange(resp.assets);
+            if(resp.status == 0) {
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
                 onFinished(resp);
