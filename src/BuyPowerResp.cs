@@ -11,4 +11,5 @@ public sealed class BuyPowerResp
 	
 	[ProtoMember(2, IsRequired = true)]
 	public PlayerInfo playerInfo;
+	[ProtoMember(3, IsRequired = true)] public int resultCode;
 }

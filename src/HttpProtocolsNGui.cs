@@ -98,6 +98,7 @@ public sealed class StoreBuyItemResp
     public FightSoulItem fightSoulItem;
     [ProtoMember(7, IsRequired = true)]
     public PackageItemInfo secretItem;
+    [ProtoMember(8, IsRequired = true)] public int resultCode;
 }
 
 //商店刷新返回

@@ -17,20 +17,16 @@ public sealed partial class HttpWrapper
             {
                 if (resp.success)
                 {
-                    // The player copy comes first, then the deduction; ok reports whether the
-                    // deduction succeeded and is what the caller receives.
+                    // The player copy comes first, then the bought item, hero, store entry and
+                    // soul go to their caches; ok is what the caller receives.
                     playerInfo.CopyFrom(resp.playerInfo);
-                    bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);                
+                    bool ok = resp.success;
 
-                    BagInfo destBag = playerInfo.bag;
-                    // Items go to the bag named in the reply when it has one, otherwise to the
-                    // player's own bag.
-                    if (resp.bag != null)
-                    {
-                        destBag = resp.bag;
-                    }
-                    
-                    playerInfo.AddItems(resp.items, forward: true, destBag: destBag);
+                    wuJCache.UpdatePackageItem(resp.item);
+                    wuJCache.UpdateWuJiangInfo(resp.info);
+                    wuJCache.UpdateStoreItem(resp.storeItem);
+                    fightSoulCache.UpdateFightSoul(resp.fightSoulItem);
+                    wuJCache.UpdatePackageItem(resp.secretItem);
 
                     if (onFinished != null)
                     {
@@ -57,31 +53,12 @@ public sealed partial class HttpWrapper
     public void getChatHeads(ServerAccept req, Action<ChatHeadsInfo> onFinished, Action onError)
     {
         ChatHeadsInfo infos = new ChatHeadsInfo();
-        // Sort must run before GetAllWuJiangs so portraits in each element page keep the sorted
-        // order.
+        // Sort must run before GetAllWuJiangs so the portraits keep the sorted order.
         wuJCache.Sort(false);
         List<WuJiangBase> wjs = GetAllWuJiangs();
         wjs.ForEach((wj) => 
         {
-            // Pages are created on first use per element, so page order follows the first hero of
-            // each element in the sorted list.
-            ChatHeadsPage page = infos.pages.Find(cp => cp.title == wj.element);
-            if (null == page)
-            {
-                page = new ChatHeadsPage();
-                page.title = wj.element;
-                infos.pages.Add(page);
-            }
-            ChatHead ch = new ChatHead();
-            ch.name = wj.name;
-            ch.icon = wj.icon;
-            ch.star = wj.star;
-            CardResTable table = CardResTableContainer.GetTable(wj.resTableId);
-            if (null != table)
-            {
-                ch.sound = table.dialogSound;
-            }
-            page.heads.Add(ch);
+            infos.wujiangIds.Add(wj.name);
 
         });
 
@@ -96,7 +73,7 @@ public sealed partial class HttpWrapper
         {
             // The chosen head is taken from the request, and the chat list is replaced, not
             // merged, with the reply.
-            chatCache.currentHead = req.wujiangName;
+            chatCache.currentHead = req.wuJiangId;
             chatCache.list.Clear();
             chatCache.list.AddRange(resp.detailList);
 
@@ -139,8 +116,8 @@ public sealed partial class HttpWrapper
             if (resp.success)
             {
                 playerInfo.CopyFrom(resp.playerInfo);
-                pvpCache.pvpInfo.count = resp.count;
-                bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
+                pvpCache.UpdatePvpInfo(resp.info);
+                bool ok = resp.success;
                 if (onFinished != null)
                 {
                     onFinished.Invoke(ok);
@@ -170,7 +147,7 @@ public sealed partial class HttpWrapper
                 playerInfo.CopyFrom(resp.playerInfo);
                 // The cooldown comes from the reply; onFinished always receives true here because
                 // this branch only runs on success.
-                pvpCache.pvpInfo.cdTime = resp.cdTime;
+                pvpCache.UpdatePvpInfo(resp.info);
 
                 if (onFinished != null)
                 {
@@ -199,15 +176,14 @@ public sealed partial class HttpWrapper
 
         HttpRequest<PVPBattleEndReq, PVPBattleEndResp>("PVPBattleEnd", req, (resp) =>
         {
-            if (resp.success)
+            if (resp.battleEnd != null)
             {
-                playerInfo.CopyFrom(resp.playerInfo);
+                playerInfo.CopyFrom(resp.battleEnd.playerInfo);
 
-                PVPOppResp oppResp = new PVPOppResp();
-                // The reply's opponent data is copied into a new object before replacing the
-                // cached PVP info.
-                oppResp.CopyFrom(resp.opppResp);
-                pvpCache.pvpInfo = oppResp;
+                // The reply's PVP info replaces the cached one, and a rank mail joins the mails.
+                pvpCache.UpdatePvpInfo(resp.pvpInfo);
+                if (resp.rankMail != null)
+                    mailCache.UpdateMail(resp.rankMail);
 
                 if (onFinished != null)
                 {
@@ -239,7 +215,7 @@ public sealed partial class HttpWrapper
 
         LieZhuanInitResp resp = new LieZhuanInitResp();
         // The sort must run before GetAllWuJiangs so the returned list is in sorted order.
-        wuJCache.Sort(ignoreFormationType: true);
+        wuJCache.Sort(battledFirst: false);
         resp.wuJiangs = GetAllWuJiangs();
 
         // A cached detail returns at once with no request; only a missing one goes to the server.
@@ -302,11 +278,9 @@ public sealed partial class HttpWrapper
             if (resp.success)
             {
                 playerInfo.CopyFrom(resp.playerInfo);
-                LieZhuanCount count = resp.count;
-                // The count is stored per hero and stage, using the arguments this call was made
-                // with.
-                wuJCache.liezhuan.UpdateCount(wuJiangName, xiaoguanID, count);
-                bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
+                // The stage's counts are stored per hero and stage from the reply.
+                wuJCache.UpdateLieZhuanXiaoGuan(resp.xiaoGuan);
+                bool ok = resp.success;
                 if (onFinished != null)
                 {
                     onFinished.Invoke(ok);
@@ -336,20 +310,15 @@ public sealed partial class HttpWrapper
 
         HttpRequest<LieZhuanEndReq, LieZhuanBattleResp>("LieZhuanBattleEnd", req, (resp) =>
         {
-            if (resp.success)
+            if (resp.battleEndResp != null)
             {
-                playerInfo.CopyFrom(resp.playerInfo);
-                BattleEndResp result = new BattleEndResp();
-                // The qiji items produced here are passed to the caller, unlike the raw qiji
-                // entries in the reply.
-                result.newQijis = playerInfo.qijiManager.AddQijiItemRespItems(resp.newQijis, forward: true);
-                result.resultItems = resp.resultItems;
+                playerInfo.CopyFrom(resp.battleEndResp.playerInfo);
+                BattleEndResp result = resp.battleEndResp.resp;
 
-                LieZhuanItem liezhuan = wuJCache.liezhuan;
-                // The stage is marked complete before the reply's hero-story entry is added to the
-                // cache.
-                liezhuan.CompleteGuan(wuJiangName, xiaoguanID, result.resultItems.packItems);
-                liezhuan.AddItem(resp.liezhuanItem);
+                // The reply's hero-story entry, heroes and items go to the caches.
+                wuJCache.UpdateLieZhuanItem(resp.lieZhuan);
+                wuJCache.UpdateWuJiangDetails(resp.battleEndResp.wuJiangDetails);
+                AssetChange(resp.battleEndResp.playerInfo, resp.battleEndResp.infos, resp.battleEndResp.packageItems);
 
                 if (onFinished != null)
                 {
@@ -632,13 +601,10 @@ public sealed partial class HttpWrapper
             req.count = count;
             HttpRequest<BuyReq, BuySilverResp>("BuySilver", req, (resp) =>
             {
-                // BuySilver does not check resp.success: the player copy, free count, deduction
-                // and item grant all run on every reply.
+                // BuySilver does not check for success: the purchase state and the player copy
+                // are taken from every reply, and the caller gets the reply.
+                resp.resp = payCache.UpdateBuySilver(resp.resp);
                 playerInfo.CopyFrom(resp.playerInfo);
-                playerInfo.freeBuySilverCount = resp.freeCount;
-                // ok is not passed on; the caller gets the raw reply instead.
-                bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);                
-                playerInfo.AddItems(resp.items);
 
                 if (null != onFinished)
                 {
@@ -661,14 +627,13 @@ public sealed partial class HttpWrapper
 
             HttpRequest<BuyReq, BuyPowerResp>("BuyPower", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.resp != null)
                 {
+                    resp.resp = payCache.UpdateBuyPower(resp.resp);
                     playerInfo.CopyFrom(resp.playerInfo);
-                    playerInfo.freeBuyPowerCount = resp.freeCount;
-                    bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
                     if (onFinished != null)
                     {
-                        onFinished.Invoke(resp);
+                        onFinished.Invoke(resp.resp);
                     }
                 }
                 else
@@ -692,11 +657,10 @@ public sealed partial class HttpWrapper
                 if (resp.success)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
                     // onFinished runs on both success and failure, with resp.success as its
                     // argument; unlike the other purchases there is no popup and onError is not
                     // called.
-                    alwaysAttackCache.alwaysAttackInfo.freeCount = resp.freeCount;
+                    wuJCache.UpdatePackageItem(resp.item);
                 }
 
                 if (onFinished != null)
@@ -742,9 +706,8 @@ public sealed partial class HttpWrapper
                 if (resp.success)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    // The gift is marked in the cache by the id the caller passed, not by anything
-                    // read from the reply.
-                    payCache.updatePayGift(id);
+                    // The claimed gift from the reply replaces the cached one.
+                    payCache.UpdatePayGift(resp.gift);
                 }
 
                 if (onFinished != null)
@@ -770,7 +733,7 @@ public sealed partial class HttpWrapper
             FormationResp<AlwaysAttackWuJiangEx> formationResp = new FormationResp<AlwaysAttackWuJiangEx>();
 
             AlwaysAttackInfo info = alwaysAttackCache.alwaysAttackInfo;
-            List<WuJiangBase> wjs = wuJCache.FindWuJiangs(ignoreFormationType: true);            
+            List<WuJiangBase> wjs = wuJCache.FindWuJiangs(wj => true);            
             for (int i = 0; i < wjs.Count; i++)
             {
                 AlwaysAttackWuJiangEx wj = new AlwaysAttackWuJiangEx();
@@ -826,40 +789,20 @@ public sealed partial class HttpWrapper
         {
             HttpRequest<AlwaysAttackBattleEndReq, AlwaysAttackBattleEndRespEx>("AlwaysAttackBattleEnd", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.resp != null)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
 
-                    AlwaysAttackBattleEndResp aabResp = new AlwaysAttackBattleEndResp();
-                    alwaysAttackCache.alwaysAttackInfo.currentHuiHe = resp.battleHurtResp.currentHuihe;
-                    if (!resp.battleHurtResp.isWin)
+                    // The run's state and the heroes' blood from the reply go to the caches; a
+                    // finished run clears the cached heroes again.
+                    AlwaysAttackBattleEndResp aabResp = resp.resp;
+                    alwaysAttackCache.UpdateAlwaysAttackInfo(resp.alwaysAttackInfo);
+                    alwaysAttackCache.UpdateAlwaysAttackWuJiangs(aabResp.wuJiangs);
+                    AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                    if (aabResp.isGameOver)
                     {
-                        // Losing resets the round counter to 0, which overrides the value copied
-                        // from the reply just above.
-                        alwaysAttackCache.alwaysAttackInfo.currentHuiHe = 0;
+                        alwaysAttackCache.ClearWuJiangs();
                     }
-                    for (int i = 0; i < resp.battleHurtResp.hurts.Count; i++)
-                    {
-                        AlwaysAttackWuJiangHurt hurt = resp.battleHurtResp.hurts[i];
-                        // The indexer throws KeyNotFoundException if a hurt names a hero with no
-                        // blood entry; only AlwaysAttackRestart, which clears the dictionary, is
-                        // shown touching it, so entries must come from elsewhere before a battle
-                        // ends.
-                        AlwaysAttackWuJiang wj = alwaysAttackCache.bloodWuJiangs[hurt.name];
-                        wj.CopyFrom(hurt);
-
-                        AlwaysAttackWuJiangEx wjex = new AlwaysAttackWuJiangEx();
-                        wjex.wuJiang = wuJCache.FindWuJiangInfo(wj.name);
-                        wjex.totalBlood = wjex.wuJiang.life;
-                        // Current life is derived from total life minus accumulated loss. Example:
-                        // life 1000 with bloodLoss 350 gives currentBlood 650.
-                        wjex.currentBlood = wjex.totalBlood - wj.bloodLoss;
-                        wjex.isDead = wj.isDead;
-                        aabResp.wuJiangs.Add(wjex);
-                    }
-                    aabResp.newQijis = playerInfo.qijiManager.AddQijiItemRespItems(resp.newQijis);
-                    aabResp.resultItems = resp.resultItems;
-                    aabResp.battleHurtResp = resp.battleHurtResp;
 
                     if (onFinished != null)
                     {
@@ -890,7 +833,7 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, LifeTimeCardResp>("InitLifeTimeCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp != null)
                 {
                     if (onFinished != null)
                     {
@@ -916,12 +859,11 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, RewardLifeTimeCardResp>("GetLifeTimeCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    // Only the local claimed flag is set; the rest of the card state is not
-                    // refreshed until the next refresh or order check.
-                    payCache.lifeTimeCard.GetLifeTimeCard = true;
+                    // The card state from the reply replaces the cached card.
+                    payCache.UpdateLifeTimeCard(resp.lifeTimeCard);
                  
                     if (onFinished != null)
                     {
@@ -948,7 +890,7 @@ public sealed partial class HttpWrapper
                 if (resp.success)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    payCache.lifeTimeCard.GetLifeTimeCardPayGift = true;
+                    payCache.UpdateLifeTimeCard(resp.lifeTimeCardResp);
 
                     if (onFinished != null)
                     {
@@ -979,7 +921,7 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, MonthCardResp>("InitMonthCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp != null)
                 {
                     if (onFinished != null)
                     {
@@ -1003,10 +945,10 @@ public sealed partial class HttpWrapper
             req.accStr = id;
             HttpRequest<ServerAccept, RewardMonthCardResp>("GetMonthCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    payCache.monthCard.GetMonthCard = true;
+                    payCache.UpdateMonthCard(resp.monthCard);
 
                     if (onFinished != null)
                     {
@@ -1037,11 +979,11 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, RewardVIPGiftResp>("RewardVIPGift", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
-                    // RewardVIPGift also leaves playerInfo unchanged and only marks the gift as
-                    // taken.
-                    payCache.vipGiftResp.status = GetItemStatus.HasGet;
+                    // RewardVIPGift also leaves playerInfo unchanged and only takes the gift's state
+                    // from the reply.
+                    payCache.UpdateVIPGiftResp(resp.vipGiftResp);
 
                     if (onFinished != null)
                     {
@@ -1075,11 +1017,11 @@ public sealed partial class HttpWrapper
             req.val = 0;
             HttpRequest<RewardFirstPayGiftReq, RewardFirstPayGiftResp>("GetFirstPayGift", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
 
-                    payCache.firstPayGift.status = GetItemStatus.HasGet;
+                    payCache.UpdateFirstPayGift(resp.firstPayGift);
 
                     if (onFinished != null)
                     {
@@ -1107,7 +1049,7 @@ public sealed partial class HttpWrapper
                 {
                     // Unlike the other claims, this does not copy playerInfo from the reply, so
                     // any currency it grants shows only after a later sync.
-                    payCache.monthCard.GetMonthCardDailyGift = true;
+                    payCache.UpdateMonthCard(resp.monthCardResp);
 
                     if (onFinished != null)
                     {
@@ -1141,10 +1083,10 @@ public sealed partial class HttpWrapper
                         playerInfo.CopyFrom(resp.playerInfo);
                     }
 
-                    if (resp.infoValid)
+                    if (resp.info != null)
                     {
-                        // The cached info is replaced only when the server marks it valid;
-                        // otherwise the previous endless-mode state is kept.
+                        // The cached info is replaced only when the server sends one; otherwise
+                        // the previous endless-mode state is kept.
                         alwaysAttackCache.alwaysAttackInfo = resp.info;                            
                     }
 
@@ -1259,7 +1201,7 @@ public sealed partial class HttpWrapper
                     {
                         if (!string.IsNullOrEmpty(param1))
                         {
-                            WuJiangBase wj = wuJCache.FindWuJiangInfo(wujiangName: param1);
+                            WuJiangBase wj = wuJCache.FindWuJiangInfo(name: param1);
                             return wj != null && wj.isWuJiang;
                         }
                     }

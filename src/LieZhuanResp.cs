@@ -165,6 +165,7 @@ public sealed class BuyLieZhuanCountResp
     [ProtoMember(2, IsRequired = true)] public bool success;
     [ProtoMember(3, IsRequired = true)] public LieZhuanXiaoGuan xiaoGuan;
     [ProtoMember(4, IsRequired = true)] public PlayerInfo playerInfo;
+    [ProtoMember(5, IsRequired = true)] public int resultCode;
 }
 
 [ProtoContract]

@@ -41,4 +41,5 @@ public sealed class RewardVIPGiftResp
     public PlayerInfo playerInfo;//更新铜钱、元宝、粮草
     [ProtoMember(4, IsRequired = true)]
     public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();//背包物品列表
+    [ProtoMember(5, IsRequired = true)] public int resultCode;
 }

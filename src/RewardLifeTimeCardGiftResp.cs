@@ -27,4 +27,5 @@ public sealed class RewardLifeTimeCardGiftResp
         packageItems = new List<PackageItemInfo>();
         rewardItemList = new List<RewardItem>();
     }
+    [ProtoMember(7, IsRequired = true)] public int resultCode;
 }

@@ -23,4 +23,5 @@ public sealed class RewardLifeTimeCardResp
         infos = new List<WuJiangBase>();
         packageItems = new List<PackageItemInfo>();
     }
+    [ProtoMember(6, IsRequired = true)] public int resultCode;
 }

@@ -24,4 +24,5 @@ public sealed class RewardMonthCardResp
         infos = new List<WuJiangBase>();
         packageItems = new List<PackageItemInfo>();
     }
+    [ProtoMember(6, IsRequired = true)] public int resultCode;
 }
