@@ -71,6 +71,7 @@ public sealed class TaskContent
 		}
 	}
 	
+	[ProtoMember(7, IsRequired = true)] public bool reusedType;
 }
 
 
@@ -113,4 +114,6 @@ public sealed class DailyTaskResp
 	[ProtoMember(5, IsRequired = true)]
 	public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();
 	
+	[ProtoMember(6, IsRequired = true)] public bool bPanelChange;
+	[ProtoMember(7, IsRequired = true)] public bool bMainUIChange;
 }

@@ -460,7 +460,7 @@ public sealed partial class HttpWrapper
             }
 
             // On iOS store pay (platform pay, or when the web pay path is off), every stored
-            // receipt is sent in one request, and each per-order reply is handled separately.
+            // receipt is sent in one request, and the reply's order result is handled.
             if (GenSDKHelper.instance.isStandIOSPay  && 
                (GenSDKHelper.instance.IsPlatformPay || !GenSDKHelper.instance.enableAibeiWebPay ))
            {
@@ -476,9 +476,9 @@ public sealed partial class HttpWrapper
 
                     HttpRequest<CheckOrderIosReq, CheckOrderIosResp>(checkOrderUrl, req, (resp) =>
                     {
-                        for (int i = 0; i < resp.responses.Count; i++)
+                        // The reply carries one order result.
                         {
-                            CheckOrderResp orderResp = resp.responses[i];
+                            CheckOrderResp orderResp = resp.resp;
                             // Without a callback, as in CheckOrderLoop, each reply is only
                             // reported to the SDK statistics; with one, only the callback sees it
                             // and no statistics are reported.
@@ -1149,7 +1149,7 @@ public sealed partial class HttpWrapper
             {
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(mi.chatDetails);
+                    onFinished.Invoke(mi.detailList);
                 }
             }, onError, showLoading: false, dr: false);
 
@@ -1235,11 +1235,11 @@ public sealed partial class HttpWrapper
 
                 {
                     //已完成的,排在最底部
-                    if (task1.progress >= task1.MaxProgress  && !task1.clickReward && (task2.progress < task2.MaxProgress || task2.clickReward) )
+                    if (task1.curTime >= task1.totalTime  && !task1.clickReward && (task2.curTime < task2.totalTime || task2.clickReward) )
                     {
                         return -1;
                     }
-                    if(task2.progress >= task2.MaxProgress && !task2.clickReward && (task1.progress < task1.MaxProgress || task1.clickReward))
+                    if(task2.curTime >= task2.totalTime && !task2.clickReward && (task1.curTime < task1.totalTime || task1.clickReward))
                     {
                         return 1;
                     }
@@ -1277,8 +1277,7 @@ public sealed partial class HttpWrapper
             {
                 if (resp.success)
                 {
-                    playerInfo.CopyFrom(resp.playerInfo);
-                    playerInfo.AddItems(resp.items);
+                    AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
 
                     TaskContent matchTask = null;
                     // The first task with a matching id is taken; if none matches, only the player
@@ -1307,15 +1306,15 @@ public sealed partial class HttpWrapper
                     // mailCache at that moment still sees the old value.
                     if (taskId.Equals(TaskType.ReadMail))
                     {
-                        mailCache.playerInfo.readMail = true;
+                        mailCache.readMail = true;
                     }
                 }
                 else
                 {
                     // A failed claim closes every open page and opens the pay panel rather than
                     // showing the result code; no other failure path here does this.
-                    UIManager.instance.CloseAllPage();
-                    UIManager.instance.OpenPanel(UIPanelName.PayPanel,true);
+                    UIManager ui = SingletonBehaviour<UIController>.instance.uiManager;
+                    ui.ShowWindow(ui.gameObject, "ui_win_pay", null, true, null);
                 }
 
             }, onError, dr: false);
@@ -1340,21 +1339,20 @@ public sealed partial class HttpWrapper
         {
             HttpRequest<AllMailReq, GetAllMailItemResp>("getAllMailAttachement", req, (resp) =>
                  {
-                     if (resp.success)
+                     if (resp.result != null)
                      {
-                         playerInfo.CopyFrom(resp.playerInfo);
-                         mailCache.playerInfo.CopyFrom(resp.playerMailInfo);
-                         for (int i = 0; i < resp.results.Count; i++)
+                         AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                         for (int i = 0; i < resp.result.Count; i++)
                          {
-                             MailResult result = resp.results[i];
-                             // Each result's items are added one after another, so a reply with
-                             // several mails grants every attachment; an empty results list grants
-                             // nothing but still refreshes both caches.
-                             playerInfo.AddItems(result.items);
+                             MailResult result = resp.result[i];
+                             // Each result's mail is cached one after another; an entry without a
+                             // mail leaves the cache untouched.
+                             if (result.mail != null)
+                                 mailCache.UpdateMail(result.mail);
                          }
                          if (onFinished != null)
                          {
-                             onFinished.Invoke(resp.results);
+                             onFinished.Invoke(resp.result);
                          }
 
                      }
@@ -1375,14 +1373,14 @@ public sealed partial class HttpWrapper
             req.mailId = mailId;
             HttpRequest<MailReq, ClickMailAttachementResp>("clickMailAttachement", req, (resp) =>
                 {
-                    if (resp.success)
+                    if (resp.mailResult.status != ClickMailAttachementResp.Status_Fail)
                     {
-                        playerInfo.CopyFrom(resp.playerInfo);
-                        mailCache.playerInfo.CopyFrom(resp.playerMailInfo);
-                        playerInfo.AddItems(resp.items);
+                        AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                        if (resp.mailResult.mail != null)
+                            mailCache.UpdateMail(resp.mailResult.mail);
                         if (onFinished != null)
                         {
-                            onFinished.Invoke(resp.time);
+                            onFinished.Invoke(resp.mailResult.status);
                         }
                     }
                     else
@@ -1402,11 +1400,11 @@ public sealed partial class HttpWrapper
             req.mailId = mailId;
             HttpRequest<MailReq, PlayerMailDetail>("deleteMail", req, (detail) =>
             {
-                // The local copy is dropped only when the server confirms; on failure the cached
+                // The server's copy of the deleted mail replaces the cached one only when the server confirms; on failure the cached
                 // mail list is left untouched.
-                if (detail.success)
+                if (detail != null)
                 {
-                    mailCache.playerInfo.RemoveMailDetail(isPersonal, mailId);
+                    mailCache.UpdateMail(detail);
 
                     if (onFinished != null)
                     {
@@ -1428,13 +1426,13 @@ public sealed partial class HttpWrapper
         {
             HttpRequest<AllMailReq, ListPlayerMail>("deleteAllMail", req, (resp) =>
                 {
-                    if (resp.success)
+                    if (resp.listMail != null)
                     {
-                        mailCache.playerInfo.CopyFrom(resp.playerMailInfo);
+                        mailCache.UpdateMails(resp.listMail);
 
                         if (onFinished != null)
                         {
-                            onFinished.Invoke(resp.mails);
+                            onFinished.Invoke(resp.listMail);
                         }
 
                     }

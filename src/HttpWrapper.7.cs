@@ -611,6 +611,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 	/// </summary>
 	class MailCache{	
 		public PlayerMailInfo mailInfo;
+		public bool readMail;
 		public MailCache(){
 			mailInfo = new PlayerMailInfo();
 		}
