@@ -59,6 +59,7 @@ public sealed class StoreItem
         isBought = sou.isBought;
         levelId = sou.levelId;
     }
+    [ProtoMember(9, IsRequired = true)] public int researchType;
 }
 
 [ProtoContract]

@@ -627,7 +627,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
             {
-                onFinished(resp.rewardId);
+                onFinished(resp.status);
             }
         }, onError, true, true, true, true);
     }

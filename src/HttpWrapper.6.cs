@@ -1051,9 +1051,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
              {
                     if(onFinished != null)
                 {
-                    onFinished(val.wuJiangName);
+                    onFinished(val.tips);
                 }
-            });
+            }, null);
     }
 
     public void SendFastForgeReq(string wuJiangName,Action<string> onFinished)
@@ -1065,9 +1065,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if(onFinished != null)
                 {
-                    onFinished(val.wuJiangName);
+                    onFinished(val.tips);
                 }
-            });
+            }, null);
     }
 
     public void SendForgeCompleteReq(string wuJiangName, Action<string> onFinished)
@@ -1079,15 +1079,15 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if(onFinished != null)
             {
-                onFinished(val.wuJiangName);
+                onFinished(val.tips);
             }
-        });
+        }, null);
     }
     #endregion
 
     /// <summary>
-    /// The callback receives only the response's left flag. The rest of the response is not passed
-    /// on.
+    /// The callback receives only the response's success flag. The rest of the response is not
+    /// passed on.
     /// </summary>
     public void SendInheritReq(string leftWuJiangName,string rightWuJiangName,Action<bool> onFinished)
     {
@@ -1099,9 +1099,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if(onFinished != null)
             {
-                onFinished(val.left);
+                onFinished(val.success);
             }
-        });
+        }, null);
     }
 
 	/// <summary>

@@ -463,6 +463,8 @@ public sealed class FightSoulType
 	public const int FightSoulType_Tu = 5;
 
 	public const int FightSoulType_Exp = 6;
+
+	public const int Shaking = 7;
 }
 
 public sealed class FightSoulStar
