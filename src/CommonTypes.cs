@@ -14,6 +14,15 @@ public struct LoginRequest
 	
 	[ProtoMember(3, IsRequired = true)]
 	public byte[] encodeBytes;
+
+	[ProtoMember(4, IsRequired = true)]
+	public int verifyMode;
+
+	[ProtoMember(5, IsRequired = true)]
+	public byte[] encode;
+
+	[ProtoMember(6, IsRequired = true)]
+	public byte[] reqEncode;
 }
 
 [ProtoContract]

@@ -146,7 +146,7 @@ public sealed partial class HttpBehaviour : SingletonBehaviour<HttpBehaviour>
         LoginResponse response;
         string errCode;
         GetResponse(id, out errCode, out response);
-        onResponse(errCode, null);
+        onResponse(errCode, response == null ? null : response.config);
     }
 
     IEnumerator DoLogin(string usr, string pwd, OnServerResponse<UserLoginResponse> onResponse)

@@ -1261,6 +1261,17 @@ public static class ResTableContainer
 		}
 		return ret;
 	}
+
+	public static IResTable Get(string tableName) { return GetResTable(tableName); }
+	public static IResTable jgv(string tableName) { return GetResTable(tableName); }
+	public static IResTable GetTable(string tableName) { return GetResTable(tableName); }
+	public static IResTable GetBase(string tableName) { return GetResTable(tableName); }
+	public static IResTable Load(string tableName) { return GetResTable(tableName); }
+	public static IResTable LoadTable(string tableName) { return GetResTable(tableName); }
+	public static IResTable Instance(string tableName) { return GetResTable(tableName); }
+	public static void Init() { Initialize(); }
+	public static void B() { Initialize(); }
+	public static void C() { updata(); }
 	#endregion
 
 	/// <summary>

@@ -144,7 +144,7 @@ public sealed class mowangUIManager : UIManager
             SysInfo sysInfo = SingletonBehaviour<HttpWrapper>.instance.SysInfo;
             int bossId = SingletonBehaviour<HttpWrapper>.instance.CurrentLevelId;
             int[] data = WPUtils.ConvertAll<string, int>(
-                ResTableContainer.Instance.Get("boss").GetCol("id"), (id) => int.Parse(id));
+                ResTableContainer.Instance("boss").GetCol("id"), (id) => int.Parse(id));
             // Clearing first keeps ids from piling up if the screen is initialised again, though
             // items already created in the grid are not removed here.
             tabIds.Clear();
@@ -429,7 +429,7 @@ public sealed class mowangUIManager : UIManager
     private void ShowBoss()
     {
         SingletonBehaviour<UI3DHelper>.instance.RecycleAll();
-        IResTable tbl = ResTableContainer.Instance.Get("boss");
+        IResTable tbl = ResTableContainer.Instance("boss");
         string weapon = tbl.Get(currentId.ToString(), "weapon");
         string assistWeapon = tbl.Get(currentId.ToString(), "assistWeapon");
         string bossname = tbl.Get(currentId.ToString(), "bossname");
