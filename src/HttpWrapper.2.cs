@@ -487,7 +487,6 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         }
         this.ServerTime = resp.serverTime;
         this.ServerTimeFormat = resp.serverTimeFromat;
-        SingletonBehaviour<GenSDKHelper>.instance.IsPlatformPay = resp.isPlatformPay;
     }
 
     /// <summary>
