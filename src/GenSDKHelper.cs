@@ -56,8 +56,6 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 		chooseZoneUrl = loadValue<string>("chooseZoneUrl", string.Empty);
 		checkOrderUrl = loadValue<string>("checkOrderUrl", string.Empty);
 		StartConnect = loadValue<bool>("startConnect", true);
-		HasPrologue = loadValue<bool>("hasPrologue", false);
-		HasNewGuide = loadValue<bool>("hasNewGuide", false);
 		isShowFacebookLoginBtn = loadValue<bool>("showFacebookLogin", false);
 		isShowContactCustomerService = loadValue<bool>("showCustomerService", false);
 		isShowServiceHint = loadValue<bool>("showServiceHint", false);
@@ -217,8 +215,11 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 		Application.OpenURL(url);
 	}
 
+	/// <summary>
+	/// The device clipboard is the SDK's; here the text only goes to the log.
+	/// </summary>
 	public void copyTextToClipboard(string text)
 	{
-		GUIUtility.systemCopyBuffer = text;
+		Debug.Log("clipboard: " + text);
 	}
 }
