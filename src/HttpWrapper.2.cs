@@ -1229,7 +1229,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         // This goes to HttpBehaviour directly instead of the shared HttpRequest helper, and
         // onError is not passed on.
-        SingletonBehaviour<HttpBehaviour>.instance.Request<GuideListPB, GuideListPB>("CheckGuide", req, delegate(GuideListPB resp)
+        SingletonBehaviour<HttpBehaviour>.instance.Request<GuideListPB, GuideListPB>("CheckGuide", req, delegate(string err, GuideListPB resp)
             {
                 // 处理回调
                 if (onFinished != null)

@@ -343,11 +343,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<AutoEatFightSoulExpReq, AutoEatFightSoulExpResp>("autoEatFightSoulExp", new AutoEatFightSoulExpReq() {
             wuJiang = wuJiang, pos = pos
         }, resp=> {
-            if(resp.success) {
+            if(resp.succeed) {
                 fightSoulCache.UpdateFightSoul(resp.fightSoul);
             }
             if(onFinished != null) {
-                onFinished(resp.success, resp.isMax, resp.exceptSouls);
+                onFinished(resp.succeed, resp.isMax, resp.exceptSouls);
             }
         }, onError);
     }

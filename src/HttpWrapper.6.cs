@@ -640,11 +640,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		
 		public StoreItem UpdateStoreItem(StoreItem item)
 		{
-			// Shops are matched by research type, and items inside a shop are matched by slot
-			// index.
+			// Shops are matched by research type, and items inside a shop are matched by id.
 			StoreResp resp = this.storeResps.Find((StoreResp sr) => { return sr.reserarchType == item.researchType; });
 			
-			StoreItem exist = resp.items.Find((StoreItem si) => { return si.index == item.index; });
+			StoreItem exist = resp.items.Find((StoreItem si) => { return si.id == item.id; });
 			if (exist == null)
 			{
 				resp.items.Add(item);

@@ -910,7 +910,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         int topFight = TopFight;
         return payCache.fightRewardResp.items.Exists(delegate (FightRewardItem item)
         {
-            return item.status == 1 && topFight >= item.condValue;
+            return !item.received && topFight >= item.needFight;
         });
     }
 
