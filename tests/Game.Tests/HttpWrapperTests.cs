@@ -87,6 +87,7 @@ public class HttpWrapperTests : IDisposable
     public void SilverLookForMovesOnlyTheSilverTimer()
     {
         answer = new LookForRespExt { resp = new LookForResp { type = LookForResp.Result_success, silverCoolDown = 300000, coolDown = 7000 } };
+        SingletonBehaviour<HttpWrapper>.instance.ServerTime = 1000000;
         long normalBefore = Timers().nextFreeTime;
         LookForResp got = null;
         bool failed = false;
@@ -96,7 +97,7 @@ public class HttpWrapperTests : IDisposable
 
         Assert.NotNull(got);
         Assert.Equal(new[] { "DoLookFor" }, commands.ToArray());
-        Assert.True(Timers().nextSilverFreeTime >= 300000);
+        Assert.Equal(1300000, Timers().nextSilverFreeTime);
         Assert.Equal(normalBefore, Timers().nextFreeTime);
     }
 
