@@ -59,6 +59,7 @@ public sealed class StoreItem
         isBought = sou.isBought;
         levelId = sou.levelId;
     }
+    [ProtoMember(9, IsRequired = true)] public int researchType;
 }
 
 [ProtoContract]
@@ -98,6 +99,7 @@ public sealed class StoreBuyItemResp
     public FightSoulItem fightSoulItem;
     [ProtoMember(7, IsRequired = true)]
     public PackageItemInfo secretItem;
+    [ProtoMember(8, IsRequired = true)] public int resultCode;
 }
 
 //商店刷新返回
@@ -386,7 +388,7 @@ public sealed class storeUIManager : BaseUIManager
 				jgTab.gameObject.SetActive(false);
 				jtTab.gameObject.SetActive(false);
 			}
-		});
+		}, null);
 	}
 
     void LoadPackageItems()
@@ -418,7 +420,7 @@ public sealed class storeUIManager : BaseUIManager
         {
             storeResp = resp;
             initList(storeResp.items);
-        });
+        }, null);
     }
 
     //入口判断是否显示军团科技tab（收购\军工）
@@ -437,7 +439,7 @@ public sealed class storeUIManager : BaseUIManager
                 jgTab.gameObject.SetActive(false);
                jtTab.gameObject.SetActive(false);
 			}
-		});
+		}, null);
     }
 
     void OnPageChanged(int index, GameObject target)
@@ -772,7 +774,7 @@ public sealed class storeUIManager : BaseUIManager
 				storeItemList.UpdateValue(currentItem);
 				ReceivedItemView.ShowReceivedItemView(gameObject, viewObj, getRewardItems(), allWuJiangNames, o => viewObj = o, false);
 				SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
-			});
+			}, null);
         }
     }
 
@@ -829,7 +831,7 @@ public sealed class storeUIManager : BaseUIManager
             // Reloading recomputes the total and hides the panel once nothing is left.
             LoadPackageItems();
             SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
-        });
+        }, null);
     }
 
     void OnSellCloseBtnClick(GameObject sender)
@@ -860,7 +862,7 @@ public sealed class storeUIManager : BaseUIManager
                         initList(storeResp.items);
                         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                     }
-                });
+                }, null);
             }, false, RefreshMoneyIcon);
         }
     }

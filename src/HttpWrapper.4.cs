@@ -16,11 +16,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             isPersonal = isPersonal, mailId = mailId
         }, (resp)=> {
             if(isPersonal) {
-                // Marks the mail read in the cached personal or global list, chosen by isPersonal,
-                // after the server confirms the read.
-                playerInfo.mail.personalMails.FindOrNullor(m=>m.id == mailId).status = PlayerMailDetail.READED;
+                // The server's copy of the read mail replaces the cached one once the server
+                // confirms the read.
+                mailCache.UpdateMail(resp);
             } else {
-                playerInfo.mail.globalMails.FindOrNullor(m=>m.id == mailId).status = PlayerMailDetail.READED;
+                mailCache.UpdateMail(resp);
             }
             if(onFinished != null) {
                 onFinished();
@@ -32,8 +32,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         HttpRequest<ServerAccept, SysNoticeEx>("syncSysInfo", req, (resp)=> {
             if(onFinished != null) {
-                // Only strNotices is carried over into the SysNotice handed to the caller.
-                onFinished(new SysNotice(){ strNotices = resp.strNotices });
+                // Only the notice list is carried over into the SysNotice handed to the caller.
+                onFinished(new SysNotice(){ noticeList = resp.notice.noticeList });
             }
         }, onError, true, true, false, false);
     }
@@ -49,12 +49,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<SignReq, SignResp>("SignToday", new SignReq() {
             day = day,
         },(resp)=> {
-            // Mirrors the sign-in locally, with todayIsSign set to 1 and the server's count and
-            // day, before CheckSign runs. That way the check sees the updated state.
-            signCache.day = resp.day;
-            signCache.signInitResp.totalData.todayIsSign = 1;
-            signCache.signInitResp.totalData.signCount = resp.signCount;
-            AssetChange(resp.assets);
+            // Mirrors the sign-in locally for the signed day before CheckSign runs. That way the
+            // check sees the updated state.
+            signCache.UpdateSignInitResp(day, resp);
+            AssetChange(resp.playerInfo, new List<WuJiangBase> { resp.info }, new List<PackageItemInfo> { resp.packageItem });
             CheckSign();
             if(onFinished != null) {
                 onFinished(true);
@@ -64,9 +62,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void GetTotalSignReward(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, GetTotalSignRewardResp>("GetTotalSignReward", new ServerAccept(),(resp)=> {
-            // totalSignGot is set to 1 before CheckSign so the check sees the reward as taken.
-            signCache.signInitResp.totalData.totalSignGot = 1;
-            AssetChange(resp.assets);
+            // The total reward is updated before CheckSign so the check sees the reward as taken.
+            signCache.UpdateTotalSignReward(resp.totalSignReward);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             CheckSign();
             if(onFinished != null) {
                 onFinished(true);
@@ -96,10 +94,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<SummonReq, SummonResp>("SummonWuJiang", new SummonReq() {
             name = wuJiangName
         }, (resp)=> {
-            // The name is added without a duplicate check. CheckCanStarUp then runs against the
-            // updated assets.
-            playerInfo.summonWuJiangs.list.Add(wuJiangName);
-            AssetChange(resp.assets);
+            // The summoned hero is cached. CheckCanStarUp then runs against the updated assets.
+            wuJCache.UpdateWuJiangInfo(resp.wuJiangBase);
             CheckCanStarUp(wuJiangName);
             if(onFinished != null) {
                 onFinished(true);
@@ -129,7 +125,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         } , (resp)=> {
             // The cached free-power state is replaced with the server's copy, so InitFreePower
             // later returns this response.
-            freePowerInit = resp.resp;
+            freePowerInit = resp.freePowerResp;
             if(onFinished != null) {
                 onFinished(resp);
             }
@@ -143,12 +139,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void HengSaoBattleEnd(HengSaoEndPB req, Action<HengSaoBattleEnd> onFinished, Action onError) {
         HttpRequest<HengSaoEndPB, HengSaoBattleEndResp>("HengSaoBattleEnd", req, (resp)=> {
-            // Cache progress is updated from the response together with the daguanId the client
-            // sent, before the assets are applied.
-            ExchangeHengSaoDaGuanInfo(resp.succeed, req.daguanId, resp.key, resp.next);
-            AssetChange(resp.assets);
+            // Cache progress is updated from the response before the assets are applied.
+            ExchangeHengSaoDaGuanInfo(resp);
+            AssetChange(resp.playerInfo, null, resp.packageItems);
             if(onFinished != null) {
-                onFinished(resp);
+                onFinished(resp.battleEnd);
             }
         }, onError);
     }
@@ -167,9 +162,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             daguanID = daGuanId, xiaoguanID = xiaoGuanId, isWin = isWin, activePlayerCount = activeCount, killItems = killItems, duration = duration
         }, (resp)=> {
             UpdateQunXiongInfo(resp);
-            AssetChange(resp.assets);
+            AssetChange(resp.battleEndResp.playerInfo, resp.battleEndResp.infos, resp.battleEndResp.packageItems);
             if(onFinished != null) {
-                onFinished(resp);
+                onFinished(resp.battleEndResp.resp);
             }
         }, onError);
     }
@@ -196,13 +191,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void MoWangBattleEnd(int hurt, Action<MoWangBattleEndResp> onFinished, Action onError) {
         HttpRequest<MoWangBattleEndReq, MoWangBattleEndResp>("MoWangBattleEnd", new MoWangBattleEndReq() { hurt = hurt }, (resp)=> {
-            // Only these fields are merged into the cached response. Everything else keeps its
-            // earlier value, and observers get the merged object.
-            moWangCache.rewards = resp.rewards;
-            moWangCache.resp.opponents = resp.opponents;
-            moWangCache.resp.hurtCount = resp.hurtCount;
-            moWangCache.resp.battleCount = resp.battleCount;
-            moWangCache.resp.myRank = resp.myRank;
+            // The server's MoWang state is merged into the cached response, and observers get the
+            // merged object.
+            moWangCache.UpdateMoWangResp(resp.moWangResp);
             ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, moWangCache.resp);
             if(onFinished != null) {
                 onFinished(resp);
@@ -216,16 +207,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             // but observers are still notified and onFinished still gets true.
             switch(buffType) {
                 case AppConst.BUFF_MO_HP:
-                    moWangCache.resp.hpBuffPercent = resp.percent;
-                    moWangCache.resp.hpBuffCount = resp.count;
+                    moWangCache.UpdateMoWangResp(resp.moWangResp);
                     break;
                 case AppConst.BUFF_MO_HURT:
-                    moWangCache.resp.hurtBuffPercent = resp.percent;
-                    moWangCache.resp.hurtBuffCount = resp.count;
+                    moWangCache.UpdateMoWangResp(resp.moWangResp);
                     break;
                 case AppConst.BUFF_MO_COOL:
-                    moWangCache.resp.coolBuffPercent = resp.percent;
-                    moWangCache.resp.coolBuffCount = resp.count;
+                    moWangCache.UpdateMoWangResp(resp.moWangResp);
                     break;
             }
             ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, moWangCache.resp);
@@ -325,17 +313,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipFightSoulReq, EquipFightSoulResp>("EquipFightSoul", new EquipFightSoulReq() {
             wuJiang = wuJiang, pos = pos, soulId = soulId
         }, resp=> {
-            if(resp.succeed) {
-                // The formation is located by any formation containing this hero. If no cached
-                // formation holds the hero, the server result is not mirrored locally, but the
-                // success flag is still reported.
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                // The hero and the soul list from the server are mirrored locally, and the
+                // success flag is reported.
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                fightSoulCache.UpdateFightSouls(resp.soulItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -344,14 +329,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<UnloadFightSoulReq, EquipFightSoulResp>("UnloadFightSoul", new UnloadFightSoulReq() {
             wuJiang = wuJiang, pos = pos
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                fightSoulCache.UpdateFightSouls(resp.soulItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -361,13 +344,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             wuJiang = wuJiang, pos = pos
         }, resp=> {
             if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                // Only replaces the slot if it still holds the same soul id as the response. A
-                // soul swapped out while the request was pending is not overwritten. ContainsKey
-                // guards against an empty slot.
-                if(form != null && form.fightSouls.ContainsKey(pos) && form.fightSouls[pos].id == resp.fightSoul.id) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+                fightSoulCache.UpdateFightSoul(resp.fightSoul);
             }
             if(onFinished != null) {
                 onFinished(resp.succeed, resp.isMax, resp.exceptSouls);
@@ -379,14 +356,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EatFightSoulExpReq, EatFightSoulExpResp>("EatFightSoulExp", new EatFightSoulExpReq() {
             wuJiang = wuJiang, pos = pos, star = star
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                fightSoulCache.UpdateFightSoul(resp.item);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed, resp.isMax, resp.exceptSoul);
+                onFinished(resp.success, resp.isLevelup, resp.item);
             }
         }, onError);
     }
@@ -395,14 +370,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EatFightSoulReq, EatFightSoulResp>("EatFightSoul", new EatFightSoulReq() {
             wuJiang = wuJiang, pos = pos, eatSoulIds = eatIds
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    form.fightSouls[pos] = resp.fightSoul;
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                resp.removedSoulIds.ForEach(fightSoulCache.removeFightSoul);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed, resp.isMax);
+                onFinished(resp.success, resp.isLevelup);
             }
         }, onError);
     }
@@ -411,20 +384,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipFightSoulOneReq, EquipFightSoulOneResp>("EquipFightSoulOne", new EquipFightSoulOneReq() {
             wuJiang = wuJiang
         }, resp=> {
-            if(resp.succeed) {
-                Formation form = playerInfo.formations.FindOrNullor(f=>f.wuJiangs.Exists(w=>w == wuJiang));
-                if(form != null) {
-                    // Walks exactly five slots and copies only the non-null ones, so an empty
-                    // entry in the response keeps the soul already cached in that slot. The
-                    // response array must have at least five entries.
-                    for(int i = 0; i < 5; ++i) {
-                        if(resp.fightSouls[i] != null)
-                            form.fightSouls[i] = resp.fightSouls[i];
-                    }
-                }
+            if(resp.success) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                resp.removedSoulIds.ForEach(fightSoulCache.removeFightSoul);
+                fightSoulCache.UpdateFightSouls(resp.addedSoulItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -435,8 +401,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     
     public void LoadHuBao(Action<HuBaoResp> onFinished, Action onError) {
         HttpRequest<HuBaoReq, HuBaoResp>("LoadHuBaoResp", new HuBaoReq() { playerId = playerInfo.playerId }, (resp)=> {
-            huBaoCache.resp = resp;
-            huBaoCache.showZiYuan();
+            huBaoCache.UpdateHuBaoResp(resp);
             if(onFinished != null) {
                 onFinished(resp);
             }
@@ -449,22 +414,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void StartHuSong(StartHuSongReq req, Action<bool> onFinished, Action onError) {
         HttpRequest<StartHuSongReq, EndHuSongResp>("StartHuSong", req, (resp)=> {
-            if(resp.succeed) {
-                foreach(AssetItem item in resp.assets) {
-                    // Each returned asset's count is subtracted from the weight of the slot at
-                    // req.pos, so req.pos is 1-based: pos 1 updates items[0]. A pos of 0 or past
-                    // the list would throw here.
-                    huBaoCache.resp.items[req.pos - 1].weight -= (int)item.count;
-                }
-                huBaoCache.resp.items[req.pos - 1].bonus = req.reward;
-                huBaoCache.resp.items[req.pos - 1].formation = req.formation;
-                huBaoCache.resp.items[req.pos - 1].status = HuBaoItem.STATUS_WAITING;
-                // huSongItems is indexed with the same 1-based pos as resp.items and must stay the
-                // same length and order for the two to line up.
-                huBaoCache.huSongItems[req.pos - 1] = resp.item;
+            if(resp.success) {
+                // The escort slot the server started replaces the cached one.
+                huBaoCache.UpdateHuBaoItem(resp.item);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -473,10 +428,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<HuBaoRewardReq, HuBaoRewardResp>("GetHuBaoReward", new HuBaoRewardReq() {
             pos = pos
         }, resp=> {
-            if(resp.succeed) {
-                // pos is 1-based here too, matching StartHuSong; the slot is marked stopped only
-                // when the server reports success.
-                huBaoCache.resp.items[pos - 1].status = HuBaoItem.STATUS_STOPPED;
+            if(resp.success) {
+                // The slot is updated only when the server reports success.
+                huBaoCache.UpdateHuBaoItem(resp.item);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -543,11 +497,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     public void ResetTongTian(Action onFinished, Action onError) {
         HttpRequest<ServerAccept, TongTianResetResp>("ResetTongTian", new ServerAccept() {
         }, resp=> {
-            if(resp.succeed) {
-                // A successful reset clears the current midden id and hp to 0 locally. On failure
-                // the cached progress is left as it was, but onFinished is still called.
-                tongTianCache.info.currMiddenID = 0;
-                tongTianCache.info.middenHP = 0;
+            if(resp.success) {
+                // A successful reset takes the server's reset progress locally. On failure the
+                // cached progress is left as it was, but onFinished is still called.
+                tongTianCache.UpdateTongTianInfo(resp.info);
             }
             if(onFinished != null) {
                 onFinished();
@@ -592,9 +545,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void TongTianBattleEnd(TongTianBattleEndReq req, Action<TongTianBattleEndRespEx> onFinished, Action onError) {
         HttpRequest<TongTianBattleEndReq, TongTianBattleEndRespEx>("TongTianBattleEnd", req, resp=> {
-            if(resp.succeed) {
-                tongTianCache.info.currMiddenID = resp.currMiddenId;
-                tongTianCache.info.middenHP = resp.middenHp;
+            if(resp.info != null) {
+                tongTianCache.UpdateTongTianInfo(resp.info);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -608,9 +560,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<TongTianSaoDangReq, TongTianSaoDangResp>("TongTianSaoDang", new TongTianSaoDangReq() {
             playerId = playerInfo.playerId
         }, resp=> {
-            if(resp.succeed) {
-                tongTianCache.info.currMiddenID = resp.currMiddenId;
-                tongTianCache.info.middenHP = resp.middenHp;
+            if(resp.success) {
+                tongTianCache.UpdateTongTianInfo(resp.info);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -632,14 +583,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<WangZheChangeFormationReq, WangZheChangeFormationResp>("WangZheChangeFormation", new WangZheChangeFormationReq() {
             formations = formations
         }, resp=> {
-            if(resp.succeed) {
-                // Marks the formation as changed so that the next opponent or battle request can
-                // send the new formations.
-                wangZheCache.changed = true;
-                playerInfo.power = resp.power;
+            if(resp.success) {
+                // The cache takes the formations the caller sent once the server accepts them.
+                wangZheCache.UpdateFormation(formations);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -654,28 +603,24 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void BuyWangZheCount(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, BuyWangZheResp>("BuyWangZheCount", new ServerAccept(), resp=> {
-            if(resp.succeed) {
-                // The count is set to -1 first and becomes 1 only when the VIP gift check passes,
-                // so the cached value depends on the VIP state at the moment the purchase
-                // succeeds.
-                wangZheCache.wangZheInfo.info.fightCount = -1;
-                if(VIPLevelGiftWrapper.Instance.isVIPLevelGiftOpen(AssetHelper.VIP_STATUS_WANGZHE_NUM, 1)) {
-                    wangZheCache.wangZheInfo.info.fightCount = 1;
-                }
+            if(resp.success) {
+                // The bought count arrives with the server's WangZhe info and player state.
+                wangZheCache.UpdateInfo(resp.wangZheInfo);
+                playerInfo.CopyFrom(resp.playerInfo);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
 
     public void WangZheResetCD(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, WangZheResetCDResp>("WangZheResetCD", new ServerAccept(), resp=> {
-            if(resp.succeed) {
+            if(resp.success) {
                 wangZheCache.wangZheInfo.info.nextFightTime = 0;
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, false);
     }
@@ -684,11 +629,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<WangZheSelectOppReq, SelectWangZheOppResp>("SelectWangZheOpp", new WangZheSelectOppReq() {
             changeFormation = changed, formations = changed ? formations : new List<Formation>()
         }, resp=> {
-            if(resp.succeed) {
-                // Clears the changed flag only after the server accepts, so a failed request sends
-                // the formations again next time.
-                wangZheCache.changed = false;
-                wangZheCache.oppItems = resp.opponents;
+            if(changed) {
+                // The formations sent are committed to the cache only after the server answers.
+                wangZheCache.UpdateFormation(formations);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -728,15 +671,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<RewardVIPLevelGiftReq, RewardVIPLevelGiftResp>("RewardVIPLevelGift", new RewardVIPLevelGiftReq() {
             vipLevel = vipLevel
         }, resp=> {
-            if(resp.succeed) {
-                // vipLevel is 1-based: claiming level 3 sets items[2] to 1. The local flag and the
-                // asset change are applied only on success, so a failed claim leaves the gift
-                // unclaimed locally.
-                playerInfo.vipLevelGift.items[vipLevel - 1] = 1;
-                AssetChange(resp.assets);
+            if(resp.success) {
+                // The gift's state and the asset change are applied only on success, so a failed
+                // claim leaves the gift unclaimed locally.
+                payCache.UpdateVIPLevelGiftItem(resp.item);
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -769,12 +711,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<GetDaguanRewardReq, GetDaguanRewardResp>("GetDaguanReward", new GetDaguanRewardReq() {
             daguanID = daguanId, star = star
         }, resp=> {
-            if(resp.succeed) {
-                info.daguanInfoCache.RewardDaguan(daguanId, star);
-                AssetChange(resp.assets);
+            if(resp.success) {
+                pveCache.UpdateDaGuanDetailInfo(resp.daguan);
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -783,12 +725,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<GetPassRewardReq, GetPassRewardResp>("GetPassReward", new GetPassRewardReq() {
             levelId = levelId
         }, resp=> {
-            if(resp.succeed) {
-                playerInfo.getedGotOldUserBonus();
-                AssetChange(resp.assets);
+            if(resp.success) {
+                NextPassRewardLevelId = resp.nextPassRewardLevelId;
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
-                onFinished(resp.succeed);
+                onFinished(resp.success);
             }
         }, onError);
     }
@@ -800,11 +742,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     public void RewardWuJiang(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, RewardWuJiangResp>("RewardWuJiang", new ServerAccept() {
         }, (resp)=> {
-            AssetChange(resp.assets);
-            // Increments expireTillNow and resets received to 0 locally after the reward, without
-            // waiting for a reload.
-            rewardWuJiangInit.expireTillNow++;
-            rewardWuJiangInit.received = 0;
+            wuJCache.UpdateWuJiangInfo(resp.info);
+            // Takes the server's reward status locally after the reward, without waiting for a
+            // reload.
+            rewardWuJiangInit.rewardWuJiangStatus = resp.rewardWuJiangStatus;
             if(onFinished != null) {
                 onFinished(true);
             }
@@ -815,8 +756,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<GiftCodeReq, GiftCodeResp>("RewardGiftCode", new GiftCodeReq() {
             code = code
         }, resp=> {
-            if(resp.succeed) {
-                AssetChange(resp.assets);
+            if(resp.status == 0) {
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             }
             if(onFinished != null) {
                 onFinished(resp);

@@ -62,6 +62,71 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     private float checkWaitTime = 120f;
     private string orderId = string.Empty;
     private List<string> guoGuanFormation = new List<string>();
+    private TopRankResp topRank = new TopRankResp();
+    private TopFightCache topFightCache = new TopFightCache();
+    private ChatCache chatCache = new ChatCache();
+
+    private sealed class TopFightCache
+    {
+        public PveTower normalPveTower = new PveTower();
+    }
+
+    private sealed class PveTower
+    {
+        public int topFight;
+        public int maxTowerLevel;
+    }
+
+    private sealed class ChatCache
+    {
+        public string currentHead;
+        public List<ChatDetail> list = new List<ChatDetail>();
+    }
+
+    private string ServerURL
+    {
+        get { return HttpBehaviour.instance.F; }
+    }
+
+    private void AssetChange(PlayerInfo info, List<WuJiangBase> infos, List<PackageItemInfo> items)
+    {
+        playerInfo.CopyFrom(info);
+        if (infos != null)
+            wuJCache.UpdateWuJiangs(infos);
+        if (items != null)
+            wuJCache.UpdatePackageItems(items);
+    }
+
+    private void ExchangeHengSaoDaGuanInfo(HengSaoBattleEndResp resp)
+    {
+        wuJCache.UpdateWuJiangDetails(resp.wuJiangDetails);
+        hengsaoCache.UpdateDaGuanInfo(resp.daGuanInfo);
+        hengsaoCache.UpdateXiaoGuanInfo(resp.xiaoGuanInfo);
+        foreach (var wuJiang in resp.battleEnd.wuJiangs)
+            wuJCache.UpdateWuJiangKillNum(wuJiang.name, wuJiang.killNum);
+    }
+
+    private void UpdateQunXiongInfo(QunXiongBattleEndResp resp)
+    {
+        wuJCache.UpdateWuJiangDetails(resp.battleEndResp.wuJiangDetails);
+        qunxiongCache.UpdateDaGuanInfo(resp.daGuanInfo);
+        qunxiongCache.UpdateXiaoGuanInfo(resp.xiaoGuanInfo);
+        foreach (var wuJiang in resp.battleEndResp.resp.wuJiangs)
+            wuJCache.UpdateWuJiangKillNum(wuJiang.name, wuJiang.killNum);
+    }
+
+    private void CheckCanStarUp(string wuJiangName)
+    {
+        WuJiangBase info = wuJCache.FindWuJiangInfo(wuJiangName);
+        WuJiang detail = wuJCache.FindWuJiangDetail(wuJiangName);
+        if (info != null && detail != null && info.soulCount >= detail.nextStarupSoul)
+            Logger.Debug(wuJiangName + " can star up");
+    }
+
+    private void CheckSign()
+    {
+        Logger.Debug("login reward pending: " + HasLoginReward());
+    }
     //服务器名称
     public string serverDbName { get; set; }
     public string serverName { get; set; }
@@ -845,7 +910,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         int topFight = TopFight;
         return payCache.fightRewardResp.items.Exists(delegate (FightRewardItem item)
         {
-            return item.status == 1 && topFight >= item.condValue;
+            return !item.received && topFight >= item.needFight;
         });
     }
 
@@ -963,14 +1028,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     /// Coroutine behind HttpRequest. It serializes the request with protobuf, AES-encrypts it when
     /// er is true, posts it to ServerURL + "server.do", then routes the result to onError or
     /// onFinished. Only the first retry is automatic, because the nested call leaves retry at its
-    /// default of true. Note that the url argument is used only for logging; every request goes to
-    /// the same endpoint.
+    /// default of true. Every request goes to the same endpoint; the url argument, the command
+    /// name, goes with it to Util.BuildWWW, which sends it in the request header "cmd".
     /// </summary>
     IEnumerator DoHttpRequest<ReqT, RespT>(string url, ReqT req, Action<RespT> onFinished, System.Action onError, bool er = true, bool dr = true, bool showLoading = true, bool retry = true)
     {
         if (showLoading)
         {
-            SingletonBehaviour<Loading>.instance.ShowLoading(6);
+            SingletonBehaviour<Loading>.instance.ShowLoading();
         }
         Logger.Debug("request url:" + url + " object:" + req.GetType());
         byte[] reqBytes;
@@ -986,7 +1051,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         #region 不压缩 发送
         Logger.Info("url is " + ServerURL + "server.do");
-        WWW www = Util.BuildWWW(ServerURL + "server.do", reqBytes);
+        WWW www = Util.BuildWWW(ServerURL + "server.do", reqBytes, url);
         #endregion
         float startTime = Time.realtimeSinceStartup;
         while (!www.isDone)

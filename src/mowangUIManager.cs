@@ -145,7 +145,7 @@ public sealed class mowangUIManager : UIManager
             SysInfo sysInfo = SingletonBehaviour<HttpWrapper>.instance.SysInfo;
             int bossId = SingletonBehaviour<HttpWrapper>.instance.CurrentLevelId;
             int[] data = WPUtils.ConvertAll<string, int>(
-                ResTableContainer.Instance.Get("boss").GetCol("id"), (id) => int.Parse(id));
+                ResTableContainer.Instance("boss").GetCol("id"), (id) => int.Parse(id));
             // Clearing first keeps ids from piling up if the screen is initialised again, though
             // items already created in the grid are not removed here.
             tabIds.Clear();
@@ -257,10 +257,10 @@ public sealed class mowangUIManager : UIManager
         switch (id)
         {
             case 1:
-                SingletonBehaviour<HttpWrapper>.instance.InitMoWangResp((resp) => { mowangResp = resp; });
+                SingletonBehaviour<HttpWrapper>.instance.InitMoWangResp((resp) => { mowangResp = resp; }, null);
                 break;
             case 0:
-                SingletonBehaviour<HttpWrapper>.instance.InitXianRenResp((resp) => { xianrenResp = resp; });
+                SingletonBehaviour<HttpWrapper>.instance.InitXianRenResp((resp) => { xianrenResp = resp; }, null);
                 break;
         }
     }
@@ -282,13 +282,13 @@ public sealed class mowangUIManager : UIManager
                 SingletonBehaviour<HttpWrapper>.instance.LoadXianRenResp((resp) =>
                 {
                     LoadValue();
-                });
+                }, null);
                 break;
             case 1:
                 SingletonBehaviour<HttpWrapper>.instance.LoadMoWangResp((resp) =>
                 {
                     LoadValue();
-                });
+                }, null);
                 break;
         }
     }
@@ -430,7 +430,7 @@ public sealed class mowangUIManager : UIManager
     private void ShowBoss()
     {
         SingletonBehaviour<UI3DHelper>.instance.RecycleAll();
-        IResTable tbl = ResTableContainer.Instance.Get("boss");
+        IResTable tbl = ResTableContainer.Instance("boss");
         string weapon = tbl.Get(currentId.ToString(), "weapon");
         string assistWeapon = tbl.Get(currentId.ToString(), "assistWeapon");
         string bossname = tbl.Get(currentId.ToString(), "bossname");
@@ -665,7 +665,7 @@ public sealed class mowangUIManager : UIManager
                 SingletonBehaviour<HttpWrapper>.instance.GetXianRenRank(30, (resp) =>
                 {
                     ShowWindow(gameObject, "ui_win_singlerank", new object[]{ ERankDialogType.XIANREN, resp.players, Localization.instance.Get("xianrenrankformat")}, true);
-                });
+                }, null);
                 break;
             case 1:
                 if (InTheCheckOutTime())
@@ -673,7 +673,7 @@ public sealed class mowangUIManager : UIManager
                     SingletonBehaviour<HttpWrapper>.instance.GetMoWangRank(30, (resp) =>
                     {
                         ShowWindow(gameObject, "ui_win_singlerank", new object[]{ ERankDialogType.MOWANG, resp.players, Localization.instance.Get("xianrenrankformat")}, true);
-                    });
+                    }, null);
                 }
                 break;
         }
@@ -736,7 +736,7 @@ public sealed class mowangUIManager : UIManager
                                                 LoadValue();
                                                 SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                                             }
-                                        });
+                                        }, null);
                                   }, false, "ui_com_yuanbao1");
         }
     }
@@ -767,7 +767,7 @@ public sealed class mowangUIManager : UIManager
                                                 SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                                             }
                                             
-                                        });
+                                        }, null);
                                   }, false, "ui_com_yuanbao1");
         }
     }
