@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			var key = path + "|" + systemTypeInstance.Name;
+			var key = root + "|" + path + "|" + systemTypeInstance.FullName;
 			if (cache.TryGetValue(key, out var hit) && hit) return hit;
 			return cache[key] = Read(path, systemTypeInstance);
 		}
@@ -28,7 +28,7 @@ namespace UnityEngine
 			bool wantsGo = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 			if (wantsGo && File.Exists(file + ".prefab"))
 			{
-				var go = Prefab.Load(File.ReadAllText(file + ".prefab"));
+				var go = PrefabAssets.Load(File.ReadAllText(file + ".prefab"));
 				return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			if (type == typeof(Object) || type == typeof(TextAsset))
