@@ -1,7 +1,7 @@
 // Stand-in for the NGUI UI kit: panels and layout (UIPanel, UIScrollView, UIDragScrollView, SpringPanel,
 // UIWidgetContainer, UIGrid). A panel's clip region is kept in its local space as NGUI keeps it
-// (baseClipRegion centre/size moved by clipOffset); scrolling moves the panel and shifts clipOffset back.
-using System.Collections.Generic;
+// (baseClipRegion centre/size moved by clipOffset); scrolling moves the panel and shifts clipOffset back,
+// then calls the scroll view's onMove.
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -13,8 +13,8 @@ public class UIPanel : UIRect
 	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
 	public Vector4 baseClipRegion = Vector4.zero;
 	public Vector2 clipOffset = Vector2.zero;
-	protected int mDepth;
-	protected float mAlpha = 1f;
+	[SerializeField] protected int mDepth;
+	[SerializeField] protected float mAlpha = 1f;
 
 	public int depth { get { return mDepth; } set { mDepth = value; } }
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
