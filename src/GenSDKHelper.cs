@@ -14,7 +14,6 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 
 	public string Platform { get; private set; }
 	public string Channel { get; private set; }
-	public string subChannel { get; private set; }
 	public string loginUrl { get; private set; }
 	public string chooseZoneUrl { get; private set; }
 	public string checkOrderUrl { get; private set; }
@@ -51,7 +50,6 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 		this.config = config;
 		Platform = loadValue<string>("platform", Application.platform.ToString());
 		Channel = loadValue<string>("channel", string.Empty);
-		subChannel = loadValue<string>("subChannel", string.Empty);
 		loginUrl = loadValue<string>("loginUrl", string.Empty);
 		chooseZoneUrl = loadValue<string>("chooseZoneUrl", string.Empty);
 		checkOrderUrl = loadValue<string>("checkOrderUrl", string.Empty);
