@@ -363,12 +363,6 @@ public sealed class UserLoginRequest
 [ProtoBuf.ProtoContract]
 public sealed class ZoneStatus
 {
-    public const int ZoneStatus_Good = 0;
-    public const int ZoneStatus_Busy = 1;
-    public const int ZoneStatus_Full = 2;
-    public const int ZoneStatus_Closed = 3;
-    public const int ZoneStatus_New = 4;
-
     [ProtoBuf.ProtoMember(1, IsRequired = true)]
     public string name;
     [ProtoBuf.ProtoMember(2, IsRequired = true)]
