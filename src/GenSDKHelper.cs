@@ -29,12 +29,16 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 	public string UserId { get; set; }
 	public string PlayerId { get; set; }
 
+	/// <summary>
+	/// Set from the server's main sync (isPlatformPay).
+	/// </summary>
+	public bool IsPlatformPay { get; set; }
+
 	public Action<string> onPaybackAction;
 
 	public bool isSelfLogin { get { return true; } }
 	public bool is3rdPay { get { return false; } }
 	public bool isStandIOSPay { get { return false; } }
-	public bool IsPlatformPay { get { return false; } }
 	public bool enableAibeiWebPay { get { return false; } }
 
 	public string Udid
