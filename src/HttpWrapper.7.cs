@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using ProtoTest;
 
 
 public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
