@@ -1263,6 +1263,7 @@ public static class ResTableContainer
 	}
 
 	public static IResTable Get(string tableName) { return GetResTable(tableName); }
+	public static IResTable getResTable(string tableName) { return GetResTable(tableName); }
 	public static IResTable jgv(string tableName) { return GetResTable(tableName); }
 	public static IResTable GetTable(string tableName) { return GetResTable(tableName); }
 	public static IResTable GetBase(string tableName) { return GetResTable(tableName); }
