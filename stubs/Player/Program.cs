@@ -3,6 +3,7 @@
 // at real time, 30 a second, and reads commands from stdin, one a line:
 //   click NAME-OR-PATH   type PATH TEXT   screen   wait FRAMES   quit
 // "screen" prints the active UI objects as the stand-in renderer: labels, sprites, inputs and buttons.
+// Commands run between frames and clicks land in the next frame, so "wait" before looking at the result.
 // The engine's log goes to stderr; screen output and command replies to stdout. --no-server skips the server.
 using System;
 using System.Collections.Concurrent;
