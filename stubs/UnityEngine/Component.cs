@@ -31,14 +31,8 @@ namespace UnityEngine
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type) => go.GetComponentInChildren(type);
-		public Component GetComponentInChildren(Type type, bool includeInactive) => go.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => go.GetComponentsInChildren(includeInactive, result);
-		public void GetComponentsInChildren<T>(List<T> result) => go.GetComponentsInChildren(result);
-		public Component[] GetComponentsInChildren(Type type) => go.GetComponentsInChildren(type);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) => go.GetComponentsInChildren(type, includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
@@ -61,8 +55,6 @@ namespace UnityEngine
 		public Collider collider => go.collider;
 		public Rigidbody rigidbody => go.rigidbody;
 		public Animation animation => go.animation;
-		public AudioSource audio => go.audio;
-		public ParticleSystem particleSystem => go.particleSystem;
 	}
 
 	public class Behaviour : Component

@@ -15,10 +15,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (var t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -61,15 +57,9 @@ namespace UnityEngine
 		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && PrefabAssets.IsNamed(c.GetType(), type));
 		public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 		public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
-		public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
-		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-		public Component GetComponentInChildren(Type type, bool includeInactive) => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
+		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
-		public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) =>
 			transform.Walk(includeInactive).SelectMany(t => t.gameObject.GetComponents(type)).ToArray();
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
@@ -124,8 +114,5 @@ namespace UnityEngine
 		public Collider collider => GetComponent<Collider>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Animation animation => GetComponent<Animation>();
-		public AudioSource audio => GetComponent<AudioSource>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 	}
-
 }

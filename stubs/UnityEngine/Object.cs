@@ -1,9 +1,7 @@
 // Stand-in for Unity's UnityEngine API: Object (destroyed objects compare equal to null), Destroy, Instantiate, Find.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -45,14 +43,7 @@ namespace UnityEngine
 
 		internal virtual void DestroyNow() => destroyed = true;
 
-		public static Object Instantiate(Object original) => PrefabAssets.Clone(original, null, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => PrefabAssets.Clone(original, position, rotation, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => PrefabAssets.Clone(original, position, rotation, parent);
-		public static Object Instantiate(Object original, Transform parent) => PrefabAssets.Clone(original, null, null, parent);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => PrefabAssets.Clone(original, null, null, parent, instantiateInWorldSpace);
-		public static T Instantiate<T>(T original) where T : Object => (T)PrefabAssets.Clone(original, null, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)PrefabAssets.Clone(original, null, null, parent);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)PrefabAssets.Clone(original, position, rotation, null);
+		public static Object Instantiate(Object original) => PrefabAssets.Clone(original);
 
 		internal static IEnumerable<Component> SceneComponents(Type type)
 		{
@@ -61,14 +52,12 @@ namespace UnityEngine
 					yield return c;
 		}
 		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			if (type == typeof(GameObject) || type == typeof(Object))
 				return EngineLoop.Roots.SelectMany(r => r.transform.Walk()).Where(t => t.gameObject.activeInHierarchy).Select(t => (Object)t.gameObject).ToArray();
 			return SceneComponents(type).Cast<Object>().ToArray();
 		}
-		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
 	public enum HideFlags { None = 0, DontSave = 52 }
