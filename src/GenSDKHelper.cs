@@ -14,7 +14,6 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 
 	public string Platform { get; private set; }
 	public string Channel { get; private set; }
-	public string subChannel { get; private set; }
 	public string loginUrl { get; private set; }
 	public string chooseZoneUrl { get; private set; }
 	public string checkOrderUrl { get; private set; }
@@ -30,12 +29,16 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 	public string UserId { get; set; }
 	public string PlayerId { get; set; }
 
+	/// <summary>
+	/// Set from the server's main sync (isPlatformPay).
+	/// </summary>
+	public bool IsPlatformPay { get; set; }
+
 	public Action<string> onPaybackAction;
 
 	public bool isSelfLogin { get { return true; } }
 	public bool is3rdPay { get { return false; } }
 	public bool isStandIOSPay { get { return false; } }
-	public bool IsPlatformPay { get { return false; } }
 	public bool enableAibeiWebPay { get { return false; } }
 
 	public string Udid
@@ -51,7 +54,6 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 		this.config = config;
 		Platform = loadValue<string>("platform", Application.platform.ToString());
 		Channel = loadValue<string>("channel", string.Empty);
-		subChannel = loadValue<string>("subChannel", string.Empty);
 		loginUrl = loadValue<string>("loginUrl", string.Empty);
 		chooseZoneUrl = loadValue<string>("chooseZoneUrl", string.Empty);
 		checkOrderUrl = loadValue<string>("checkOrderUrl", string.Empty);
