@@ -427,6 +427,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.freePowerInit.CopyFrom(resp.freePowerResp);
         this.mailCache.UpdateMails(resp.mails.mails);
         this.sysInfo = resp.sysInfo;
+        SingletonBehaviour<GenSDKHelper>.instance.IsPlatformPay = resp.isPlatformPay;
         this.refreshTime = resp.refreshTime;
         this.alwaysAttackCache.UpdateAlwaysAttackInfo(resp.alwaysAttackInfo);
         this.alwaysAttackCache.AddDaGuans(resp.alwaysAttackDaGuans);
