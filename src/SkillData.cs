@@ -4,6 +4,7 @@ using LocalFile;
 using LocalUtils;
 using ProtoBuf;
 using UnityEngine;
+using AdditionalMath = LocalUtils.AdditionalMath;
 
 [ProtoContract]
 public sealed class SkillData {

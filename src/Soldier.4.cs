@@ -83,7 +83,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 		#region getter
 
-		public BuffFxPlayer A {
+		public BuffFxPlayer FxPlayer {
 			get { return bit; }
 		}
 

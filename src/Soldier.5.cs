@@ -12,14 +12,6 @@ public sealed partial class Soldier : AnimationBehaviour
 	
 	private sealed partial class Buffs
 	{
-		public BuffFxPlayer A
-		{
-			get
-			{
-				return this.bit;
-			}
-		}
-		
 		private void FB(BuffRec A)
 		{
 			// FB and GB both divide bgz by (1+B), and HB multiplies it by the same factor. With
@@ -289,7 +281,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		
 		private Soldier.Skill.GradeType bli;
 		
-		public bool H
+		public bool PropH
 		{
 			get
 			{
@@ -297,7 +289,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool I
+		public bool PropI
 		{
 			get
 			{
@@ -308,7 +300,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public int B
+		public int PropB
 		{
 			get
 			{
@@ -316,7 +308,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float C
+		public float PropC
 		{
 			get
 			{
@@ -324,7 +316,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float D
+		public float PropD
 		{
 			get
 			{
@@ -332,7 +324,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool J
+		public bool PropJ
 		{
 			get
 			{
@@ -340,7 +332,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float E
+		public float PropE
 		{
 			get
 			{
@@ -348,7 +340,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool K
+		public bool PropK
 		{
 			get
 			{
@@ -356,7 +348,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float F
+		public float PropF
 		{
 			get
 			{
@@ -694,7 +686,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool A
+		public bool PropA
 		{
 			get
 			{

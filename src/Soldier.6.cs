@@ -6,6 +6,7 @@ using System.Linq;
 using LocalUtils;
 using LocalModels.Bean;
 using EventUtil;
+using AdditionalMath = LocalUtils.AdditionalMath;
 
 public sealed partial class Soldier : AnimationBehaviour
 {

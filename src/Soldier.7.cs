@@ -12,7 +12,8 @@ public sealed partial class Soldier : AnimationBehaviour
 		public enum ToughIncType
 		{
 			A,
-			B
+			B,
+			None
 		}
 
 		private enum GradeType

@@ -13,13 +13,15 @@ public sealed partial class Soldier : AnimationBehaviour
 		B,
 		C,
 		D,
-		E
+		E,
+		Action = A, Push = B, PushTo = C, Down = D, DownTo = E
 	}
 
 	public enum CampType
 	{
 		A,
-		B
+		B,
+		HERO = A, Red = A, Enemy = B
 	}
 
 	public enum DamType
@@ -34,7 +36,8 @@ public sealed partial class Soldier : AnimationBehaviour
 		A,
 		B,
 		C,
-		D
+		D,
+		Normal = A, Tinted = B, Transparient = C, PureBlack = D
 	}
 
 	public enum MoveState
@@ -42,14 +45,16 @@ public sealed partial class Soldier : AnimationBehaviour
 		A,
 		B,
 		C,
-		D
+		D,
+		NORMAL_ADD = B, NORMAL_RET = D
 	}
 
 	public enum HitDamType
 	{
 		A,
 		B,
-		C
+		C,
+		None = A
 	}
 
 	enum DoorIdleState
@@ -65,7 +70,10 @@ public sealed partial class Soldier : AnimationBehaviour
 		B,
 		C,
 		D,
-		E
+		E,
+		RemoveOp,
+		RemoveOnlyWeapon,
+		None = A, Untoughable = B, KnockDown = C, KnockUp = D, Move = E
 	}
 
 	enum HitReactionType
@@ -74,7 +82,8 @@ public sealed partial class Soldier : AnimationBehaviour
 		B,
 		C,
 		D,
-		E
+		E,
+		None = A, Repel = B, RepelFrom = C, Op = D, Weapon = E
 	}
 
 	enum AttackState

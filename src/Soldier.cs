@@ -254,6 +254,14 @@ public sealed partial class Soldier : AnimationBehaviour
 		}
 	}
 
+	public float ProjectileSpeed
+	{
+		get
+		{
+			return this.projectileSpeed;
+		}
+	}
+
 	private float MoveSpeed
 	{
 		get

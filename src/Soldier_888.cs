@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using LocalUtils;
+using AdditionalMath = LocalUtils.AdditionalMath;
 
 
 public sealed partial class Soldier : AnimationBehaviour

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Debug = LocalUtils.Debug;
 using LocalUtils;
 using ProtoBuf;
+using AdditionalMath = LocalUtils.AdditionalMath;
 
 /// <summary>
 /// Protobuf tags are fixed per field and are not in declaration order. Never renumber a tag, or
