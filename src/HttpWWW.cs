@@ -4,7 +4,7 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using LocalUtils;
-using JeffWilcox.Utilities.Silverlight;
+using System.Security.Cryptography;
 using UnityEngine;
 
 public sealed partial class HttpBehaviour : SingletonBehaviour<HttpBehaviour>
@@ -146,7 +146,7 @@ public sealed partial class HttpBehaviour : SingletonBehaviour<HttpBehaviour>
         LoginResponse response;
         string errCode;
         GetResponse(id, out errCode, out response);
-        onResponse(errCode, null);
+        onResponse(errCode, response == null ? null : response.config);
     }
 
     IEnumerator DoLogin(string usr, string pwd, OnServerResponse<UserLoginResponse> onResponse)

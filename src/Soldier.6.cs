@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using LocalUtils;
-using LocalModels.Bean;
-using EventUtil;
 using AdditionalMath = LocalUtils.AdditionalMath;
 
 public sealed partial class Soldier : AnimationBehaviour
