@@ -1059,7 +1059,7 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
                 }
             case CamMode.PVE:
                 {
-                    switch (SingletonBehaviour<LevelBehaviour>.instance.Mode)
+                    switch (SingletonBehaviour<LevelBehaviour>.instance.mode)
                     {
                         case LevelBehaviour.Mode.PVE_GUOGUAN:
                             camSeqCoroutine = DoStartSpecPve(openWait);
@@ -1113,7 +1113,7 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
         Vector2 playerPosX;
         posFilter.Prewarm(focusPos, -1);
         // The follow starts after a fixed delay: 2 s in skill showcase, 3 s otherwise.
-        if (SingletonBehaviour<LevelBehaviour>.instance.Mode != LevelBehaviour.Mode.PVE_SHOWSKILL)
+        if (SingletonBehaviour<LevelBehaviour>.instance.mode != LevelBehaviour.Mode.PVE_SHOWSKILL)
             yield return new WaitForSeconds(3f);
         else
             yield return new WaitForSeconds(2f);
@@ -1123,7 +1123,7 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
             if (camSlopeCoroutine == null)
             {
                 bool haspos;
-                if (SingletonBehaviour<LevelBehaviour>.instance.Mode == LevelBehaviour.Mode.PVE_SHOWSKILL)
+                if (SingletonBehaviour<LevelBehaviour>.instance.mode == LevelBehaviour.Mode.PVE_SHOWSKILL)
                     haspos = SingletonBehaviour<LevelBehaviour>.instance.GetHereosBothSidesPlayerPosX(Soldier.CampType.HERO, true, false, out playerPosX);
                 else
                     haspos = SingletonBehaviour<LevelBehaviour>.instance.GetHereosBothSidesPlayerPosX(out playerPosX);
@@ -1190,7 +1190,7 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
     {
         if (string.IsNullOrEmpty(curThemeEnv))
         {
-            switch (SingletonBehaviour<LevelBehaviour>.instance.Mode)
+            switch (SingletonBehaviour<LevelBehaviour>.instance.mode)
             {
                 case LevelBehaviour.Mode.PVE_DEF:
                     curThemeEnv = "camseq_pve_def";
@@ -1689,7 +1689,7 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
         if (camMode == CamMode.NewPVE)
         {
             transform.rotation = Quaternion.Euler(35, 315, 0);
-            if (SingletonBehaviour<LevelBehaviour>.instance.Mode == LevelBehaviour.Mode.PVE_SHOWSKILL)
+            if (SingletonBehaviour<LevelBehaviour>.instance.mode == LevelBehaviour.Mode.PVE_SHOWSKILL)
             {
                 WarriorData[] heroArr = SingletonBehaviour<LevelBehaviour>.instance.GetWarDataArray(Soldier.CampType.HERO);
                 // Only the first hero's facing decides the start position, so the hero array must

@@ -121,7 +121,7 @@ public sealed partial class Soldier : AnimationBehaviour
         Soldier result;
         if (SingletonBehaviour<LevelBehaviour>.instance.A == LevelBehaviour.Mode.PVE_DEF)
         {
-            var defResult = SingletonBehaviour<LevelBehaviour>.instance.A;
+            var defResult = SingletonBehaviour<LevelBehaviour>.instance.defended;
             // The defended unit's bgn is reset to 0 every time this runs in PVE_DEF mode, even
             // when it is not returned.
             defResult.bgn = 0;
@@ -137,7 +137,7 @@ public sealed partial class Soldier : AnimationBehaviour
         // Mean x of the living IsAir units of camp A; it stays 0 when there are none, which gives
         // a tunaPos of 0 and no side bias.
         var temppos = 0f;
-        if (this.bek == CampType.A && SingletonBehaviour<LevelBehaviour>.instance.E)
+        if (this.bek == CampType.A && SingletonBehaviour<LevelBehaviour>.instance.E(this.bek))
         {
             var friendList = SingletonBehaviour<LevelBehaviour>.instance.C(this.bek);
             int moreWho = 0;
@@ -606,7 +606,7 @@ public sealed partial class Soldier : AnimationBehaviour
         float critRate = attacker.bei.E;
         float missChance = 1f - hitRate;
         float normalChance = hitRate * (1f - critRate);
-        float roll = SingletonBehaviour<LevelBehaviour>.instance.A.Randf();
+        float roll = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
         if (roll <= missChance)
         {
             damage = 0f;
@@ -685,7 +685,7 @@ public sealed partial class Soldier : AnimationBehaviour
         float critRate = attacker.bei.E;
         float missChance = 1f - hitRate;
         float normalChance = hitRate * (1f - critRate);
-        float roll = SingletonBehaviour<LevelBehaviour>.instance.A.Randf();
+        float roll = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
         if (roll <= missChance)
         {
             damage = 0f;

@@ -847,7 +847,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 			// bs acts as a success chance here, so 1 always applies and 0 applies only when the
 			// roll is exactly zero.
-			if(SingletonBehaviour<LevelBehaviour>.instance.A.Randf() > once.bs)
+			if(SingletonBehaviour<LevelBehaviour>.instance.random.Randf() > once.bs)
 			{
 				return;
 			}

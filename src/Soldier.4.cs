@@ -351,7 +351,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			if (!Soldier.F(((Buff)this).C))
 				return;
 
-			var rand = SingletonBehaviour<LevelBehaviour>.instance.A.Randf();
+			var rand = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
 			// The record value is a chance. Randf below it switches camp, and no record means no
 			// switch.
 			if (rand < (bic.Count <= 0 ? 0 : bic[0].B))

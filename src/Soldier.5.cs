@@ -357,7 +357,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		{
 			this.biu = C;
 			// The area box is twice axk wide. Its other size comes from the level's B value.
-			this.bld = new LocalUtils.AdditionalMath.AABB2D(C.axk * 2f, SingletonBehaviour<LevelBehaviour>.instance.B);
+			this.bld = new LocalUtils.AdditionalMath.AABB2D(C.axk * 2f, SingletonBehaviour<LevelBehaviour>.instance.mapWidth * 2f);
 			this.biv = A;
 			this.bkq = true;
 			this.ble = new Soldier.Skill.SpecParamManager(this);

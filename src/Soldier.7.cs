@@ -192,16 +192,16 @@ public sealed partial class Soldier : AnimationBehaviour
 							{
 								dql.bkv.A(dpu, dql.bkw);
 							}
-							SingletonBehaviour<LevelBehaviour>.instance.A.A(dql.biv, LevelBehaviour.Highlight.Type.A);
+							SingletonBehaviour<LevelBehaviour>.instance.highlight.A(dql.biv, LevelBehaviour.Highlight.Type.A);
 							if (dpx)
 							{
 								SingletonBehaviour<LevelBehaviour>.instance.LastSlow = dql.biv;
 								// Records whether the game was already in slow motion before this
 								// cast slowed it. The close-up settings use this value.
 								dpy = Time.timeScale < 1f;
-								SingletonBehaviour<LevelBehaviour>.instance.A.SlowOne();
+								SingletonBehaviour<LevelBehaviour>.instance.highlight.SlowOne();
 								SingletonBehaviour<BattleCamera>.instance.StartCloseup(dql.biv, dpw);
-								dpz = SingletonBehaviour<LevelBehaviour>.instance.A.Scale;
+								dpz = SingletonBehaviour<LevelBehaviour>.instance.highlight.Scale;
 								dql.A(dpz, dpy);
 								dql.biv.A(dql.bjc, ApplySlowSpeed, KeepSlowSpeed, null, false, 1f);
 							}
@@ -284,11 +284,11 @@ public sealed partial class Soldier : AnimationBehaviour
 							if (dpx && SingletonBehaviour<LevelBehaviour>.instance.LastSlow == dql.biv)
 							{
 								SingletonBehaviour<LevelBehaviour>.instance.LastSlow = null;
-								SingletonBehaviour<LevelBehaviour>.instance.A.Clear();
-								SingletonBehaviour<LevelBehaviour>.instance.A.B();
+								SingletonBehaviour<LevelBehaviour>.instance.highlight.Clear();
+								SingletonBehaviour<LevelBehaviour>.instance.highlight.B();
 								SingletonBehaviour<BattleCamera>.instance.A(dql.biv, 0.8f);
 							}
-							SingletonBehaviour<LevelBehaviour>.instance.A.A();
+							SingletonBehaviour<LevelBehaviour>.instance.highlight.A();
 							stopped = dqa;
 						}
 						if (!stopped)
@@ -774,7 +774,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					{
 						gro = grq.biv.bdw + SingletonBehaviour<LevelBehaviour>.instance.jej(grq.biv.bek) + SingletonBehaviour<LevelBehaviour>.instance.jes(grq.biv.bek) * 1f;
 					}
-					Soldier summoned = SingletonBehaviour<LevelBehaviour>.instance.A(grq.A.bek, grn);
+					Soldier summoned = SingletonBehaviour<LevelBehaviour>.instance.Summon(grq.A.bek, grn);
 					summoned.beo = FightMode.Positive;
 					summoned.bgg = grq.biv;
 					summoned.bfo = true;

@@ -172,7 +172,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		// Speed is raised to 1.2 times base while detouring. It is put back at the end of the
 		// method.
 		bec = this.A * 1.2f;
-		var frame_mask_edge = SingletonBehaviour<LevelBehaviour>.instance.A;
+		var frame_mask_edge = SingletonBehaviour<LevelBehaviour>.instance.mapWidth;
 		var no_turn_remark = false;
 		while (true) {
 			if (!Z) {
@@ -378,7 +378,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		var frame_count = 0;
 		var no_move_counter = 0;
 		bgt = true;
-		var frame_mask_edge = SingletonBehaviour<LevelBehaviour>.instance.A;
+		var frame_mask_edge = SingletonBehaviour<LevelBehaviour>.instance.mapWidth;
 		var up_axis = SingletonBehaviour<LevelBehaviour>.instance.jej(bek);
 		var reset_frame = 8;
 		var reseted = false;

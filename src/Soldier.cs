@@ -443,8 +443,8 @@ public sealed partial class Soldier : AnimationBehaviour
 		if (SingletonBehaviour<LevelBehaviour>.instance.LastSlow == this)
 		{
 			SingletonBehaviour<LevelBehaviour>.instance.LastSlow = null;
-			SingletonBehaviour<LevelBehaviour>.instance.A.Clear();
-			SingletonBehaviour<LevelBehaviour>.instance.A.B();
+			SingletonBehaviour<LevelBehaviour>.instance.highlight.Clear();
+			SingletonBehaviour<LevelBehaviour>.instance.highlight.B();
 			SingletonBehaviour<BattleCamera>.instance.A(this, 0.1f);
 		}
 	}

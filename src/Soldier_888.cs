@@ -616,7 +616,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         if (target.bhe == Soldier.HitBySkillState.None ||
                             target.bhe == HitBySkillState.Untoughable)
                         {
-                            if (SingletonBehaviour<LevelBehaviour>.instance.A.Randf() < hitProb)
+                            if (SingletonBehaviour<LevelBehaviour>.instance.random.Randf() < hitProb)
                             {
                                 if (!(target.bfq.jfp(10) as CtrlShield).C() &&
                                     !(target.bfq.jfp(40) as ImmuneBuff).C(hitReaction))
@@ -984,7 +984,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 {
                     if (box.IsCircleInterBox(enemyList[i].bdw, enemyList[i].bef))
                     {
-                        SingletonBehaviour<LevelBehaviour>.instance.A.A(
+                        SingletonBehaviour<LevelBehaviour>.instance.highlight.A(
                             enemyList[i], LevelBehaviour.Highlight.Type.Parter4);
                     }
                 }
@@ -1004,7 +1004,7 @@ public sealed partial class Soldier : AnimationBehaviour
             {
                 if (target != null)
                 {
-                    SingletonBehaviour<LevelBehaviour>.instance.A.A(target, LevelBehaviour.Highlight.Type.Parter4);
+                    SingletonBehaviour<LevelBehaviour>.instance.highlight.A(target, LevelBehaviour.Highlight.Type.Parter4);
                     Utils.SetActive(m_sh_aim, true);
                     // Resets position before parenting so the aim marker lands on the target's
                     // anchor A rather than keeping an old offset.
@@ -1043,7 +1043,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 m_sh_aims.Clear();
                 for (int i = 0; i < enemyList.Count; i++)
                 {
-                    SingletonBehaviour<LevelBehaviour>.instance.A.A(enemyList[i], LevelBehaviour.Highlight.Type.Parter4);
+                    SingletonBehaviour<LevelBehaviour>.instance.highlight.A(enemyList[i], LevelBehaviour.Highlight.Type.Parter4);
                     UnityEngine.GameObject fingerObj = (SingletonBehaviour<ObjectCache>.instance.CreateObject("sh_aim", true) 
                         as UnityEngine.GameObject);
                     fingerObj.transform.position = UnityEngine.Vector3.zero;
