@@ -32,11 +32,11 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float projectileRange;
 
-	private LocalUtils.FrameTest[] attackFrames;
+	private LocalUtils.FrameTest[] attackFrames { get { return this.bdu; } set { this.bdu = value; } }
 
-	private int attackCount;
+	private int attackCount { get { return this.bdv; } set { this.bdv = value; } }
 
-	private Vector2 position2D;
+	private Vector2 position2D { get { return this.bdw; } set { this.bdw = value; } }
 
 	private float engageRange;
 
@@ -50,39 +50,39 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float hitSize;
 
-	private float halfHeight;
+	private float halfHeight { get { return this.bee; } set { this.bee = value; } }
 
-	private float radius;
+	private float radius { get { return this.bef; } set { this.bef = value; } }
 
-	private SoldierSteer steer;
+	private SoldierSteer steer { get { return this.beg; } set { this.beg = value; } }
 
-	private CharacterController characterController;
+	private CharacterController characterController { get { return this.beh; } set { this.beh = value; } }
 
-	private FightData fightData;
+	private FightData fightData { get { return this.bei; } set { this.bei = value; } }
 
-	private FightData baseFightData;
+	private FightData baseFightData { get { return this.bej; } set { this.bej = value; } }
 
-	private Soldier.CampType camp;
+	private Soldier.CampType camp { get { return this.bek; } set { this.bek = value; } }
 
-	private string job;
+	private string job { get { return this.bel; } set { this.bel = value; } }
 
 	private float attackRange;
 
 	private float alertRange;
 
-	private FightMode fightMode;
+	private FightMode fightMode { get { return this.beo; } set { this.beo = value; } }
 
-	private int warriorType;
+	private int warriorType { get { return this.bep; } set { this.bep = value; } }
 
-	private LocalUtils.EveryDeltaTime steerTimer;
+	private LocalUtils.EveryDeltaTime steerTimer { get { return this.beq; } set { this.beq = value; } }
 
-	private string mainWeaponName;
+	private string mainWeaponName { get { return this.ber; } set { this.ber = value; } }
 
-	private string offWeaponName;
+	private string offWeaponName { get { return this.bes; } set { this.bes = value; } }
 
-	private WeaponBinder mainWeapon;
+	private WeaponBinder mainWeapon { get { return this.bet; } set { this.bet = value; } }
 
-	private WeaponBinder offWeapon;
+	private WeaponBinder offWeapon { get { return this.beu; } set { this.beu = value; } }
 
 	private Transform rootBone;
 
@@ -118,7 +118,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private Soldier focusTarget;
 
-	private Soldier.SkillManager skills;
+	private Soldier.SkillManager skills { get { return this.bfm; } set { this.bfm = value; } }
 
 	private bool isEngaged;
 
@@ -126,7 +126,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool isHidden;
 
-	private Soldier.Buffs buffs;
+	private Soldier.Buffs buffs { get { return this.bfq; } set { this.bfq = value; } }
 
 	private int deathCount;
 
@@ -134,9 +134,9 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float idleTimer;
 
-	private AudioSource stateAudio;
+	private AudioSource stateAudio { get { return this.bfu; } set { this.bfu = value; } }
 
-	private AudioSource effectAudio;
+	private AudioSource effectAudio { get { return this.bfv; } set { this.bfv = value; } }
 
 	private AudioSource dubAudio;
 
@@ -146,29 +146,29 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float savedDubVolume;
 
-	private int muteCount;
+	private int muteCount { get { return this.bga; } set { this.bga = value; } }
 
-	private AudioClip[] stateClips;
+	private AudioClip[] stateClips { get { return this.bgb; } set { this.bgb = value; } }
 
-	private float[] stateClipDelays;
+	private float[] stateClipDelays { get { return this.bgc; } set { this.bgc = value; } }
 
-	private AudioClip[] extraClips;
+	private AudioClip[] extraClips { get { return this.bgd; } set { this.bgd = value; } }
 
-	private float[] extraClipDelays;
+	private float[] extraClipDelays { get { return this.bge; } set { this.bge = value; } }
 
-	private Soldier.DubManager dubManager;
+	private Soldier.DubManager dubManager { get { return this.bgf; } set { this.bgf = value; } }
 
-	private Soldier summoner;
+	private Soldier summoner { get { return this.bgg; } set { this.bgg = value; } }
 
 	private Soldier.AttackState attackState;
 
-	private Soldier.DoorIdleState doorIdleState;
+	private Soldier.DoorIdleState doorIdleState { get { return this.bgi; } set { this.bgi = value; } }
 
 	private float doorTimer;
 
-	private int attackIndex;
+	private int attackIndex { get { return this.bgx; } set { this.bgx = value; } }
 
-	private int instanceId;
+	private int instanceId { get { return this.bgl; } set { this.bgl = value; } }
 
 	private int killCount;
 
@@ -178,7 +178,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private HitListener hitListener;
 
-	private LocalUtils.AdditionalMath.RangeBox2D rangeBox;
+	private LocalUtils.AdditionalMath.RangeBox2D rangeBox { get { return this.bgq; } set { this.bgq = value; } }
 
 	private bool isLocked;
 
@@ -186,7 +186,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool isSlowed;
 
-	private Soldier.MoveState moveState;
+	private Soldier.MoveState moveState { get { return this.bgu; } set { this.bgu = value; } }
 
 	private bool isRetreating;
 
@@ -206,11 +206,11 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool isCasting;
 
-	private Soldier.HitBySkillState hitBySkillState;
+	private Soldier.HitBySkillState hitBySkillState { get { return this.bhe; } set { this.bhe = value; } }
 
-	private Soldier currentTarget;
+	private Soldier currentTarget { get { return this.bhg; } set { this.bhg = value; } }
 
-	private Soldier lastAttacker;
+	private Soldier lastAttacker { get { return this.bhf; } set { this.bhf = value; } }
 
 	private int targetId;
 
@@ -241,6 +241,100 @@ public sealed partial class Soldier : AnimationBehaviour
 	private static readonly Vector4 darkTint = new Vector4(0.3f, 0.3f, 0.3f, 0f);
 
 	private static readonly Vector4 normalTint = Vector4.one;
+
+	internal LocalUtils.FrameTest[] bdu;
+	internal int bdv;
+	internal Vector2 bdw;
+	internal float bee;
+	internal float bef;
+	internal SoldierSteer beg;
+	internal CharacterController beh;
+	internal FightData bei;
+	internal FightData bej;
+	internal Soldier.CampType bek;
+	internal string bel;
+	internal FightMode beo;
+	internal int bep;
+	internal string ber;
+	internal string bes;
+	internal WeaponBinder bet;
+	internal WeaponBinder beu;
+	private Soldier.SkillManager bfm;
+	private Soldier.Buffs bfq;
+	internal AudioSource bfu;
+	internal AudioSource bfv;
+	internal int bga;
+	internal AudioClip[] bgb;
+	internal float[] bgc;
+	internal AudioClip[] bgd;
+	internal float[] bge;
+	private Soldier.DubManager bgf;
+	internal Soldier bgg;
+	private Soldier.DoorIdleState bgi;
+	internal int bgx;
+	internal int bgl;
+	internal LocalUtils.AdditionalMath.RangeBox2D bgq;
+	internal Soldier.MoveState bgu;
+	private Soldier.HitBySkillState bhe;
+	internal Soldier bhg;
+	internal Soldier bhf;
+	internal LocalUtils.EveryDeltaTime beq;
+	private static readonly Vector4 bdi = greyTint, bdj = frozenTint, bdk = goldTint, bdl = ghostTint, bdm = darkTint, bdn = normalTint;
+	internal bool bdq;
+	internal float bds;
+	internal float bdt;
+	internal float bdx;
+	internal Vector2 bdy;
+	internal Vector2 bdz;
+	internal Vector3 bea = Vector3.one;
+	internal float beb = 1f;
+	internal float bec;
+	internal float bed;
+	internal float bem;
+	internal float ben;
+	internal Transform bev;
+	internal Transform bew;
+	internal Transform bex;
+	internal Transform bey;
+	internal Transform bez;
+	internal Transform bfa;
+	internal GameObject bfg;
+	internal GameObject bfh;
+	internal GameObject bfi;
+	internal float bfj;
+	internal float bfk = 1f;
+	internal Soldier bfl;
+	internal bool bfn;
+	internal bool bfo;
+	internal bool bfp;
+	internal float bfs;
+	internal float bft;
+	internal int bgk;
+	internal int bgm;
+	internal int bgn;
+	internal bool bgr;
+	internal bool bgs;
+	internal bool bgt;
+	internal bool bgv;
+	internal bool bgw;
+	internal int bgy;
+	internal float bgz = 1f;
+	internal float bha;
+	private Soldier.ShaderType bhb;
+	internal int bhc;
+	internal bool bhd;
+	internal int bhh;
+	internal float bhj;
+	internal int bhk;
+	internal int bhl;
+	internal int bhm;
+	internal int bhn;
+	internal int bho;
+
+	public int uid
+	{
+		get { return this.bgl; }
+	}
 
 	public float K
 	{
