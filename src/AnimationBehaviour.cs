@@ -17,6 +17,11 @@ public class AnimationBehaviour : CoroutineBehaviour
 		public string fxName;		//特效名字
 		public string fxAttach;		//特效节点
 
+		public string C
+		{
+			get { return fxName; }
+		}
+
 		public AniInfo(int id, string aniName, AnimationState state, float speed, string fxName, string fxAttach)
 		{
 			this.id = id;
@@ -393,4 +398,21 @@ public class AnimationBehaviour : CoroutineBehaviour
     {
         return Utils.GetOrAddComponent<AnimationBehaviour>(go);
     }
+
+	#region the names the soldier code and the screens call these by
+	public void A(int id, string aniName, float speed) { Add(id, aniName, speed); }
+	public void B(int id, string aniName, float speed, string fxName, string fxAttach) { Add(id, aniName, speed, fxName, fxAttach); }
+	public void A(int id, bool needRandomTime, bool crossFade) { Play(id, needRandomTime, crossFade); }
+	public void BindAni(int id, bool needRandomTime, bool crossFade) { Play(id, needRandomTime, crossFade); }
+	public void PlayLoop(int id, bool needRandomTime, bool crossFade) { Play(id, needRandomTime, crossFade); }
+	public IEnumerator A(int id, bool needRandomTime, Action<GameObject, List<ParticleSystem>> partCallBack, Func<AnimationState, bool> playCallback, Action endCallback, bool crossFade = true, float speedScale = 1.0f) { return DoPlay(id, needRandomTime, partCallBack, playCallback, endCallback, crossFade, speedScale); }
+	public void A(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null, bool crossFade = true, float speedScale = 1.0f) { DoPlay(id, onBegin, onEnd, onFinish, crossFade, speedScale); }
+	public void BindAni(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null) { DoPlay(id, onBegin, onEnd, onFinish); }
+	public void PlayOne(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null) { DoPlay(id, onBegin, onEnd, onFinish); }
+	public void jdh() { OnSleep(); }
+	public void B() { OnWakeUp(); }
+	public string jdi(int id) { return GetFx(id); }
+	public AniInfo jdj(int id) { return GetAni(id); }
+	public AnimationState jdk(int id) { return GetAniState(id); }
+	#endregion
 }

@@ -624,7 +624,7 @@ public sealed partial class Soldier : AnimationBehaviour
         }
         else
         {
-            amount = skill.E;
+            amount = skill.PropE;
             hitType = HitDamType.B;
         }
         // ±5% spread, applied before defense, so the clamp in ApplyDefense still keeps the result
@@ -731,12 +731,12 @@ public sealed partial class Soldier : AnimationBehaviour
 
     public void PushBack(Soldier source)
     {
-        jdz(8, new object[] { MoveState.C, source });
+        B(8, new object[] { MoveState.C, source });
     }
 
     public void ReturnToIdle()
     {
-        jdz(4, new object[0]);
+        B(4, new object[0]);
     }
 
     /// <summary>
@@ -936,12 +936,12 @@ public sealed partial class Soldier : AnimationBehaviour
         bool flag = !IsAlive(this);
         if (!flag)
         {
-            bool flag2 = !IsAlive(skill.A);
+            bool flag2 = !IsAlive(skill.Owner);
             if (!flag2)
             {
                 if (!IsAlive(this.bhf) || this.bhf.bgl != this.bhh)
                 {
-                    this.bhf = skill.A;
+                    this.bhf = skill.Owner;
                     this.bhh = this.bhf.bgl;
                 }
                 skill.D(this);
@@ -951,7 +951,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
     public void Advance()
     {
-        jdz(8, new object[]
+        B(8, new object[]
         {
             MoveState.B
         });
@@ -982,17 +982,17 @@ public sealed partial class Soldier : AnimationBehaviour
         bool flag = WarriorData.J(this.bep);
         if (flag)
         {
-            base.A(4, new CoroutineBehaviour.StateCoroutine(this.A), true);
+            base.A(4, new CoroutineBehaviour.StateCoroutine(this.jdw), true);
             base.A(6, new CoroutineBehaviour.StateCoroutine(G), false);
             base.B(4, new object[0]);
         }
         else
         {
-            base.A(4, new CoroutineBehaviour.StateCoroutine(this.B), true);
+            base.A(4, new CoroutineBehaviour.StateCoroutine(this.jdz), true);
             base.A(5, new CoroutineBehaviour.StateCoroutine(E), true);
             base.A(6, new CoroutineBehaviour.StateCoroutine(G), false);
-            base.A(7, new CoroutineBehaviour.StateCoroutine(this.C), true);
-            base.A(8, new CoroutineBehaviour.StateCoroutine(D), true);
+            base.A(7, new CoroutineBehaviour.StateCoroutine(this.jea), true);
+            base.A(8, new CoroutineBehaviour.StateCoroutine(jeb), true);
             if (name == "zhaohuan_huangyueying2_huli")
             {
                 base.A(9, new CoroutineBehaviour.StateCoroutine(this.F), true);
@@ -1141,7 +1141,7 @@ public sealed partial class Soldier : AnimationBehaviour
         // The pivot follows the y scale, and the distance and range follow the mean of the x and z
         // scale. With x 2 and z 1, bef grows 1.5 times; the range changes only when scaleRange is
         // set.
-        this.SetRadii(F * scale.y, this.bef * sb, !scaleRange ? this.bem : this.bem * sb);
+        this.SetRadii(BodyRadiusFull * scale.y, this.bef * sb, !scaleRange ? this.bem : this.bem * sb);
     }
 
     /// <summary>
@@ -1193,7 +1193,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
     public void StopSkill()
     {
-        Skill ytl_pk = this.bfm.A;
+        Skill ytl_pk = this.bfm.ActiveSkill;
         if (ytl_pk != null)
         {
             ytl_pk.O();

@@ -10,14 +10,14 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	public void InterruptBuildingAttack(float cd)
 	{
-		bfm.A.D(cd);
+		bfm.ActiveSkill.D(cd);
 	}
 
 	public void PostBuildingAttackSkill()
 	{
-		if (bfm.A != null)
+		if (bfm.ActiveSkill != null)
 		{
-			bfm.A.G();
+			bfm.ActiveSkill.G();
 		}
 	}
 
@@ -30,11 +30,11 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return 0f;
 			}
-			return bfm.A.jfq();
+			return bfm.ActiveSkill.jfq();
 		}
 	}
 
@@ -319,7 +319,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	public float ActTime
 	{
-		get { return bfm.A == null ? 0 : bfm.A.B; }
+		get { return bfm.ActiveSkill == null ? 0 : bfm.ActiveSkill.PropD; }
 	}
 
 	public float MaxAttackRange
@@ -503,7 +503,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return null;
 			}
@@ -515,7 +515,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return false;
 			}
@@ -527,7 +527,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			Skill ss = bfm.A;
+			Skill ss = bfm.ActiveSkill;
 			return ss != null && ss.jft() && ss.H;
 		}
 	}
@@ -536,7 +536,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return false;
 			}
@@ -990,14 +990,14 @@ public sealed partial class Soldier : AnimationBehaviour
 		/// </summary>
 		private void Buff_Start(BuffRec ff0)
 		{
-			t.A /= 1 + ff0.bs;
-			t.B /= 1 + ff0.bs;
+			t.MoveSpeed /= 1 + ff0.bs;
+			t.AnimSpeed /= 1 + ff0.bs;
 		}
 
 		private void Buff_Stop(BuffRec ff0)
 		{
-			t.A *= 1 + ff0.bs;
-			t.B *= 1 + ff0.bs;
+			t.MoveSpeed *= 1 + ff0.bs;
+			t.AnimSpeed *= 1 + ff0.bs;
 		}
 
 		private void _start(int f)

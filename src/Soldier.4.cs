@@ -878,7 +878,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			var num = A.B <= 0f ? 1.3f : A.B;
 			// Originals are saved before scaling so the end of the buff can restore them exactly
 			// rather than dividing back.
-			savedParam1 = ((Buff)this).C.F;
+			savedParam1 = ((Buff)this).C.BodyRadiusFull;
 			savedParam2 = ((Buff)this).C.bef;
 			savedParam3 = ((Buff)this).C.bem;
 			((Buff)this).C.transform.localScale = ((Buff)this).C.bea * num;

@@ -767,7 +767,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		
 		public bool jft()
 		{
-			return !this.biv.D && !this.bkn && this.jfq() == 1f && this.B();
+			return !this.biv.IsControlled && !this.bkn && this.jfq() == 1f && this.B();
 		}
 		
 		public float jfq()
@@ -891,7 +891,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				case 0:
 					// With no enemies the point is two units ahead of the owner, and a single
 					// enemy is targeted directly.
-					return this.biv.bdw + 2f * this.biv.E;
+					return this.biv.bdw + 2f * this.biv.Facing;
 				case 0x1:
 					return A[0].bdw;
 			}
@@ -1027,7 +1027,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					{
 						return v / (float)num;
 					}
-					return this.biv.bdw + 2f * this.biv.E;
+					return this.biv.bdw + 2f * this.biv.Facing;
 				}
 				case 0x8:
 					return this.A(enemies, 0x4);
@@ -1386,10 +1386,10 @@ public sealed partial class Soldier : AnimationBehaviour
 							{
 								// Rule 9 buffs the ally whose skill has the highest B value.
 								// Allies whose skill is null are skipped.
-								Soldier.Skill skill = c[num6].bfm.A;
-								if (skill != null && skill.B > num5)
+								Soldier.Skill skill = c[num6].bfm.ActiveSkill;
+								if (skill != null && skill.PropD > num5)
 								{
-									num5 = skill.B;
+									num5 = skill.PropD;
 									soldier5 = c[num6];
 								}
 							}

@@ -23,9 +23,50 @@ public sealed partial class Soldier : AnimationBehaviour
 			C
 		}
 
+		/// <summary>
+		/// The skill's state coroutine (registered under bjd): one cast.
+		/// </summary>
+		private IEnumerator A(int channel, params object[] args)
+		{
+			cf cast = new cf();
+			cast.dql = this;
+			cast.dqf = channel;
+			cast.dps = args;
+			return cast;
+		}
+
 		internal sealed partial class cf : IDisposable, IEnumerator, IEnumerator<object>
 		{
 			private IEnumerator steps;
+			internal Skill dql;
+			internal int dqf;
+			internal object[] dps;
+			internal int dqh;
+			internal object dqi;
+			internal int dpp;
+			internal object[] dpq;
+			internal Skill dpr;
+			internal Soldier dpt;
+			internal Soldier dpu;
+			internal Vector2 dpv;
+			internal float dpw;
+			internal bool dpx;
+			internal bool dpy;
+			internal float dpz;
+			internal bool dqa;
+			internal float dqb;
+			internal Soldier dqc;
+			internal int dqd;
+			internal int dqe;
+			internal int dqg;
+			internal float D;
+			internal float E;
+			internal float F;
+			internal float G;
+
+			object IEnumerator<object>.Current => dqi;
+
+			object IEnumerator.Current => dqi;
 
 			public bool MoveNext()
 			{
@@ -79,7 +120,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					dql.biu.axl *= 0.5f;
 					dql.blf++;
 				}
-				if (dql.biv.D)
+				if (dql.biv.IsControlled)
 				{
 					dql.bkr = true;
 				}
@@ -186,7 +227,7 @@ public sealed partial class Soldier : AnimationBehaviour
 						if (dpr == dql)
 						{
 							SingletonBehaviour<LevelBehaviour>.instance.B(dql.biv);
-							dpx = dql.H;
+							dpx = dql.PropH;
 							dql.bko = true;
 							if (dql.bkv != null)
 							{
@@ -229,7 +270,7 @@ public sealed partial class Soldier : AnimationBehaviour
 									dqa = true;
 									break;
 								}
-								if (dql.biv.D)
+								if (dql.biv.IsControlled)
 								{
 									dql.bkr = true;
 									dqa = true;
@@ -325,7 +366,7 @@ public sealed partial class Soldier : AnimationBehaviour
 								{
 									dql.biv.beu.skill = dql;
 								}
-								dql.biv.A(dql.bjb, OnAttackStart, OnAttackFrame, OnAttackEnd, false, dql.biv.B);
+								dql.biv.A(dql.bjb, OnAttackStart, OnAttackFrame, OnAttackEnd, false, dql.biv.AnimSpeed);
 							}
 							else if (dql.bjb >= 0)
 							{
@@ -396,7 +437,7 @@ public sealed partial class Soldier : AnimationBehaviour
 									dql.biv.B(6);
 									break;
 								}
-								if (dql.biv.D)
+								if (dql.biv.IsControlled)
 								{
 									dql.bkr = true;
 									break;

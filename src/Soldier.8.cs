@@ -87,7 +87,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 					break;
 				}
 			}
-			if (!E) {
+			if (!IsBusy) {
 				var check_nearest = true;
 				switch (beo) {
 					case FightMode.Passive: {
@@ -164,14 +164,14 @@ public sealed partial class Soldier : AnimationBehaviour {
 		var session_axis = !priority_axis;
 		bool is_left;
 		var step = A(axis_a, out is_left);
-		bdz = step * this.A;
+		bdz = step * this.MoveSpeed;
 		var pattern_count = 0;
 		var dec_count = 0;
 		var priority_count = 0;
 		var dec_mark = 0;
 		// Speed is raised to 1.2 times base while detouring. It is put back at the end of the
 		// method.
-		bec = this.A * 1.2f;
+		bec = this.MoveSpeed * 1.2f;
 		var frame_mask_edge = SingletonBehaviour<LevelBehaviour>.instance.mapWidth;
 		var no_turn_remark = false;
 		while (true) {
@@ -190,7 +190,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 					break;
 				}
 			}
-			if (!E) {
+			if (!IsBusy) {
 				var stop = false;
 				switch (bgu) {
 					case MoveState.C: {
@@ -356,7 +356,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			}
 			yield return null;
 		}
-		bec = this.A;
+		bec = this.MoveSpeed;
 		bgu = MoveState.A;
 	}
 
@@ -369,10 +369,10 @@ public sealed partial class Soldier : AnimationBehaviour {
 		bgu = (MoveState)args[0];
 		if (bgu == MoveState.C) {
 			bhg = (Soldier)args[1];
-			bdz = (bhg.bdw - bdw).normalized * this.A;
+			bdz = (bhg.bdw - bdw).normalized * this.MoveSpeed;
 		} else {
 			bhg = null;
-			bdz = SingletonBehaviour<LevelBehaviour>.instance.jej(bek) * this.A;
+			bdz = SingletonBehaviour<LevelBehaviour>.instance.jej(bek) * this.MoveSpeed;
 		}
 		bgs = false;
 		var frame_count = 0;
@@ -410,7 +410,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			if (stop) {
 				break;
 			}
-			if (!E) {
+			if (!IsBusy) {
 				if (F(bhg)) {
 					if (C(bhg)) {
 						this.B(5, new object[] { bhg });
@@ -506,7 +506,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 				if (first_reset && bek == WorldEntry.Category.PVE_MAIN && S && bgu == MoveState.B && no_move_counter < 90) {
 					Soldier up, down, special;
 					A(out up, out down, out special);
-					if (J) {
+					if (IsBackRow) {
 						if (up != null && up.bgu != MoveState.A) {
 							// This is the separation along the up axis, corrected by each unit's
 							// bdx offset. The unit holds when the one ahead is closer than the
@@ -628,7 +628,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 				bha = 0f;
 			}
 		}
-		bec = this.A;
+		bec = this.MoveSpeed;
 		// After a reset to the detour, bgu keeps its state so the detour can read it.
 		if (!reseted) {
 			bgu = MoveState.A;
@@ -644,7 +644,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		FlyBinder owner = null;
 		var e = A(effect_id, bew.position, (GameObject v, List<ParticleSystem> particles) => { owner = FlyBinder.Decorate(v); owner.SetOwner(this); owner.IsEnabled = true; owner.round = bgk; }, () => owner == null || !owner.IsEnabled, null);
 		FlySolver solver;
-		if (J > 0f) {
+		if (projectileRange > 0f) {
 			solver = new GravityFlySolver(this, target);
 		} else {
 			solver = new DirectFlySolver(this, target);

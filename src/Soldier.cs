@@ -545,7 +545,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool IsSkillSlot(int index)
 	{
-		int skillCount = this.skills.C;
+		int skillCount = this.skills.SkillCount;
 		return skillCount > 0 && 10 <= index && index < 10 + skillCount;
 	}
 
@@ -625,7 +625,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		this.fightData = FightData.B(data.ayh);
 		this.baseFightData = FightData.B(data.ayh);
 		this.instanceId = ++Soldier.nextInstanceId;
-		if (this.skills.C == 0)
+		if (this.skills.SkillCount == 0)
 		{
 			this.skills.A(data.ayi, data.ayj, data.ayu);
 		}
@@ -1153,7 +1153,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			this.fightData.awc -= (long)num;
 			if (this.fightData.awc <= 0L)
 			{
-				if (this.F(attacker))
+				if (Soldier.F(attacker))
 				{
 					if (attacker.camp == Soldier.CampType.A)
 					{
@@ -1218,7 +1218,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		RaycastHit raycastHit;
 		Vector3 dir = new Vector3(direction.x, 0f, direction.y);
 		Vector3 position = base.transform.position;
-		Vector3 top = position + Vector3.up * this.F;
+		Vector3 top = position + Vector3.up * this.BodyRadiusFull;
 		return Physics.CapsuleCast(position, top, this.radius + 0.1f, dir, out raycastHit, distance, 1 << base.gameObject.layer) && raycastHit.collider.enabled;
 	}
 
@@ -1229,5 +1229,42 @@ public sealed partial class Soldier : AnimationBehaviour
 		direction /= num;
 		num -= target.radius + 0.2f;
 		return this.IsPathBlocked(direction, num);
+	}
+
+	#region the names the other pieces call these by
+	private void A(Soldier.ShaderType type) { this.ApplyShaderType(type); }
+	private float A(float damage, Soldier.DamType type) { return this.AbsorbDamage(damage, type); }
+	internal void A(float damage, Soldier.HitDamType hitType, Soldier attacker) { this.TakeDamage(damage, hitType, attacker); }
+	private bool A(Vector2 direction, float distance) { return this.IsPathBlocked(direction, distance); }
+	private Vector2 A(Vector2 direction, out bool toRight) { return this.GetSideDirection(direction, out toRight); }
+	private void A(out Soldier left, out Soldier right, out Soldier front) { this.FindFormationEdges(out left, out right, out front); }
+	private void A(Vector3 scale, bool scaleRange) { this.SetScale(scale, scaleRange); }
+	internal float A(AudioSource source, AudioClip clip, float delay, float volume, bool ignoreMute) { return this.PlayClip(source, clip, delay, volume, ignoreMute); }
+	internal float A(AudioSource source, string clipName, float delay, float volume, bool ignoreMute) { return this.PlayClip(source, clipName, delay, volume, ignoreMute); }
+	internal float A(AudioSource source, string clipName, float volume, bool ignoreMute) { return this.PlayOneShot(source, clipName, volume, ignoreMute); }
+	private bool B(Soldier target) { return this.IsPathToBlocked(target); }
+	private void D(string shaderName) { this.SetWeaponShader(shaderName); }
+	private void jfm(string shaderName) { this.SetBodyShader(shaderName); }
+	internal void D(float pivotSize, float unitDistance, float range) { this.SetRadii(pivotSize, unitDistance, range); }
+	public static bool F(Soldier soldier) { return Soldier.IsAlive(soldier); }
+	private void V(string mainWeapon, string offWeapon) { this.EquipWeapon(mainWeapon, offWeapon); }
+	private static void jfk(Soldier soldier) { Soldier.ResetBuffs(soldier); }
+	private Vector2 M(Vector2 direction, bool right) { return this.TurnPerpendicular(direction, right); }
+	private Soldier jfa() { return this.FindTarget(); }
+	private Soldier jfd() { return this.FindDoorInRange(); }
+	private void jfb() { this.UpdateMovable(); }
+	internal void J() { this.Awaken(); }
+	internal void H() { this.OnHitBySkillEnd(); }
+	internal void E(string text) { this.Debug_Log(text); }
+	#endregion
+
+	internal Vector2 Facing
+	{
+		get { return new Vector2(base.transform.forward.x, base.transform.forward.z).normalized; }
+	}
+
+	internal Transform anchor
+	{
+		get { return this.bex; }
 	}
 }

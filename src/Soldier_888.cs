@@ -262,7 +262,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
                         // A target counts only if the skill in its bfm slot exists and jfu()
                         // passes.
-                        Skill skillInBuff = target.bfm.A;
+                        Skill skillInBuff = target.bfm.ActiveSkill;
 
                         if (skillInBuff == null || !skillInBuff.jfu())
                         {
@@ -301,7 +301,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             // Level cleanup and the interrupt text only run when this skill is still the owner's
             // current one in bfm.
-            if (biv.bfm.A == this)
+            if (biv.bfm.ActiveSkill == this)
             {
                 SingletonBehaviour<LevelBehaviour>.instance.C(biv);
 
@@ -577,7 +577,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
             // A target at 0 HP or less gets a death reaction (state 6) chosen by bkc instead of a
             // hit reaction. DieType values not listed here send nothing.
-            if (target.A <= 0L)
+            if (target.Health <= 0L)
             {
                 switch (bkc)
                 {
@@ -1009,7 +1009,7 @@ public sealed partial class Soldier : AnimationBehaviour
                     // Resets position before parenting so the aim marker lands on the target's
                     // anchor A rather than keeping an old offset.
                     m_sh_aim.transform.position = UnityEngine.Vector3.zero;
-                    Utils.MakeRelation(m_sh_aim.transform, target.A, true);
+                    Utils.MakeRelation(m_sh_aim.transform, target.anchor, true);
                 }
             }
 
@@ -1047,7 +1047,7 @@ public sealed partial class Soldier : AnimationBehaviour
                     UnityEngine.GameObject fingerObj = (SingletonBehaviour<ObjectCache>.instance.CreateObject("sh_aim", true) 
                         as UnityEngine.GameObject);
                     fingerObj.transform.position = UnityEngine.Vector3.zero;
-                    Utils.MakeRelation(fingerObj.transform, enemyList[i].A, true);
+                    Utils.MakeRelation(fingerObj.transform, enemyList[i].anchor, true);
                     m_sh_aims.Add(fingerObj);
                 }
             }
@@ -1124,7 +1124,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         m_hintGo.transform.rotation = UnityEngine.Quaternion.identity;
                     }
                     Utils.SetActive(m_hintGo, true);
-                    m_getDamageShape.SetPivot(mousePos, m_refOwner.biv.E);
+                    m_getDamageShape.SetPivot(mousePos, m_refOwner.biv.Facing);
                 }
                 else
                 {
