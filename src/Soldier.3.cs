@@ -591,6 +591,13 @@ public sealed partial class Soldier : AnimationBehaviour
 		public float duration;
 		public IEnumerator buffer;
 
+		public float A { get { return total; } set { total = value; } }
+		public float B { get { return bs; } set { bs = value; } }
+		public float C { get { return elapsed; } set { elapsed = value; } }
+		public float D { get { return duration; } set { duration = value; } }
+		public Soldier bht { get { return carrier; } }
+		public Skill bhu { get { return skill; } }
+
 		public BuffRec(Soldier carrier, Skill skill, float bs, float duration)
 		{
 			this.carrier = carrier;
@@ -632,6 +639,15 @@ public sealed partial class Soldier : AnimationBehaviour
 			get { return id; }
 			set { id = value; }
 		}
+
+		internal Soldier C { get { return target; } }
+		protected List<BuffRec> bic { get { return coroutines; } }
+		protected Action<int> bhz { get { return onStartOnce; } set { onStartOnce = value; } }
+		protected Action<int> bhy { get { return onStopOnce; } set { onStopOnce = value; } }
+		internal virtual void B(BuffRec once) { AddBuff(once); }
+		protected virtual void A(BuffRec once) { StopOnce(once); }
+		internal void E() { Buff_StopOnce(); }
+		protected void jfo(System.Action body, float update) { Buff_Stop(body, update); }
 
 		private void Buff_OnStartInvoker()
 		{
@@ -676,7 +692,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		{
 			BuffRec bc = coroutines[index];
 			coroutines.RemoveAt(index);
-			StopOnce(bc);
+			A(bc);
 		}
 
 		/// <summary>
@@ -712,7 +728,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					break;
 				}
 			}
-			AddBuff(buffee);
+			B(buffee);
 		}
 
 		/// <summary>

@@ -421,14 +421,14 @@ public sealed partial class Soldier : AnimationBehaviour {
 			// Skipped while bdo is set. In that case the base begin and end never run either.
 			if (!((Buff)this).C.bdo) {
 				((Buff)this).C.jdh();
-				base.C(A);
+				base.InjectBuff(A);
 			}
 		}
 
 		private void OnEnd(int A) {
 			if (!((Buff)this).C.bdo) {
 				((AnimationBehaviour)((Buff)this).C).B();
-				base.D(A);
+				base.ExtractBuff(A);
 			}
 		}
 
@@ -1065,12 +1065,12 @@ public sealed partial class Soldier : AnimationBehaviour {
 		#region methods
 
 		private void C() {
-			if (A > 0) {
+			if (traits > 0) {
 				// Progress runs from 0 to 1 over the duration A. Only the difference from the
 				// current position is passed to Move, so the controller still handles collisions.
-				var pos = Mathf.Clamp01((Time.time - big) / A);
-				var exceptedPos = bih + bii*pos;
-				var subPos = exceptedPos - ((Buff)this).C.C;
+				var pos = Mathf.Clamp01((Time.time - timer) / traits);
+				var exceptedPos = targetPos + dir*pos;
+				var subPos = exceptedPos - ((Buff)this).C.bdw;
 
 				((Buff)this).C.beh.Move(new Vector3(subPos.x, 0, subPos.y));
 				var p = ((Buff)this).C.transform.position;
@@ -1089,19 +1089,19 @@ public sealed partial class Soldier : AnimationBehaviour {
 				return;
 
 			base.B(A);
-			this.A = A.D;
-			big = Time.time;
-			bih = ((Buff)this).C.bdw;
+			this.traits = A.D;
+			timer = Time.time;
+			targetPos = ((Buff)this).C.bdw;
 			// An x of float.MaxValue marks "no target point", and the pull then heads toward the
 			// source soldier's position.
 			var t = (A.bhu.A.x != float.MaxValue) ? A.bhu.A : A.bht.bdw;
-			bii = t - bih;
-			var m = bii.magnitude;
+			dir = t - targetPos;
+			var m = dir.magnitude;
 			if (!LocalUtils.Utils.IsZero(m, 0.001f))
 			{
 				// Limits the travel to A.B. For example, a target 10 away with A.B of 4 moves only
 				// 4. A zero distance starts no movement.
-				bii = bii * Mathf.Min(m, A.B) / m;
+				dir = dir * Mathf.Min(m, A.B) / m;
 				jfo(C, 0f);
 			}
 		}

@@ -104,6 +104,14 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private sealed partial class od
 	{
+		internal Soldier gqq;
+		internal int gqp;
+
+		internal bool A(Transform trans)
+		{
+			return CollectBone(trans);
+		}
+
 		/// <summary>
 		/// Matches one transform against the bone names and counts each hit; returns true once the
 		/// count reaches twelve. A name matched twice also raises the count.

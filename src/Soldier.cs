@@ -298,9 +298,9 @@ public sealed partial class Soldier : AnimationBehaviour
 	internal Transform bey;
 	internal Transform bez;
 	internal Transform bfa;
-	internal GameObject bfg;
-	internal GameObject bfh;
-	internal GameObject bfi;
+	internal Transform bfg;
+	internal Transform bfh;
+	internal Transform bfi;
 	internal float bfj;
 	internal float bfk = 1f;
 	internal Soldier bfl;
@@ -330,6 +330,19 @@ public sealed partial class Soldier : AnimationBehaviour
 	internal int bhm;
 	internal int bhn;
 	internal int bho;
+
+	private Transform oriPropLParent;
+	private Transform oriPropRParent;
+	private Transform equip_all { get { return this.bfg; } set { this.bfg = value; } }
+	private Transform equip_body { get { return this.bfh; } set { this.bfh = value; } }
+	private Transform equip_head { get { return this.bfi; } set { this.bfi = value; } }
+	private Transform propL { get { return this.handLBone; } set { this.handLBone = value; } }
+	private Transform propR { get { return this.handRBone; } set { this.handRBone = value; } }
+	private Transform weaponSpineBone { get { return this.weaponBone; } set { this.weaponBone = value; } }
+	private Transform forearmL { get { return this.forearmLBone; } set { this.forearmLBone = value; } }
+	private Transform forearmR { get { return this.forearmRBone; } set { this.forearmRBone = value; } }
+	private Transform shoulderL { get { return this.shoulderLBone; } set { this.shoulderLBone = value; } }
+	private Transform shoulderR { get { return this.shoulderRBone; } set { this.shoulderRBone = value; } }
 
 	public int uid
 	{
