@@ -1,7 +1,3 @@
-
-/// <summary>
-/// Skill icon sizes by window (the logoSize SummonSkillProp.BindValue takes).
-/// </summary>
 public static class CalAttrType
 {
 	public const int RewardWuJiang = 77;
