@@ -346,4 +346,20 @@ public sealed class FXManager : SingletonBehaviour<FXManager>{
 		
 		return fx;
 	}
+
+	#region the names the battle code and the screens call these by
+	public GameObject A(string name, Transform parent, Func<bool> condHandle = null, Action handleFinish = null) { return CreateFX(name, parent, condHandle, handleFinish); }
+	public GameObject A(string name, Vector3 pos, Func<bool> condHandle, Action handleFinish) { return CreateFX(name, pos, condHandle, handleFinish); }
+	public GameObject A(string name, Transform parent, Action<GameObject, List<ParticleSystem>> psCallback, Func<bool> condHandle, Action handleFinish, bool isPersist = false) { return CreateFX(name, parent, psCallback, condHandle, handleFinish, isPersist); }
+	public GameObject A(string name, Vector3 pos, Action<GameObject, List<ParticleSystem>> psCallback, Func<bool> condHandle, Action handleFinish, bool isPersist = false) { return CreateFX(name, pos, psCallback, condHandle, handleFinish, isPersist); }
+	public GameObject B(string name, Transform parent, Func<bool> condHandle, Action handleFinish) { return CreateFX_Persist(name, parent, condHandle, handleFinish); }
+	public GameObject DoPlaySingleFx(string name, Transform parent, Func<bool> condHandle, Action handleFinish) { return CreateFX(name, parent, condHandle, handleFinish); }
+	public GameObject DoPlaySingleFx(string name, Transform parent, Action<GameObject, List<ParticleSystem>> psCallback, Func<bool> condHandle, Action handleFinish, bool isPersist) { return CreateFX(name, parent, psCallback, condHandle, handleFinish, isPersist); }
+	public GameObject DoPlaySingleFx(string name, Vector3 pos, Action<GameObject, List<ParticleSystem>> psCallback, Func<bool> condHandle, Action handleFinish, bool isPersist) { return CreateFX(name, pos, psCallback, condHandle, handleFinish, isPersist); }
+	public GameObject PlayFX(string name, Vector3 pos, Action<GameObject, List<ParticleSystem>> psCallback, Func<bool> condHandle, Action handleFinish, bool isPersist) { return CreateFX(name, pos, psCallback, condHandle, handleFinish, isPersist); }
+	public GameObject AddPointFX(string name, Transform parent, Vector3 pos, Quaternion rotation, Action<GameObject, List<ParticleSystem>> psCallback, Func<bool> condHandle, Action handleFinish, bool isPersist) { return CreateFX(name, parent, pos, rotation, psCallback, condHandle, handleFinish, isPersist); }
+	public void A() { Clear(); }
+	public void Reset() { Clear(); }
+	public void FlushCache() { Clear(); }
+	#endregion
 }

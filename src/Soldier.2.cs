@@ -1251,7 +1251,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 {
                     return;
                 }
-                SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[1], this.C, null, null);
+                SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[1], this.transform, null, null);
             }
         }
     }

@@ -1117,7 +1117,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 		internal override void B(BuffRec A) {
 			if (!string.IsNullOrEmpty(SpecialFX.sf_name[3]))
-				SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[3], ((Buff)this).C.C, null, null);
+				SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[3], ((Buff)this).C.transform, null, null);
 
 			((Buff)this).C.bfq.B();
 		}

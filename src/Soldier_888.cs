@@ -26,28 +26,28 @@ public sealed partial class Soldier : AnimationBehaviour
             {
                 if (!string.IsNullOrEmpty(bjl[0]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[0], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[0], biv.transform, jfv, null);
                 }
             }
             else if (bjb == 1)
             {
                 if (!string.IsNullOrEmpty(bjl[1]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[1], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[1], biv.transform, jfv, null);
                 }
             }
             else if (bjb == 2)
             {
                 if (!string.IsNullOrEmpty(bjl[2]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[2], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[2], biv.transform, jfv, null);
                 }
             }
             else if (bjb == 16)
             {
                 if (!string.IsNullOrEmpty(bjl[3]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[3], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[3], biv.transform, jfv, null);
                 }
             }
 
@@ -57,11 +57,11 @@ public sealed partial class Soldier : AnimationBehaviour
                 // launch effect here.
                 if (biu.OB == 5)
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.C, null, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.transform, null, null);
                 }
                 else
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.transform, jfv, null);
                 }
             }
 
