@@ -42,7 +42,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private Vector2 targetPosition;
 
-	private Vector2 velocity;
+	private Vector2 velocity { get { return this.bdz; } set { this.bdz = value; } }
 
 	private float moveSpeed;
 
@@ -62,7 +62,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private FightData baseFightData { get { return this.bej; } set { this.bej = value; } }
 
-	private Soldier.CampType camp { get { return this.bek; } set { this.bek = value; } }
+	internal Soldier.CampType camp { get { return this.bek; } set { this.bek = value; } }
 
 	private string job { get { return this.bel; } set { this.bel = value; } }
 
@@ -1279,5 +1279,26 @@ public sealed partial class Soldier : AnimationBehaviour
 	internal Transform anchor
 	{
 		get { return this.bex; }
+	}
+
+	internal Vector2 pos
+	{
+		get { return this.bdw; }
+	}
+
+	internal Vector2 dir
+	{
+		get { return this.bdz; }
+		set { this.bdz = value; }
+	}
+
+	internal float topSpeed
+	{
+		get { return this.MoveSpeed; }
+	}
+
+	internal void UpdateLogic()
+	{
+		this.ApplyVelocity();
 	}
 }

@@ -497,4 +497,16 @@ public sealed class SoldierSteer
             return this.mCalcForce;
         }
     }
+
+    public Vector2 F
+    {
+        get { return this.Dir; }
+    }
+
+    public void jgn(Vector2 target) { this.MTargetding(target); }
+    public void jgq(Vector2 target) { this.MRseeking(target); }
+    public void jgr(float x, float y) { this.MFlying(x, y); }
+    public void jgs(Vector2 force) { this.MAccumulateCornerForce(force); }
+    public void B(float ratio) { this.MCorningingForce(ratio); }
+    public void C(float y) { this.MApplyingForce(y); }
 }
