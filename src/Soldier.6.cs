@@ -119,7 +119,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 blu = new AdditionalMath.Circle2D(radius);
             }
 
-            public override void DoCalculate(Soldier sdier, Vector2 pos)
+            public override void RefreshHint(Soldier sdier, Vector2 pos)
             {
                 // Targeted hints sit at the chosen point. All others follow the owner's position
                 // and facing.
@@ -177,7 +177,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 enbuffedRiders.Add(recvier);
             }
 
-            public override void DoCalculate(Soldier sdier, Vector2 pos)
+            public override void RefreshHint(Soldier sdier, Vector2 pos)
             {
                 //如果辅助技能A影响的是B的某一类技能，选择了A的施加者，需要显示出B的作用范围。比如方天极戟破阵，应显示出华云飞的战戟乱击的施放范围
                 if (aimHints.Count > 0)
@@ -202,11 +202,11 @@ public sealed partial class Soldier : AnimationBehaviour
                 }
             }
 
-            public override void Fold()
+            public override void OutHint()
             {
                 // Markers are returned to the cache and the list emptied, so the next calculation
                 // starts fresh.
-                base.Fold();
+                base.OutHint();
 
                 for (int i = 0; i < aimHints.Count; i++)
                 {
@@ -222,7 +222,7 @@ public sealed partial class Soldier : AnimationBehaviour
             {
             }
 
-            public override void DoCalculate(Soldier sdier, Vector2 pos)
+            public override void RefreshHint(Soldier sdier, Vector2 pos)
             {
 
             }

@@ -925,6 +925,13 @@ public sealed partial class Soldier : AnimationBehaviour
 
             protected Skill m_refOwner;
             protected UnityEngine.GameObject m_hintGo;
+            protected UnityEngine.GameObject hintObj { get { return m_hintGo; } set { m_hintGo = value; } }
+            protected Skill belong { get { return m_refOwner; } }
+
+            public static Skill.ScopeHint D(Skill skill) { return CreateHint(skill); }
+            public void A(Soldier target, UnityEngine.Vector2 mousePos) { RefreshHint(target, mousePos); }
+            public void B() { OutHint(); }
+            public void C() { Destory(); }
 
             public static Skill.ScopeHint CreateHint(Skill skill)
             {
@@ -1192,6 +1199,12 @@ public sealed partial class Soldier : AnimationBehaviour
         private sealed partial class HintParamBox : Skill.ScopeHint
         {
             private AdditionalMath.RangeBox2D m_getDamageShape;
+            private AdditionalMath.RangeBox2D blu { get { return m_getDamageShape; } set { m_getDamageShape = value; } }
+
+            private void OnHint(AdditionalMath.RangeBox2D box)
+            {
+                RefreshSkillTargetPoints(box);
+            }
         }
     }
 }
