@@ -58,6 +58,40 @@ public sealed class WarriorData
     public float recoveryTime; //等待时间，没有则在战报中等于攻速
     [ProtoMember(20, IsRequired = true)]
     public int wujiangId; //武将编号，从1开始，为0时表示无身份
+    [ProtoMember(21)]
+    public float ayl;
+    [ProtoMember(22)]
+    public float aym;
+    [ProtoMember(23)]
+    public float ayn;
+    [ProtoMember(24)]
+    public float ayo;
+    [ProtoMember(25)]
+    public float ayp;
+    [ProtoMember(26)]
+    public float ayq;
+    [ProtoMember(27)]
+    public float ayr;
+    [ProtoMember(28)]
+    public float ayt;
+    [ProtoMember(29)]
+    public int ayj;
+    [ProtoMember(30)]
+    public float ayu;
+    [ProtoMember(31)]
+    public int ayv;
+    [ProtoMember(32)]
+    public float thetaYaw;
+
+    public string ayc { get { return warriorName; } }
+    public bool ayd { get { return !string.IsNullOrEmpty(rightWeapon.weaponName); } }
+    public bool aye { get { return !string.IsNullOrEmpty(leftWeapon.weaponName); } }
+    public WeaponData ayf { get { return rightWeapon; } }
+    public WeaponData ayg { get { return leftWeapon; } }
+    public FightData ayh { get { return fightData; } }
+    public List<SkillData> ayi { get { return allSkills; } }
+    public float ayk { get { return selfSize; } }
+    public int ays { get { return specialDataFlag; } }
 
     public WarriorData()
     {
@@ -77,6 +111,19 @@ public sealed class WarriorData
         allSkills = new List<SkillData>();
         DeepClone(wd);
     }
+
+    public static bool A(int spec) { return IsWarriorFall(spec); }
+    public static bool B(int spec) { return PacConverToHex(spec); }
+    public static bool C(int spec) { return IsNoramlBoss(spec); }
+    public static bool D(int spec) { return IsBigBoss(spec); }
+    public static bool E(int spec) { return IsGoodBoss(spec); }
+    public static bool F(int spec) { return IsWall(spec); }
+    public static bool G(int spec) { return CanMoveLikeFlyer(spec); }
+    public static bool H(int spec) { return IsFly(spec); }
+    public static bool I(int spec) { return IsObj(spec); }
+    public static bool J(int spec) { return IsObstacle(spec); }
+    public static bool K(int spec) { return IsWarWeapon(spec); }
+    public static bool L(int spec) { return TryPass(spec); }
 
     public static bool IsWarriorFall(int spec)
     {
