@@ -372,4 +372,52 @@ public sealed class FightData {
 	}
 
 	#endregion
+
+	#region the names the soldier code uses (in the order of the members above)
+	public long awc { get { return hp; } set { hp = value; } }
+	public int awd { get { return reqHit; } set { reqHit = value; } }
+	public int awe { get { return reqCrit; } set { reqCrit = value; } }
+	public int awf { get { return reqAttack; } set { reqAttack = value; } }
+	public int awg { get { return reqDefend; } set { reqDefend = value; } }
+	public int awh { get { return critPercent; } set { critPercent = value; } }
+	public int awi { get { return dizzyImmune; } set { dizzyImmune = value; } }
+	public int awj { get { return reqNoCrit; } set { reqNoCrit = value; } }
+	public float awk { get { return defenseScale; } set { defenseScale = value; } }
+	public long awl { get { return buffHp; } set { buffHp = value; } }
+	public int awm { get { return buffRound; } set { buffRound = value; } }
+	public int awn { get { return buffDamageMax; } set { buffDamageMax = value; } }
+	public float awo { get { return buffSpeed; } set { buffSpeed = value; } }
+	public float awp { get { return buffScale; } set { buffScale = value; } }
+	public void A(float val) { BuffDefendAdd(val); }
+	public void B(float val) { BuffDefendMcMultiply(val); }
+	public void C(float val) { EnemyBuffDefendMcMultiply(val); }
+	public void D(float val) { EnemyBuffDefendAdd(val); }
+	public void E(float val) { BuffCritAdd(val); }
+	public void F(float val) { BuffCritMcMultiply(val); }
+	public void G(float val) { EnemyBuffCritMcMultiply(val); }
+	public void H(float val) { EnemyBuffCritAdd(val); }
+	public void I(float val) { BuffDizzyImmuneAdd(val); }
+	public void J(float val) { BuffDizzyImmuneMcMultiply(val); }
+	public void K(float val) { EnemyBuffDizzyImmuneMcMultiply(val); }
+	public void L(float val) { EnemyBuffDizzyImmuneAdd(val); }
+	public void M(float val) { BuffNoCritAdd(val); }
+	public void N(float val) { BuffNoCritMcMultiply(val); }
+	public void O(float val) { BuffNoCritPlus(val); }
+	public void P(float val) { BuffNoCritSubtract(val); }
+	public void Q(float val) { BuffCritDefenseAdd(val); }
+	public void R(float val) { BuffCritDefenseMcMultiply(val); }
+	public void S(float val) { BuffCritDefensePlus(val); }
+	public void T(float val) { BuffCritDefenseSubtract(val); }
+	public void U(float val) { BuffAttackAdd(val); }
+	public void V(float val) { BuffAttackMcMultiply(val); }
+	public void W(float val) { BuffAttackPlus(val); }
+	public void X(float val) { BuffAttackSubtract(val); }
+	public static FightData B(FightData fightData) { return Compute(fightData); }
+	#endregion
+
+	public float hitDropPauseTime;
+	public int unvisibleTime;
+	public int unvisibleSwitchTime;
+	public int failHittedBackDelay;
+	public int recoveryTime;
 }

@@ -602,8 +602,8 @@ public sealed partial class Soldier : AnimationBehaviour
         }
         // The roll splits [0, 1] into bands. With hit rate 0.9 and crit 0.2: a roll up to 0.1
         // misses, a roll up to 0.82 (0.1 + 0.72) is normal, and above that is a critical hit.
-        float hitRate = Mathf.Clamp01(attacker.bei.D * bei.F);
-        float critRate = attacker.bei.E;
+        float hitRate = Mathf.Clamp01(attacker.bei.CritResult * bei.NoCrit);
+        float critRate = attacker.bei.CritDefense;
         float missChance = 1f - hitRate;
         float normalChance = hitRate * (1f - critRate);
         float roll = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
@@ -612,7 +612,7 @@ public sealed partial class Soldier : AnimationBehaviour
             damage = 0f;
             return HitDamType.A;
         }
-        DamType damType = attacker.bej.A ? DamType.A : DamType.B;
+        DamType damType = attacker.bej.UsePhysicalAttack ? DamType.A : DamType.B;
         float amount;
         HitDamType hitType;
         // A roll exactly on the normal/crit boundary counts as normal here, while CalcHit counts
@@ -657,10 +657,10 @@ public sealed partial class Soldier : AnimationBehaviour
         switch (damType)
         {
             case DamType.A:
-                factor = bei.C;
+                factor = bei.DefendResult;
                 break;
             case DamType.B:
-                factor = bei.B;
+                factor = bei.AttackResult;
                 break;
             default:
                 factor = 1f;
@@ -681,8 +681,8 @@ public sealed partial class Soldier : AnimationBehaviour
             damage = 0f;
             return HitDamType.B;
         }
-        float hitRate = Mathf.Clamp01(attacker.bei.D * bei.F);
-        float critRate = attacker.bei.E;
+        float hitRate = Mathf.Clamp01(attacker.bei.CritResult * bei.NoCrit);
+        float critRate = attacker.bei.CritDefense;
         float missChance = 1f - hitRate;
         float normalChance = hitRate * (1f - critRate);
         float roll = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
@@ -692,7 +692,7 @@ public sealed partial class Soldier : AnimationBehaviour
             return HitDamType.A;
         }
         DamType damType;
-        if (attacker.bei.A)
+        if (attacker.bei.UsePhysicalAttack)
         {
             damType = DamType.A;
         }
@@ -704,12 +704,12 @@ public sealed partial class Soldier : AnimationBehaviour
         HitDamType hitType;
         if (roll >= missChance + normalChance)
         {
-            amount = attacker.bej.awo * attacker.bei.A;
+            amount = attacker.bej.awo * attacker.bei.Health;
             hitType = HitDamType.C;
         }
         else
         {
-            amount = attacker.bei.A;
+            amount = attacker.bei.Health;
             hitType = HitDamType.B;
         }
         amount *= UnityEngine.Random.Range(0.95f, 1.05f);

@@ -98,7 +98,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 			var add    = Mathf.RoundToInt(A.B);
 			var oldHp  = bir.bei.awc;
-			bir.bei.awc = Math.Min(bir.bej.A, bir.bei.awc + add);
+			bir.bei.awc = Math.Min(bir.bej.Health, bir.bei.awc + add);
 
 			// realAdd is measured after the cap, so a soldier already at full HP shows and
 			// broadcasts nothing.
@@ -114,7 +114,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		}
 
 		private void B(BuffRec A) {
-			var damage = bir.B(bir.bej.A ? DamType.A : DamType.B, A.B);
+			var damage = bir.B(bir.bej.UsePhysicalAttack ? DamType.A : DamType.B, A.B);
 			bir.A(damage, HitDamType.B, A.bht);
 		}
 
@@ -784,7 +784,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			if (duration < 0)
 				duration = float.MaxValue;
 			while (Soldier.F(((Buff)this).C) && s < duration && ((Buff)this).C) {
-				numA = Mathf.Min(rate * ((float) ((Buff)this).C.bej.A / ((Buff)this).C.bei.awc - 1f), maxValue);
+				numA = Mathf.Min(rate * ((float) ((Buff)this).C.bej.Health / ((Buff)this).C.bei.awc - 1f), maxValue);
 				if (incType == Skill.ToughIncType.A) {
 					((Buff)this).C.bei.V(appliedValue);
 					((Buff)this).C.bei.U(numA);

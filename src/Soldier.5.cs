@@ -64,7 +64,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				case 0x1C:
 				case 0x1D:
 				case 0x29:
-					D *= (float)((float)B.bei.A * 0.001f);
+					D *= (float)((float)B.bei.Health * 0.001f);
 					break;
 				default:
 					D = Buffs.A(D);
@@ -822,7 +822,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					// Rule 8 counts whole multiples of axl within the accumulated biy relative to
 					// bej.A. When at least one is reached, the accumulator resets and the count is
 					// kept in biz.
-					float num2 = this.biy / (float)this.biv.bej.A;
+					float num2 = this.biy / (float)this.biv.bej.Health;
 					num = Mathf.Floor(num2 / this.biu.axl);
 					if (num >= 1f)
 					{
@@ -1066,7 +1066,7 @@ public sealed partial class Soldier : AnimationBehaviour
 						// Rule 2 picks the enemy with the lowest bei.awc to bej.A ratio. On an
 						// equal ratio the later pick keeps the earlier one, since the loop runs
 						// backwards.
-						float num2 = (float)enemies[i].bei.awc / (float)enemies[i].bej.A;
+						float num2 = (float)enemies[i].bei.awc / (float)enemies[i].bej.Health;
 						if (num2 < num)
 						{
 							num = num2;
@@ -1228,7 +1228,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			          	}
 			          	// With pickTheGuy set the ratio is bei.awc over bej.A. Otherwise it is
 			          	// bej.awc over bej.A. The lowest ratio wins.
-			          	float num2 = (pickTheGuy ? ((float)X.bei.awc / (float)X.bej.A) : ((float)X.bej.awc / (float)X.bej.A));
+			          	float num2 = (pickTheGuy ? ((float)X.bei.awc / (float)X.bej.Health) : ((float)X.bej.awc / (float)X.bej.Health));
 			          	if (num2 < num || (result == null && num2 == num))
 			          	{
 			          		result = X;
@@ -1403,7 +1403,7 @@ public sealed partial class Soldier : AnimationBehaviour
 							for (int num7 = 0; num7 < c.Count; num7++)
 							{
 								Soldier soldier6 = c[num7];
-								if (soldier6.bdq && soldier6.bei.A)
+								if (soldier6.bdq && soldier6.bei.UsePhysicalAttack)
 								{
 									A(this.biv, this, i, soldier6);
 								}
@@ -1413,7 +1413,7 @@ public sealed partial class Soldier : AnimationBehaviour
 							for (int num8 = 0; num8 < c.Count; num8++)
 							{
 								Soldier soldier7 = c[num8];
-								if (soldier7.bdq && !soldier7.bei.A)
+								if (soldier7.bdq && !soldier7.bei.UsePhysicalAttack)
 								{
 									A(this.biv, this, i, soldier7);
 								}

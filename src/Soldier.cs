@@ -1161,7 +1161,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		if (damage > 0f)
 		{
 			Soldier.DamLamda damLamda = (Soldier.DamLamda)this.buffs.jfp(42);
-			float factor = damLamda.C(attacker.fightData.A ? Soldier.DamType.A : Soldier.DamType.B);
+			float factor = damLamda.C(attacker.fightData.UsePhysicalAttack ? Soldier.DamType.A : Soldier.DamType.B);
 			num = Mathf.RoundToInt(damage * factor);
 			this.fightData.awc -= (long)num;
 			if (this.fightData.awc <= 0L)

@@ -739,17 +739,17 @@ public sealed partial class Soldier : AnimationBehaviour
                         time = 60f;
                         break;
                 }
-                if (biv.bej.A)
+                if (biv.bej.UsePhysicalAttack)
                 {
                     // The rate is spread over time and goes to paramA or paramB depending on
                     // bej.A. For example 100 * 0.6 / 10 gives 6. A zero time divides by zero.
-                    paramA = biv.bej.A * biu.axu / time;
+                    paramA = biv.bej.Health * biu.axu / time;
                     paramB = 0;
                 }
                 else
                 {
                     paramA = 0;
-                    paramB = biv.bej.A * biu.axu / time;
+                    paramB = biv.bej.Health * biu.axu / time;
                 }
 
             }
@@ -854,7 +854,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                return biv.bei.A * biu.axu;
+                return biv.bei.Health * biu.axu;
             }
         }
 
@@ -862,7 +862,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                return IsNeedCount && biv.bej.A;
+                return IsNeedCount && biv.bej.UsePhysicalAttack;
             }
         }
 
@@ -870,7 +870,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                return IsNeedCount && !biv.bej.A;
+                return IsNeedCount && !biv.bej.UsePhysicalAttack;
             }
         }
 
