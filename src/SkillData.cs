@@ -108,6 +108,12 @@ public sealed class SkillData {
 		/// <summary>
 		/// Lists the buff IDs treated as trim buffs.
 		/// </summary>
+		public static string[] aya { get { return buffTexts; } }
+		public static List<int> ayb { get { return sk2Buffs; } }
+		public static bool A(int id) { return IsTrimBuff(id); }
+		public static bool B(int id) { return IsSkill2Trim(id); }
+		public static bool C(int id) { return IsBuffEffect(id); }
+
 		public static bool IsTrimBuff(int id) {
 			return id == BUFF_MULT_DIZZY || id == BUFF_DAMAGE_DOWN || id == BUFF_MULT_DEFENSE || id == BUFF_MULT_ATTACK 
 				|| id == BUFF_SILENCE || id == BUFF_HCHANGE_TO_HIT || id == BUFF_DMG_SUB || id == BUFF_MULT_CRIT;
@@ -240,6 +246,65 @@ public sealed class SkillData {
 	public string songOnCast;
 	[ProtoMember(20, IsRequired = true)]
 	public string songOnEffect;
+	[ProtoMember(21)]
+	public float axi;
+	[ProtoMember(22)]
+	public float axj;
+	[ProtoMember(23)]
+	public float axk;
+	[ProtoMember(24)]
+	public float axm;
+	[ProtoMember(25)]
+	public float axq;
+	[ProtoMember(26)]
+	public bool axr;
+	[ProtoMember(27)]
+	public float axs;
+	[ProtoMember(28)]
+	public string axv;
+	[ProtoMember(29)]
+	public string axw;
+	[ProtoMember(30)]
+	public bool A;
+	[ProtoMember(31)]
+	public bool F;
+	[ProtoMember(32)]
+	public bool G;
+	[ProtoMember(33)]
+	public bool H;
+	[ProtoMember(34)]
+	public bool J;
+	[ProtoMember(35)]
+	public int MB;
+	[ProtoMember(36)]
+	public int NB;
+	[ProtoMember(37)]
+	public int PB;
+	[ProtoMember(38)]
+	public float flyRange;
+	[ProtoMember(39)]
+	public float activationChance;
+	[ProtoMember(40)]
+	public int hitWarriorLimit;
+	[ProtoMember(41)]
+	public int effectTimes;
+	[ProtoMember(42)]
+	public float effectPauseTime;
+	[ProtoMember(43)]
+	public float baseDelayTime;
+	[ProtoMember(44)]
+	public float attackInterval;
+
+	public string axh { get { return name; } }
+	public string skillName { get { return name; } set { name = value; } }
+	public float axl { get { return cd; } set { cd = value; } }
+	public AdditionalMath.ParamBoxData axp { get { return additionalData; } }
+	public AdditionalMath.ParamBoxData dynamicEffectAI { get { return additionalData; } set { additionalData = value; } }
+	public int OB { get { return skillBrand; } }
+	public List<int> axn { get { return buffs; } }
+	public List<int> axo { get { return skillConsume; } }
+	public List<float> axt { get { return repeatedHitPos; } }
+	public float axu { get { return energyCutRatio; } }
 
 	/// <summary>
 	/// The lists start empty rather than null, so the properties can read Count at once.
@@ -282,6 +347,9 @@ public sealed class SkillData {
 	#endregion
 
 	#region
+	public static SkillData Clone(SkillData sd) { return CreateC(sd); }
+	public static SkillData jeb(SkillData sd) { return CreateC(sd); }
+
 	public static SkillData CreateC(SkillData sd) {
 		SkillData skillData = new SkillData();
 		skillData.DeepClone(sd);

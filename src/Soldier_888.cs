@@ -1156,7 +1156,7 @@ public sealed partial class Soldier : AnimationBehaviour
             public HintFlyColliderBox(Skill skill) : base(skill)
             {
                 // The length is 2.5 units per unit of biu.A; for example 4 gives 10.
-                float yardLength = 2.5f * skill.biu.A;
+                float yardLength = 2.5f * skill.biu.flyRange;
                 m_hintGo = SingletonBehaviour<ObjectCache>.instance.CreateObject("sh_zhixian", false) as UnityEngine.GameObject;
                 UnityEngine.GameObject resourceGo = SingletonBehaviour<ObjectCache>.instance.CreateObject(skill.bjt, 
                     false) as UnityEngine.GameObject;
