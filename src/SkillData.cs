@@ -266,6 +266,8 @@ public sealed class SkillData {
 	public string axw;
 	[ProtoMember(30)]
 	public bool A;
+	[ProtoMember(45)]
+	public bool B;
 	[ProtoMember(31)]
 	public bool F;
 	[ProtoMember(32)]
