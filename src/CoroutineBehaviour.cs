@@ -8,7 +8,7 @@ using UnityEngine;
 /// that the running coroutine reads with A(channel, out state, out args). When a state coroutine
 /// ends, the next posted signal starts.
 /// </summary>
-public class CoroutineBehaviour : MonoBehaviour
+public class CoroutineBehaviour : DecorateBehaviour
 {
 	public delegate IEnumerator StateCoroutine(int channel, params object[] args);
 
@@ -22,10 +22,6 @@ public class CoroutineBehaviour : MonoBehaviour
 	private Queue<KeyValuePair<int, object[]>> signals = new Queue<KeyValuePair<int, object[]>>();
 	private int channel;
 	private bool running;
-
-	protected virtual void Awake()
-	{
-	}
 
 	protected virtual void OnDisable()
 	{

@@ -857,7 +857,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		/// </summary>
 		internal override void AddBuff(BuffRec once)
 		{
-			if(!t.G)
+			if(!t.Z)
 			{
 				return;
 			}
@@ -1073,7 +1073,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 		internal override void AddBuff(BuffRec once)
 		{
-			if(!t.G)
+			if(!t.Z)
 			{
 				return;
 			}

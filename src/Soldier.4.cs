@@ -1082,7 +1082,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		/// Runs only when the owner's G flag is set and no control shield charge absorbs it.
 		/// </summary>
 		internal override void B(BuffRec A) {
-			if (!((Buff)this).C.G)
+			if (!((Buff)this).C.Z)
 				return;
 			var shield = ((Buff)this).C.bfq.jfp(10) as CtrlShield;
 			if (shield.C())

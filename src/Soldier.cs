@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -1300,5 +1301,69 @@ public sealed partial class Soldier : AnimationBehaviour
 	internal void UpdateLogic()
 	{
 		this.ApplyVelocity();
+	}
+
+	/// <summary>
+	/// Still has health.
+	/// </summary>
+	internal bool Z
+	{
+		get { return this.bei != null && this.bei.awc > 0L; }
+	}
+
+	/// <summary>
+	/// The target stands within attack range (measured between the two bodies' edges).
+	/// </summary>
+	private bool C(Soldier target)
+	{
+		float reach = this.attackRange + this.bef + target.bef;
+		return (target.bdw - this.bdw).sqrMagnitude <= reach * reach;
+	}
+
+	/// <summary>
+	/// Calls action after delay seconds, unless the soldier has stopped its coroutines by then.
+	/// </summary>
+	internal void A(float delay, Action action)
+	{
+		base.StartCoroutine(this.CallLater(delay, action));
+	}
+
+	private IEnumerator CallLater(float delay, Action action)
+	{
+		yield return new WaitForSeconds(delay);
+		action();
+	}
+
+	private Soldier.AttackState state_AttackState { get { return this.attackState; } set { this.attackState = value; } }
+	private LocalUtils.FrameTest[] attack_aFrameTestOH { get { return this.bdu; } }
+	private int attack_idx = -1;
+	private bool bProcess;
+	private bool bMeleeAttack;
+
+	private void SetHitEffect(bool on)
+	{
+		this.SetIntensity(on ? 1f : 0f);
+	}
+
+	private void SetCombatSystemHurtBox(bool on)
+	{
+		if (this.hitListener.collider != null)
+		{
+			this.hitListener.collider.enabled = on;
+		}
+	}
+
+	private IEnumerator PlayAttackSe(int type, Vector3 pos)
+	{
+		this.PlayStateSound(type);
+		yield break;
+	}
+
+	/// <summary>
+	/// The target holds its weapon in one hand (it has no off-hand weapon).
+	/// </summary>
+	private static bool IsL1WeaponHand(Soldier target)
+	{
+		return target != null && target.beu == null;
 	}
 }

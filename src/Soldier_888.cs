@@ -421,7 +421,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             // Stun only starts from the None state; the state is set to Untoughable first so a
             // second hit in the same window does nothing.
-            if (target.bhe == HitBySkillState.None && target.G)
+            if (target.bhe == HitBySkillState.None && target.Z)
             {
                 target.bhe = HitBySkillState.Untoughable;
                 if (target.C)
@@ -585,7 +585,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         ((CoroutineBehaviour)target).B(6, new object[0]);
                         break;
                     case DieType.Push:
-                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.B, blb, blc });
+                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.Facing, blb, blc });
                         break;
                     case DieType.PushTo:
                         // The push direction points from caster to target. If both stand at the
@@ -595,7 +595,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         ((CoroutineBehaviour)target).B(6, new object[] { bkc, offsetDir, blb, blc });
                         break;
                     case DieType.Down:
-                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.B });
+                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.Facing });
                         break;
                     case DieType.DownTo:
                         UnityEngine.Vector2 moveVec2Down = target.bdw - biv.bdw;
@@ -604,14 +604,14 @@ public sealed partial class Soldier : AnimationBehaviour
                         break;
                 }
             }
-            else if (target.G)
+            else if (target.Z)
             {
                 // prevHp above 0 means a real hit landed; the reaction roll is made only then.
                 if (prevHp > 0)
                 {
                     HitReactionType hitReaction = ble.A;
                     float hitProb = ble.A;
-                    if (hitReaction != HitReactionType.None && target.G)
+                    if (hitReaction != HitReactionType.None && target.Z)
                     {
                         if (target.bhe == Soldier.HitBySkillState.None ||
                             target.bhe == HitBySkillState.Untoughable)
