@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Debug = LocalUtils.Debug;
 using ProtoBuf;
 using Pathfinding.Serialization.JsonFx;
 using LocalUtils;
