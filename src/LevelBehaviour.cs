@@ -208,7 +208,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	/// </summary>
 	public Vector2 jej(Soldier.CampType camp)
 	{
-		return camp == Soldier.CampType.A ? Vector2.up : Vector2.down;
+		return camp == Soldier.CampType.A ? Vector2.up : -Vector2.up;
 	}
 
 	public Vector2 GetCampDir(Soldier.CampType camp)
@@ -221,7 +221,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	/// </summary>
 	public Vector2 jes(Soldier.CampType camp)
 	{
-		return camp == Soldier.CampType.A ? Vector2.right : Vector2.left;
+		return camp == Soldier.CampType.A ? Vector2.right : -Vector2.right;
 	}
 
 	/// <summary>

@@ -644,6 +644,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		protected List<BuffRec> bic { get { return coroutines; } }
 		protected Action<int> bhz { get { return onStartOnce; } set { onStartOnce = value; } }
 		protected Action<int> bhy { get { return onStopOnce; } set { onStopOnce = value; } }
+		protected Action<BuffRec> bib { get { return onStopI; } set { onStopI = value; } }
 		internal virtual void B(BuffRec once) { AddBuff(once); }
 		protected virtual void A(BuffRec once) { StopOnce(once); }
 		internal void E() { Buff_StopOnce(); }

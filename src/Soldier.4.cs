@@ -861,8 +861,8 @@ public sealed partial class Soldier : AnimationBehaviour {
 		#region ctor
 
 		public ScaleBuff(Soldier A) : base(A, null, null) {
-			bhz = C;
-			bhy = D;
+			bhz = InjectBuff;
+			bhy = ExtractBuff;
 		}
 
 		#endregion
@@ -897,7 +897,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 	private sealed class Taunted : ReplaceBuff {
 		public Taunted(Soldier A) : base(A, null, null) {
-			bhz = base.C;
+			bhz = base.InjectBuff;
 			bhy = OnEnd;
 		}
 
@@ -1014,8 +1014,8 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 	private sealed class ReflectBuff : ValueBuff {
 		public ReflectBuff(Soldier A) : base(A, null, null) {
-			bhz = C;
-			bhy = D;
+			bhz = InjectBuff;
+			bhy = ExtractBuff;
 		}
 
 		#region methods

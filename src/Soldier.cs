@@ -462,7 +462,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			return this.skills.A && !this.buffs.jfp(14).C;
+			return this.skills.AllSkillsReady && !this.buffs.jfp(14).C;
 		}
 	}
 
@@ -1365,5 +1365,22 @@ public sealed partial class Soldier : AnimationBehaviour
 	private static bool IsL1WeaponHand(Soldier target)
 	{
 		return target != null && target.beu == null;
+	}
+
+	private bool A(int signal) { return this.IsSkillSlot(signal); }
+	private bool A(Soldier attacker) { return this.CanBeHitBy(attacker); }
+	private bool L { get { return this.ReachedTargetPoint; } }
+
+	/// <summary>
+	/// The soldier is a target worth going for: alive, with health left.
+	/// </summary>
+	private bool D(Soldier target)
+	{
+		return Soldier.F(target) && target.Z;
+	}
+
+	private bool E(Soldier target)
+	{
+		return this.D(target);
 	}
 }
