@@ -1645,6 +1645,16 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
         shakeOffset = Vector3.zero;
     }
 
+    public void A(Soldier target, float time)
+    {
+        FinishCloseup(target, time);
+    }
+
+    public void E()
+    {
+        QuitCurScene();
+    }
+
     public void QuitCurScene()
     {
         // Stopping all coroutines orphans their handles, so each is cleared here, and time scale

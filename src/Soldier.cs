@@ -1383,4 +1383,9 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		return this.D(target);
 	}
+
+	internal Vector3 Pos
+	{
+		get { return base.transform.position; }
+	}
 }
