@@ -1655,6 +1655,20 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
         QuitCurScene();
     }
 
+    public bool enableZoom = true;
+    public bool useMultiplier;
+
+    public void Track(GameObject target, float time) { FollowTarget(target, time); }
+    public void D(float shake, float time) { Shake(shake, time); }
+    public void Disable() { DisableCam(); }
+    public void CloseBattleCamera() { DisableCam(); }
+    public void EndGame() { DisableCam(); }
+    public void SetCameraEnabled(bool on) { camera.enabled = on; }
+    public void Show() { SetCameraEnabled(true); }
+    public void Hide() { SetCameraEnabled(false); }
+    public void NeedRotate(bool need) { rotateLocked = !need; }
+    public Vector3 B { get { return transform.position; } }
+
     public void QuitCurScene()
     {
         // Stopping all coroutines orphans their handles, so each is cleared here, and time scale
