@@ -71,6 +71,9 @@ public sealed class HitListener : DecorateBehaviour {
 	/// rigidbody and a box trigger. WeaponHitBody only accepts SBody or SBody1, so any other layer
 	/// would never register weapon hits.
 	/// </summary>
+	public static HitListener A(Soldier who, float mass, Vector3 center, Vector3 volume) { return CreateWithCollider(who, mass, center, volume); }
+	public static HitListener B(Soldier who, float mass, float height, float radius) { return CreateWithCapsuleCollider(who, mass, height, radius); }
+
 	public static HitListener CreateWithCollider(Soldier who, float mass, Vector3 center, Vector3 volume) {
 		GameObject obj = new GameObject("hitListener");
 		Utils.MakeDirectRelation(obj.transform, who.transform);

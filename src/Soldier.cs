@@ -1388,4 +1388,67 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get { return base.transform.position; }
 	}
+
+	public void HitByAttack(Soldier attacker) { this.OnAttacked(attacker); }
+	public void HitBySkill(Soldier.Skill skill) { this.OnSkillHit(skill); }
+
+	/// <summary>
+	/// Attack state (5): strikes the target given in args while it stays alive and in reach,
+	/// one blow per attack animation, then goes back to searching (4).
+	/// </summary>
+	private IEnumerator E(int channel, params object[] args)
+	{
+		Soldier target = args.Length > 0 ? args[0] as Soldier : null;
+		this.bhg = target;
+		while (this.D(target) && this.C(target))
+		{
+			if (!this.Z)
+			{
+				this.B(6, new object[0]);
+				yield break;
+			}
+			int signal;
+			object[] signalArgs;
+			while (base.A(channel, out signal, out signalArgs))
+			{
+				if (this.A(signal))
+				{
+					yield return this.jdw(channel, signal, new object[0]);
+				}
+			}
+			Vector2 toTarget = target.bdw - this.bdw;
+			if (toTarget.sqrMagnitude > 0f)
+			{
+				base.transform.rotation = Quaternion.LookRotation(LocalUtils.Utils.ToVec3(toTarget));
+			}
+			this.PlayAttack(target, this.NextAttackAnim());
+			target.OnAttacked(this);
+			yield return new WaitForSeconds(Mathf.Max(this.attackAnimLength, 0.1f));
+		}
+		this.B(4, new object[0]);
+	}
+
+	/// <summary>
+	/// Death state (6): args are the way it falls (a DieType), the direction, distance and time
+	/// of a push. The soldier is announced dead, pushed, and taken off the field after its fall.
+	/// </summary>
+	private IEnumerator G(int channel, params object[] args)
+	{
+		Vector2 dir = args.Length > 1 ? (Vector2)args[1] : Vector2.zero;
+		float distance = args.Length > 2 ? (float)args[2] : 0f;
+		float time = args.Length > 3 ? (float)args[3] : 0f;
+		MsgCenterT<int>.instance.Broadcast((int)MessageType.SOLDIER_DEAD, this);
+		this.SetCombatSystemHurtBox(false);
+		base.A(6, false, true);
+		Vector2 from = this.bdw;
+		for (float t = 0f; t < time; t += Time.deltaTime)
+		{
+			this.bdw = from + dir * (distance * t / time);
+			base.transform.position = LocalUtils.Utils.ToVec3(this.bdw);
+			yield return null;
+		}
+		yield return new WaitForSeconds(2f);
+		MsgCenterT<int>.instance.Broadcast((int)MessageType.SOLDIER_VANISH, this);
+		LocalUtils.Utils.SetActive(base.gameObject, false);
+	}
 }
