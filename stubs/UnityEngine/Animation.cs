@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine API: legacy Animation, AnimationState, AnimationClip, ParticleSystem (they hold values; blank clips have length 0).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine API: attributes, LayerMask, Input, settings holders and other small types.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

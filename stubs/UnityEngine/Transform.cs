@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine API: Transform (hierarchy, local/world position, rotation and scale).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

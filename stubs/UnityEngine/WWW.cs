@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine API: WWW, real HTTP through HttpClient that does not block the frame.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 
