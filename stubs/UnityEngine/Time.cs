@@ -45,19 +45,12 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool logEnabled = true;
-		static void Write(string kind, object message)
-		{
-			if (logEnabled) Console.Error.WriteLine(kind + message);
-		}
+		static void Write(string kind, object message) => Console.Error.WriteLine(kind + message);
 		public static void Log(object message) => Write("", message);
-		public static void Log(object message, Object context) => Write("", message);
 		public static void LogWarning(object message) => Write("Warning: ", message);
-		public static void LogWarning(object message, Object context) => Write("Warning: ", message);
 		public static void LogError(object message) => Write("Error: ", message);
 		public static void LogError(object message, Object context) => Write("Error: ", message);
 		public static void LogException(Exception exception) => Write("Exception: ", exception);
-		public static void LogException(Exception exception, Object context) => Write("Exception: ", exception);
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
