@@ -146,7 +146,7 @@ public sealed partial class HttpBehaviour : SingletonBehaviour<HttpBehaviour>
         LoginResponse response;
         string errCode;
         GetResponse(id, out errCode, out response);
-        onResponse(errCode, null);
+        onResponse(errCode, response == null ? null : response.config);
     }
 
     IEnumerator DoLogin(string usr, string pwd, OnServerResponse<UserLoginResponse> onResponse)
@@ -389,6 +389,12 @@ public sealed class UserLoginResponse
 
     [ProtoBuf.ProtoMember(3, IsRequired = true)]
     public string ip;
+
+    [ProtoBuf.ProtoMember(4, IsRequired = true)] public bool success;
+    [ProtoBuf.ProtoMember(5, IsRequired = true)] public string userId;
+    [ProtoBuf.ProtoMember(6, IsRequired = true)] public string dbName;
+    [ProtoBuf.ProtoMember(7, IsRequired = true)] public string serverName;
+    [ProtoBuf.ProtoMember(8, IsRequired = true)] public string serverHost;
 }
 
 [ProtoBuf.ProtoContract]

@@ -44,7 +44,7 @@ public sealed class levelgiftUIManager : JiangLiUIBase<levelgiftUIManager>
 		{
 			levelGiftResp = resp;
 			BindPayGift();
-		});
+		}, null);
 	}
 
 	private void BindPayGift()
@@ -89,6 +89,6 @@ public sealed class levelgiftUIManager : JiangLiUIBase<levelgiftUIManager>
 					viewObj = o;
 				}, isShowBagFullTips: false);
 			}
-		});
+		}, null);
 	}
 }

@@ -397,7 +397,7 @@ public sealed class payUIManager : UIManager
                     initList(giftList);
                     onFinished();
                 }, preRes.ToArray());
-            });
+            }, null);
         }
         else
         {
@@ -842,7 +842,7 @@ public sealed class payUIManager : UIManager
                             ShowWindow(gameObject, "ui_win_viplevelup", new object[] { resp.oldLevel });
                         }
                     });
-                });
+                }, null);
             }
         }
         else
@@ -907,7 +907,7 @@ public sealed class payUIManager : UIManager
                         {
                             onUpdate();
                         }
-                    });
+                    }, null);
                 }, false, "ui_com_yuanbao1");
             }
         }
