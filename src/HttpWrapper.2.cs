@@ -19,7 +19,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<LookForReq, LookForRespExt>("DoLookFor",
             req, delegate(LookForRespExt resp1)
             {
-                var resp = resp1 as LookForResp;
+                var resp = resp1.resp;
                 // A successful recruit clears the pending free-power reminder, so the free-power
                 // popup is not shown again until a later time sync sets timesup once more.
                 if (resp.freePowerInfo != null)
@@ -31,7 +31,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // timer, and every other type moves the normal timer. The next free time is server
                 // time plus cooldown: for example, 1,000,000 ms plus a 300,000 ms cooldown gives
                 // 1,300,000.
-                if ("silver".Equals(resp.type))
+                if (isSilverLookFor)
                 {
                     lookForInit.nextSilverFreeTime = TimeUtils.ServerTimeMillis() + resp.silverCoolDown;
                     Debug.Log("resp.silverCoolDown: " + resp.silverCoolDown);
@@ -82,7 +82,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 }
                 // This follows the same timer rule as DoLookFor: the silver type restarts the
                 // silver timer, and every other type restarts the normal free timer.
-                if ("silver".Equals(resp.type))
+                if (isSilverHuntSoul)
                 {
                     lookForInit.nextSilverFreeTime = TimeUtils.ServerTimeMillis() + resp.silverCoolDown;
                 }
@@ -245,7 +245,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		    {
                 onFinished.Invoke();
             }
-		});
+		}, null);
 	}
 
     ////////////////加载主城//////////////////
@@ -268,19 +268,19 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             req.plat = GenSDKHelper.instance.Platform;
             req.udid = GenSDKHelper.instance.Udid;
 
-            // The response arrives as MainPBRespExt and is used as a MainPBResponse.
+            // The response arrives as MainPBRespExt; its resp is the MainPBResponse handed on.
             HttpRequest<MainPBReq, MainPBRespExt>("syncMainInfo",
                 req, delegate(MainPBRespExt resp1)
                 {
-                    var resp = resp1 as MainPBResponse;
+                    var resp = resp1;
                     
                     // Campaign progress, formation, shop items, mail, timers and gift offers are
                     // all replaced wholesale by the server's values.
-                    pveCache.daGuans = resp.daguans;
-                    pveCache.currentDaGuanIndex = resp.currentDaGuanIndex;
-                    pveCache.currentXiaoGuanIndex = resp.currentXiaoGuanIndex;
+                    pveCache.daGuans = resp.pveDaGuanIndex;
+                    pveCache.currentDaGuanIndex = resp.currentDaGuanID;
+                    pveCache.currentXiaoGuanIndex = resp.currentXiaoGuanID;
 
-                    wuJCache.formation = resp.formation;
+                    wuJCache.formation = resp.resp.formation;
                     CacheServerInfo(resp);
                     wuJCache.storeRefreshItems = resp.storeRefreshItems;
                     wuJCache.storeInitItems = resp.storeInitItems;
@@ -288,28 +288,28 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
                     mailCache.UpdateMails(resp.mails.mails);
 
-                    lookForInit.nextFreeTime = resp.lookForNextFreeTime;
-                    lookForInit.nextSilverFreeTime = resp.lookForNextSilverFreeTime;
+                    lookForInit.nextFreeTime = resp.lookForInit.nextFreeTime;
+                    lookForInit.nextSilverFreeTime = resp.lookForInit.nextSilverFreeTime;
 
                     // 免费体力
-                    freePowerInit.allCount = resp.freePower.allCount;
-                    freePowerInit.usedCount = resp.freePower.usedCount;
+                    freePowerInit.allCount = resp.freePowerResp.allCount;
+                    freePowerInit.usedCount = resp.freePowerResp.usedCount;
 
-                    freePowerInit.nextTime = resp.freePower.nextTime;
+                    freePowerInit.nextTime = resp.freePowerResp.nextTime;
 
                     // If freePowerInfo is missing, id, type and timesup keep the values from the
                     // previous sync.
-                    if (resp.freePower.freePowerInfo != null)
+                    if (resp.freePowerResp != null)
                     {
-                        freePowerInit.id = resp.freePower.freePowerInfo.id; ;
-                        freePowerInit.freePowerType = resp.freePower.freePowerInfo.freePowerType;
-                        freePowerInit.timesup = resp.freePower.freePowerInfo.timesup;
+                        freePowerInit.id = resp.freePowerResp.id; ;
+                        freePowerInit.freePowerType = resp.freePowerResp.freePowerType;
+                        freePowerInit.timesup = resp.freePowerResp.timesup;
                     }
 
                     freePowerInit.times.Clear();
-                    if (resp.freePower.freePowerTimes != null)
+                    if (resp.freePowerResp.times != null)
                     {
-                        foreach (var freePowerTime in resp.freePower.freePowerTimes)
+                        foreach (var freePowerTime in resp.freePowerResp.times)
                         {
                             freePowerInit.times.Add(freePowerTime);
                         }
@@ -329,10 +329,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     payCache.dailyPayGiftResp = resp.dailyPayGiftResp;
 
                     // 消费元宝礼包
-                    payCache.spendgoldGiftResp = resp.spendgoldGiftResp;
+                    payCache.spendgoldGiftResp = resp.spendGoldGiftResp;
 
 					// 保存玩家信息
-					playerInfo = resp.playerInfo;
+					playerInfo = resp.resp.playerInfo;
 
                     this.secretStoreStartTime = resp.secretStoreStartTime;
                     this.secretStoreEndTime = resp.secretStoreEndTime;
@@ -349,14 +349,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     // The response's playerInfo is cleared after caching, so callbacks from the
                     // full sync receive null. LoadMain puts the cached playerInfo back in, and the
                     // RefreshTime callback skips null.
-                    resp.playerInfo = null;
+                    resp.resp.playerInfo = null;
                     // The native side is notified before the caller's callback runs.
                     NativeBridge.instance.OnLoadComplete();
 
                     // 处理回调
                     if (onFinished != null)
                     {
-                        onFinished.Invoke(resp);
+                        onFinished.Invoke(resp.resp);
                     }
 
                     // The guide UI is shown only after a full sync, and only when the server is up
@@ -379,6 +379,114 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 onFinished.Invoke(resp);
             }
         }
+    }
+
+    /// <summary>
+    /// Applies the rest of a full main sync (syncMainInfo) to the local caches.
+    /// </summary>
+    private void CacheServerInfo(MainPBRespExt resp)
+    {
+        this.playerInfo.CopyFrom(resp.resp.playerInfo);
+        this.wuJCache.UpdateFormation(resp.resp.formation);
+        this.wuJCache.UpdateWuJiangs(resp.wuJiangs);
+        this.wuJCache.UpdatePackageItems(resp.packageItems);
+        this.wuJCache.UpdateWuJiangDetails(resp.wuJiangDetails);
+        this.wuJCache.UpdateLieZhuanItems(resp.lieZhuans);
+        this.wuJCache.updateLegionTechInfos(resp.legionInfos);
+        this.pveCache.daGuans = resp.pveDaGuanIndex;
+        this.pveCache.UpdateDaGuanDetails(resp.pveDaGuanDetails);
+        this.pveCache.currentDaGuanIndex = resp.currentDaGuanID;
+        this.pveCache.currentXiaoGuanIndex = resp.currentXiaoGuanID;
+        this.wuJCache.UpdateStoreRefreshItems(resp.storeRefreshItems);
+        this.wuJCache.UpdateYaoShuis(resp.yaoShuis);
+        this.wuJCache.UpdateWuJiangKillItems(resp.wuJiangKillItems);
+        this.payCache.UpdateGifts(resp.gifts);
+        this.payCache.UpdatePayGiftResp(resp.payGiftResp);
+        this.payCache.UpdateLookForGiftResp(resp.lookForGiftResp);
+        this.payCache.UpdateHuntSoulGiftResp(resp.huntSoulGiftResp);
+        this.payCache.UpdatePayDayGiftResp(resp.payDayGiftResp);
+        this.payCache.UpdateDailyPayGiftResp(resp.dailyPayGiftResp);
+        this.payCache.UpdateSpendGoldGiftResp(resp.spendGoldGiftResp);
+        this.payCache.UpdateOnlineGiftResp(resp.onlineGiftResp);
+        this.payCache.UpdateBuyPower(resp.buyPower);
+        this.payCache.UpdateBuySilver(resp.buySilver);
+        this.payCache.UpdateFirstPayGift(resp.firstPayGift);
+        this.payCache.UpdateMonthCard(resp.monthCard);
+        this.payCache.UpdateLifeTimeCard(resp.lifeTimeCardResp);
+        this.payCache.UpdateVIPGiftResp(resp.vipGiftResp);
+        this.payCache.UpdateVIPLevelGiftResp(resp.vipLevelGiftResp);
+        this.payCache.UpdateGrowthFunds(resp.growthFundResps);
+        this.pvpCache.UpdatePvpInfo(resp.pvpInfo);
+        this.pvpCache.AddRewardRecords(resp.rewards);
+        this.payCache.UpdateLevelGiftResp(resp.levelGiftResp);
+        this.payCache.UpdateLoginGiftResp(resp.loginGiftResp);
+        this.payCache.UpdateCaiShenResp(resp.caiShenResp);
+        this.payCache.UpdateFightRewardResp(resp.fightRewardResp);
+        this.lookForInit.CopyFrom(resp.lookForInit);
+        this.huntSoulInit.CopyFrom(resp.huntSoulInitResp);
+        this.freePowerInit.CopyFrom(resp.freePowerResp);
+        this.mailCache.UpdateMails(resp.mails.mails);
+        this.sysInfo = resp.sysInfo;
+        this.refreshTime = resp.refreshTime;
+        this.alwaysAttackCache.UpdateAlwaysAttackInfo(resp.alwaysAttackInfo);
+        this.alwaysAttackCache.AddDaGuans(resp.alwaysAttackDaGuans);
+        this.alwaysAttackCache.UpdateAlwaysAttackWuJiangs(resp.alwaysAttackWuJiangs);
+        this.signCache.UpdateSignInitResp(resp.signInitResp);
+        this.hengsaoCache.UpdateAll(resp.hengSaoInitPb);
+        this.qunxiongCache.UpdateAll(resp.qunxiong);
+        this.moWangCache.UpdateMoWangResp(resp.mowang);
+        this.moWangCache.AddRewardRecords(resp.mowangRewards);
+        this.xianRenCache.UpdateXianRenResp(resp.xianren);
+        this.fightSoulCache.UpdateFightSouls(resp.fightSouls);
+        this.huBaoCache.UpdateInitHuBaoResp(resp.initHuBaoResp);
+        this.tongTianCache.UpdateTongTianInfo(resp.tongTianInitResp.info);
+        this.tongTianCache.UpdateFloorItems(resp.tongTianInitResp.floorItems);
+        this.wangZheCache.UpdateInfo(resp.wangZheInfo);
+        this.ShowGoalTask = resp.showGoalTask;
+        this.ShowGiftCode = resp.showGiftCode;
+        // Setting info to null makes findFinishedGoalTask return null until info is filled in
+        // again.
+        this.info = null;
+        // An empty or missing activity list keeps the lists already held, since Clear is not
+        // shown to reset them.
+        if (resp.weekActivities != null && resp.weekActivities.Count > 0)
+        {
+            this.weekActivities = resp.weekActivities;
+        }
+        if (resp.newActivities != null && resp.newActivities.Count > 0)
+        {
+            this.newActivities = resp.newActivities;
+        }
+        this.ShowMainHuoDong = resp.showMainHuoDong;
+        this.ShowMainWuJiang = resp.showMainWuJiang;
+        this.ShowMainWuJiangType = resp.showMainWuJiangType;
+        this.ShowMainWuJiangName = resp.showMainWuJiangName;
+        this.SecretStoreMoneyId = resp.secretStoreMoneyId;
+        this.SecretStoreMoneyIcon = resp.secretStoreMoneyIcon;
+        this.secretStoreStartTime = resp.secretStoreStartTime;
+        this.secretStoreEndTime = resp.secretStoreEndTime;
+        this.NextPassRewardLevelId = resp.nextPassRewardLevelId;
+        if (resp.limitBossResp != null)
+            this.limitBossResp.CopyFrom(resp.limitBossResp);
+        this.showBuyGift = resp.showBuyGift;
+        // The recovery timers are only set when the value is below its cap. When it is full,
+        // the old timer value is left as it was.
+        if (this.playerInfo.power < this.playerInfo.maxPower)
+        {
+            this.nextPowerTime = HttpWrapper.reconvertime;
+        }
+        // This dereferences huBaoCache.resp, so it relies on UpdateInitHuBaoResp above having
+        // left resp non-null.
+        if (this.huBaoCache.resp.robPower < this.huBaoCache.resp.maxRobPower)
+        {
+            this.nextRobPowerTime = HttpWrapper.robrecovertime;
+        }
+        if (this.playerInfo.skillNum < this.playerInfo.maxSkillNum)
+        {
+            this.nextSkillNumTime = this.playerInfo.skillNumRecoverTime;
+        }
+        this.ServerTime = resp.serverTime;
+        this.ServerTimeFormat = resp.serverTimeFromat;
     }
 
     /// <summary>
@@ -413,7 +521,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 WPUtils.ConvertAll1<string, WuJiangBase>(wuJCache.formation.wuJiangs,
                     delegate(string wuJiang)
                     {
-                        return wuJCache.FindWuJiangDetail(wuJiang);
+                        return wuJCache.FindWuJiangInfo(wuJiang);
                     });
 
             selected.Sort(Sort<WuJiangBase>.By(cmp));
@@ -447,15 +555,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Adds the fetched hero to the cache if it is absent, or replaces the stale copy
                 // in place so its position in the list stays the same.
-                var index = wuJCache.IndexOf(wj);
-                if (index < 0)
-                {
-                    wuJCache.Add(wj);
-                }
-                else
-                {
-                    wuJCache.wuJiangs[index] = wj;
-                }
+                wuJCache.UpdateWuJiangDetail(wj);
 
                 var resp = new WuJiangInitResp();
                 resp.detail = wj;
@@ -495,15 +595,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<WuJiangReq, WuJiang>("WuJiangDetail", req, delegate(WuJiang wj)
             {
                 // 添加到缓存
-                var index = wuJCache.IndexOf(wj);
-                if (index < 0)
-                {
-                    wuJCache.Add(wj);
-                }
-                else
-                {
-                    wuJCache.wuJiangs[index] = wj;
-                }
+                wuJCache.UpdateWuJiangDetail(wj);
 
                 if (onFinished != null)
                 {
@@ -528,13 +620,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Only success and max star reach onFinished. Missing soul, missing silver and any
                 // other code end silently, without calling onError.
-                switch ((Command)resp.code)
+                switch ((Command)resp.breakupStatus)
                 {
                     case Command.SUC:
                     case Command.WUJIANG_BREAKUP_MAX_STAR:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.breakupStatus);
                         }
                         break;
                     case Command.WUJIANG_BREAKUP_SOUL_NOT_ENOUGH:
@@ -561,13 +653,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Success and max level reach onFinished. Missing items and any other code end
                 // silently.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.SUC:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                     case Command.WUJIANG_LEVELUP_ITEM_NOT_ENOUGH:
@@ -590,13 +682,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Only success and max level reach onFinished. All other codes produce no
                 // callback.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.SUC:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
 					if (onFinished != null)
 					{
-						onFinished(resp.code);
+						onFinished(resp.status);
 					}
                         break;
                     
@@ -639,7 +731,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // The code is forwarded unfiltered, so failure codes also reach onFinished.
                 if (onFinished != null)
                 {
-                    onFinished(resp.code);
+                    onFinished(resp.status);
                 }
             }, onError, true, true, true, false);
     }
@@ -658,13 +750,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // The fragment shortage is forwarded together with success, so the caller sees
                 // both. Any other code ends silently.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.WUJIANG_BREAKUP_FRAG_NOT_ENOUGH:
                     case Command.SUC:
                     if (onFinished != null)
                     {
-                        onFinished(resp.code);
+                        onFinished(resp.status);
                     }
                         break;
                 }
@@ -685,14 +777,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // Silver shortage and max level are forwarded together with success. Any other
                 // code ends silently.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                 }
@@ -753,13 +845,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // This follows the same code filter as EquipBreakup: only fragment shortage and
                 // success reach onFinished.
-                switch ((Command)resp.code)
+                switch ((Command)resp.status)
                 {
                     case Command.WUJIANG_BREAKUP_FRAG_NOT_ENOUGH:
                     case Command.SUC:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                 }
@@ -778,14 +870,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<SkillLevelupReq, SkillLevelupResp>("SkillLevelup", req, delegate(SkillLevelupResp resp)
             {
                 // This follows the same code filter as LevelupEquip.
-                switch ((Command) resp.code)
+                switch ((Command) resp.status)
                 {
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
                         if (onFinished != null)
                         {
-                            onFinished(resp.code);
+                            onFinished(resp.status);
                         }
                         break;
                 }
@@ -802,13 +894,13 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<ServerAccept, ResetSkillNumResp> ("ResetSkillNum", p, delegate(ResetSkillNumResp resp) {
             // When the player cannot pay, nothing is reported, so onFinished only ever receives
             // true.
-            if(!resp.hasMoney)
+            if(!resp.success)
             {
                 return;
             }
             if(onFinished != null)
             {
-                onFinished.Invoke(resp.hasMoney);
+                onFinished.Invoke(resp.success);
             }
         }, onError, true, true, true, false);
     }
@@ -965,7 +1057,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp);
+                    onFinished.Invoke(resp.battleEndResp.resp);
                 }
             }, onError);
     }
@@ -984,7 +1076,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp);
+                    onFinished.Invoke(resp.battleEndResp.resp);
                 }
             }, onError, true, true, true, false);
     }
@@ -1003,7 +1095,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp);
+                    onFinished.Invoke(resp.battleEndResp.resp);
                 }
             }, onError, true, true, true, false);
     }
@@ -1022,7 +1114,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             // 处理回调
             if (onFinished != null)
             {
-                onFinished.Invoke(resp);
+                onFinished.Invoke(resp.battleEndResp.resp);
             }
         }, onError, true, true, true, false);
     }
@@ -1041,7 +1133,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             pBReq.daguanID = daguanID;
             HttpRequest<DaGuanDetailReq, DaGuanDetail>("LoadPVEDaGuanDetail", pBReq, delegate(DaGuanDetail resp)
             {
-                var res = resp.FindXiaoGuanById(xiaoguanID);
+                var res = resp.xiaoGuans.Find(x => x.id == xiaoguanID);
                 onFinished(res);
             }, onError);
         }
@@ -1127,7 +1219,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // 处理回调
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(resp.hasmoney);
+                    onFinished.Invoke(resp.success);
                 }
             }, onError, true, true, true, false);
     }
@@ -1137,7 +1229,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         // This goes to HttpBehaviour directly instead of the shared HttpRequest helper, and
         // onError is not passed on.
-        SingletonBehaviour<HttpBehaviour>.instance.Request<GuideListPB, GuideListPB>("CheckGuide", req, delegate(GuideListPB resp)
+        SingletonBehaviour<HttpBehaviour>.instance.Request<GuideListPB, GuideListPB>("CheckGuide", req, delegate(string err, GuideListPB resp)
             {
                 // 处理回调
                 if (onFinished != null)
@@ -1173,7 +1265,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.guideList = list;
 
         // 保存当前进行到的引导据不
-        Request<GuideFinishReq, GuideListPB>("GuideStepFinished", req, delegate(GuideListPB gl)
+        HttpRequest<GuideFinishReq, GuideListPB>("GuideStepFinished", req, delegate(GuideListPB gl)
             {
                 // Reads only the first guide entry, so the server reply must contain at least one.
                 // The error handler is empty on purpose, so a failed save changes nothing locally.
@@ -1341,7 +1433,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if (onFinished != null)
                 {
-                    onFinished(pkResp.hasMoney);
+                    onFinished(pkResp.success);
                 }
             }, onError, true, true, true, false);
     }
@@ -1355,7 +1447,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if (onFinished != null)
                 {
-                    onFinished(pkResp.hasMoney);
+                    onFinished(pkResp.success);
                 }
             }, onError, true, true, true, false);
     }
@@ -1399,6 +1491,6 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         // Returns a new list that matches on type, and an empty list when no item matches. The
         // list stays empty until the main sync has filled storeRefreshItems.
-        return wuJCache.storeRefreshItems.FindAll(item => item.type == typeId);
+        return wuJCache.storeRefreshItems.FindAll(item => item.typeId == typeId);
     }
 }
