@@ -1451,4 +1451,8 @@ public sealed partial class Soldier : AnimationBehaviour
 		MsgCenterT<int>.instance.Broadcast((int)MessageType.SOLDIER_VANISH, this);
 		LocalUtils.Utils.SetActive(base.gameObject, false);
 	}
+
+	public int ID { get { return this.bgl; } }
+	public int NormalRound { get { return this.bgk; } }
+	public static bool IsValid(Soldier soldier) { return Soldier.IsAlive(soldier); }
 }
