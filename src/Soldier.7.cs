@@ -797,7 +797,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			{
 				if (SingletonBehaviour<LevelBehaviour>.instance.N)
 				{
-					List<Soldier> soldiers = SingletonBehaviour<LevelBehaviour>.instance.C(grq.A.bek);
+					List<Soldier> soldiers = SingletonBehaviour<LevelBehaviour>.instance.C(grq.Owner.bek);
 					for (int i = 0; i < soldiers.Count; i++)
 					{
 						// Clears awc on the first soldier in the camp with the same name. Only the
@@ -815,13 +815,13 @@ public sealed partial class Soldier : AnimationBehaviour
 					{
 						gro = grq.biv.bdw + SingletonBehaviour<LevelBehaviour>.instance.jej(grq.biv.bek) + SingletonBehaviour<LevelBehaviour>.instance.jes(grq.biv.bek) * 1f;
 					}
-					Soldier summoned = SingletonBehaviour<LevelBehaviour>.instance.Summon(grq.A.bek, grn);
+					Soldier summoned = SingletonBehaviour<LevelBehaviour>.instance.Summon(grq.Owner.bek, grn);
 					summoned.beo = FightMode.Positive;
 					summoned.bgg = grq.biv;
 					summoned.bfo = true;
 					LocalUtils.Utils.SetActive(summoned.gameObject, true);
 					summoned.A(gro.x, gro.y, B);
-					SingletonBehaviour<LevelBehaviour>.instance.C(grq.A.bek).Add(summoned);
+					SingletonBehaviour<LevelBehaviour>.instance.C(grq.Owner.bek).Add(summoned);
 					summoned.J();
 					MsgCenterT<int>.instance.Broadcast(114, summoned);
 					if (grp.B > 0f)
