@@ -121,7 +121,7 @@ public sealed partial class Soldier : AnimationBehaviour
         Soldier result;
         if (SingletonBehaviour<LevelBehaviour>.instance.A == LevelBehaviour.Mode.PVE_DEF)
         {
-            var defResult = SingletonBehaviour<LevelBehaviour>.instance.A;
+            var defResult = SingletonBehaviour<LevelBehaviour>.instance.defended;
             // The defended unit's bgn is reset to 0 every time this runs in PVE_DEF mode, even
             // when it is not returned.
             defResult.bgn = 0;
@@ -137,7 +137,7 @@ public sealed partial class Soldier : AnimationBehaviour
         // Mean x of the living IsAir units of camp A; it stays 0 when there are none, which gives
         // a tunaPos of 0 and no side bias.
         var temppos = 0f;
-        if (this.bek == CampType.A && SingletonBehaviour<LevelBehaviour>.instance.E)
+        if (this.bek == CampType.A && SingletonBehaviour<LevelBehaviour>.instance.E(this.bek))
         {
             var friendList = SingletonBehaviour<LevelBehaviour>.instance.C(this.bek);
             int moreWho = 0;
@@ -602,17 +602,17 @@ public sealed partial class Soldier : AnimationBehaviour
         }
         // The roll splits [0, 1] into bands. With hit rate 0.9 and crit 0.2: a roll up to 0.1
         // misses, a roll up to 0.82 (0.1 + 0.72) is normal, and above that is a critical hit.
-        float hitRate = Mathf.Clamp01(attacker.bei.D * bei.F);
-        float critRate = attacker.bei.E;
+        float hitRate = Mathf.Clamp01(attacker.bei.CritResult * bei.NoCrit);
+        float critRate = attacker.bei.CritDefense;
         float missChance = 1f - hitRate;
         float normalChance = hitRate * (1f - critRate);
-        float roll = SingletonBehaviour<LevelBehaviour>.instance.A.Randf();
+        float roll = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
         if (roll <= missChance)
         {
             damage = 0f;
             return HitDamType.A;
         }
-        DamType damType = attacker.bej.A ? DamType.A : DamType.B;
+        DamType damType = attacker.bej.UsePhysicalAttack ? DamType.A : DamType.B;
         float amount;
         HitDamType hitType;
         // A roll exactly on the normal/crit boundary counts as normal here, while CalcHit counts
@@ -624,7 +624,7 @@ public sealed partial class Soldier : AnimationBehaviour
         }
         else
         {
-            amount = skill.E;
+            amount = skill.PropE;
             hitType = HitDamType.B;
         }
         // ±5% spread, applied before defense, so the clamp in ApplyDefense still keeps the result
@@ -657,10 +657,10 @@ public sealed partial class Soldier : AnimationBehaviour
         switch (damType)
         {
             case DamType.A:
-                factor = bei.C;
+                factor = bei.DefendResult;
                 break;
             case DamType.B:
-                factor = bei.B;
+                factor = bei.AttackResult;
                 break;
             default:
                 factor = 1f;
@@ -681,18 +681,18 @@ public sealed partial class Soldier : AnimationBehaviour
             damage = 0f;
             return HitDamType.B;
         }
-        float hitRate = Mathf.Clamp01(attacker.bei.D * bei.F);
-        float critRate = attacker.bei.E;
+        float hitRate = Mathf.Clamp01(attacker.bei.CritResult * bei.NoCrit);
+        float critRate = attacker.bei.CritDefense;
         float missChance = 1f - hitRate;
         float normalChance = hitRate * (1f - critRate);
-        float roll = SingletonBehaviour<LevelBehaviour>.instance.A.Randf();
+        float roll = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
         if (roll <= missChance)
         {
             damage = 0f;
             return HitDamType.A;
         }
         DamType damType;
-        if (attacker.bei.A)
+        if (attacker.bei.UsePhysicalAttack)
         {
             damType = DamType.A;
         }
@@ -704,12 +704,12 @@ public sealed partial class Soldier : AnimationBehaviour
         HitDamType hitType;
         if (roll >= missChance + normalChance)
         {
-            amount = attacker.bej.awo * attacker.bei.A;
+            amount = attacker.bej.awo * attacker.bei.Health;
             hitType = HitDamType.C;
         }
         else
         {
-            amount = attacker.bei.A;
+            amount = attacker.bei.Health;
             hitType = HitDamType.B;
         }
         amount *= UnityEngine.Random.Range(0.95f, 1.05f);
@@ -731,12 +731,12 @@ public sealed partial class Soldier : AnimationBehaviour
 
     public void PushBack(Soldier source)
     {
-        jdz(8, new object[] { MoveState.C, source });
+        B(8, new object[] { MoveState.C, source });
     }
 
     public void ReturnToIdle()
     {
-        jdz(4, new object[0]);
+        B(4, new object[0]);
     }
 
     /// <summary>
@@ -936,12 +936,12 @@ public sealed partial class Soldier : AnimationBehaviour
         bool flag = !IsAlive(this);
         if (!flag)
         {
-            bool flag2 = !IsAlive(skill.A);
+            bool flag2 = !IsAlive(skill.Owner);
             if (!flag2)
             {
                 if (!IsAlive(this.bhf) || this.bhf.bgl != this.bhh)
                 {
-                    this.bhf = skill.A;
+                    this.bhf = skill.Owner;
                     this.bhh = this.bhf.bgl;
                 }
                 skill.D(this);
@@ -951,7 +951,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
     public void Advance()
     {
-        jdz(8, new object[]
+        B(8, new object[]
         {
             MoveState.B
         });
@@ -982,17 +982,17 @@ public sealed partial class Soldier : AnimationBehaviour
         bool flag = WarriorData.J(this.bep);
         if (flag)
         {
-            base.A(4, new CoroutineBehaviour.StateCoroutine(this.A), true);
+            base.A(4, new CoroutineBehaviour.StateCoroutine(this.jdw), true);
             base.A(6, new CoroutineBehaviour.StateCoroutine(G), false);
             base.B(4, new object[0]);
         }
         else
         {
-            base.A(4, new CoroutineBehaviour.StateCoroutine(this.B), true);
+            base.A(4, new CoroutineBehaviour.StateCoroutine(this.jdz), true);
             base.A(5, new CoroutineBehaviour.StateCoroutine(E), true);
             base.A(6, new CoroutineBehaviour.StateCoroutine(G), false);
-            base.A(7, new CoroutineBehaviour.StateCoroutine(this.C), true);
-            base.A(8, new CoroutineBehaviour.StateCoroutine(D), true);
+            base.A(7, new CoroutineBehaviour.StateCoroutine(this.jea), true);
+            base.A(8, new CoroutineBehaviour.StateCoroutine(jeb), true);
             if (name == "zhaohuan_huangyueying2_huli")
             {
                 base.A(9, new CoroutineBehaviour.StateCoroutine(this.F), true);
@@ -1141,7 +1141,7 @@ public sealed partial class Soldier : AnimationBehaviour
         // The pivot follows the y scale, and the distance and range follow the mean of the x and z
         // scale. With x 2 and z 1, bef grows 1.5 times; the range changes only when scaleRange is
         // set.
-        this.SetRadii(F * scale.y, this.bef * sb, !scaleRange ? this.bem : this.bem * sb);
+        this.SetRadii(BodyRadiusFull * scale.y, this.bef * sb, !scaleRange ? this.bem : this.bem * sb);
     }
 
     /// <summary>
@@ -1193,7 +1193,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
     public void StopSkill()
     {
-        Skill ytl_pk = this.bfm.A;
+        Skill ytl_pk = this.bfm.ActiveSkill;
         if (ytl_pk != null)
         {
             ytl_pk.O();
@@ -1251,7 +1251,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 {
                     return;
                 }
-                SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[1], this.C, null, null);
+                SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[1], this.transform, null, null);
             }
         }
     }

@@ -83,7 +83,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 		#region getter
 
-		public BuffFxPlayer A {
+		public BuffFxPlayer FxPlayer {
 			get { return bit; }
 		}
 
@@ -98,7 +98,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 			var add    = Mathf.RoundToInt(A.B);
 			var oldHp  = bir.bei.awc;
-			bir.bei.awc = Math.Min(bir.bej.A, bir.bei.awc + add);
+			bir.bei.awc = Math.Min(bir.bej.Health, bir.bei.awc + add);
 
 			// realAdd is measured after the cap, so a soldier already at full HP shows and
 			// broadcasts nothing.
@@ -114,7 +114,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		}
 
 		private void B(BuffRec A) {
-			var damage = bir.B(bir.bej.A ? DamType.A : DamType.B, A.B);
+			var damage = bir.B(bir.bej.UsePhysicalAttack ? DamType.A : DamType.B, A.B);
 			bir.A(damage, HitDamType.B, A.bht);
 		}
 
@@ -351,7 +351,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			if (!Soldier.F(((Buff)this).C))
 				return;
 
-			var rand = SingletonBehaviour<LevelBehaviour>.instance.A.Randf();
+			var rand = SingletonBehaviour<LevelBehaviour>.instance.random.Randf();
 			// The record value is a chance. Randf below it switches camp, and no record means no
 			// switch.
 			if (rand < (bic.Count <= 0 ? 0 : bic[0].B))
@@ -421,14 +421,14 @@ public sealed partial class Soldier : AnimationBehaviour {
 			// Skipped while bdo is set. In that case the base begin and end never run either.
 			if (!((Buff)this).C.bdo) {
 				((Buff)this).C.jdh();
-				base.C(A);
+				base.InjectBuff(A);
 			}
 		}
 
 		private void OnEnd(int A) {
 			if (!((Buff)this).C.bdo) {
 				((AnimationBehaviour)((Buff)this).C).B();
-				base.D(A);
+				base.ExtractBuff(A);
 			}
 		}
 
@@ -784,7 +784,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			if (duration < 0)
 				duration = float.MaxValue;
 			while (Soldier.F(((Buff)this).C) && s < duration && ((Buff)this).C) {
-				numA = Mathf.Min(rate * ((float) ((Buff)this).C.bej.A / ((Buff)this).C.bei.awc - 1f), maxValue);
+				numA = Mathf.Min(rate * ((float) ((Buff)this).C.bej.Health / ((Buff)this).C.bei.awc - 1f), maxValue);
 				if (incType == Skill.ToughIncType.A) {
 					((Buff)this).C.bei.V(appliedValue);
 					((Buff)this).C.bei.U(numA);
@@ -861,8 +861,8 @@ public sealed partial class Soldier : AnimationBehaviour {
 		#region ctor
 
 		public ScaleBuff(Soldier A) : base(A, null, null) {
-			bhz = C;
-			bhy = D;
+			bhz = InjectBuff;
+			bhy = ExtractBuff;
 		}
 
 		#endregion
@@ -878,7 +878,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			var num = A.B <= 0f ? 1.3f : A.B;
 			// Originals are saved before scaling so the end of the buff can restore them exactly
 			// rather than dividing back.
-			savedParam1 = ((Buff)this).C.F;
+			savedParam1 = ((Buff)this).C.BodyRadiusFull;
 			savedParam2 = ((Buff)this).C.bef;
 			savedParam3 = ((Buff)this).C.bem;
 			((Buff)this).C.transform.localScale = ((Buff)this).C.bea * num;
@@ -897,7 +897,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 	private sealed class Taunted : ReplaceBuff {
 		public Taunted(Soldier A) : base(A, null, null) {
-			bhz = base.C;
+			bhz = base.InjectBuff;
 			bhy = OnEnd;
 		}
 
@@ -1014,8 +1014,8 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 	private sealed class ReflectBuff : ValueBuff {
 		public ReflectBuff(Soldier A) : base(A, null, null) {
-			bhz = C;
-			bhy = D;
+			bhz = InjectBuff;
+			bhy = ExtractBuff;
 		}
 
 		#region methods
@@ -1065,12 +1065,12 @@ public sealed partial class Soldier : AnimationBehaviour {
 		#region methods
 
 		private void C() {
-			if (A > 0) {
+			if (traits > 0) {
 				// Progress runs from 0 to 1 over the duration A. Only the difference from the
 				// current position is passed to Move, so the controller still handles collisions.
-				var pos = Mathf.Clamp01((Time.time - big) / A);
-				var exceptedPos = bih + bii*pos;
-				var subPos = exceptedPos - ((Buff)this).C.C;
+				var pos = Mathf.Clamp01((Time.time - timer) / traits);
+				var exceptedPos = targetPos + dir*pos;
+				var subPos = exceptedPos - ((Buff)this).C.bdw;
 
 				((Buff)this).C.beh.Move(new Vector3(subPos.x, 0, subPos.y));
 				var p = ((Buff)this).C.transform.position;
@@ -1082,26 +1082,26 @@ public sealed partial class Soldier : AnimationBehaviour {
 		/// Runs only when the owner's G flag is set and no control shield charge absorbs it.
 		/// </summary>
 		internal override void B(BuffRec A) {
-			if (!((Buff)this).C.G)
+			if (!((Buff)this).C.Z)
 				return;
 			var shield = ((Buff)this).C.bfq.jfp(10) as CtrlShield;
 			if (shield.C())
 				return;
 
 			base.B(A);
-			this.A = A.D;
-			big = Time.time;
-			bih = ((Buff)this).C.bdw;
+			this.traits = A.D;
+			timer = Time.time;
+			targetPos = ((Buff)this).C.bdw;
 			// An x of float.MaxValue marks "no target point", and the pull then heads toward the
 			// source soldier's position.
 			var t = (A.bhu.A.x != float.MaxValue) ? A.bhu.A : A.bht.bdw;
-			bii = t - bih;
-			var m = bii.magnitude;
+			dir = t - targetPos;
+			var m = dir.magnitude;
 			if (!LocalUtils.Utils.IsZero(m, 0.001f))
 			{
 				// Limits the travel to A.B. For example, a target 10 away with A.B of 4 moves only
 				// 4. A zero distance starts no movement.
-				bii = bii * Mathf.Min(m, A.B) / m;
+				dir = dir * Mathf.Min(m, A.B) / m;
 				jfo(C, 0f);
 			}
 		}
@@ -1117,7 +1117,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 		internal override void B(BuffRec A) {
 			if (!string.IsNullOrEmpty(SpecialFX.sf_name[3]))
-				SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[3], ((Buff)this).C.C, null, null);
+				SingletonBehaviour<FXManager>.instance.A(SpecialFX.sf_name[3], ((Buff)this).C.transform, null, null);
 
 			((Buff)this).C.bfq.B();
 		}
