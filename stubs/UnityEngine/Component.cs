@@ -31,6 +31,7 @@ namespace UnityEngine
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public Component[] GetComponents(Type type) => go.GetComponents(type);
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) => go.GetComponentsInChildren(type, includeInactive);

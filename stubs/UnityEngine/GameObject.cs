@@ -57,7 +57,8 @@ namespace UnityEngine
 		public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && PrefabAssets.IsNamed(c.GetType(), type));
 		public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 		public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
-		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
+		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) =>

@@ -14,7 +14,14 @@ namespace UnityEngine
 	{
 		public Vector3 center, velocity;
 		public float radius = 0.5f, height = 2f, slopeLimit = 45f, stepOffset = 0.3f;
+		// Nothing collides: the controller moves by the whole motion.
+		public CollisionFlags Move(Vector3 motion)
+		{
+			transform.position += motion;
+			return CollisionFlags.None;
+		}
 	}
+	public enum CollisionFlags { None = 0 }
 
 	public class Rigidbody : Component
 	{
