@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine API: vectors, quaternions, Mathf, colours, rectangles, matrices, bounds, rays and planes (real math).
+// Stand-in for Unity's UnityEngine API: vectors, quaternions, Mathf, colours, rectangles, bounds, rays and planes (real math).
 using System;
 
 namespace UnityEngine
