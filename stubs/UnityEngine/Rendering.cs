@@ -106,9 +106,9 @@ namespace UnityEngine
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		public Shader shader;
 		public int renderQueue = 2000;
+		Material() : this((Shader)null) { }
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
 		public Material(Material source) { shader = source.shader; name = source.name; props = new Dictionary<string, object>(source.props); renderQueue = source.renderQueue; }
-		public Material(string contents) { name = contents; }
 		T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
