@@ -108,7 +108,6 @@ namespace UnityEngine
 		public int renderQueue = 2000;
 		Material() : this((Shader)null) { }
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-		public Material(Material source) { shader = source.shader; name = source.name; props = new Dictionary<string, object>(source.props); renderQueue = source.renderQueue; }
 		T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
