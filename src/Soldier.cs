@@ -754,7 +754,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		string item = ResTableFullNameWrapper.GetItem("actor", data.ayc, "isgirl");
 		if (!string.IsNullOrEmpty(item))
 		{
-			this.isGirl = (LocalUtils.Utils.TryParse<int>(item, 0) > 0);
+			this.isGirl = (LocalUtils.Utils.TryParse(item, 0) > 0);
 		}
 		IResTable iResTable = ResTableContainer.jgv("actor");
 		this.job = iResTable.Get(base.name, "job");
@@ -1012,42 +1012,42 @@ public sealed partial class Soldier : AnimationBehaviour
 			if (!string.IsNullOrEmpty(rowAll[0]))
 			{
 				this.stateClips[0] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[0]);
-				this.stateClipDelays[0] = LocalUtils.Utils.TryParse<float>(rowAll[1], 0f);
+				this.stateClipDelays[0] = LocalUtils.Utils.TryParse(rowAll[1], 0f);
 			}
 			if (!string.IsNullOrEmpty(rowAll[2]))
 			{
 				this.stateClips[1] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[2]);
-				this.stateClipDelays[1] = LocalUtils.Utils.TryParse<float>(rowAll[3], 0f);
+				this.stateClipDelays[1] = LocalUtils.Utils.TryParse(rowAll[3], 0f);
 			}
 			if (!string.IsNullOrEmpty(rowAll[4]))
 			{
 				this.stateClips[2] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[4]);
-				this.stateClipDelays[2] = LocalUtils.Utils.TryParse<float>(rowAll[5], 0f);
+				this.stateClipDelays[2] = LocalUtils.Utils.TryParse(rowAll[5], 0f);
 			}
 			if (!string.IsNullOrEmpty(rowAll[6]))
 			{
 				this.stateClips[16] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[6]);
-				this.stateClipDelays[16] = LocalUtils.Utils.TryParse<float>(rowAll[7], 0f);
+				this.stateClipDelays[16] = LocalUtils.Utils.TryParse(rowAll[7], 0f);
 			}
 			if (!string.IsNullOrEmpty(rowAll[8]))
 			{
 				this.extraClips[0] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[8]);
-				this.extraClipDelays[0] = LocalUtils.Utils.TryParse<float>(rowAll[9], 0f);
+				this.extraClipDelays[0] = LocalUtils.Utils.TryParse(rowAll[9], 0f);
 			}
 			if (!string.IsNullOrEmpty(rowAll[10]))
 			{
 				this.extraClips[1] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[10]);
-				this.extraClipDelays[1] = LocalUtils.Utils.TryParse<float>(rowAll[11], 0f);
+				this.extraClipDelays[1] = LocalUtils.Utils.TryParse(rowAll[11], 0f);
 			}
 			if (!string.IsNullOrEmpty(rowAll[12]))
 			{
 				this.extraClips[2] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[12]);
-				this.extraClipDelays[2] = LocalUtils.Utils.TryParse<float>(rowAll[13], 0f);
+				this.extraClipDelays[2] = LocalUtils.Utils.TryParse(rowAll[13], 0f);
 			}
 			if (!string.IsNullOrEmpty(rowAll[14]))
 			{
 				this.extraClips[3] = (AudioClip)SingletonBehaviour<ObjectCache>.instance.SharedObject(rowAll[14]);
-				this.extraClipDelays[3] = LocalUtils.Utils.TryParse<float>(rowAll[15], 0f);
+				this.extraClipDelays[3] = LocalUtils.Utils.TryParse(rowAll[15], 0f);
 			}
 		}
 		string[] actionNames = ResTableFullNameWrapper.GetResFullNamesFromStateTbl(jobName, ResType.Action);
