@@ -1,0 +1,284 @@
+// Stand-in for the game's server: recruiting, chat, friends, bag, sign-in and pay.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+	static readonly string[] recruitPool = { "wujiang_zhangfei", "wujiang_guanyu", "wujiang_zhugeliang", "wujiang_sunjian",
+		"wujiang_luxun", "wujiang_xiaoqiao", "wujiang_sunshangxiang", "wujiang_yuji", "wujiang_zhurong" };
+	readonly Random random = new Random(1);
+	readonly List<ChatDetail> chat = new List<ChatDetail>();
+	int orderSerial;
+
+	// Paid by a test's own call: CheckOrder answers success for this order from then on.
+	public void SetOrderPaid(string serialNum)
+	{
+		lock (commands)
+			foreach (var p in accounts.Values.SelectMany(a => a.players.Values).Where(p => p.orders.ContainsKey(serialNum)))
+				p.orders[serialNum] = true;
+	}
+
+	bool Pay(Player me, bool silver, int count)
+	{
+		int cost = (silver ? 10000 : 100) * (count >= 10 ? 9 : count);
+		if (silver ? me.info.silver < cost : me.info.gold < cost)
+			return false;
+		if (silver)
+			me.info.silver -= cost;
+		else
+			me.info.gold -= cost;
+		return true;
+	}
+
+	[Cmd("DoLookFor")]
+	LookForRespExt LookFor(LookForReq req)
+	{
+		Player me = Me;
+		var resp = Fill(new LookForRespExt());
+		resp.resp.type = LookForResp.Result_noMoney;
+		if (Pay(me, req.isSilverLookFor, req.count))
+		{
+			resp.resp.type = LookForResp.Result_success;
+			for (int i = 0; i < req.count; i++)
+			{
+				string name = recruitPool[random.Next(recruitPool.Length)];
+				WuJiangBase owned = me.wuJiangs.FirstOrDefault(w => w.name == name);
+				if (owned == null)
+					me.wuJiangs.Add(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = "", assistWeapon = "" });
+				else
+					owned.soulCount += 10;
+				resp.resp.wuJiangs.Add(Fill(new LookForRespItem { name = owned == null ? name : "soul_" + name.Substring(8), count = owned == null ? 1 : 10, star = 1, isNew = owned == null }));
+			}
+		}
+		resp.infos.AddRange(me.wuJiangs);
+		resp.playerInfo = me.info;
+		return resp;
+	}
+
+	[Cmd("DoHuntSoul")]
+	HuntSoulResp HuntSoul(HuntSoulReq req)
+	{
+		Player me = Me;
+		var resp = Fill(new HuntSoulResp());
+		resp.type = Pay(me, req.isSilverHuntSoul, req.count) ? HuntSoulResp.Result_success : HuntSoulResp.Result_noMoney;
+		resp.playerInfo = me.info;
+		return resp;
+	}
+
+	[Cmd("doChat")]
+	ChatInfo DoChat(DoChatReq req)
+	{
+		Player me = Me;
+		if (string.IsNullOrEmpty(req.content))
+			Reject("EmptyChat");
+		chat.Add(new ChatDetail { sender = me.info.nickName, context = req.content, time = Now.ToString(), senderId = me.info.playerId, textureName = me.info.headTexture });
+		return ChatAnswer(me);
+	}
+
+	[Cmd("syncChatInfo")]
+	ChatInfo SyncChat(SysChatReq req)
+	{
+		return ChatAnswer(Me);
+	}
+
+	ChatInfo ChatAnswer(Player me)
+	{
+		var resp = Fill(new ChatInfo { time = Now.ToString() });
+		foreach (var c in chat)
+			resp.detailList.Add(new ChatDetail { sender = c.sender, context = c.context, time = c.time, senderId = c.senderId, textureName = c.textureName, isMy = c.senderId == me.info.playerId });
+		return resp;
+	}
+
+	[Cmd("CheckFriends")]
+	InitFriendResp CheckFriends(ServerAccept req)
+	{
+		Player me = Me;
+		var resp = Fill(new InitFriendResp { hasApply = me.applies.Count > 0, maxCount = 50 });
+		resp.friends.AddRange(me.friends.Select(id => FriendOf(Find(id))));
+		resp.myInfo.playerID = me.info.playerId;
+		resp.myInfo.playerName = me.info.nickName;
+		resp.myInfo.level = me.info.Level;
+		return resp;
+	}
+
+	[Cmd("CheckApplies")]
+	InitApplyResp CheckApplies(ServerAccept req)
+	{
+		var resp = Fill(new InitApplyResp());
+		resp.applies.AddRange(Me.applies.Select(id => RecordOf(Find(id))));
+		return resp;
+	}
+
+	[Cmd("RefreshFriend")]
+	RefreshFriendResp RefreshFriend(ServerAccept req)
+	{
+		Player me = Me;
+		var resp = Fill(new RefreshFriendResp());
+		resp.players.AddRange(accounts.Values.SelectMany(a => a.players.Values)
+			.Where(p => p != me && p.info.nickName != "" && !me.friends.Contains(p.info.playerId)).Take(10).Select(RecordOf));
+		return resp;
+	}
+
+	[Cmd("SearchFriend")]
+	SearchResult SearchFriend(SingleReq req)
+	{
+		Player p = Find(req.playerId);
+		return Fill(new SearchResult { status = p == null ? 1 : 0, record = p == null ? null : RecordOf(p) });
+	}
+
+	[Cmd("SingleApply")]
+	SingleApplyResp SingleApply(SingleReq req)
+	{
+		Player me = Me, p = Find(req.playerId);
+		if (p == null || p == me || me.friends.Contains(p.info.playerId))
+			return new SingleApplyResp { status = 1 };
+		if (!p.applies.Contains(me.info.playerId))
+			p.applies.Add(me.info.playerId);
+		return new SingleApplyResp { status = 0 };
+	}
+
+	[Cmd("SingleAgree")]
+	SingleAgreeResp SingleAgree(SingleReq req)
+	{
+		Player me = Me, p = Find(req.playerId);
+		if (p == null || !me.applies.Remove(p.info.playerId))
+			return new SingleAgreeResp();
+		me.friends.Add(p.info.playerId);
+		p.friends.Add(me.info.playerId);
+		return new SingleAgreeResp { friend = FriendOf(p) };
+	}
+
+	[Cmd("AgreeAll")]
+	AllAgreeResp AgreeAll(ServerAccept req)
+	{
+		Player me = Me;
+		var resp = Fill(new AllAgreeResp());
+		foreach (var p in me.applies.Select(Find).Where(p => p != null))
+		{
+			me.friends.Add(p.info.playerId);
+			p.friends.Add(me.info.playerId);
+			resp.friends.Add(FriendOf(p));
+		}
+		me.applies.Clear();
+		return resp;
+	}
+
+	[Cmd("RefuseOnce")]
+	ServerAccept Refuse(ServerAccept req)
+	{
+		Player me = Me;
+		if (string.IsNullOrEmpty(req.accStr))
+			me.applies.Clear();
+		else
+			me.applies.Remove(req.accStr);
+		return Fill(new ServerAccept());
+	}
+
+	[Cmd("DeleteFriend")]
+	ServerAccept DeleteFriend(DeleteFriendReq req)
+	{
+		Player me = Me;
+		foreach (var id in req.ids)
+		{
+			me.friends.Remove(id);
+			Find(id)?.friends.Remove(me.info.playerId);
+		}
+		return Fill(new ServerAccept());
+	}
+
+	static PlayerRecord RecordOf(Player p)
+	{
+		return new PlayerRecord { playerId = p.info.playerId, nickName = p.info.nickName, headTexture = p.info.headTexture, level = p.info.Level, vipLevel = p.info.VipLevel, loginTime = "" };
+	}
+
+	static FriendRecord FriendOf(Player p)
+	{
+		return new FriendRecord { playerId = p.info.playerId, nickName = p.info.nickName, headTexture = p.info.headTexture, level = p.info.Level, vipLevel = p.info.VipLevel, loginTime = "" };
+	}
+
+	[Cmd("useItem")]
+	PackageResp UseItem(PackageUseItem req)
+	{
+		Player me = Me;
+		PackageItemInfo item = me.items.FirstOrDefault(i => i.itemId == req.itemId && i.count > 0);
+		if (item == null)
+			return Rejected<PackageResp>("NoItem");
+		item.count -= req.isBatchUse ? item.count : 1;
+		return Bag(me);
+	}
+
+	[Cmd("sellItem")]
+	PackageResp SellItem(PackageSellItem req)
+	{
+		Player me = Me;
+		PackageItemInfo item = me.items.FirstOrDefault(i => i.itemId == req.itemId);
+		if (item == null || req.sellCount <= 0 || item.count < req.sellCount)
+			return Rejected<PackageResp>("NoItem");
+		item.count -= req.sellCount;
+		me.info.silver += (long)item.price * req.sellCount;
+		return Bag(me);
+	}
+
+	[Cmd("sellItems")]
+	PackageResp SellItems(PackageSellItems req)
+	{
+		Player me = Me;
+		foreach (var item in me.items.Where(i => req.itemIds.Contains(i.itemId)))
+		{
+			me.info.silver += (long)item.price * item.count;
+			item.count = 0;
+		}
+		return Bag(me);
+	}
+
+	PackageResp Bag(Player me)
+	{
+		me.items.RemoveAll(i => i.count <= 0);
+		var resp = Fill(new PackageResp { success = true, playerInfo = me.info });
+		resp.items.AddRange(me.items);
+		resp.infos.AddRange(me.wuJiangs);
+		return resp;
+	}
+
+	static T Rejected<T>(string reason)
+	{
+		return (T)Rejected(typeof(T), reason);
+	}
+
+	[Cmd("SignToday")]
+	SignResp SignToday(SignReq req)
+	{
+		Player me = Me;
+		if (me.signedDay == DateTime.UtcNow.Date)
+			return Rejected<SignResp>("AlreadySigned");
+		me.signedDay = DateTime.UtcNow.Date;
+		me.signCount++;
+		me.info.silver += 1000;
+		return Fill(new SignResp { success = true, signStatus = 1, monthSignTotal = me.signCount, playerInfo = me.info });
+	}
+
+	[Cmd("CreateOnlyOrder")]
+	CreateOrderResp CreateOrder(CreateOrderReq req)
+	{
+		string serial = "order" + (++orderSerial);
+		Me.orders[serial] = false;
+		return new CreateOrderResp { created = true, serialNum = serial };
+	}
+
+	[Cmd("CheckOrder", "checkOrder")]
+	CheckOrderResp CheckOrder(CheckOrderReq req)
+	{
+		Player me = Me;
+		var resp = Fill(new CheckOrderResp { success = false, playerInfo = me.info, oldLevel = me.info.VipLevel });
+		string paid = me.orders.Where(o => o.Value).Select(o => o.Key).FirstOrDefault();
+		if (paid != null)
+		{
+			me.orders.Remove(paid);
+			me.info.gold += 60;
+			me.info.currentMoney += 6;
+			resp.success = true;
+		}
+		return resp;
+	}
+}

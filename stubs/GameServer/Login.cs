@@ -1,0 +1,129 @@
+// Stand-in for the game's server: connect, update check, accounts, zones and nickname.
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+
+public sealed partial class GameServer
+{
+	[Cmd("firstConnect")]
+	LoginResponse FirstConnect(LoginRequest req)
+	{
+		return Fill(new LoginResponse { sessionId = Guid.NewGuid().ToString("N"), randomBytes = RandomNumberGenerator.GetBytes(16) });
+	}
+
+	[Cmd("update/checkDownload")]
+	CheckDownloadResp CheckDownload(CheckDownloadReq req)
+	{
+		return Fill(new CheckDownloadResp { updateType = 0, mainVersion = req.majorVersion, subVersion = req.subVersion, macroVersion = req.macroVersion });
+	}
+
+	[Cmd("update/checkDownloadBack")]
+	CheckDownloadBackResp CheckDownloadBack(CheckDownloadBackReq req)
+	{
+		return Fill(new CheckDownloadBackResp { update = false, majorVersion = req.majorVersion, subVersion = req.subVersion });
+	}
+
+	[Cmd("checkMailID")]
+	CheckNameResp CheckMailId(CheckNameReq req)
+	{
+		return new CheckNameResp { valid = !string.IsNullOrEmpty(req.mail) && !accounts.ContainsKey(req.mail) };
+	}
+
+	[Cmd("newRegister")]
+	UserLoginResponse Register(RegisterRequest req)
+	{
+		if (string.IsNullOrEmpty(req.account) || req.pwd == null || req.pwd.Length == 0)
+			Reject("EmptyReg");
+		if (accounts.ContainsKey(req.account))
+			Reject("AccountExist");
+		return LoginAs(NewAccount(req.account, req.pwd));
+	}
+
+	[Cmd("newUserLogin")]
+	UserLoginResponse UserLogin(UserLoginRequest req)
+	{
+		Account acc = null;
+		if (req.usr == null || !accounts.TryGetValue(req.usr, out acc) || req.pwd == null || !req.pwd.SequenceEqual(acc.pwd))
+			Reject("WrongPassword");
+		return LoginAs(acc);
+	}
+
+	[Cmd("newAnonLogin")]
+	AnonLoginResp AnonLogin(AnonLoginReq req)
+	{
+		if (string.IsNullOrEmpty(req.udid))
+			Reject("NoUdid");
+		Account acc = accounts.Values.FirstOrDefault(a => a.anon && a.udid == req.udid);
+		if (acc == null)
+		{
+			acc = NewAccount("guest" + (10000 + accounts.Count), RandomNumberGenerator.GetBytes(16));
+			acc.anon = true;
+			acc.udid = req.udid;
+		}
+		return AnonAnswer(acc);
+	}
+
+	[Cmd("GenLogin")]
+	AnonLoginResp AutoLogin(AutoLoginReq req)
+	{
+		Account acc = accounts.Values.FirstOrDefault(a => a.uid.ToString() == req.playerId);
+		if (acc == null)
+			Reject("NoAccount");
+		return AnonAnswer(acc);
+	}
+
+	[Cmd("newBindUser")]
+	BindUserResp BindUser(BindUserReq req)
+	{
+		Account acc = LoggedIn();
+		if (!acc.anon || string.IsNullOrEmpty(req.user) || accounts.ContainsKey(req.user))
+			return new BindUserResp { status = 1 };
+		accounts.Remove(acc.name);
+		acc.name = req.user;
+		acc.pwd = req.pwd;
+		acc.anon = false;
+		accounts[acc.name] = acc;
+		return new BindUserResp { status = 0 };
+	}
+
+	[Cmd("chooseZone", "doChooseZone", "ChoosePlay58Zone")]
+	LoginZoneResponse ChooseZone(LoginZoneRequest req)
+	{
+		Account acc = LoggedIn();
+		if (!zoneNames.Contains(req.zone))
+			Reject("NoZone");
+		currentZone = req.zone;
+		Player p;
+		if (!acc.players.TryGetValue(req.zone, out p))
+			acc.players[req.zone] = p = new Player(acc.uid.ToString());
+		return new LoginZoneResponse { needNickName = p.info.nickName == "", url = BaseUrl + req.zone + "/" };
+	}
+
+	[Cmd("confirmNickName")]
+	SetNicknameResponse SetNickname(SetNicknameRequest req)
+	{
+		Player me = Me;
+		if (string.IsNullOrEmpty(req.nickname))
+			Reject("warning_name_invalid");
+		Player other = Find(req.nickname);
+		if (other != null && other != me)
+			return new SetNicknameResponse { nicknameUsed = true };
+		me.info.nickName = req.nickname;
+		return new SetNicknameResponse { nicknameUsed = false };
+	}
+
+	UserLoginResponse LoginAs(Account acc)
+	{
+		current = acc;
+		currentZone = null;
+		var resp = new UserLoginResponse { playerId = acc.PlayerId, ip = "127.0.0.1" };
+		for (int i = 0; i < zoneNames.Length; i++)
+			resp.zones.Add(new ZoneStatus { name = zoneNames[i], chName = "Zone " + (i + 1), status = 1, zoneId = i + 1 });
+		return resp;
+	}
+
+	AnonLoginResp AnonAnswer(Account acc)
+	{
+		return new AnonLoginResp { resp = LoginAs(acc), userId = acc.name, pwd = acc.pwd, isAnnoLogin = acc.anon };
+	}
+}

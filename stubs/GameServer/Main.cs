@@ -1,0 +1,78 @@
+// Stand-in for the game's server: the main screen's sync, guide progress, time, notices and chat.
+using System;
+
+public sealed partial class GameServer
+{
+	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
+
+	[Cmd("CheckGuide")]
+	GuideListPB CheckGuide(GuideListPB req)
+	{
+		Player me = Me;
+		if (me.guides == null)
+			me.guides = req;
+		return me.guides;
+	}
+
+	[Cmd("GuideStepFinished")]
+	GuideListPB GuideStepFinished(GuideFinishReq req)
+	{
+		Player me = Me;
+		me.guides = req.guideList;
+		return me.guides;
+	}
+
+	[Cmd("syncMainInfo")]
+	MainPBRespExt SyncMainInfo(MainPBReq req)
+	{
+		Player me = Me;
+		var resp = Fill(new MainPBRespExt());
+		resp.resp.playerInfo = me.info;
+		resp.wuJiangs.AddRange(me.wuJiangs);
+		resp.packageItems.AddRange(me.items);
+		resp.serverTime = Now;
+		return resp;
+	}
+
+	[Cmd("loadTime")]
+	LoadTimeResp LoadTime(ServerAccept req)
+	{
+		var resp = Fill(new LoadTimeResp());
+		resp.playerInfo = Me.info;
+		resp.serverTime = Now;
+		return resp;
+	}
+
+	[Cmd("syncSysInfo")]
+	SysNoticeEx SyncSysInfo(ServerAccept req)
+	{
+		var resp = Fill(new SysNoticeEx());
+		resp.playerInfo = Me.info;
+		resp.success = true;
+		return resp;
+	}
+
+	[Cmd("getPlayerLevelUp")]
+	PlayerLevelupInfoExt PlayerLevelUp(ServerAccept req)
+	{
+		var resp = Fill(new PlayerLevelupInfoExt());
+		resp.power = Me.info.power;
+		return resp;
+	}
+
+	[Cmd("getCenterNotice")]
+	CenterNotice CenterNotice(ServerAccept req)
+	{
+		return Fill(new CenterNotice());
+	}
+
+	[Cmd("syncMainChatInfo")]
+	MainChatInfo MainChat(MainChatReq req)
+	{
+		LoggedIn();
+		var resp = Fill(new MainChatInfo());
+		for (int i = req.requireOne ? Math.Max(0, chat.Count - 1) : 0; i < chat.Count; i++)
+			resp.detailList.Add(new MainChatDetail { sender = chat[i].sender, context = chat[i].context, time = chat[i].time });
+		return resp;
+	}
+}

@@ -1,0 +1,74 @@
+// Stand-in for the game's server: its in-memory accounts and players (one player per account and zone).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+	sealed class Account
+	{
+		public string name;
+		public byte[] pwd;
+		public string udid;
+		public int uid;
+		public bool anon;
+		public readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+
+		public string PlayerId { get { return uid + "," + uid; } }
+	}
+
+	sealed class Player
+	{
+		public readonly PlayerInfo info;
+		public readonly List<WuJiangBase> wuJiangs = new List<WuJiangBase>();
+		public readonly List<PackageItemInfo> items = new List<PackageItemInfo>();
+		public readonly List<string> friends = new List<string>();
+		public readonly List<string> applies = new List<string>();
+		public DateTime signedDay;
+		public int signCount;
+		public readonly Dictionary<string, bool> orders = new Dictionary<string, bool>();
+		public GuideListPB guides;
+
+		public Player(string playerId)
+		{
+			info = new PlayerInfo { playerId = playerId, nickName = "", Level = 1, NextExp = 100, gold = 100, silver = 10000,
+				power = 60, maxPower = 60, nextVipNeedMoney = 10, headTexture = "" };
+		}
+	}
+
+	readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+	Account current;
+	string currentZone;
+
+	Account NewAccount(string name, byte[] pwd)
+	{
+		var acc = new Account { name = name, pwd = pwd, uid = 10000 + accounts.Count };
+		accounts[name] = acc;
+		return acc;
+	}
+
+	Account LoggedIn()
+	{
+		if (current == null)
+			Reject("NotLogin");
+		return current;
+	}
+
+	// The player of the logged-in account in the zone the request went to (or the chosen zone).
+	Player Me
+	{
+		get
+		{
+			Player p;
+			if (!LoggedIn().players.TryGetValue(requestZone ?? currentZone ?? "", out p))
+				Reject("NoRole");
+			return p;
+		}
+	}
+
+	Player Find(string nickOrId)
+	{
+		return accounts.Values.SelectMany(a => a.players.Values)
+			.FirstOrDefault(p => p.info.nickName == nickOrId || p.info.playerId == nickOrId);
+	}
+}
