@@ -149,6 +149,14 @@ public sealed partial class GameServer
 		return resp;
 	}
 
+	static T Rejected<T>(string reason)
+	{
+		object resp = Rejected(typeof(T), reason);
+		if (resp == null)
+			Reject(reason);
+		return (T)resp;
+	}
+
 	static void Reject(string reason)
 	{
 		throw new Rejection(reason);

@@ -241,11 +241,6 @@ public sealed partial class GameServer
 		return resp;
 	}
 
-	static T Rejected<T>(string reason)
-	{
-		return (T)Rejected(typeof(T), reason);
-	}
-
 	[Cmd("SignToday")]
 	SignResp SignToday(SignReq req)
 	{

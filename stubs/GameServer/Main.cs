@@ -28,6 +28,7 @@ public sealed partial class GameServer
 		Player me = Me;
 		var resp = Fill(new MainPBRespExt());
 		resp.resp.playerInfo = me.info;
+		resp.resp.formation = me.formation;
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
 		resp.serverTime = Now;

@@ -27,7 +27,11 @@ public sealed partial class GameServer
 		public DateTime signedDay;
 		public int signCount;
 		public readonly Dictionary<string, bool> orders = new Dictionary<string, bool>();
+		public readonly HashSet<int> bought = new HashSet<int>();
+		public readonly HashSet<string> rewarded = new HashSet<string>();
+		public int silverBuys, powerBuys;
 		public GuideListPB guides;
+		public Formation formation = Fill(new Formation { name = "" });
 
 		public Player(string playerId)
 		{

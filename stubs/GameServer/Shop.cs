@@ -1,0 +1,119 @@
+// Stand-in for the game's server: formation, store, buying silver and stamina, task and sign rewards.
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+	[Cmd("ChangeFormation")]
+	Formation ChangeFormation(ChangeFormationReq req)
+	{
+		Player me = Me;
+		if (req.wuJiangs.Any(n => !string.IsNullOrEmpty(n) && me.wuJiangs.All(w => w.name != n)))
+			Reject("NoWuJiang");
+		me.formation = Fill(new Formation { name = req.formationName ?? "" });
+		me.formation.wuJiangs.AddRange(req.wuJiangs);
+		return me.formation;
+	}
+
+	[Cmd("InitStore")]
+	StoreResp InitStore(StoreReq req)
+	{
+		return StoreOf(Me, req.typeId);
+	}
+
+	[Cmd("RefreshStore")]
+	StoreRefreshResp RefreshStore(StoreReq req)
+	{
+		Player me = Me;
+		if (me.info.gold < 20)
+			return Rejected<StoreRefreshResp>("NoGold");
+		me.info.gold -= 20;
+		me.bought.RemoveWhere(id => id / 100 == StoreNo(req.typeId));
+		return new StoreRefreshResp { success = true, playerInfo = me.info, storeResp = StoreOf(me, req.typeId) };
+	}
+
+	[Cmd("buyStoreItem")]
+	StoreBuyItemResp BuyStoreItem(StoreBuyItemReq req)
+	{
+		Player me = Me;
+		StoreItem item = StoreOf(me, "store" + req.id / 100).items.FirstOrDefault(i => i.id == req.id);
+		if (item == null || item.isBought || me.info.gold < item.price)
+			return Rejected<StoreBuyItemResp>("BuyFail");
+		me.info.gold -= item.price;
+		me.bought.Add(item.id);
+		PackageItemInfo owned = me.items.FirstOrDefault(i => i.itemId == item.itemId);
+		if (owned == null)
+			me.items.Add(owned = new PackageItemInfo { itemId = item.itemId, itemType = 1, price = item.price * 10 });
+		owned.count += item.count;
+		item.isBought = true;
+		return Fill(new StoreBuyItemResp { success = true, playerInfo = me.info, item = owned, storeItem = item });
+	}
+
+	static int StoreNo(string typeId)
+	{
+		int n;
+		return typeId != null && typeId.StartsWith("store") && int.TryParse(typeId.Substring(5), out n) ? n : 1;
+	}
+
+	StoreResp StoreOf(Player me, string typeId)
+	{
+		int no = StoreNo(typeId);
+		var resp = Fill(new StoreResp { refreshTypeId = "store" + no, refreshMoney = 20 });
+		for (int i = 1; i <= 6; i++)
+		{
+			int id = no * 100 + i;
+			resp.items.Add(new StoreItem { id = id, typeId = "store" + no, itemId = "item_" + i, price = 10 * i, count = 1, disCount = 10, isBought = me.bought.Contains(id) });
+		}
+		return resp;
+	}
+
+	[Cmd("BuySilver")]
+	BuySilverResp BuySilver(BuyReq req)
+	{
+		Player me = Me;
+		int count = req.count < 1 ? 1 : req.count;
+		if (me.info.gold < 10 * count)
+			return Fill(new BuySilverResp { playerInfo = me.info });
+		me.info.gold -= 10 * count;
+		me.info.silver += 10000 * count;
+		me.silverBuys += count;
+		var resp = Fill(new BuySilverResp { multiple = 1, addSilver = 10000 * count, playerInfo = me.info });
+		resp.resp = new BuySilver { price = 10, num = 10000, buyCount = me.silverBuys, totalCount = 20, success = true, tenPrice = 100, tenNum = 100000, tenOldPrice = 100 };
+		resp.results.Add(new BuySilverResult { multiple = 1, addSilver = 10000 * count });
+		return resp;
+	}
+
+	[Cmd("BuyPower")]
+	BuyPowerResp BuyPower(BuyReq req)
+	{
+		Player me = Me;
+		bool ok = me.info.gold >= 50;
+		if (ok)
+		{
+			me.info.gold -= 50;
+			me.info.power += 60;
+			me.powerBuys++;
+		}
+		return new BuyPowerResp { resp = new BuyResp { price = 50, num = 60, buyCount = me.powerBuys, totalCount = 10, success = ok }, playerInfo = me.info };
+	}
+
+	[Cmd("clickReward")]
+	DailyTaskResp TaskReward(ServerAccept req)
+	{
+		Player me = Me;
+		if (string.IsNullOrEmpty(req.accStr) || !me.rewarded.Add(req.accStr))
+			return Rejected<DailyTaskResp>("AlreadyRewarded");
+		me.info.silver += 1000;
+		return Fill(new DailyTaskResp { success = true, playerInfo = me.info });
+	}
+
+	[Cmd("GetTotalSignReward")]
+	GetTotalSignRewardResp TotalSignReward(ServerAccept req)
+	{
+		Player me = Me;
+		if (me.signCount < 7 || !me.rewarded.Add("totalSign"))
+			return Rejected<GetTotalSignRewardResp>("NoSignReward");
+		me.info.gold += 50;
+		return Fill(new GetTotalSignRewardResp { success = true, playerInfo = me.info });
+	}
+}
