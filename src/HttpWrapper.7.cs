@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
+using Utils;
 using UnityEngine;
+using SanguoHttpProto.Message;
+using SanguoHttpProto;
+using SanguoProto.Common;
+using ProtoTest;
 
 
 public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
