@@ -1,5 +1,7 @@
 // Stand-in for the game's server: the main screen's sync, guide progress, time, notices and chat.
 using System;
+using System.Linq;
+using ProtoTest;
 
 public sealed partial class GameServer
 {
@@ -31,6 +33,7 @@ public sealed partial class GameServer
 		resp.resp.formation = me.formation;
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
+		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		return resp;
 	}
@@ -39,7 +42,10 @@ public sealed partial class GameServer
 	LoadTimeResp LoadTime(ServerAccept req)
 	{
 		var resp = Fill(new LoadTimeResp());
-		resp.playerInfo = Me.info;
+		Player me = Me;
+		resp.playerInfo = me.info;
+		resp.hasMail = me.mails.Any(m => m.status == PlayerMailDetail.Status_New);
+		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		return resp;
 	}

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ProtoTest;
 
 public sealed partial class GameServer
 {
@@ -30,6 +31,7 @@ public sealed partial class GameServer
 		public readonly HashSet<int> bought = new HashSet<int>();
 		public readonly HashSet<string> rewarded = new HashSet<string>();
 		public int silverBuys, powerBuys;
+		public readonly List<PlayerMailDetail> mails = new List<PlayerMailDetail> { WelcomeMail() };
 		public GuideListPB guides;
 		public Formation formation = Fill(new Formation { name = "" });
 
