@@ -119,6 +119,8 @@ public sealed partial class GameServer
 			var ms = new MemoryStream();
 			Serializer.NonGeneric.Serialize(ms, resp);
 			bytes = ms.ToArray();
+			if (bytes.Length == 0)
+				bytes = emptyMessage;
 			Encode(ref bytes, pathB);
 			http.ContentType = "application/octet-stream";
 			http.OutputStream.Write(bytes, 0, bytes.Length);
@@ -133,6 +135,9 @@ public sealed partial class GameServer
 			http.Close();
 		}
 	}
+
+	// An unknown field (2047, varint 0) that protobuf skips: the client takes an empty body for no answer.
+	static readonly byte[] emptyMessage = { 0xF8, 0x7F, 0 };
 
 	partial void Undo(ref byte[] body, bool pathB);
 	partial void Encode(ref byte[] body, bool pathB);
@@ -183,7 +188,7 @@ public sealed partial class GameServer
 				f.SetValue(msg, Array.CreateInstance(t.GetElementType(), 0));
 			else if (typeof(IList).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
 				f.SetValue(msg, Activator.CreateInstance(t));
-			else if (depth < 3 && t.IsClass && t.GetConstructor(Type.EmptyTypes) != null && t.GetCustomAttribute<ProtoContractAttribute>() != null)
+			else if (depth < 3 && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && t.GetCustomAttribute<ProtoContractAttribute>() != null)
 			{
 				object part = Activator.CreateInstance(t);
 				Fill(part, depth + 1);
