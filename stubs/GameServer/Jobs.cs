@@ -60,9 +60,17 @@ public sealed partial class GameServer
 	HuntSoulResp HuntSoul(HuntSoulReq req)
 	{
 		Player me = Me;
-		var resp = Fill(new HuntSoulResp());
-		resp.type = Pay(me, req.isSilverHuntSoul, req.count) ? HuntSoulResp.Result_success : HuntSoulResp.Result_noMoney;
-		resp.playerInfo = me.info;
+		var resp = Fill(new HuntSoulResp { type = HuntSoulResp.Result_noMoney, playerInfo = me.info });
+		if (!Pay(me, req.isSilverHuntSoul, req.count))
+			return resp;
+		resp.type = HuntSoulResp.Result_success;
+		for (int i = 0; i < req.count; i++)
+		{
+			var soul = new FightSoulItem { id = me.fightSouls.Count + 1, type = random.Next(1, 5), star = 1, level = 1, count = 1 };
+			me.fightSouls.Add(soul);
+			resp.addFightSouls.Add(soul);
+			resp.items.Add(new HuntSoulRespItem { name = "fightsoul_" + soul.type, count = 1 });
+		}
 		return resp;
 	}
 

@@ -33,6 +33,7 @@ public sealed partial class GameServer
 		resp.resp.formation = me.formation;
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
+		resp.fightSouls.AddRange(me.fightSouls);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		return resp;

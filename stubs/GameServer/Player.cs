@@ -23,6 +23,7 @@ public sealed partial class GameServer
 		public readonly PlayerInfo info;
 		public readonly List<WuJiangBase> wuJiangs = new List<WuJiangBase>();
 		public readonly List<PackageItemInfo> items = new List<PackageItemInfo>();
+		public readonly List<FightSoulItem> fightSouls = new List<FightSoulItem>();
 		public readonly List<string> friends = new List<string>();
 		public readonly List<string> applies = new List<string>();
 		public readonly List<string> powerFrom = new List<string>();
