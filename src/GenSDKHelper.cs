@@ -14,7 +14,6 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 
 	public string Platform { get; private set; }
 	public string Channel { get; private set; }
-	public string subChannel { get; private set; }
 	public string loginUrl { get; private set; }
 	public string chooseZoneUrl { get; private set; }
 	public string checkOrderUrl { get; private set; }
@@ -30,12 +29,16 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 	public string UserId { get; set; }
 	public string PlayerId { get; set; }
 
+	/// <summary>
+	/// Set from the server's main sync (isPlatformPay).
+	/// </summary>
+	public bool IsPlatformPay { get; set; }
+
 	public Action<string> onPaybackAction;
 
 	public bool isSelfLogin { get { return true; } }
 	public bool is3rdPay { get { return false; } }
 	public bool isStandIOSPay { get { return false; } }
-	public bool IsPlatformPay { get { return false; } }
 	public bool enableAibeiWebPay { get { return false; } }
 
 	public string Udid
@@ -51,13 +54,10 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 		this.config = config;
 		Platform = loadValue<string>("platform", Application.platform.ToString());
 		Channel = loadValue<string>("channel", string.Empty);
-		subChannel = loadValue<string>("subChannel", string.Empty);
 		loginUrl = loadValue<string>("loginUrl", string.Empty);
 		chooseZoneUrl = loadValue<string>("chooseZoneUrl", string.Empty);
 		checkOrderUrl = loadValue<string>("checkOrderUrl", string.Empty);
 		StartConnect = loadValue<bool>("startConnect", true);
-		HasPrologue = loadValue<bool>("hasPrologue", false);
-		HasNewGuide = loadValue<bool>("hasNewGuide", false);
 		isShowFacebookLoginBtn = loadValue<bool>("showFacebookLogin", false);
 		isShowContactCustomerService = loadValue<bool>("showCustomerService", false);
 		isShowServiceHint = loadValue<bool>("showServiceHint", false);
@@ -217,8 +217,11 @@ public sealed class GenSDKHelper : SingletonBehaviour<GenSDKHelper>
 		Application.OpenURL(url);
 	}
 
+	/// <summary>
+	/// The device clipboard is the SDK's; here the text only goes to the log.
+	/// </summary>
 	public void copyTextToClipboard(string text)
 	{
-		GUIUtility.systemCopyBuffer = text;
+		Debug.Log("clipboard: " + text);
 	}
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			var key = path + "|" + systemTypeInstance.Name;
+			var key = root + "|" + path + "|" + systemTypeInstance.FullName;
 			if (cache.TryGetValue(key, out var hit) && hit) return hit;
 			return cache[key] = Read(path, systemTypeInstance);
 		}
@@ -28,7 +28,7 @@ namespace UnityEngine
 			bool wantsGo = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 			if (wantsGo && File.Exists(file + ".prefab"))
 			{
-				var go = Prefab.Load(File.ReadAllText(file + ".prefab"));
+				var go = PrefabAssets.Load(File.ReadAllText(file + ".prefab"));
 				return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			if (type == typeof(Object) || type == typeof(TextAsset))
@@ -49,17 +49,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type type)
-		{
-			var dir = Path.Combine(root, path);
-			if (!Directory.Exists(dir)) return new Object[0];
-			return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'))
-				.Distinct().Select(p => Load(p, type)).Where(o => type.IsInstanceOfType(o)).ToArray();
-		}
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-		public static void UnloadAsset(Object assetToUnload) { }
+		public static void UnloadUnusedAssets() { }
 	}
 
 	public class TextAsset : Object
@@ -75,7 +65,6 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-		public Object mainAsset => Load(name ?? "main");
 		public Object Load(string name) => Load(name, typeof(Object));
 		public Object Load(string name, Type type) => LoadAsset(name, type);
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
@@ -91,8 +80,5 @@ namespace UnityEngine
 			if (unloadAllLoadedObjects) foreach (var o in assets.Values) o.destroyed = true;
 			assets.Clear();
 		}
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) => new AssetBundle();
-		public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle();
-		public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileNameWithoutExtension(path) };
 	}
 }
