@@ -49,6 +49,16 @@ public sealed partial class GameServer
 			return doc.RootElement.TryGetProperty("LoginURL", out var url) ? new Uri(url.GetString()).Port : 18080;
 	}
 
+	// Run on its own (the player starts it so): serves until its standard input closes.
+	public static void Main(string[] args)
+	{
+		var server = new GameServer();
+		server.Start(args.Length > 0 ? int.Parse(args[0]) : ConfigPort());
+		Console.WriteLine("GameServer listening on " + server.BaseUrl);
+		Console.In.ReadToEnd();
+		server.Stop();
+	}
+
 	public void Start()
 	{
 		Start(ConfigPort());

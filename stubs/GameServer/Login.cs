@@ -86,7 +86,7 @@ public sealed partial class GameServer
 		return new BindUserResp { status = 0 };
 	}
 
-	[Cmd("chooseZone", "doChooseZone", "ChoosePlay58Zone")]
+	[Cmd("ChooseGenZone", "doChooseZone", "ChoosePlay58Zone")]
 	LoginZoneResponse ChooseZone(LoginZoneRequest req)
 	{
 		Account acc = LoggedIn();
@@ -118,7 +118,7 @@ public sealed partial class GameServer
 		currentZone = null;
 		var resp = new UserLoginResponse { playerId = acc.PlayerId, ip = "127.0.0.1" };
 		for (int i = 0; i < zoneNames.Length; i++)
-			resp.zones.Add(new ZoneStatus { name = zoneNames[i], chName = "Zone " + (i + 1), status = 1, zoneId = i + 1 });
+			resp.zones.Add(new ZoneStatus { name = zoneNames[i], chName = "Zone " + (i + 1), status = ZoneStatus.ZoneStatus_Good, zoneId = i + 1 });
 		return resp;
 	}
 
