@@ -112,7 +112,7 @@ public sealed partial class GameServer
 			bool pathB = segments[segments.Length - 1] != "server.do";
 			Type reqType = handler.GetParameters()[0].ParameterType;
 			byte[] bytes = body.ToArray();
-			Undo(ref bytes, pathB);
+			Undo(ref bytes, cmd, pathB);
 			object req = Serializer.NonGeneric.Deserialize(reqType, new MemoryStream(bytes)) ?? Activator.CreateInstance(reqType);
 			object resp;
 			try { resp = handler.Invoke(this, new[] { req }); }
@@ -149,7 +149,7 @@ public sealed partial class GameServer
 	// An unknown field (2047, varint 0) that protobuf skips: the client takes an empty body for no answer.
 	static readonly byte[] emptyMessage = { 0xF8, 0x7F, 0 };
 
-	partial void Undo(ref byte[] body, bool pathB);
+	partial void Undo(ref byte[] body, string cmd, bool pathB);
 	partial void Encode(ref byte[] body, bool pathB);
 
 	// A rejection in the response type's own terms: success = false and its reason, where it has them.

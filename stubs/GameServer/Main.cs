@@ -11,16 +11,21 @@ public sealed partial class GameServer
 	GuideListPB CheckGuide(GuideListPB req)
 	{
 		Player me = Me;
-		if (me.guides == null)
-			me.guides = req;
-		return me.guides;
+		return Guides(me, me.guides ?? req);
 	}
 
 	[Cmd("GuideStepFinished")]
 	GuideListPB GuideStepFinished(GuideFinishReq req)
 	{
-		Player me = Me;
-		me.guides = req.guideList;
+		return Guides(Me, req.guideList);
+	}
+
+	// The player's guide progress, with playerGuides[0] telling whether every guide is finished.
+	static GuideListPB Guides(Player me, GuideListPB list)
+	{
+		me.guides = Fill(list ?? new GuideListPB());
+		me.guides.playerGuides.Clear();
+		me.guides.playerGuides.Add(Fill(new GuidePB { finished = me.guides.guides.All(g => g.finished) }));
 		return me.guides;
 	}
 
