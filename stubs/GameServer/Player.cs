@@ -39,8 +39,8 @@ public sealed partial class GameServer
 
 		public Player(string playerId)
 		{
-			info = new PlayerInfo { playerId = playerId, nickName = "", Level = 1, NextExp = 100, gold = 100, silver = 10000,
-				power = 60, maxPower = 60, nextVipNeedMoney = 10, headTexture = "" };
+			info = Fill(new PlayerInfo { playerId = playerId, nickName = "", Level = 1, NextExp = 100, gold = 100, silver = 10000,
+				power = 60, maxPower = 60, nextVipNeedMoney = 10 });
 		}
 	}
 
@@ -53,6 +53,19 @@ public sealed partial class GameServer
 		var acc = new Account { name = name, pwd = pwd, uid = 10000 + accounts.Count };
 		accounts[name] = acc;
 		return acc;
+	}
+
+	// Experience, with a level up (stamina refilled) each time it reaches the next level's need.
+	static void AddExp(Player me, int exp)
+	{
+		me.info.Exp += exp;
+		while (me.info.Exp >= me.info.NextExp)
+		{
+			me.info.Exp -= me.info.NextExp;
+			me.info.Level++;
+			me.info.NextExp = 100 * me.info.Level;
+			me.info.power = System.Math.Max(me.info.power, me.info.maxPower);
+		}
 	}
 
 	Account LoggedIn()

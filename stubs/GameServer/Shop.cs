@@ -103,8 +103,10 @@ public sealed partial class GameServer
 		Player me = Me;
 		if (string.IsNullOrEmpty(req.accStr) || !me.rewarded.Add(req.accStr))
 			return Rejected<DailyTaskResp>("AlreadyRewarded");
+		int level = me.info.Level;
 		me.info.silver += 1000;
-		return Fill(new DailyTaskResp { success = true, playerInfo = me.info });
+		AddExp(me, 50);
+		return Fill(new DailyTaskResp { success = true, levelup = me.info.Level > level, playerInfo = me.info });
 	}
 
 	[Cmd("GetTotalSignReward")]
