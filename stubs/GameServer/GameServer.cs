@@ -177,8 +177,7 @@ public sealed partial class GameServer
 		throw new Rejection(reason);
 	}
 
-	// Gives every unset message, list and string member a value, so the client finds the parts it reads
-	// and no answer is empty (the client retries an empty body).
+	// Gives every unset message, list and string member a value, so the client finds the parts it reads.
 	static T Fill<T>(T msg)
 	{
 		Fill(msg, 0);
