@@ -280,6 +280,11 @@ public sealed partial class GameServer
 			me.orders.Remove(paid);
 			me.info.gold += 60;
 			me.info.currentMoney += 6;
+			while (me.info.currentMoney >= me.info.nextVipNeedMoney)
+			{
+				me.info.VipLevel++;
+				me.info.nextVipNeedMoney *= 10;
+			}
 			resp.success = true;
 		}
 		return resp;

@@ -4,6 +4,9 @@ using System.Linq;
 
 public sealed partial class GameServer
 {
+	static readonly string[] storeItems = { "item_xiaohao_saodangling", "item_xiaohao_jingyan_3", "item_tongyongcailiao1",
+		"item_xiaohao_xiaolaba", "item_lookfor_1", "item_xiaohao_huanqian" };
+
 	[Cmd("ChangeFormation")]
 	Formation ChangeFormation(ChangeFormationReq req)
 	{
@@ -59,10 +62,10 @@ public sealed partial class GameServer
 	{
 		int no = StoreNo(typeId);
 		var resp = Fill(new StoreResp { refreshTypeId = "store" + no, refreshMoney = 20 });
-		for (int i = 1; i <= 6; i++)
+		for (int i = 1; i <= storeItems.Length; i++)
 		{
 			int id = no * 100 + i;
-			resp.items.Add(new StoreItem { id = id, typeId = "store" + no, itemId = "item_" + i, price = 10 * i, count = 1, disCount = 10, isBought = me.bought.Contains(id) });
+			resp.items.Add(new StoreItem { id = id, typeId = "store" + no, itemId = storeItems[i - 1], price = 10 * i, count = 1, disCount = 10, isBought = me.bought.Contains(id) });
 		}
 		return resp;
 	}
@@ -117,5 +120,29 @@ public sealed partial class GameServer
 			return Rejected<GetTotalSignRewardResp>("NoSignReward");
 		me.info.gold += 50;
 		return Fill(new GetTotalSignRewardResp { success = true, playerInfo = me.info });
+	}
+
+	[Cmd("GetFreePower")]
+	GetFreePowerResp FreePower(GetFreePowerReq req)
+	{
+		Player me = Me;
+		if (!me.rewarded.Add("freePower" + System.DateTime.UtcNow.ToString("yyyyMMdd") + req.id))
+			return Rejected<GetFreePowerResp>("FreePowerReceived");
+		me.info.power += 60;
+		return Fill(new GetFreePowerResp { success = true, addPower = 60, playerInfo = me.info });
+	}
+
+	[Cmd("BuySaodangling")]
+	BuySaodanglingResp BuySweepTokens(BuySaodanglingReq req)
+	{
+		Player me = Me;
+		if (req.count <= 0 || me.info.gold < req.count)
+			return Rejected<BuySaodanglingResp>("NoGold");
+		me.info.gold -= req.count;
+		PackageItemInfo item = me.items.FirstOrDefault(i => i.itemId == "item_xiaohao_saodangling");
+		if (item == null)
+			me.items.Add(item = new PackageItemInfo { itemId = "item_xiaohao_saodangling", itemType = 1, price = 1 });
+		item.count += req.count;
+		return new BuySaodanglingResp { success = true, playerInfo = me.info, item = item };
 	}
 }
