@@ -23,6 +23,12 @@ public sealed partial class GameServer
 		return Fill(new CheckDownloadBackResp { update = false, majorVersion = req.majorVersion, subVersion = req.subVersion });
 	}
 
+	[Cmd("update/checkResource")]
+	CheckResourceResp CheckResource(CheckDownloadReq req)
+	{
+		return Fill(new CheckResourceResp { majorVersion = req.majorVersion, subVersion = req.subVersion, macroVersion = req.macroVersion });
+	}
+
 	[Cmd("checkMailID")]
 	CheckNameResp CheckMailId(CheckNameReq req)
 	{
