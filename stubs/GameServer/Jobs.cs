@@ -19,9 +19,21 @@ public sealed partial class GameServer
 				p.orders[serialNum] = true;
 	}
 
+	// The prices that recruiting and hunting souls announce (the client checks gold against them) and charge.
+	static LookForInitResp LookForPrices()
+	{
+		return new LookForInitResp { money = 100, tenMoney = 900, silverMoney = 10000, silverTenMoney = 90000 };
+	}
+
+	static HuntSoulInitResp HuntSoulPrices()
+	{
+		return new HuntSoulInitResp { money = 100, tenMoney = 900, silverMoney = 10000, silverTenMoney = 90000 };
+	}
+
 	bool Pay(Player me, bool silver, int count)
 	{
-		int cost = (silver ? 10000 : 100) * (count >= 10 ? 9 : count);
+		LookForInitResp price = LookForPrices();
+		int cost = silver ? (count >= 10 ? price.silverTenMoney : price.silverMoney * count) : (count >= 10 ? price.tenMoney : price.money * count);
 		if (silver ? me.info.silver < cost : me.info.gold < cost)
 			return false;
 		if (silver)
@@ -35,7 +47,7 @@ public sealed partial class GameServer
 	LookForRespExt LookFor(LookForReq req)
 	{
 		Player me = Me;
-		var resp = Fill(new LookForRespExt());
+		var resp = Fill(new LookForRespExt { initResp = LookForPrices() });
 		resp.resp.type = LookForResp.Result_noMoney;
 		if (Pay(me, req.isSilverLookFor, req.count))
 		{
@@ -60,7 +72,7 @@ public sealed partial class GameServer
 	HuntSoulResp HuntSoul(HuntSoulReq req)
 	{
 		Player me = Me;
-		var resp = Fill(new HuntSoulResp { type = HuntSoulResp.Result_noMoney, playerInfo = me.info });
+		var resp = Fill(new HuntSoulResp { type = HuntSoulResp.Result_noMoney, playerInfo = me.info, resp = HuntSoulPrices() });
 		if (!Pay(me, req.isSilverHuntSoul, req.count))
 			return resp;
 		resp.type = HuntSoulResp.Result_success;

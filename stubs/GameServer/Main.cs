@@ -33,7 +33,7 @@ public sealed partial class GameServer
 	MainPBRespExt SyncMainInfo(MainPBReq req)
 	{
 		Player me = Me;
-		var resp = Fill(new MainPBRespExt());
+		var resp = Fill(new MainPBRespExt { lookForInit = LookForPrices(), huntSoulInitResp = HuntSoulPrices() });
 		resp.resp.playerInfo = me.info;
 		resp.resp.formation = me.formation;
 		resp.wuJiangs.AddRange(me.wuJiangs);
