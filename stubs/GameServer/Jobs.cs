@@ -60,7 +60,7 @@ public sealed partial class GameServer
 					me.wuJiangs.Add(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = "", assistWeapon = "" });
 				else
 					owned.soulCount += 10;
-				resp.resp.wuJiangs.Add(Fill(new LookForRespItem { name = owned == null ? name : "soul_" + name.Substring(8), count = owned == null ? 1 : 10, star = 1, isNew = owned == null }));
+				resp.resp.wuJiangs.Add(Fill(new LookForRespItem { name = owned == null ? name : "soul_" + name, count = owned == null ? 1 : 10, star = 1, isNew = owned == null }));
 			}
 		}
 		resp.infos.AddRange(me.wuJiangs);
