@@ -77,7 +77,7 @@ public sealed partial class GameServer
 		if (req.code != "WELCOME" || !Reward(me, "code", 0, 100))
 			return Fill(new GiftCodeResp { status = 1, playerInfo = me.info });
 		var resp = Fill(new GiftCodeResp { status = 0, playerInfo = me.info });
-		resp.items.Add(new RewardItem { itemName = "gold", count = 100 });
+		resp.items.Add(new RewardItem { itemName = "item_gold", count = 100 });
 		return resp;
 	}
 

@@ -5,8 +5,7 @@ using System.Linq;
 
 public sealed partial class GameServer
 {
-	static readonly string[] recruitPool = { "wujiang_zhangfei", "wujiang_guanyu", "wujiang_zhugeliang", "wujiang_sunjian",
-		"wujiang_luxun", "wujiang_xiaoqiao", "wujiang_sunshangxiang", "wujiang_yuji", "wujiang_zhurong" };
+	static readonly string[] recruitPool = { "wujiang_liubei", "wujiang_guanyu", "wujiang_zhangfei" };
 	readonly Random random = new Random(1);
 	readonly List<ChatDetail> chat = new List<ChatDetail>();
 	int orderSerial;

@@ -8,7 +8,7 @@ public sealed partial class GameServer
 	static PlayerMailDetail WelcomeMail()
 	{
 		var mail = Fill(new PlayerMailDetail { id = 1, isPersonal = true, status = PlayerMailDetail.Status_New, title = "Welcome", abs = "Welcome", content = "Welcome", sender = "GM" });
-		mail.attachements.Add(new Attachement { ItemId = "gold", ItemNum = 50 });
+		mail.attachements.Add(new Attachement { ItemId = "item_gold", ItemNum = 50 });
 		return mail;
 	}
 
@@ -34,10 +34,12 @@ public sealed partial class GameServer
 			return items;
 		foreach (var a in mail.attachements)
 		{
-			if (a.ItemId == "gold")
+			if (a.ItemId == "item_gold")
 				me.info.gold += a.ItemNum;
-			else if (a.ItemId == "silver")
+			else if (a.ItemId == "item_silver")
 				me.info.silver += a.ItemNum;
+			else if (a.ItemId == "item_power")
+				me.info.power += a.ItemNum;
 			items.Add(new RewardItem { itemName = a.ItemId, count = a.ItemNum });
 		}
 		mail.status = PlayerMailDetail.Status_Rewarded;
