@@ -39,6 +39,12 @@ public sealed partial class GameServer
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
+		int stage = CurrentStage(me);
+		resp.currentDaGuanID = stage / 100;
+		resp.currentXiaoGuanID = stage;
+		for (int c = 1; c <= chapters; c++)
+			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
+		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		return resp;

@@ -31,6 +31,7 @@ public sealed partial class GameServer
 		public int signCount;
 		public readonly Dictionary<string, bool> orders = new Dictionary<string, bool>();
 		public readonly HashSet<int> bought = new HashSet<int>();
+		public readonly Dictionary<int, int> stars = new Dictionary<int, int>();
 		public readonly HashSet<string> rewarded = new HashSet<string>();
 		public int silverBuys, powerBuys;
 		public readonly List<PlayerMailDetail> mails = new List<PlayerMailDetail> { WelcomeMail() };
