@@ -8,6 +8,7 @@ public sealed partial class GameServer
 	static readonly string[] recruitPool = { "wujiang_liubei", "wujiang_guanyu", "wujiang_zhangfei" };
 	readonly Random random = new Random(1);
 	readonly List<ChatDetail> chat = new List<ChatDetail>();
+	readonly List<Tuple<string, string, ChatDetail>> singleChat = new List<Tuple<string, string, ChatDetail>>();
 	int orderSerial;
 
 	// Paid by a test's own call: CheckOrder answers success for this order from then on.
@@ -101,11 +102,65 @@ public sealed partial class GameServer
 		return ChatAnswer(Me);
 	}
 
-	ChatInfo ChatAnswer(Player me)
+	ChatInfo ChatAnswer(Player me, string friendId = null)
 	{
-		var resp = Fill(new ChatInfo { time = Now.ToString() });
-		foreach (var c in chat)
-			resp.detailList.Add(new ChatDetail { sender = c.sender, context = c.context, time = c.time, senderId = c.senderId, textureName = c.textureName, isMy = c.senderId == me.info.playerId });
+		var resp = Fill(new ChatInfo { time = Now.ToString(), headTex = me.info.headTexture });
+		var lines = friendId == null ? chat.Where(c => !me.blocked.Contains(c.senderId))
+			: singleChat.Where(c => c.Item1 == me.info.playerId && c.Item2 == friendId || c.Item1 == friendId && c.Item2 == me.info.playerId).Select(c => c.Item3);
+		foreach (var c in lines)
+			resp.detailList.Add(new ChatDetail { sender = c.sender, context = c.context, time = c.time, senderId = c.senderId, textureName = c.textureName,
+				isMy = c.senderId == me.info.playerId, isFriend = me.friends.Contains(c.senderId) });
+		return resp;
+	}
+
+	[Cmd("DoSingleChat")]
+	ChatInfo DoSingleChat(SingleChatReq req)
+	{
+		Player me = Me, friend = Find(req.friendId);
+		if (friend == null || string.IsNullOrEmpty(req.content) || friend.blocked.Contains(me.info.playerId))
+			Reject("ChatNotAllowed");
+		singleChat.Add(Tuple.Create(me.info.playerId, req.friendId, new ChatDetail { sender = me.info.nickName, context = req.content, time = Now.ToString(),
+			senderId = me.info.playerId, textureName = me.info.headTexture }));
+		return ChatAnswer(me, req.friendId);
+	}
+
+	[Cmd("SysSingleChat")]
+	ChatInfo SyncSingleChat(SysSingleChatReq req)
+	{
+		return ChatAnswer(Me, req.friendId);
+	}
+
+	[Cmd("chooseChatHead")]
+	ChatInfo ChooseHead(ChooseHeadReq req)
+	{
+		Player me = Me;
+		if (me.wuJiangs.All(w => w.name != req.wuJiangId))
+			Reject("NoWuJiang");
+		me.info.headTexture = req.wuJiangId;
+		return ChatAnswer(me);
+	}
+
+	[Cmd("BlockPlayer")]
+	BlockPlayerResp Block(BlockPlayerReq req)
+	{
+		Player me = Me;
+		if (Find(req.playerId) != null && !me.blocked.Contains(req.playerId))
+			me.blocked.Add(req.playerId);
+		return Blocked(me);
+	}
+
+	[Cmd("UnBlockPlayer")]
+	BlockPlayerResp Unblock(BlockPlayerReq req)
+	{
+		Player me = Me;
+		me.blocked.Remove(req.playerId);
+		return Blocked(me);
+	}
+
+	BlockPlayerResp Blocked(Player me)
+	{
+		var resp = Fill(new BlockPlayerResp());
+		resp.blockPlayers.AddRange(me.blocked.Select(id => BaseInfoOf(Find(id))));
 		return resp;
 	}
 

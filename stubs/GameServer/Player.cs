@@ -27,6 +27,7 @@ public sealed partial class GameServer
 		public readonly List<string> friends = new List<string>();
 		public readonly List<string> applies = new List<string>();
 		public readonly List<string> powerFrom = new List<string>();
+		public readonly List<string> blocked = new List<string>();
 		public DateTime signedDay;
 		public int signCount;
 		public readonly Dictionary<string, bool> orders = new Dictionary<string, bool>();
