@@ -85,8 +85,7 @@ public sealed partial class GameServer
 	RankResp Ladder(RankReq req)
 	{
 		Player me = Me;
-		var ranked = accounts.Values.SelectMany(a => a.players.Values).Where(p => p.info.nickName != "")
-			.OrderByDescending(p => p.info.Level).ThenByDescending(p => p.info.Exp).ToList();
+		var ranked = ZonePlayers.OrderByDescending(p => p.info.Level).ThenByDescending(p => p.info.Exp).ToList();
 		var resp = Fill(new RankResp { myRank = ranked.IndexOf(me) + 1, myVal = me.info.Level });
 		for (int i = 0; i < ranked.Count && i < (req.count > 0 ? req.count : 50); i++)
 			resp.infos.Add(new RankPlayerInfo { playerBaseInfo = BaseInfoOf(ranked[i]), rank = i + 1, val = ranked[i].info.Level });

@@ -57,7 +57,7 @@ public sealed partial class GameServer
 				string name = recruitPool[random.Next(recruitPool.Length)];
 				WuJiangBase owned = me.wuJiangs.FirstOrDefault(w => w.name == name);
 				if (owned == null)
-					me.wuJiangs.Add(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = "", assistWeapon = "" });
+					me.wuJiangs.Add(Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true }));
 				else
 					owned.soulCount += 10;
 				resp.resp.wuJiangs.Add(Fill(new LookForRespItem { name = owned == null ? name : "soul_" + name, count = owned == null ? 1 : 10, star = 1, isNew = owned == null }));
@@ -170,9 +170,7 @@ public sealed partial class GameServer
 		Player me = Me;
 		var resp = Fill(new InitFriendResp { hasApply = me.applies.Count > 0, maxCount = 50 });
 		resp.friends.AddRange(me.friends.Select(id => FriendOf(Find(id))));
-		resp.myInfo.playerID = me.info.playerId;
-		resp.myInfo.playerName = me.info.nickName;
-		resp.myInfo.level = me.info.Level;
+		resp.myInfo = BaseInfoOf(me);
 		return resp;
 	}
 
@@ -189,8 +187,7 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		var resp = Fill(new RefreshFriendResp());
-		resp.players.AddRange(accounts.Values.SelectMany(a => a.players.Values)
-			.Where(p => p != me && p.info.nickName != "" && !me.friends.Contains(p.info.playerId)).Take(10).Select(RecordOf));
+		resp.players.AddRange(ZonePlayers.Where(p => p != me && !me.friends.Contains(p.info.playerId)).Take(10).Select(RecordOf));
 		return resp;
 	}
 

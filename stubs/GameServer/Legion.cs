@@ -7,17 +7,20 @@ public sealed partial class GameServer
 	sealed class LegionRec
 	{
 		public int id;
-		public string name, flag, chief;
+		public string zone, name, flag, chief;
 		public readonly List<string> members = new List<string>();
 		public readonly List<string> applies = new List<string>();
 	}
 
-	readonly List<LegionRec> legions = new List<LegionRec>();
+	readonly List<LegionRec> allLegions = new List<LegionRec>();
 	const int legionCost = 100;
+	int legionSerial;
+
+	IEnumerable<LegionRec> Legions { get { return allLegions.Where(l => l.zone == Zone); } }
 
 	LegionRec LegionOf(Player p)
 	{
-		return legions.FirstOrDefault(l => l.members.Contains(p.info.playerId));
+		return Legions.FirstOrDefault(l => l.members.Contains(p.info.playerId));
 	}
 
 	[Cmd("IsInLgeion")]
@@ -36,8 +39,8 @@ public sealed partial class GameServer
 		{
 			resp.addLegion.legionInfo.maxApplyCount = 3;
 			resp.addLegion.legionInfo.createMoney = legionCost;
-			resp.addLegion.legionInfo.appliedIds.AddRange(legions.Where(l => l.applies.Contains(me.info.playerId)).Select(l => l.id));
-			resp.addLegion.legions.AddRange(legions.Select(l => new Legion { id = l.id, name = l.name, level = 1, member = l.members.Count, maxMember = 20, cheifId = l.chief, cheifName = Find(l.chief).info.nickName }));
+			resp.addLegion.legionInfo.appliedIds.AddRange(Legions.Where(l => l.applies.Contains(me.info.playerId)).Select(l => l.id));
+			resp.addLegion.Legions.AddRange(Legions.Select(l => new Legion { id = l.id, name = l.name, level = 1, member = l.members.Count, maxMember = 20, cheifId = l.chief, cheifName = Find(l.chief).info.nickName }));
 			return resp;
 		}
 		var info = resp.legionInfo;
@@ -59,14 +62,14 @@ public sealed partial class GameServer
 		Player me = Me;
 		if (LegionOf(me) != null || string.IsNullOrEmpty(req.name))
 			return new CreateLegionResp { status = 1 };
-		if (legions.Any(l => l.name == req.name))
+		if (Legions.Any(l => l.name == req.name))
 			return new CreateLegionResp { status = 2 };
 		if (me.info.gold < legionCost)
 			return new CreateLegionResp { status = 3 };
 		me.info.gold -= legionCost;
-		var legion = new LegionRec { id = legions.Count + 1, name = req.name, flag = req.flag ?? "", chief = me.info.playerId };
+		var legion = new LegionRec { zone = Zone, id = ++legionSerial, name = req.name, flag = req.flag ?? "", chief = me.info.playerId };
 		legion.members.Add(me.info.playerId);
-		legions.Add(legion);
+		allLegions.Add(legion);
 		return new CreateLegionResp { status = 0 };
 	}
 
@@ -74,7 +77,7 @@ public sealed partial class GameServer
 	LegionAddResp AddLegion(LegionAddReq req)
 	{
 		Player me = Me;
-		LegionRec legion = legions.FirstOrDefault(l => l.id == req.legionId);
+		LegionRec legion = Legions.FirstOrDefault(l => l.id == req.legionId);
 		var resp = Fill(new LegionAddResp { level = me.info.Level });
 		if (LegionOf(me) != null)
 			resp.status = AddLegionStatus.status_isMember;
@@ -88,7 +91,7 @@ public sealed partial class GameServer
 				legion.applies.Add(me.info.playerId);
 			resp.status = AddLegionStatus.status_success;
 		}
-		resp.info.appliedIds.AddRange(legions.Where(l => l.applies.Contains(me.info.playerId)).Select(l => l.id));
+		resp.info.appliedIds.AddRange(Legions.Where(l => l.applies.Contains(me.info.playerId)).Select(l => l.id));
 		return resp;
 	}
 
@@ -115,7 +118,7 @@ public sealed partial class GameServer
 			return new QuitResp { status = 1 };
 		legion.members.Remove(me.info.playerId);
 		if (legion.members.Count == 0)
-			legions.Remove(legion);
+			allLegions.Remove(legion);
 		else if (legion.chief == me.info.playerId)
 			legion.chief = legion.members[0];
 		return new QuitResp { status = 0 };

@@ -77,21 +77,28 @@ public sealed partial class GameServer
 		return current;
 	}
 
+	string Zone { get { return requestZone ?? currentZone ?? ""; } }
+
 	// The player of the logged-in account in the zone the request went to (or the chosen zone).
 	Player Me
 	{
 		get
 		{
 			Player p;
-			if (!LoggedIn().players.TryGetValue(requestZone ?? currentZone ?? "", out p))
+			if (!LoggedIn().players.TryGetValue(Zone, out p))
 				Reject("NoRole");
 			return p;
 		}
 	}
 
+	// The players of the request's zone that have a nickname.
+	IEnumerable<Player> ZonePlayers
+	{
+		get { return accounts.Values.Where(a => a.players.ContainsKey(Zone)).Select(a => a.players[Zone]).Where(p => p.info.nickName != ""); }
+	}
+
 	Player Find(string nickOrId)
 	{
-		return accounts.Values.SelectMany(a => a.players.Values)
-			.FirstOrDefault(p => p.info.nickName == nickOrId || p.info.playerId == nickOrId);
+		return ZonePlayers.FirstOrDefault(p => p.info.nickName == nickOrId || p.info.playerId == nickOrId);
 	}
 }
