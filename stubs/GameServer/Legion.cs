@@ -40,7 +40,7 @@ public sealed partial class GameServer
 			resp.addLegion.legionInfo.maxApplyCount = 3;
 			resp.addLegion.legionInfo.createMoney = legionCost;
 			resp.addLegion.legionInfo.appliedIds.AddRange(Legions.Where(l => l.applies.Contains(me.info.playerId)).Select(l => l.id));
-			resp.addLegion.Legions.AddRange(Legions.Select(l => new Legion { id = l.id, name = l.name, level = 1, member = l.members.Count, maxMember = 20, cheifId = l.chief, cheifName = Find(l.chief).info.nickName }));
+			resp.addLegion.legions.AddRange(Legions.Select(l => new Legion { id = l.id, name = l.name, level = 1, member = l.members.Count, maxMember = 20, cheifId = l.chief, cheifName = Find(l.chief).info.nickName }));
 			return resp;
 		}
 		var info = resp.legionInfo;
