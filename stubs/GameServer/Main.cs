@@ -45,6 +45,8 @@ public sealed partial class GameServer
 		for (int c = 1; c <= chapters; c++)
 			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
+		resp.signInitResp.monthSignTotal = me.signCount;
+		resp.signInitResp.month = DateTime.UtcNow.Month;
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		return resp;
