@@ -45,6 +45,7 @@ public sealed partial class GameServer
 		return LoginAs(NewAccount(req.account, req.pwd));
 	}
 
+	// Registration and login both send HttpBehaviour.A(UTF-8 of Md5Pwd(password)): the stored bytes must match.
 	[Cmd("newUserLogin")]
 	UserLoginResponse UserLogin(UserLoginRequest req)
 	{
