@@ -149,4 +149,38 @@ public sealed partial class GameServer
 		me.info.power += 2 * n;
 		return new GainResp { count = n, playerInfo = me.info };
 	}
+
+	[Cmd("RewardVIPGift")]
+	RewardVIPGiftResp VipGift(ServerAccept req)
+	{
+		Player me = Me;
+		string today = "vip" + System.DateTime.UtcNow.ToString("yyyyMMdd");
+		var resp = Fill(new RewardVIPGiftResp { status = me.info.VipLevel > 0 && Reward(me, today, 0, 20 * me.info.VipLevel), playerInfo = me.info });
+		resp.vipGiftResp.received = me.rewarded.Contains(today);
+		return resp;
+	}
+
+	[Cmd("GetFirstPayGift")]
+	RewardFirstPayGiftResp FirstPayGift(RewardFirstPayGiftReq req)
+	{
+		Player me = Me;
+		bool ok = me.info.currentMoney > 0 && Reward(me, "firstPay", 0, 100);
+		var resp = Fill(new RewardFirstPayGiftResp { status = ok, playerInfo = me.info });
+		resp.firstPayGift.ReceivedStatus = me.rewarded.Contains("firstPay") ? 2 : me.info.currentMoney > 0 ? 1 : 0;
+		return resp;
+	}
+
+	// No month card is sold here: there is none to show or to take a day's reward from.
+	[Cmd("InitMonthCard")]
+	MonthCardResp MonthCard(ServerAccept req)
+	{
+		LoggedIn();
+		return Fill(new MonthCardResp { remainDays = 0 });
+	}
+
+	[Cmd("GetMonthCard")]
+	RewardMonthCardResp MonthCardReward(ServerAccept req)
+	{
+		return Fill(new RewardMonthCardResp { status = false, monthCard = MonthCard(req), playerInfo = Me.info });
+	}
 }
