@@ -18,20 +18,16 @@ public sealed partial class HttpWrapper
             {
                 if (resp.success)
                 {
-                    // The player copy comes first, then the deduction; ok reports whether the
-                    // deduction succeeded and is what the caller receives.
+                    // The player copy comes first, then the bought item, hero, store entry and
+                    // soul go to their caches; ok is what the caller receives.
                     playerInfo.CopyFrom(resp.playerInfo);
-                    bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);                
+                    bool ok = resp.success;
 
-                    BagInfo destBag = playerInfo.bag;
-                    // Items go to the bag named in the reply when it has one, otherwise to the
-                    // player's own bag.
-                    if (resp.bag != null)
-                    {
-                        destBag = resp.bag;
-                    }
-                    
-                    playerInfo.AddItems(resp.items, forward: true, destBag: destBag);
+                    wuJCache.UpdatePackageItem(resp.item);
+                    wuJCache.UpdateWuJiangInfo(resp.info);
+                    wuJCache.UpdateStoreItem(resp.storeItem);
+                    fightSoulCache.UpdateFightSoul(resp.fightSoulItem);
+                    wuJCache.UpdatePackageItem(resp.secretItem);
 
                     if (onFinished != null)
                     {
@@ -40,7 +36,7 @@ public sealed partial class HttpWrapper
                 }
                 else
                 {
-                    // Errors are shown here from the result code, which is why enableShowError is
+                    // Errors are shown here from the result code, which is why dr is
                     // false for this request.
                     PopText.instance.Show(StrDictionary.GetFormatStr(resp.resultCode));
 
@@ -50,7 +46,7 @@ public sealed partial class HttpWrapper
                     }
                 }
                 
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
     }
     #endregion
 
@@ -58,31 +54,12 @@ public sealed partial class HttpWrapper
     public void getChatHeads(ServerAccept req, Action<ChatHeadsInfo> onFinished, Action onError)
     {
         ChatHeadsInfo infos = new ChatHeadsInfo();
-        // Sort must run before GetAllWuJiangs so portraits in each element page keep the sorted
-        // order.
+        // Sort must run before GetAllWuJiangs so the portraits keep the sorted order.
         wuJCache.Sort(false);
         List<WuJiangBase> wjs = GetAllWuJiangs();
         wjs.ForEach((wj) => 
         {
-            // Pages are created on first use per element, so page order follows the first hero of
-            // each element in the sorted list.
-            ChatHeadsPage page = infos.pages.Find(cp => cp.title == wj.element);
-            if (null == page)
-            {
-                page = new ChatHeadsPage();
-                page.title = wj.element;
-                infos.pages.Add(page);
-            }
-            ChatHead ch = new ChatHead();
-            ch.name = wj.name;
-            ch.icon = wj.icon;
-            ch.star = wj.star;
-            CardResTable table = CardResTableContainer.GetTable(wj.resTableId);
-            if (null != table)
-            {
-                ch.sound = table.dialogSound;
-            }
-            page.heads.Add(ch);
+            infos.wujiangIds.Add(wj.name);
 
         });
 
@@ -97,15 +74,15 @@ public sealed partial class HttpWrapper
         {
             // The chosen head is taken from the request, and the chat list is replaced, not
             // merged, with the reply.
-            chatCache.currentHead = req.wujiangName;
+            chatCache.currentHead = req.wuJiangId;
             chatCache.list.Clear();
-            chatCache.list.AddRange(resp.list);
+            chatCache.list.AddRange(resp.detailList);
 
             if (onFinished != null)
             {
                 onFinished.Invoke(resp);
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
     #endregion
 
@@ -140,8 +117,8 @@ public sealed partial class HttpWrapper
             if (resp.success)
             {
                 playerInfo.CopyFrom(resp.playerInfo);
-                pvpCache.pvpInfo.count = resp.count;
-                bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
+                pvpCache.UpdatePvpInfo(resp.info);
+                bool ok = resp.success;
                 if (onFinished != null)
                 {
                     onFinished.Invoke(ok);
@@ -157,7 +134,7 @@ public sealed partial class HttpWrapper
                     onError.Invoke();
                 }
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
 
     public void PVPResetCD(Action<bool> onFinished, Action onError)
@@ -171,7 +148,7 @@ public sealed partial class HttpWrapper
                 playerInfo.CopyFrom(resp.playerInfo);
                 // The cooldown comes from the reply; onFinished always receives true here because
                 // this branch only runs on success.
-                pvpCache.pvpInfo.cdTime = resp.cdTime;
+                pvpCache.UpdatePvpInfo(resp.info);
 
                 if (onFinished != null)
                 {
@@ -188,7 +165,7 @@ public sealed partial class HttpWrapper
                     onError.Invoke();
                 }
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
     public void PVPBattleEnd(string oppId, string oppName, bool isWin, HurtRecord hurtRecord, Action<PVPBattleEndResp> onFinished, Action onError)
     {
@@ -200,15 +177,14 @@ public sealed partial class HttpWrapper
 
         HttpRequest<PVPBattleEndReq, PVPBattleEndResp>("PVPBattleEnd", req, (resp) =>
         {
-            if (resp.success)
+            if (resp.battleEnd != null)
             {
-                playerInfo.CopyFrom(resp.playerInfo);
+                playerInfo.CopyFrom(resp.battleEnd.playerInfo);
 
-                PVPOppResp oppResp = new PVPOppResp();
-                // The reply's opponent data is copied into a new object before replacing the
-                // cached PVP info.
-                oppResp.CopyFrom(resp.opppResp);
-                pvpCache.pvpInfo = oppResp;
+                // The reply's PVP info replaces the cached one, and a rank mail joins the mails.
+                pvpCache.UpdatePvpInfo(resp.pvpInfo);
+                if (resp.rankMail != null)
+                    mailCache.UpdateMail(resp.rankMail);
 
                 if (onFinished != null)
                 {
@@ -240,7 +216,7 @@ public sealed partial class HttpWrapper
 
         LieZhuanInitResp resp = new LieZhuanInitResp();
         // The sort must run before GetAllWuJiangs so the returned list is in sorted order.
-        wuJCache.Sort(ignoreFormationType: true);
+        wuJCache.Sort(battledFirst: false);
         resp.wuJiangs = GetAllWuJiangs();
 
         // A cached detail returns at once with no request; only a missing one goes to the server.
@@ -303,11 +279,9 @@ public sealed partial class HttpWrapper
             if (resp.success)
             {
                 playerInfo.CopyFrom(resp.playerInfo);
-                LieZhuanCount count = resp.count;
-                // The count is stored per hero and stage, using the arguments this call was made
-                // with.
-                wuJCache.liezhuan.UpdateCount(wuJiangName, xiaoguanID, count);
-                bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
+                // The stage's counts are stored per hero and stage from the reply.
+                wuJCache.UpdateLieZhuanXiaoGuan(resp.xiaoGuan);
+                bool ok = resp.success;
                 if (onFinished != null)
                 {
                     onFinished.Invoke(ok);
@@ -322,7 +296,7 @@ public sealed partial class HttpWrapper
                     onError.Invoke();
                 }
             }
-        }, onError, enableShowError: false);
+        }, onError, dr: false);
     }
 
     public void LieZhuanBattleEnd(string wuJiangName, int xiaoguanID, bool isWin, int activeCount, List<KillWuJiangItem> killItems, int duration, Action<BattleEndResp> onFinished, Action onError)
@@ -337,20 +311,15 @@ public sealed partial class HttpWrapper
 
         HttpRequest<LieZhuanEndReq, LieZhuanBattleResp>("LieZhuanBattleEnd", req, (resp) =>
         {
-            if (resp.success)
+            if (resp.battleEndResp != null)
             {
-                playerInfo.CopyFrom(resp.playerInfo);
-                BattleEndResp result = new BattleEndResp();
-                // The qiji items produced here are passed to the caller, unlike the raw qiji
-                // entries in the reply.
-                result.newQijis = playerInfo.qijiManager.AddQijiItemRespItems(resp.newQijis, forward: true);
-                result.resultItems = resp.resultItems;
+                playerInfo.CopyFrom(resp.battleEndResp.playerInfo);
+                BattleEndResp result = resp.battleEndResp.resp;
 
-                LieZhuanItem liezhuan = wuJCache.liezhuan;
-                // The stage is marked complete before the reply's hero-story entry is added to the
-                // cache.
-                liezhuan.CompleteGuan(wuJiangName, xiaoguanID, result.resultItems.packItems);
-                liezhuan.AddItem(resp.liezhuanItem);
+                // The reply's hero-story entry, heroes and items go to the caches.
+                wuJCache.UpdateLieZhuanItem(resp.lieZhuan);
+                wuJCache.UpdateWuJiangDetails(resp.battleEndResp.wuJiangDetails);
+                AssetChange(resp.battleEndResp.playerInfo, resp.battleEndResp.infos, resp.battleEndResp.packageItems);
 
                 if (onFinished != null)
                 {
@@ -456,9 +425,9 @@ public sealed partial class HttpWrapper
 
         IEnumerator CheckOrderLoop()
         {
-            // The order is checked once, after core.checkOrderInterval seconds; nothing here
+            // The order is checked once, after checkWaitTime seconds; nothing here
             // starts it again.
-            yield return new WaitForSeconds(core.checkOrderInterval);
+            yield return new WaitForSeconds(checkWaitTime);
             CheckOrder(null);
         }
 
@@ -492,7 +461,7 @@ public sealed partial class HttpWrapper
             }
 
             // On iOS store pay (platform pay, or when the web pay path is off), every stored
-            // receipt is sent in one request, and each per-order reply is handled separately.
+            // receipt is sent in one request, and the reply's order result is handled.
             if (GenSDKHelper.instance.isStandIOSPay  && 
                (GenSDKHelper.instance.IsPlatformPay || !GenSDKHelper.instance.enableAibeiWebPay ))
            {
@@ -508,9 +477,9 @@ public sealed partial class HttpWrapper
 
                     HttpRequest<CheckOrderIosReq, CheckOrderIosResp>(checkOrderUrl, req, (resp) =>
                     {
-                        for (int i = 0; i < resp.responses.Count; i++)
+                        // The reply carries one order result.
                         {
-                            CheckOrderResp orderResp = resp.responses[i];
+                            CheckOrderResp orderResp = resp.resp;
                             // Without a callback, as in CheckOrderLoop, each reply is only
                             // reported to the SDK statistics; with one, only the callback sees it
                             // and no statistics are reported.
@@ -526,7 +495,7 @@ public sealed partial class HttpWrapper
                             }
                         }
 
-                    }, null, enableShowLoading: false, enableShowError: false);
+                    }, null, showLoading: false, dr: false);
                 }   
             }
             else
@@ -571,13 +540,13 @@ public sealed partial class HttpWrapper
         public void GenLogin(GenLoginReq req, Action<UserLoginResponse> onFinished, Action onError)
         {
             string loginUrl = GenSDKHelper.instance.loginUrl;
-            HttpBehaviour.instance.Request(loginUrl, req, delegate (UserLoginResponse resp)
+            HttpBehaviour.instance.Request(loginUrl, req, delegate (string err, UserLoginResponse resp)
             {
-                Debug.Log("genLogin " + JsonFx.Json.JsonWriter.Serialize(resp));
+                Debug.Log("genLogin " + Pathfinding.Serialization.JsonFx.JsonWriter.Serialize(resp));
 
                 if (resp.success)
                 {
-                    userId = resp.userId;
+                    user = resp.userId;
                     serverDbName = resp.dbName;
                     serverName = resp.serverName;
 
@@ -633,19 +602,16 @@ public sealed partial class HttpWrapper
             req.count = count;
             HttpRequest<BuyReq, BuySilverResp>("BuySilver", req, (resp) =>
             {
-                // BuySilver does not check resp.success: the player copy, free count, deduction
-                // and item grant all run on every reply.
+                // BuySilver does not check for success: the purchase state and the player copy
+                // are taken from every reply, and the caller gets the reply.
+                resp.resp = payCache.UpdateBuySilver(resp.resp);
                 playerInfo.CopyFrom(resp.playerInfo);
-                playerInfo.freeBuySilverCount = resp.freeCount;
-                // ok is not passed on; the caller gets the raw reply instead.
-                bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);                
-                playerInfo.AddItems(resp.items);
 
                 if (null != onFinished)
                 {
                     onFinished.Invoke(resp);
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public void InitBuyPower(Action<BuyResp> onFinished, Action onError)
@@ -662,14 +628,13 @@ public sealed partial class HttpWrapper
 
             HttpRequest<BuyReq, BuyPowerResp>("BuyPower", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.resp != null)
                 {
+                    resp.resp = payCache.UpdateBuyPower(resp.resp);
                     playerInfo.CopyFrom(resp.playerInfo);
-                    playerInfo.freeBuyPowerCount = resp.freeCount;
-                    bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
                     if (onFinished != null)
                     {
-                        onFinished.Invoke(resp);
+                        onFinished.Invoke(resp.resp);
                     }
                 }
                 else
@@ -680,7 +645,7 @@ public sealed partial class HttpWrapper
                         onError.Invoke();
                     }
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
 
@@ -693,18 +658,17 @@ public sealed partial class HttpWrapper
                 if (resp.success)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    bool ok = playerInfo.DeductMoneyType(resp.deductType, resp.deductCount);
                     // onFinished runs on both success and failure, with resp.success as its
                     // argument; unlike the other purchases there is no popup and onError is not
                     // called.
-                    alwaysAttackCache.alwaysAttackInfo.freeCount = resp.freeCount;
+                    wuJCache.UpdatePackageItem(resp.item);
                 }
 
                 if (onFinished != null)
                 {
                     onFinished.Invoke(resp.success);
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public AlwaysAttackInfo AlwaysAttackInfo
@@ -743,9 +707,8 @@ public sealed partial class HttpWrapper
                 if (resp.success)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    // The gift is marked in the cache by the id the caller passed, not by anything
-                    // read from the reply.
-                    payCache.updatePayGift(id);
+                    // The claimed gift from the reply replaces the cached one.
+                    payCache.UpdatePayGift(resp.gift);
                 }
 
                 if (onFinished != null)
@@ -771,7 +734,7 @@ public sealed partial class HttpWrapper
             FormationResp<AlwaysAttackWuJiangEx> formationResp = new FormationResp<AlwaysAttackWuJiangEx>();
 
             AlwaysAttackInfo info = alwaysAttackCache.alwaysAttackInfo;
-            List<WuJiangBase> wjs = wuJCache.FindWuJiangs(ignoreFormationType: true);            
+            List<WuJiangBase> wjs = wuJCache.FindWuJiangs(wj => true);            
             for (int i = 0; i < wjs.Count; i++)
             {
                 AlwaysAttackWuJiangEx wj = new AlwaysAttackWuJiangEx();
@@ -827,40 +790,20 @@ public sealed partial class HttpWrapper
         {
             HttpRequest<AlwaysAttackBattleEndReq, AlwaysAttackBattleEndRespEx>("AlwaysAttackBattleEnd", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.resp != null)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
 
-                    AlwaysAttackBattleEndResp aabResp = new AlwaysAttackBattleEndResp();
-                    alwaysAttackCache.alwaysAttackInfo.currentHuiHe = resp.battleHurtResp.currentHuihe;
-                    if (!resp.battleHurtResp.isWin)
+                    // The run's state and the heroes' blood from the reply go to the caches; a
+                    // finished run clears the cached heroes again.
+                    AlwaysAttackBattleEndResp aabResp = resp.resp;
+                    alwaysAttackCache.UpdateAlwaysAttackInfo(resp.alwaysAttackInfo);
+                    alwaysAttackCache.UpdateAlwaysAttackWuJiangs(aabResp.wuJiangs);
+                    AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                    if (aabResp.isGameOver)
                     {
-                        // Losing resets the round counter to 0, which overrides the value copied
-                        // from the reply just above.
-                        alwaysAttackCache.alwaysAttackInfo.currentHuiHe = 0;
+                        alwaysAttackCache.ClearWuJiangs();
                     }
-                    for (int i = 0; i < resp.battleHurtResp.hurts.Count; i++)
-                    {
-                        AlwaysAttackWuJiangHurt hurt = resp.battleHurtResp.hurts[i];
-                        // The indexer throws KeyNotFoundException if a hurt names a hero with no
-                        // blood entry; only AlwaysAttackRestart, which clears the dictionary, is
-                        // shown touching it, so entries must come from elsewhere before a battle
-                        // ends.
-                        AlwaysAttackWuJiang wj = alwaysAttackCache.bloodWuJiangs[hurt.name];
-                        wj.CopyFrom(hurt);
-
-                        AlwaysAttackWuJiangEx wjex = new AlwaysAttackWuJiangEx();
-                        wjex.wuJiang = wuJCache.FindWuJiangInfo(wj.name);
-                        wjex.totalBlood = wjex.wuJiang.life;
-                        // Current life is derived from total life minus accumulated loss. Example:
-                        // life 1000 with bloodLoss 350 gives currentBlood 650.
-                        wjex.currentBlood = wjex.totalBlood - wj.bloodLoss;
-                        wjex.isDead = wj.isDead;
-                        aabResp.wuJiangs.Add(wjex);
-                    }
-                    aabResp.newQijis = playerInfo.qijiManager.AddQijiItemRespItems(resp.newQijis);
-                    aabResp.resultItems = resp.resultItems;
-                    aabResp.battleHurtResp = resp.battleHurtResp;
 
                     if (onFinished != null)
                     {
@@ -891,7 +834,7 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, LifeTimeCardResp>("InitLifeTimeCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp != null)
                 {
                     if (onFinished != null)
                     {
@@ -917,12 +860,11 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, RewardLifeTimeCardResp>("GetLifeTimeCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    // Only the local claimed flag is set; the rest of the card state is not
-                    // refreshed until the next refresh or order check.
-                    payCache.lifeTimeCard.GetLifeTimeCard = true;
+                    // The card state from the reply replaces the cached card.
+                    payCache.UpdateLifeTimeCard(resp.lifeTimeCard);
                  
                     if (onFinished != null)
                     {
@@ -949,7 +891,7 @@ public sealed partial class HttpWrapper
                 if (resp.success)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    payCache.lifeTimeCard.GetLifeTimeCardPayGift = true;
+                    payCache.UpdateLifeTimeCard(resp.lifeTimeCardResp);
 
                     if (onFinished != null)
                     {
@@ -980,7 +922,7 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, MonthCardResp>("InitMonthCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp != null)
                 {
                     if (onFinished != null)
                     {
@@ -1004,10 +946,10 @@ public sealed partial class HttpWrapper
             req.accStr = id;
             HttpRequest<ServerAccept, RewardMonthCardResp>("GetMonthCard", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
-                    payCache.monthCard.GetMonthCard = true;
+                    payCache.UpdateMonthCard(resp.monthCard);
 
                     if (onFinished != null)
                     {
@@ -1038,11 +980,11 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, RewardVIPGiftResp>("RewardVIPGift", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
-                    // RewardVIPGift also leaves playerInfo unchanged and only marks the gift as
-                    // taken.
-                    payCache.vipGiftResp.status = GetItemStatus.HasGet;
+                    // RewardVIPGift also leaves playerInfo unchanged and only takes the gift's state
+                    // from the reply.
+                    payCache.UpdateVIPGiftResp(resp.vipGiftResp);
 
                     if (onFinished != null)
                     {
@@ -1076,11 +1018,11 @@ public sealed partial class HttpWrapper
             req.val = 0;
             HttpRequest<RewardFirstPayGiftReq, RewardFirstPayGiftResp>("GetFirstPayGift", req, (resp) =>
             {
-                if (resp.success)
+                if (resp.status)
                 {
                     playerInfo.CopyFrom(resp.playerInfo);
 
-                    payCache.firstPayGift.status = GetItemStatus.HasGet;
+                    payCache.UpdateFirstPayGift(resp.firstPayGift);
 
                     if (onFinished != null)
                     {
@@ -1108,7 +1050,7 @@ public sealed partial class HttpWrapper
                 {
                     // Unlike the other claims, this does not copy playerInfo from the reply, so
                     // any currency it grants shows only after a later sync.
-                    payCache.monthCard.GetMonthCardDailyGift = true;
+                    payCache.UpdateMonthCard(resp.monthCardResp);
 
                     if (onFinished != null)
                     {
@@ -1142,10 +1084,10 @@ public sealed partial class HttpWrapper
                         playerInfo.CopyFrom(resp.playerInfo);
                     }
 
-                    if (resp.infoValid)
+                    if (resp.info != null)
                     {
-                        // The cached info is replaced only when the server marks it valid;
-                        // otherwise the previous endless-mode state is kept.
+                        // The cached info is replaced only when the server sends one; otherwise
+                        // the previous endless-mode state is kept.
                         alwaysAttackCache.alwaysAttackInfo = resp.info;                            
                     }
 
@@ -1162,7 +1104,7 @@ public sealed partial class HttpWrapper
                         onError.Invoke();
                     }
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public void AlwaysAttackRestart(Action<bool> onFinished, Action onError)
@@ -1184,7 +1126,7 @@ public sealed partial class HttpWrapper
                 {
                     onFinished.Invoke(resp.success);
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
         #region 聊天
 
@@ -1195,7 +1137,7 @@ public sealed partial class HttpWrapper
 
         public void doChat(DoChatReq req, Action<ChatInfo> onFinished, Action onError)
         {
-            HttpRequest<DoChatReq, ChatInfo>("doChat", req, onFinished, onError, enableShowError: false);
+            HttpRequest<DoChatReq, ChatInfo>("doChat", req, onFinished, onError, dr: false);
         }
 
         public void syncMainChatInfo(bool requireOne, Action<List<MainChatDetail>> onFinished,Action onError)
@@ -1208,9 +1150,9 @@ public sealed partial class HttpWrapper
             {
                 if (onFinished != null)
                 {
-                    onFinished.Invoke(mi.chatDetails);
+                    onFinished.Invoke(mi.detailList);
                 }
-            }, onError, enableShowLoading: false, enableShowError: false);
+            }, onError, showLoading: false, dr: false);
 
         }
         #endregion
@@ -1260,7 +1202,7 @@ public sealed partial class HttpWrapper
                     {
                         if (!string.IsNullOrEmpty(param1))
                         {
-                            WuJiangBase wj = wuJCache.FindWuJiangInfo(wujiangName: param1);
+                            WuJiangBase wj = wuJCache.FindWuJiangInfo(name: param1);
                             return wj != null && wj.isWuJiang;
                         }
                     }
@@ -1294,11 +1236,11 @@ public sealed partial class HttpWrapper
 
                 {
                     //已完成的,排在最底部
-                    if (task1.progress >= task1.MaxProgress  && !task1.clickReward && (task2.progress < task2.MaxProgress || task2.clickReward) )
+                    if (task1.curTime >= task1.totalTime  && !task1.clickReward && (task2.curTime < task2.totalTime || task2.clickReward) )
                     {
                         return -1;
                     }
-                    if(task2.progress >= task2.MaxProgress && !task2.clickReward && (task1.progress < task1.MaxProgress || task1.clickReward))
+                    if(task2.curTime >= task2.totalTime && !task2.clickReward && (task1.curTime < task1.totalTime || task1.clickReward))
                     {
                         return 1;
                     }
@@ -1336,8 +1278,7 @@ public sealed partial class HttpWrapper
             {
                 if (resp.success)
                 {
-                    playerInfo.CopyFrom(resp.playerInfo);
-                    playerInfo.AddItems(resp.items);
+                    AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
 
                     TaskContent matchTask = null;
                     // The first task with a matching id is taken; if none matches, only the player
@@ -1366,18 +1307,18 @@ public sealed partial class HttpWrapper
                     // mailCache at that moment still sees the old value.
                     if (taskId.Equals(TaskType.ReadMail))
                     {
-                        mailCache.playerInfo.readMail = true;
+                        mailCache.readMail = true;
                     }
                 }
                 else
                 {
                     // A failed claim closes every open page and opens the pay panel rather than
                     // showing the result code; no other failure path here does this.
-                    UIManager.instance.CloseAllPage();
-                    UIManager.instance.OpenPanel(UIPanelName.PayPanel,true);
+                    UIManager ui = SingletonBehaviour<UIController>.instance.uiManager;
+                    ui.ShowWindow(ui.gameObject, "ui_win_pay", null, true, null);
                 }
 
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
         #endregion
 
@@ -1391,7 +1332,7 @@ public sealed partial class HttpWrapper
                      {
                          onFinished.Invoke(infos);
                      }
-                 },onError, enableShowError: false);
+                 },onError, dr: false);
         }
 
 
@@ -1399,21 +1340,20 @@ public sealed partial class HttpWrapper
         {
             HttpRequest<AllMailReq, GetAllMailItemResp>("getAllMailAttachement", req, (resp) =>
                  {
-                     if (resp.success)
+                     if (resp.result != null)
                      {
-                         playerInfo.CopyFrom(resp.playerInfo);
-                         mailCache.playerInfo.CopyFrom(resp.playerMailInfo);
-                         for (int i = 0; i < resp.results.Count; i++)
+                         AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                         for (int i = 0; i < resp.result.Count; i++)
                          {
-                             MailResult result = resp.results[i];
-                             // Each result's items are added one after another, so a reply with
-                             // several mails grants every attachment; an empty results list grants
-                             // nothing but still refreshes both caches.
-                             playerInfo.AddItems(result.items);
+                             MailResult result = resp.result[i];
+                             // Each result's mail is cached one after another; an entry without a
+                             // mail leaves the cache untouched.
+                             if (result.mail != null)
+                                 mailCache.UpdateMail(result.mail);
                          }
                          if (onFinished != null)
                          {
-                             onFinished.Invoke(resp.results);
+                             onFinished.Invoke(resp.result);
                          }
 
                      }
@@ -1424,7 +1364,7 @@ public sealed partial class HttpWrapper
                              onError.Invoke();
                          }
                      }
-                 }, onError, enableShowError: false);
+                 }, onError, dr: false);
         }
 
         public void clickMailAttachement(bool isPersonal, long mailId, Action<int> onFinished, Action onError)
@@ -1434,14 +1374,14 @@ public sealed partial class HttpWrapper
             req.mailId = mailId;
             HttpRequest<MailReq, ClickMailAttachementResp>("clickMailAttachement", req, (resp) =>
                 {
-                    if (resp.success)
+                    if (resp.mailResult.status != ClickMailAttachementResp.Status_Fail)
                     {
-                        playerInfo.CopyFrom(resp.playerInfo);
-                        mailCache.playerInfo.CopyFrom(resp.playerMailInfo);
-                        playerInfo.AddItems(resp.items);
+                        AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                        if (resp.mailResult.mail != null)
+                            mailCache.UpdateMail(resp.mailResult.mail);
                         if (onFinished != null)
                         {
-                            onFinished.Invoke(resp.time);
+                            onFinished.Invoke(resp.mailResult.status);
                         }
                     }
                     else
@@ -1451,7 +1391,7 @@ public sealed partial class HttpWrapper
                             onError.Invoke();
                         }
                     }
-                }, onError, enableShowError: false);
+                }, onError, dr: false);
         }
 
         public void deleteOneMail(bool isPersonal, long mailId, Action<PlayerMailDetail> onFinished, Action onError)
@@ -1461,11 +1401,11 @@ public sealed partial class HttpWrapper
             req.mailId = mailId;
             HttpRequest<MailReq, PlayerMailDetail>("deleteMail", req, (detail) =>
             {
-                // The local copy is dropped only when the server confirms; on failure the cached
+                // The server's copy of the deleted mail replaces the cached one only when the server confirms; on failure the cached
                 // mail list is left untouched.
-                if (detail.success)
+                if (detail != null)
                 {
-                    mailCache.playerInfo.RemoveMailDetail(isPersonal, mailId);
+                    mailCache.UpdateMail(detail);
 
                     if (onFinished != null)
                     {
@@ -1480,20 +1420,20 @@ public sealed partial class HttpWrapper
                         onError.Invoke();
                     }
                 }
-            }, onError, enableShowError: false);
+            }, onError, dr: false);
         }
 
         public void deleteAllMail(AllMailReq req, Action<List<PlayerMailDetail>> onFinished, Action onError)
         {
             HttpRequest<AllMailReq, ListPlayerMail>("deleteAllMail", req, (resp) =>
                 {
-                    if (resp.success)
+                    if (resp.listMail != null)
                     {
-                        mailCache.playerInfo.CopyFrom(resp.playerMailInfo);
+                        mailCache.UpdateMails(resp.listMail);
 
                         if (onFinished != null)
                         {
-                            onFinished.Invoke(resp.mails);
+                            onFinished.Invoke(resp.listMail);
                         }
 
                     }
@@ -1504,7 +1444,7 @@ public sealed partial class HttpWrapper
                             onError.Invoke();
                         }
                     }
-                }, onError, enableShowError: false);
+                }, onError, dr: false);
         }
 
         #endregion

@@ -9,14 +9,6 @@ public sealed partial class Soldier : AnimationBehaviour
 	
 	private sealed partial class Buffs
 	{
-		public BuffFxPlayer A
-		{
-			get
-			{
-				return this.bit;
-			}
-		}
-		
 		private void FB(BuffRec A)
 		{
 			// FB and GB both divide bgz by (1+B), and HB multiplies it by the same factor. With
@@ -72,7 +64,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				case 0x1C:
 				case 0x1D:
 				case 0x29:
-					D *= (float)((float)B.bei.A * 0.001f);
+					D *= (float)((float)B.bei.Health * 0.001f);
 					break;
 				default:
 					D = Buffs.A(D);
@@ -286,7 +278,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		
 		private Soldier.Skill.GradeType bli;
 		
-		public bool H
+		public bool PropH
 		{
 			get
 			{
@@ -294,7 +286,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool I
+		public bool PropI
 		{
 			get
 			{
@@ -305,7 +297,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public int B
+		public int PropB
 		{
 			get
 			{
@@ -313,7 +305,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float C
+		public float PropC
 		{
 			get
 			{
@@ -321,7 +313,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float D
+		public float PropD
 		{
 			get
 			{
@@ -329,7 +321,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool J
+		public bool PropJ
 		{
 			get
 			{
@@ -337,7 +329,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float E
+		public float PropE
 		{
 			get
 			{
@@ -345,7 +337,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool K
+		public bool PropK
 		{
 			get
 			{
@@ -353,7 +345,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public float F
+		public float PropF
 		{
 			get
 			{
@@ -365,7 +357,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		{
 			this.biu = C;
 			// The area box is twice axk wide. Its other size comes from the level's B value.
-			this.bld = new LocalUtils.AdditionalMath.AABB2D(C.axk * 2f, SingletonBehaviour<LevelBehaviour>.instance.B);
+			this.bld = new LocalUtils.AdditionalMath.AABB2D(C.axk * 2f, SingletonBehaviour<LevelBehaviour>.instance.mapWidth * 2f);
 			this.biv = A;
 			this.bkq = true;
 			this.ble = new Soldier.Skill.SpecParamManager(this);
@@ -691,7 +683,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 		}
 		
-		public bool A
+		public bool PropA
 		{
 			get
 			{
@@ -775,7 +767,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		
 		public bool jft()
 		{
-			return !this.biv.D && !this.bkn && this.jfq() == 1f && this.B();
+			return !this.biv.IsControlled && !this.bkn && this.jfq() == 1f && this.B();
 		}
 		
 		public float jfq()
@@ -830,7 +822,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					// Rule 8 counts whole multiples of axl within the accumulated biy relative to
 					// bej.A. When at least one is reached, the accumulator resets and the count is
 					// kept in biz.
-					float num2 = this.biy / (float)this.biv.bej.A;
+					float num2 = this.biy / (float)this.biv.bej.Health;
 					num = Mathf.Floor(num2 / this.biu.axl);
 					if (num >= 1f)
 					{
@@ -899,7 +891,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				case 0:
 					// With no enemies the point is two units ahead of the owner, and a single
 					// enemy is targeted directly.
-					return this.biv.bdw + 2f * this.biv.E;
+					return this.biv.bdw + 2f * this.biv.Facing;
 				case 0x1:
 					return A[0].bdw;
 			}
@@ -1035,7 +1027,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					{
 						return v / (float)num;
 					}
-					return this.biv.bdw + 2f * this.biv.E;
+					return this.biv.bdw + 2f * this.biv.Facing;
 				}
 				case 0x8:
 					return this.A(enemies, 0x4);
@@ -1074,7 +1066,7 @@ public sealed partial class Soldier : AnimationBehaviour
 						// Rule 2 picks the enemy with the lowest bei.awc to bej.A ratio. On an
 						// equal ratio the later pick keeps the earlier one, since the loop runs
 						// backwards.
-						float num2 = (float)enemies[i].bei.awc / (float)enemies[i].bej.A;
+						float num2 = (float)enemies[i].bei.awc / (float)enemies[i].bej.Health;
 						if (num2 < num)
 						{
 							num = num2;
@@ -1236,7 +1228,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			          	}
 			          	// With pickTheGuy set the ratio is bei.awc over bej.A. Otherwise it is
 			          	// bej.awc over bej.A. The lowest ratio wins.
-			          	float num2 = (pickTheGuy ? ((float)X.bei.awc / (float)X.bej.A) : ((float)X.bej.awc / (float)X.bej.A));
+			          	float num2 = (pickTheGuy ? ((float)X.bei.awc / (float)X.bej.Health) : ((float)X.bej.awc / (float)X.bej.Health));
 			          	if (num2 < num || (result == null && num2 == num))
 			          	{
 			          		result = X;
@@ -1394,10 +1386,10 @@ public sealed partial class Soldier : AnimationBehaviour
 							{
 								// Rule 9 buffs the ally whose skill has the highest B value.
 								// Allies whose skill is null are skipped.
-								Soldier.Skill skill = c[num6].bfm.A;
-								if (skill != null && skill.B > num5)
+								Soldier.Skill skill = c[num6].bfm.ActiveSkill;
+								if (skill != null && skill.PropD > num5)
 								{
-									num5 = skill.B;
+									num5 = skill.PropD;
 									soldier5 = c[num6];
 								}
 							}
@@ -1411,7 +1403,7 @@ public sealed partial class Soldier : AnimationBehaviour
 							for (int num7 = 0; num7 < c.Count; num7++)
 							{
 								Soldier soldier6 = c[num7];
-								if (soldier6.bdq && soldier6.bei.A)
+								if (soldier6.bdq && soldier6.bei.UsePhysicalAttack)
 								{
 									A(this.biv, this, i, soldier6);
 								}
@@ -1421,7 +1413,7 @@ public sealed partial class Soldier : AnimationBehaviour
 							for (int num8 = 0; num8 < c.Count; num8++)
 							{
 								Soldier soldier7 = c[num8];
-								if (soldier7.bdq && !soldier7.bei.A)
+								if (soldier7.bdq && !soldier7.bei.UsePhysicalAttack)
 								{
 									A(this.biv, this, i, soldier7);
 								}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -32,17 +33,17 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float projectileRange;
 
-	private LocalUtils.FrameTest[] attackFrames;
+	private LocalUtils.FrameTest[] attackFrames { get { return this.bdu; } set { this.bdu = value; } }
 
-	private int attackCount;
+	private int attackCount { get { return this.bdv; } set { this.bdv = value; } }
 
-	private Vector2 position2D;
+	private Vector2 position2D { get { return this.bdw; } set { this.bdw = value; } }
 
 	private float engageRange;
 
 	private Vector2 targetPosition;
 
-	private Vector2 velocity;
+	private Vector2 velocity { get { return this.bdz; } set { this.bdz = value; } }
 
 	private float moveSpeed;
 
@@ -50,39 +51,39 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float hitSize;
 
-	private float halfHeight;
+	private float halfHeight { get { return this.bee; } set { this.bee = value; } }
 
-	private float radius;
+	private float radius { get { return this.bef; } set { this.bef = value; } }
 
-	private SoldierSteer steer;
+	private SoldierSteer steer { get { return this.beg; } set { this.beg = value; } }
 
-	private CharacterController characterController;
+	private CharacterController characterController { get { return this.beh; } set { this.beh = value; } }
 
-	private FightData fightData;
+	private FightData fightData { get { return this.bei; } set { this.bei = value; } }
 
-	private FightData baseFightData;
+	private FightData baseFightData { get { return this.bej; } set { this.bej = value; } }
 
-	private Soldier.CampType camp;
+	internal Soldier.CampType camp { get { return this.bek; } set { this.bek = value; } }
 
-	private string job;
+	private string job { get { return this.bel; } set { this.bel = value; } }
 
 	private float attackRange;
 
 	private float alertRange;
 
-	private FightMode fightMode;
+	private FightMode fightMode { get { return this.beo; } set { this.beo = value; } }
 
-	private int warriorType;
+	private int warriorType { get { return this.bep; } set { this.bep = value; } }
 
-	private LocalUtils.EveryDeltaTime steerTimer;
+	private LocalUtils.EveryDeltaTime steerTimer { get { return this.beq; } set { this.beq = value; } }
 
-	private string mainWeaponName;
+	private string mainWeaponName { get { return this.ber; } set { this.ber = value; } }
 
-	private string offWeaponName;
+	private string offWeaponName { get { return this.bes; } set { this.bes = value; } }
 
-	private WeaponBinder mainWeapon;
+	private WeaponBinder mainWeapon { get { return this.bet; } set { this.bet = value; } }
 
-	private WeaponBinder offWeapon;
+	private WeaponBinder offWeapon { get { return this.beu; } set { this.beu = value; } }
 
 	private Transform rootBone;
 
@@ -118,7 +119,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private Soldier focusTarget;
 
-	private Soldier.SkillManager skills;
+	private Soldier.SkillManager skills { get { return this.bfm; } set { this.bfm = value; } }
 
 	private bool isEngaged;
 
@@ -126,7 +127,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool isHidden;
 
-	private Soldier.Buffs buffs;
+	private Soldier.Buffs buffs { get { return this.bfq; } set { this.bfq = value; } }
 
 	private int deathCount;
 
@@ -134,9 +135,9 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float idleTimer;
 
-	private AudioSource stateAudio;
+	private AudioSource stateAudio { get { return this.bfu; } set { this.bfu = value; } }
 
-	private AudioSource effectAudio;
+	private AudioSource effectAudio { get { return this.bfv; } set { this.bfv = value; } }
 
 	private AudioSource dubAudio;
 
@@ -146,29 +147,29 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float savedDubVolume;
 
-	private int muteCount;
+	private int muteCount { get { return this.bga; } set { this.bga = value; } }
 
-	private AudioClip[] stateClips;
+	private AudioClip[] stateClips { get { return this.bgb; } set { this.bgb = value; } }
 
-	private float[] stateClipDelays;
+	private float[] stateClipDelays { get { return this.bgc; } set { this.bgc = value; } }
 
-	private AudioClip[] extraClips;
+	private AudioClip[] extraClips { get { return this.bgd; } set { this.bgd = value; } }
 
-	private float[] extraClipDelays;
+	private float[] extraClipDelays { get { return this.bge; } set { this.bge = value; } }
 
-	private Soldier.DubManager dubManager;
+	private Soldier.DubManager dubManager { get { return this.bgf; } set { this.bgf = value; } }
 
-	private Soldier summoner;
+	private Soldier summoner { get { return this.bgg; } set { this.bgg = value; } }
 
 	private Soldier.AttackState attackState;
 
-	private Soldier.DoorIdleState doorIdleState;
+	private Soldier.DoorIdleState doorIdleState { get { return this.bgi; } set { this.bgi = value; } }
 
 	private float doorTimer;
 
-	private int attackIndex;
+	private int attackIndex { get { return this.bgx; } set { this.bgx = value; } }
 
-	private int instanceId;
+	private int instanceId { get { return this.bgl; } set { this.bgl = value; } }
 
 	private int killCount;
 
@@ -178,7 +179,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private HitListener hitListener;
 
-	private LocalUtils.AdditionalMath.RangeBox2D rangeBox;
+	private LocalUtils.AdditionalMath.RangeBox2D rangeBox { get { return this.bgq; } set { this.bgq = value; } }
 
 	private bool isLocked;
 
@@ -186,7 +187,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool isSlowed;
 
-	private Soldier.MoveState moveState;
+	private Soldier.MoveState moveState { get { return this.bgu; } set { this.bgu = value; } }
 
 	private bool isRetreating;
 
@@ -206,11 +207,11 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool isCasting;
 
-	private Soldier.HitBySkillState hitBySkillState;
+	private Soldier.HitBySkillState hitBySkillState { get { return this.bhe; } set { this.bhe = value; } }
 
-	private Soldier currentTarget;
+	private Soldier currentTarget { get { return this.bhg; } set { this.bhg = value; } }
 
-	private Soldier lastAttacker;
+	private Soldier lastAttacker { get { return this.bhf; } set { this.bhf = value; } }
 
 	private int targetId;
 
@@ -242,6 +243,113 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private static readonly Vector4 normalTint = Vector4.one;
 
+	internal LocalUtils.FrameTest[] bdu;
+	internal int bdv;
+	internal Vector2 bdw;
+	internal float bee;
+	internal float bef;
+	internal SoldierSteer beg;
+	internal CharacterController beh;
+	internal FightData bei;
+	internal FightData bej;
+	internal Soldier.CampType bek;
+	internal string bel;
+	internal FightMode beo;
+	internal int bep;
+	internal string ber;
+	internal string bes;
+	internal WeaponBinder bet;
+	internal WeaponBinder beu;
+	private Soldier.SkillManager bfm;
+	private Soldier.Buffs bfq;
+	internal AudioSource bfu;
+	internal AudioSource bfv;
+	internal int bga;
+	internal AudioClip[] bgb;
+	internal float[] bgc;
+	internal AudioClip[] bgd;
+	internal float[] bge;
+	private Soldier.DubManager bgf;
+	internal Soldier bgg;
+	private Soldier.DoorIdleState bgi;
+	internal int bgx;
+	internal int bgl;
+	internal LocalUtils.AdditionalMath.RangeBox2D bgq;
+	internal Soldier.MoveState bgu;
+	private Soldier.HitBySkillState bhe;
+	internal Soldier bhg;
+	internal Soldier bhf;
+	internal LocalUtils.EveryDeltaTime beq;
+	private static readonly Vector4 bdi = greyTint, bdj = frozenTint, bdk = goldTint, bdl = ghostTint, bdm = darkTint, bdn = normalTint;
+	internal bool bdq;
+	internal float bds;
+	internal float bdt;
+	internal float bdx;
+	internal Vector2 bdy;
+	internal Vector2 bdz;
+	internal Vector3 bea = Vector3.one;
+	internal float beb = 1f;
+	internal float bec;
+	internal float bed;
+	internal float bem;
+	internal float ben;
+	internal Transform bev;
+	internal Transform bew;
+	internal Transform bex;
+	internal Transform bey;
+	internal Transform bez;
+	internal Transform bfa;
+	internal Transform bfg;
+	internal Transform bfh;
+	internal Transform bfi;
+	internal float bfj;
+	internal float bfk = 1f;
+	internal Soldier bfl;
+	internal bool bfn;
+	internal bool bfo;
+	internal bool bfp;
+	internal float bfs;
+	internal float bft;
+	internal int bgk;
+	internal int bgm;
+	internal int bgn;
+	internal bool bgr;
+	internal bool bgs;
+	internal bool bgt;
+	internal bool bgv;
+	internal bool bgw;
+	internal int bgy;
+	internal float bgz = 1f;
+	internal float bha;
+	private Soldier.ShaderType bhb;
+	internal int bhc;
+	internal bool bhd;
+	internal int bhh;
+	internal float bhj;
+	internal int bhk;
+	internal int bhl;
+	internal int bhm;
+	internal int bhn;
+	internal int bho;
+
+	private Transform oriPropLParent;
+	private Transform oriPropRParent;
+	private Transform equip_all { get { return this.bfg; } set { this.bfg = value; } }
+	private Transform equip_body { get { return this.bfh; } set { this.bfh = value; } }
+	private Transform equip_head { get { return this.bfi; } set { this.bfi = value; } }
+	private Transform propL { get { return this.handLBone; } set { this.handLBone = value; } }
+	private Transform propR { get { return this.handRBone; } set { this.handRBone = value; } }
+	private Transform weaponSpineBone { get { return this.weaponBone; } set { this.weaponBone = value; } }
+	private Transform forearmL { get { return this.forearmLBone; } set { this.forearmLBone = value; } }
+	private Transform forearmR { get { return this.forearmRBone; } set { this.forearmRBone = value; } }
+	private Transform shoulderL { get { return this.shoulderLBone; } set { this.shoulderLBone = value; } }
+	private Transform shoulderR { get { return this.shoulderRBone; } set { this.shoulderRBone = value; } }
+
+	public int uid
+	{
+		get { return this.bgl; }
+	}
+
 	public float K
 	{
 		get
@@ -251,6 +359,14 @@ public sealed partial class Soldier : AnimationBehaviour
 		set
 		{
 			this.moveSpeed = value;
+		}
+	}
+
+	public float ProjectileSpeed
+	{
+		get
+		{
+			return this.projectileSpeed;
 		}
 	}
 
@@ -346,7 +462,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			return this.skills.A && !this.buffs.jfp(14).C;
+			return this.skills.AllSkillsReady && !this.buffs.jfp(14).C;
 		}
 	}
 
@@ -435,15 +551,15 @@ public sealed partial class Soldier : AnimationBehaviour
 		if (SingletonBehaviour<LevelBehaviour>.instance.LastSlow == this)
 		{
 			SingletonBehaviour<LevelBehaviour>.instance.LastSlow = null;
-			SingletonBehaviour<LevelBehaviour>.instance.A.Clear();
-			SingletonBehaviour<LevelBehaviour>.instance.A.B();
+			SingletonBehaviour<LevelBehaviour>.instance.highlight.Clear();
+			SingletonBehaviour<LevelBehaviour>.instance.highlight.B();
 			SingletonBehaviour<BattleCamera>.instance.A(this, 0.1f);
 		}
 	}
 
 	private bool IsSkillSlot(int index)
 	{
-		int skillCount = this.skills.C;
+		int skillCount = this.skills.SkillCount;
 		return skillCount > 0 && 10 <= index && index < 10 + skillCount;
 	}
 
@@ -523,7 +639,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		this.fightData = FightData.B(data.ayh);
 		this.baseFightData = FightData.B(data.ayh);
 		this.instanceId = ++Soldier.nextInstanceId;
-		if (this.skills.C == 0)
+		if (this.skills.SkillCount == 0)
 		{
 			this.skills.A(data.ayi, data.ayj, data.ayu);
 		}
@@ -1046,12 +1162,12 @@ public sealed partial class Soldier : AnimationBehaviour
 		if (damage > 0f)
 		{
 			Soldier.DamLamda damLamda = (Soldier.DamLamda)this.buffs.jfp(42);
-			float factor = damLamda.C(attacker.fightData.A ? Soldier.DamType.A : Soldier.DamType.B);
+			float factor = damLamda.C(attacker.fightData.UsePhysicalAttack ? Soldier.DamType.A : Soldier.DamType.B);
 			num = Mathf.RoundToInt(damage * factor);
 			this.fightData.awc -= (long)num;
 			if (this.fightData.awc <= 0L)
 			{
-				if (this.F(attacker))
+				if (Soldier.F(attacker))
 				{
 					if (attacker.camp == Soldier.CampType.A)
 					{
@@ -1116,7 +1232,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		RaycastHit raycastHit;
 		Vector3 dir = new Vector3(direction.x, 0f, direction.y);
 		Vector3 position = base.transform.position;
-		Vector3 top = position + Vector3.up * this.F;
+		Vector3 top = position + Vector3.up * this.BodyRadiusFull;
 		return Physics.CapsuleCast(position, top, this.radius + 0.1f, dir, out raycastHit, distance, 1 << base.gameObject.layer) && raycastHit.collider.enabled;
 	}
 
@@ -1128,4 +1244,215 @@ public sealed partial class Soldier : AnimationBehaviour
 		num -= target.radius + 0.2f;
 		return this.IsPathBlocked(direction, num);
 	}
+
+	#region the names the other pieces call these by
+	private void A(Soldier.ShaderType type) { this.ApplyShaderType(type); }
+	private float A(float damage, Soldier.DamType type) { return this.AbsorbDamage(damage, type); }
+	internal void A(float damage, Soldier.HitDamType hitType, Soldier attacker) { this.TakeDamage(damage, hitType, attacker); }
+	private bool A(Vector2 direction, float distance) { return this.IsPathBlocked(direction, distance); }
+	private Vector2 A(Vector2 direction, out bool toRight) { return this.GetSideDirection(direction, out toRight); }
+	private void A(out Soldier left, out Soldier right, out Soldier front) { this.FindFormationEdges(out left, out right, out front); }
+	private void A(Vector3 scale, bool scaleRange) { this.SetScale(scale, scaleRange); }
+	internal float A(AudioSource source, AudioClip clip, float delay, float volume, bool ignoreMute) { return this.PlayClip(source, clip, delay, volume, ignoreMute); }
+	internal float A(AudioSource source, string clipName, float delay, float volume, bool ignoreMute) { return this.PlayClip(source, clipName, delay, volume, ignoreMute); }
+	internal float A(AudioSource source, string clipName, float volume, bool ignoreMute) { return this.PlayOneShot(source, clipName, volume, ignoreMute); }
+	private bool B(Soldier target) { return this.IsPathToBlocked(target); }
+	private void D(string shaderName) { this.SetWeaponShader(shaderName); }
+	private void jfm(string shaderName) { this.SetBodyShader(shaderName); }
+	internal void D(float pivotSize, float unitDistance, float range) { this.SetRadii(pivotSize, unitDistance, range); }
+	public static bool F(Soldier soldier) { return Soldier.IsAlive(soldier); }
+	private void V(string mainWeapon, string offWeapon) { this.EquipWeapon(mainWeapon, offWeapon); }
+	private static void jfk(Soldier soldier) { Soldier.ResetBuffs(soldier); }
+	private Vector2 M(Vector2 direction, bool right) { return this.TurnPerpendicular(direction, right); }
+	private Soldier jfa() { return this.FindTarget(); }
+	private Soldier jfd() { return this.FindDoorInRange(); }
+	private void jfb() { this.UpdateMovable(); }
+	internal void J() { this.Awaken(); }
+	internal void H() { this.OnHitBySkillEnd(); }
+	internal void E(string text) { this.Debug_Log(text); }
+	#endregion
+
+	internal Vector2 Facing
+	{
+		get { return new Vector2(base.transform.forward.x, base.transform.forward.z).normalized; }
+	}
+
+	internal Transform anchor
+	{
+		get { return this.bex; }
+	}
+
+	internal Vector2 pos
+	{
+		get { return this.bdw; }
+	}
+
+	internal Vector2 dir
+	{
+		get { return this.bdz; }
+		set { this.bdz = value; }
+	}
+
+	internal float topSpeed
+	{
+		get { return this.MoveSpeed; }
+	}
+
+	internal void UpdateLogic()
+	{
+		this.ApplyVelocity();
+	}
+
+	/// <summary>
+	/// Still has health.
+	/// </summary>
+	internal bool Z
+	{
+		get { return this.bei != null && this.bei.awc > 0L; }
+	}
+
+	/// <summary>
+	/// The target stands within attack range (measured between the two bodies' edges).
+	/// </summary>
+	private bool C(Soldier target)
+	{
+		float reach = this.attackRange + this.bef + target.bef;
+		return (target.bdw - this.bdw).sqrMagnitude <= reach * reach;
+	}
+
+	/// <summary>
+	/// Calls action after delay seconds, unless the soldier has stopped its coroutines by then.
+	/// </summary>
+	internal void A(float delay, Action action)
+	{
+		base.StartCoroutine(this.CallLater(delay, action));
+	}
+
+	private IEnumerator CallLater(float delay, Action action)
+	{
+		yield return new WaitForSeconds(delay);
+		action();
+	}
+
+	private Soldier.AttackState state_AttackState { get { return this.attackState; } set { this.attackState = value; } }
+	private LocalUtils.FrameTest[] attack_aFrameTestOH { get { return this.bdu; } }
+	private int attack_idx = -1;
+	private bool bProcess;
+	private bool bMeleeAttack;
+
+	private void SetHitEffect(bool on)
+	{
+		this.SetIntensity(on ? 1f : 0f);
+	}
+
+	private void SetCombatSystemHurtBox(bool on)
+	{
+		if (this.hitListener.collider != null)
+		{
+			this.hitListener.collider.enabled = on;
+		}
+	}
+
+	private IEnumerator PlayAttackSe(int type, Vector3 pos)
+	{
+		this.PlayStateSound(type);
+		yield break;
+	}
+
+	/// <summary>
+	/// The target holds its weapon in one hand (it has no off-hand weapon).
+	/// </summary>
+	private static bool IsL1WeaponHand(Soldier target)
+	{
+		return target != null && target.beu == null;
+	}
+
+	private bool A(int signal) { return this.IsSkillSlot(signal); }
+	private bool A(Soldier attacker) { return this.CanBeHitBy(attacker); }
+	private bool L { get { return this.ReachedTargetPoint; } }
+
+	/// <summary>
+	/// The soldier is a target worth going for: alive, with health left.
+	/// </summary>
+	private bool D(Soldier target)
+	{
+		return Soldier.F(target) && target.Z;
+	}
+
+	private bool E(Soldier target)
+	{
+		return this.D(target);
+	}
+
+	internal Vector3 Pos
+	{
+		get { return base.transform.position; }
+	}
+
+	public void HitByAttack(Soldier attacker) { this.OnAttacked(attacker); }
+	public void HitBySkill(Soldier.Skill skill) { this.OnSkillHit(skill); }
+
+	/// <summary>
+	/// Attack state (5): strikes the target given in args while it stays alive and in reach,
+	/// one blow per attack animation, then goes back to searching (4).
+	/// </summary>
+	private IEnumerator E(int channel, params object[] args)
+	{
+		Soldier target = args.Length > 0 ? args[0] as Soldier : null;
+		this.bhg = target;
+		while (this.D(target) && this.C(target))
+		{
+			if (!this.Z)
+			{
+				this.B(6, new object[0]);
+				yield break;
+			}
+			int signal;
+			object[] signalArgs;
+			while (base.A(channel, out signal, out signalArgs))
+			{
+				if (this.A(signal))
+				{
+					yield return this.jdw(channel, signal, new object[0]);
+				}
+			}
+			Vector2 toTarget = target.bdw - this.bdw;
+			if (toTarget.sqrMagnitude > 0f)
+			{
+				base.transform.rotation = Quaternion.LookRotation(LocalUtils.Utils.ToVec3(toTarget));
+			}
+			this.PlayAttack(target, this.NextAttackAnim());
+			target.OnAttacked(this);
+			yield return new WaitForSeconds(Mathf.Max(this.attackAnimLength, 0.1f));
+		}
+		this.B(4, new object[0]);
+	}
+
+	/// <summary>
+	/// Death state (6): args are the way it falls (a DieType), the direction, distance and time
+	/// of a push. The soldier is announced dead, pushed, and taken off the field after its fall.
+	/// </summary>
+	private IEnumerator G(int channel, params object[] args)
+	{
+		Vector2 dir = args.Length > 1 ? (Vector2)args[1] : Vector2.zero;
+		float distance = args.Length > 2 ? (float)args[2] : 0f;
+		float time = args.Length > 3 ? (float)args[3] : 0f;
+		MsgCenterT<int>.instance.Broadcast((int)MessageType.SOLDIER_DEAD, this);
+		this.SetCombatSystemHurtBox(false);
+		base.A(6, false, true);
+		Vector2 from = this.bdw;
+		for (float t = 0f; t < time; t += Time.deltaTime)
+		{
+			this.bdw = from + dir * (distance * t / time);
+			base.transform.position = LocalUtils.Utils.ToVec3(this.bdw);
+			yield return null;
+		}
+		yield return new WaitForSeconds(2f);
+		MsgCenterT<int>.instance.Broadcast((int)MessageType.SOLDIER_VANISH, this);
+		LocalUtils.Utils.SetActive(base.gameObject, false);
+	}
+
+	public int ID { get { return this.bgl; } }
+	public int NormalRound { get { return this.bgk; } }
+	public static bool IsValid(Soldier soldier) { return Soldier.IsAlive(soldier); }
 }

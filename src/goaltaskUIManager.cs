@@ -133,7 +133,7 @@ public sealed class goaltaskUIManager : UIManager {
                     onFinished();
                 }
             }, assets.ToArray());
-        });
+        }, null);
     }
 
     /// <summary>

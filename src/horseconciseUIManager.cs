@@ -142,7 +142,7 @@ public sealed class horseconciseUIManager : UIManager
 								if (OnFinish != null) {
 										OnFinish (resp);
 								}
-						});
+						}, null);
 				}
 		}
 

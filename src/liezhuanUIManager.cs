@@ -116,7 +116,7 @@ public sealed class liezhuanUIManager : UIManager
 				Load3DModel(liezhuanResp.liezhuanDetail);
 
 				checkIndex = FindIndex(liezhuanResp.liezhuanDetail.wuJiang);
-			});
+			}, null);
 	}
 
 	void OnLieZhuanDetail(WuJiangBase info)
@@ -206,7 +206,7 @@ public sealed class liezhuanUIManager : UIManager
                         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                         LoadWuJiangDetail(liezhuanResp.liezhuanDetail);
                     }
-                });
+                }, null);
             }, false);
 		}
 	}
@@ -457,7 +457,7 @@ public sealed class liezhuanUIManager : UIManager
 				                                                {
 				}, assets_delay.ToArray());
 			}, assets.ToArray());
-		});
+		}, null);
 	}
 
     public override void AfterReloadValue()
@@ -466,7 +466,7 @@ public sealed class liezhuanUIManager : UIManager
         {
             liezhuanResp = resp;
             LoadValue(liezhuanResp);
-        });
+        }, null);
     }
     protected override void DoShow3D()
     {

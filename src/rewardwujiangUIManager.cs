@@ -368,7 +368,7 @@ public sealed class rewardwujiangUIManager : UIManager
 	            stretch.SetActive(true);
 				StartCoroutine(ShowResult());
 			}
-        });
+        }, null);
     }
 
     IEnumerator ShowResult()

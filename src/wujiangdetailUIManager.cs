@@ -557,7 +557,7 @@ public sealed class wujiangdetailUIManager : UIManager
 						// The status tip shows on success and failure alike, keyed by the returned
 						// status.
 						SingletonBehaviour<FloatView>.instance.Show(loc.Get("booktech_activestatus_" + resp.status), 2f, 0.5f);
-					});
+					}, null);
 				}, false);
             }
             else
@@ -951,7 +951,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("eatfodder_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
         }
     }
@@ -1030,7 +1030,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("equiphorse_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
             else//替换坐骑
             {
@@ -1059,7 +1059,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("changehorse_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
         }
         else if (canUnloadHorse())//卸下坐骑
@@ -1084,7 +1084,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("unloadhorse_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
     }
 
@@ -1129,7 +1129,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("horseconcise_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
     }
 
@@ -1321,7 +1321,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("horseconcise_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
         if (httpWrapper.PlayerInfo.gold < horseResp.conciseMoney)
         {
@@ -1386,7 +1386,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     ShowWarning(loc.Get("warning"), loc.Get("eatfodder_" + resp.status), loc.Get("sure"), null);
                 }
-            });
+            }, null);
         }
         else//如果是马厩按钮状态下，点击突破按钮视为进行坐骑突破操作
         {
@@ -1424,7 +1424,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     {
                         ShowWarning(loc.Get("warning"), loc.Get("horsebreakup_" + resp.status), loc.Get("sure"), null);
                     }
-                });
+                }, null);
             }
 
         }
@@ -1897,7 +1897,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 {
                     horseResp = resp;
                     LoadHorse(true, false);
-                });
+                }, null);
             }
             else
             {
@@ -2905,7 +2905,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     resp.star = info.star;
                     LoadSummonWuJiangDetail(resp);
                     AtlasHelper.BindHeadCircle(headIcon, info.name, true);
-                });
+                }, null);
             }
         }
         else//武将已招募
@@ -3151,7 +3151,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     CacheAssetsOk(wuJiangName, onFinished);
                 }, checkedAssets.ToArray());
             }, assets.ToArray());
-        });
+        }, null);
     }
 
     void CacheAssetsOk(string wuJiangName, Action onFinished)
@@ -3440,7 +3440,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     yaoshuiList.grid.Reposition();
 					yaoshuiList.Reposition();
                 }
-            });
+            }, null);
         }
     }
 
@@ -3923,7 +3923,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     killAfterFight.text = initResp.detail.Fight.ToString();
                     StartCoroutine(ShowKillLevelUp());
                 }
-            });
+            }, null);
         }
         else
         {
@@ -4030,7 +4030,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     yaoshuiList.grid.Reposition();
 					yaoshuiList.Reposition();
                 }
-            });
+            }, null);
         }
     }
     void OnShowSkillBtnClick(GameObject sender)
@@ -4061,7 +4061,7 @@ public sealed class wujiangdetailUIManager : UIManager
                     wuJiangList.UpdateList(initResp.wujiangs);
                     wuJiangList.Reposition();
 
-                });
+                }, null);
             });
         }, delegate ()
         {
