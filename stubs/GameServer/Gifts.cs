@@ -1,5 +1,5 @@
-// Stand-in for the game's server: login, level and online gifts, goal tasks, gift codes, the level
-// ladder, friends' details and stamina gifts.
+// Stand-in for the game's server: login, level, online, VIP and first-pay gifts, the month card, goal
+// tasks, gift codes, the level ladder, friends' details and stamina gifts.
 using System.Linq;
 
 public sealed partial class GameServer
