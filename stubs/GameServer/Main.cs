@@ -1,0 +1,99 @@
+// Stand-in for the game's server: the main screen's sync, guide progress, time, notices and chat.
+using System;
+using System.Linq;
+using ProtoTest;
+
+public sealed partial class GameServer
+{
+	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
+
+	[Cmd("CheckGuide")]
+	GuideListPB CheckGuide(GuideListPB req)
+	{
+		Player me = Me;
+		return Guides(me, me.guides ?? req);
+	}
+
+	[Cmd("GuideStepFinished")]
+	GuideListPB GuideStepFinished(GuideFinishReq req)
+	{
+		return Guides(Me, req.guideList);
+	}
+
+	// The player's guide progress, with playerGuides[0] telling whether every guide is finished.
+	static GuideListPB Guides(Player me, GuideListPB list)
+	{
+		me.guides = Fill(list ?? new GuideListPB());
+		me.guides.playerGuides.Clear();
+		me.guides.playerGuides.Add(Fill(new GuidePB { finished = me.guides.guides.All(g => g.finished) }));
+		return me.guides;
+	}
+
+	[Cmd("syncMainInfo")]
+	MainPBRespExt SyncMainInfo(MainPBReq req)
+	{
+		Player me = Me;
+		var resp = Fill(new MainPBRespExt { lookForInit = LookForPrices(), huntSoulInitResp = HuntSoulPrices() });
+		resp.resp.playerInfo = me.info;
+		resp.resp.formation = me.formation;
+		resp.wuJiangs.AddRange(me.wuJiangs);
+		resp.packageItems.AddRange(me.items);
+		resp.fightSouls.AddRange(me.fightSouls);
+		int stage = CurrentStage(me);
+		resp.currentDaGuanID = stage / 100;
+		resp.currentXiaoGuanID = stage;
+		for (int c = 1; c <= chapters; c++)
+			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
+		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
+		resp.signInitResp.monthSignTotal = me.signCount;
+		resp.signInitResp.month = DateTime.UtcNow.Month;
+		resp.mails = MailsOf(me);
+		resp.serverTime = Now;
+		return resp;
+	}
+
+	[Cmd("loadTime")]
+	LoadTimeResp LoadTime(ServerAccept req)
+	{
+		var resp = Fill(new LoadTimeResp());
+		Player me = Me;
+		resp.playerInfo = me.info;
+		resp.hasMail = me.mails.Any(m => m.status == PlayerMailDetail.Status_New);
+		resp.mails = MailsOf(me);
+		resp.serverTime = Now;
+		return resp;
+	}
+
+	[Cmd("syncSysInfo")]
+	SysNoticeEx SyncSysInfo(ServerAccept req)
+	{
+		var resp = Fill(new SysNoticeEx());
+		resp.playerInfo = Me.info;
+		resp.success = true;
+		return resp;
+	}
+
+	[Cmd("getPlayerLevelUp")]
+	PlayerLevelupInfoExt PlayerLevelUp(ServerAccept req)
+	{
+		var resp = Fill(new PlayerLevelupInfoExt());
+		resp.power = Me.info.power;
+		return resp;
+	}
+
+	[Cmd("getCenterNotice")]
+	CenterNotice CenterNotice(ServerAccept req)
+	{
+		return Fill(new CenterNotice());
+	}
+
+	[Cmd("syncMainChatInfo")]
+	MainChatInfo MainChat(MainChatReq req)
+	{
+		LoggedIn();
+		var resp = Fill(new MainChatInfo());
+		for (int i = req.requireOne ? Math.Max(0, chat.Count - 1) : 0; i < chat.Count; i++)
+			resp.detailList.Add(new MainChatDetail { sender = chat[i].sender, context = chat[i].context, time = chat[i].time });
+		return resp;
+	}
+}
