@@ -10,14 +10,14 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	public void InterruptBuildingAttack(float cd)
 	{
-		bfm.A.D(cd);
+		bfm.ActiveSkill.D(cd);
 	}
 
 	public void PostBuildingAttackSkill()
 	{
-		if (bfm.A != null)
+		if (bfm.ActiveSkill != null)
 		{
-			bfm.A.G();
+			bfm.ActiveSkill.G();
 		}
 	}
 
@@ -30,11 +30,11 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return 0f;
 			}
-			return bfm.A.jfq();
+			return bfm.ActiveSkill.jfq();
 		}
 	}
 
@@ -319,7 +319,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	public float ActTime
 	{
-		get { return bfm.A == null ? 0 : bfm.A.B; }
+		get { return bfm.ActiveSkill == null ? 0 : bfm.ActiveSkill.PropD; }
 	}
 
 	public float MaxAttackRange
@@ -503,7 +503,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return null;
 			}
@@ -515,7 +515,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return false;
 			}
@@ -527,7 +527,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			Skill ss = bfm.A;
+			Skill ss = bfm.ActiveSkill;
 			return ss != null && ss.jft() && ss.H;
 		}
 	}
@@ -536,7 +536,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			if (bfm.A == null)
+			if (bfm.ActiveSkill == null)
 			{
 				return false;
 			}
@@ -591,6 +591,13 @@ public sealed partial class Soldier : AnimationBehaviour
 		public float duration;
 		public IEnumerator buffer;
 
+		public float A { get { return total; } set { total = value; } }
+		public float B { get { return bs; } set { bs = value; } }
+		public float C { get { return elapsed; } set { elapsed = value; } }
+		public float D { get { return duration; } set { duration = value; } }
+		public Soldier bht { get { return carrier; } }
+		public Skill bhu { get { return skill; } }
+
 		public BuffRec(Soldier carrier, Skill skill, float bs, float duration)
 		{
 			this.carrier = carrier;
@@ -632,6 +639,16 @@ public sealed partial class Soldier : AnimationBehaviour
 			get { return id; }
 			set { id = value; }
 		}
+
+		internal Soldier C { get { return target; } }
+		protected List<BuffRec> bic { get { return coroutines; } }
+		protected Action<int> bhz { get { return onStartOnce; } set { onStartOnce = value; } }
+		protected Action<int> bhy { get { return onStopOnce; } set { onStopOnce = value; } }
+		protected Action<BuffRec> bib { get { return onStopI; } set { onStopI = value; } }
+		internal virtual void B(BuffRec once) { AddBuff(once); }
+		protected virtual void A(BuffRec once) { StopOnce(once); }
+		internal void E() { Buff_StopOnce(); }
+		protected void jfo(System.Action body, float update) { Buff_Stop(body, update); }
 
 		private void Buff_OnStartInvoker()
 		{
@@ -676,7 +693,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		{
 			BuffRec bc = coroutines[index];
 			coroutines.RemoveAt(index);
-			StopOnce(bc);
+			A(bc);
 		}
 
 		/// <summary>
@@ -712,7 +729,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					break;
 				}
 			}
-			AddBuff(buffee);
+			B(buffee);
 		}
 
 		/// <summary>
@@ -841,13 +858,13 @@ public sealed partial class Soldier : AnimationBehaviour
 		/// </summary>
 		internal override void AddBuff(BuffRec once)
 		{
-			if(!t.G)
+			if(!t.Z)
 			{
 				return;
 			}
 			// bs acts as a success chance here, so 1 always applies and 0 applies only when the
 			// roll is exactly zero.
-			if(SingletonBehaviour<LevelBehaviour>.instance.A.Randf() > once.bs)
+			if(SingletonBehaviour<LevelBehaviour>.instance.random.Randf() > once.bs)
 			{
 				return;
 			}
@@ -990,14 +1007,14 @@ public sealed partial class Soldier : AnimationBehaviour
 		/// </summary>
 		private void Buff_Start(BuffRec ff0)
 		{
-			t.A /= 1 + ff0.bs;
-			t.B /= 1 + ff0.bs;
+			t.MoveSpeed /= 1 + ff0.bs;
+			t.AnimSpeed /= 1 + ff0.bs;
 		}
 
 		private void Buff_Stop(BuffRec ff0)
 		{
-			t.A *= 1 + ff0.bs;
-			t.B *= 1 + ff0.bs;
+			t.MoveSpeed *= 1 + ff0.bs;
+			t.AnimSpeed *= 1 + ff0.bs;
 		}
 
 		private void _start(int f)
@@ -1057,7 +1074,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 		internal override void AddBuff(BuffRec once)
 		{
-			if(!t.G)
+			if(!t.Z)
 			{
 				return;
 			}
