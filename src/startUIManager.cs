@@ -1269,7 +1269,7 @@ public sealed class startUIManager : UIManager
         SingletonBehaviour<UI3DHelper>.instance.DoLoad3DModel(SingletonBehaviour<UI3DHelper>.instance.UI3DGroup, wuJiang, int.Parse(actor[1]), actor[2],
             actor[3], smallScale, new Vector3(0, -15, 0), Vector3.one, false, actions.ToArray(), SingletonBehaviour<UI3DHelper>.instance.ActionAniAsset, delegate
             {
-                GameObject obj = LocalUtils.Utils.Find(SingletonBehaviour<UI3DManager>.instance.transform, wuJiang);
+                GameObject obj = LocalUtils.Utils.Find(SingletonBehaviour<UI3DManager>.instance.transform, wuJiang)?.gameObject;
                 if (obj != null)
                 {
                     StartCoroutine(DoAni(obj, actions.ToArray()));
