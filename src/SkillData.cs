@@ -307,6 +307,13 @@ public sealed class SkillData {
 	public List<int> axo { get { return skillConsume; } }
 	public List<float> axt { get { return repeatedHitPos; } }
 	public float axu { get { return energyCutRatio; } }
+	public int paramType { get { return NB; } }
+	public AdditionalMath.ParamBoxData paramBox { get { return additionalData; } }
+	public bool isParamBox { get { return NB == 5 || NB == 6; } }
+	public bool isState { get { return J; } }
+	public bool needTargetPos { get { return NB == 6; } }
+	public int lockType;
+	public float flyGravity;
 
 	/// <summary>
 	/// The lists start empty rather than null, so the properties can read Count at once.

@@ -13,6 +13,28 @@ public sealed partial class Soldier : AnimationBehaviour
     /// </summary>
     public sealed partial class Skill : ISkill
     {
+        private SkillData param => biu;
+        private Soldier master => biv;
+        private Soldier soldier => biv;
+        private int state => bky;
+        private FlyBinder flyBinder { get => bkg; set => bkg = value; }
+        private int pendingCount;
+        private float curVForceMagnitudeProp;
+        private float overrunLimit = 10f;
+        private string flyFX;
+        private string skillSound;
+        private Soldier soundTarget;
+        private bool onlyTargetAudible;
+        private void Error(string msg) => Debug.LogError(msg);
+        private bool IsActive() => jfu();
+        private void ForeachSpecRider(Action<Soldier, Skill, int, Soldier> each, bool graded) => A(each, graded);
+        private void HitTarget(int paramType, Soldier target, float delay, bool untracked) => A(paramType, target, delay, untracked);
+        private void HitPosition(Vector3 pos, float headY, float bodyY, bool forceShow) => PlayFxOnTargetPos(pos, headY, bodyY, forceShow);
+        private void SpawnArea(Vector2 pos, Vector2 dir) => ResetTargetScope(pos, dir);
+        private void HitGround(Vector3 pos) => CastAssistFx(pos);
+        private void M(Vector2 pos, Vector2 dir) => ResetTargetScope(pos, dir);
+        private void StopWorld(float delay) { Time.timeScale = 0f; }
+
         private sealed partial class HintParamBox : ScopeHint
         {
             public HintParamBox(Skill skill) : base(skill)
@@ -262,6 +284,9 @@ public sealed partial class Soldier : AnimationBehaviour
             /// 破防类型
             /// </summary>
             public ToughIncType toughIncType;
+
+            public float G => stunTime;
+            public ToughIncType bma => toughIncType;
         }
 
         private sealed class SpecParamManager
@@ -470,6 +495,18 @@ public sealed partial class Soldier : AnimationBehaviour
                     normalParam.summonParam.waves = w;
                 }
             }
+
+            public void A(HitReactionType hr, int stage) => NewHitReactionType(hr, stage);
+            public void A(float v, int stage) => NewHitTime(v, stage);
+            public void B(float v, int stage) => NewDuration(v, stage);
+            public void C(float v, int stage) => NewInvalidDelta(v, stage);
+            public void D(float v, int stage) => NewRage(v, stage);
+            public void A(int v, int stage) => NewEffectTime(v, stage);
+            public void E(float v, int stage) => NewDamageInc(v, stage);
+            public void F(float v, int stage) => NewExtraParam(v, stage);
+            public void G(float v, int stage) => NewStunTime(v, stage);
+            public void B(int v, int stage) => NewToughIncType(v, stage);
+            public void A(float r, float w, int stage) => NewSummon(r, w, stage);
 
             public HitReactionType hitReaction
             {

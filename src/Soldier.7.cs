@@ -425,7 +425,7 @@ public sealed partial class Soldier : AnimationBehaviour
 								{
 									dql.jgd(dql.biu.axm, dql.K, false, false);
 								}
-								if (dql.ble.A != null)
+								if (dql.ble.summonParam != null)
 								{
 									dql.A(dql.bkw);
 								}

@@ -1455,4 +1455,14 @@ public sealed partial class Soldier : AnimationBehaviour
 	public int ID { get { return this.bgl; } }
 	public int NormalRound { get { return this.bgk; } }
 	public static bool IsValid(Soldier soldier) { return Soldier.IsAlive(soldier); }
+	internal Vector2 pivot { get { return this.bdw; } }
+	internal Transform head { get { return this.headBone; } }
+	internal Transform body { get { return this.chestBone; } }
+	internal bool god;
+	internal Transform launchPoint { get { return this.weaponBone ?? base.transform; } }
+	internal SoldierSteer mover { get { return this.beg; } }
+	internal AudioSource audioSource { get { return this.bfu; } }
+	internal LocalUtils.EveryDeltaTime silenceTimer = new LocalUtils.EveryDeltaTime(0f);
+	internal float PlaySoundAndSimulateSilence(AudioSource source, string clip, float volume, bool ignoreMute) { return this.PlayOneShot(source, clip, volume, ignoreMute); }
+	internal float PlaySoundAndSimulateSilence(AudioSource source, string clip, Soldier target, float volume, bool ignoreMute) { return this.PlayOneShot(source, clip, volume, ignoreMute); }
 }

@@ -444,6 +444,7 @@ public sealed class SoldierSteer
         this.straightForce = y;
     }
 
+    public Vector2 direction { get { return Dir; } }
     public Vector2 Dir
     {
         get

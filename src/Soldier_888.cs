@@ -270,7 +270,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         }
                         
                         ImmuneBuff immuneBuff = target.bfq.jfp(40) as ImmuneBuff;
-                        if (!immuneBuff.C(ble.A))
+                        if (!immuneBuff.C(ble.hitReaction))
                         {
                             // axo records are 3 ints, or 4 with biu.J. Only the first int (the
                             // buff id) is checked against the target's immunity.
@@ -446,7 +446,7 @@ public sealed partial class Soldier : AnimationBehaviour
             // bky counts rounds from 1; DoDamage matches axo round entries against bky - 1.
             bky++;
             // float.MaxValue in bkw.x means no restricted position, so it is not re-applied.
-            if (ble.A != null && bkw.x < float.MaxValue)
+            if (ble.summonParam != null && bkw.x < float.MaxValue)
             {
                 A(bkw);
             }
@@ -465,33 +465,33 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             // A multiplier of ble.D when the condition for the spec type holds, else 1. Types 1,
             // 2, 4, 8 and 16 look like single bit flags but are compared for equality.
-            switch (ble.A)
+            switch (ble.effectTime)
             {
                 case 1:
                     if (WarriorData.J(target.bep))
                     {
-                        return ble.D;
+                        return ble.rageAdd;
                     }
                     break;
 
                 case 2:
                     if (target.bfq.jfp(28).C)
                     {
-                        return ble.D;
+                        return ble.rageAdd;
                     }
                     break;
 
                 case 4:
                     if (target.bfq.jfp(27).C)
                     {
-                        return ble.D;
+                        return ble.rageAdd;
                     }
                     break;
 
                 case 8:
                     if (target.bfq.jfp(29).C)
                     {
-                        return ble.D;
+                        return ble.rageAdd;
                     }
                     break;
 
@@ -499,9 +499,9 @@ public sealed partial class Soldier : AnimationBehaviour
                     // Compares the HP ratio with ble.E; for example 300 / 1000 = 0.3 < 0.35 gives
                     // ble.D. A zero bej.awc divides by zero and gives infinity or NaN, so the
                     // branch is not taken.
-                    if ((float)target.bei.awc / (float)target.bej.awc < ble.E)
+                    if ((float)target.bei.awc / (float)target.bej.awc < ble.damageInc)
                     {
-                        return ble.D;
+                        return ble.rageAdd;
                     }
                     break;
             }
@@ -609,8 +609,8 @@ public sealed partial class Soldier : AnimationBehaviour
                 // prevHp above 0 means a real hit landed; the reaction roll is made only then.
                 if (prevHp > 0)
                 {
-                    HitReactionType hitReaction = ble.A;
-                    float hitProb = ble.A;
+                    HitReactionType hitReaction = ble.hitReaction;
+                    float hitProb = ble.hitTime;
                     if (hitReaction != HitReactionType.None && target.Z)
                     {
                         if (target.bhe == Soldier.HitBySkillState.None ||
@@ -634,7 +634,7 @@ public sealed partial class Soldier : AnimationBehaviour
                                             if (!target.bgr)
                                             {
                                                 target.StartCoroutine(target.A(biv.B,
-                                                    ble.B, ble.C, true));
+                                                    ble.duration, ble.invalidDelta, true));
                                             }
                                             break;
                                         case HitReactionType.RepelFrom:
@@ -643,8 +643,8 @@ public sealed partial class Soldier : AnimationBehaviour
                                             {
                                                 UnityEngine.Vector2 moveVec2 = target.bdw - biv.bdw;
                                                 UnityEngine.Vector2 moveDir = moveVec2.normalized;
-                                                float speed = ble.B;
-                                                float moveTime = ble.C;
+                                                float speed = ble.duration;
+                                                float moveTime = ble.invalidDelta;
                                                 target.StartCoroutine(target.A(moveDir, speed, moveTime, true));
                                             }
                                             break;
@@ -894,7 +894,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                SpecParam specParam = ble.A;
+                SpecParam specParam = ble.specParam;
                 if (specParam != null)
                 {
                     return specParam.G;
@@ -907,7 +907,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                SpecParam specParam = ble.A;
+                SpecParam specParam = ble.specParam;
                 if (specParam != null)
                 {
                     return specParam.bma;

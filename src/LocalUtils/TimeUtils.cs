@@ -27,6 +27,8 @@ namespace LocalUtils{
 				}
 				return false;
 			} }
+
+	    public void Continue() { lastRunTime = Time.realtimeSinceStartup; }
     }
 
     /// <summary>
