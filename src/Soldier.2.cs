@@ -619,7 +619,7 @@ public sealed partial class Soldier : AnimationBehaviour
         // it as critical because it uses >=.
         if (roll > missChance + normalChance)
         {
-            amount = attacker.bej.awp * skill.E;
+            amount = attacker.bej.awp * skill.PropE;
             hitType = HitDamType.C;
         }
         else
@@ -631,7 +631,7 @@ public sealed partial class Soldier : AnimationBehaviour
         // at zero or above.
         amount *= UnityEngine.Random.Range(0.95f, 1.05f);
         float reduced = this.ApplyDefense(damType, amount);
-        float multiplier = skill.jga(this);
+        float multiplier = skill.GetSpecParamHeightToughInc(this);
         // Any skill multiplier above 1 reports the hit as critical, even when the roll was normal.
         if (multiplier > 1f)
         {
@@ -944,7 +944,7 @@ public sealed partial class Soldier : AnimationBehaviour
                     this.bhf = skill.Owner;
                     this.bhh = this.bhf.bgl;
                 }
-                skill.D(this);
+                skill.DoDamage(this);
             }
         }
     }

@@ -507,7 +507,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			{
 				return null;
 			}
-			return bfm.A.A;
+			return bfm.ActiveSkill.Name;
 		}
 	}
 
@@ -519,7 +519,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			{
 				return false;
 			}
-			return bfm.A.jft();
+			return bfm.ActiveSkill.jft();
 		}
 	}
 
@@ -528,7 +528,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		get
 		{
 			Skill ss = bfm.ActiveSkill;
-			return ss != null && ss.jft() && ss.H;
+			return ss != null && ss.jft() && ss.PropH;
 		}
 	}
 
@@ -540,7 +540,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			{
 				return false;
 			}
-			return bfm.A.jfu();
+			return bfm.ActiveSkill.jfu();
 		}
 	}
 

@@ -1131,7 +1131,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			return !this.bko || !this.jfu();
 		}
 		
-		private void H()
+		internal void H()
 		{
 			this.bja--;
 		}

@@ -23,6 +23,36 @@ public sealed partial class Soldier : AnimationBehaviour
 			C
 		}
 
+		public enum SkillType { A, B, C, D, E, F, G, H, I, J, K }
+
+		public SkillType Type { get { return (SkillType)this.biu.OB; } }
+		public int Group { get { return this.bjd - 10; } }
+		public int Interval { get { return (int)this.biu.skillBrandVal; } }
+		public bool Idle { get { return !this.bkn; } }
+
+		public void D(float value) { this.bix += value; }
+		public void E(float damage) { this.bix += this.biu.energyGain; }
+		public void C(float damage) { this.biy += damage; }
+		public void P() { this.bix += this.biu.energyGain; }
+		public void Q() { this.bix += this.biu.energyGain; }
+		public void O() { this.bkr = true; }
+		public void A(out float first, out float second, out float third) { this.GetNanShenLossRange(out first, out second, out third); }
+		private bool jgb() { return this.bja > 1; }
+		private IEnumerator jge(float time) { return new ci { dqs = this, A = time, B = time }; }
+		internal IEnumerator A(Soldier summoned, float time) { return new cg { dqm = summoned, dqp = summoned, A = time, B = time }; }
+		private void L() { this.biv.StartCoroutine(this.VFXSound()); }
+		private void N() { this.RestoreAfterCast(); }
+		private bool B(Soldier target) { return this.CastOnTarget(target); }
+		private void A(float instantBuffTime, bool isSync) { this.PlayFxToOwner(instantBuffTime, isSync); }
+		private IEnumerator A(Soldier target, Vector2 pos, float delay, float speed, int round) { return this.VFXMissile(delay, pos, round, target, speed); }
+		private void jgf(Soldier target) { this.PlayBuffFxOnTarget(target); }
+		private void jfz(Soldier target) { this.PlayFxOnTargetAfterHit(target); }
+		private IEnumerator jfx(float instantBuffTime)
+		{
+			yield return null;
+			this.Buff(instantBuffTime);
+		}
+
 		/// <summary>
 		/// The skill's state coroutine (registered under bjd): one cast.
 		/// </summary>
@@ -872,7 +902,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			{
 				for (int i = groupSkills.Count - 1; i >= 0; i--)
 				{
-					if (!groupSkills[i].M)
+					if (!groupSkills[i].Idle)
 					{
 						return false;
 					}
@@ -902,7 +932,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				return;
 			}
 			currentGroup = group;
-			float savedValue = (primarySkill != null) ? primarySkill.B : 0f;
+			float savedValue = (primarySkill != null) ? primarySkill.DelayTime : 0f;
 			if (groupSkills.Count > 0)
 			{
 				for (int i = groupSkills.Count - 1; i >= 0; i--)
@@ -919,14 +949,14 @@ public sealed partial class Soldier : AnimationBehaviour
 			secondarySkill = null;
 			for (int i = 0; i < allSkills.Count; i++)
 			{
-				if (allSkills[i].A == group)
+				if (allSkills[i].Group == group)
 				{
 					groupSkills.Add(allSkills[i]);
 				}
 			}
 			for (int j = 0; j < groupSkills.Count; j++)
 			{
-				switch (groupSkills[j].B)
+				switch (groupSkills[j].Type)
 				{
 				case Skill.SkillType.C:
 					typeCCount++;
@@ -1000,13 +1030,13 @@ public sealed partial class Soldier : AnimationBehaviour
 			Skill skill = null;
 			for (int i = 0; i < groupSkills.Count; i++)
 			{
-				if (groupSkills[i].B == Skill.SkillType.J)
+				if (groupSkills[i].Type == Skill.SkillType.J)
 				{
 					skill = groupSkills[i];
 					break;
 				}
 			}
-			return (skill != null) ? owner.jdw(6, skill.C) : null;
+			return (skill != null) ? owner.StartCoroutine(owner.jdw(6, skill.Interval)) : null;
 		}
 
 		public Coroutine jgg(int slot)
@@ -1014,13 +1044,13 @@ public sealed partial class Soldier : AnimationBehaviour
 			Skill skill = null;
 			for (int i = 0; i < groupSkills.Count; i++)
 			{
-				if (groupSkills[i].B == Skill.SkillType.K)
+				if (groupSkills[i].Type == Skill.SkillType.K)
 				{
 					skill = groupSkills[i];
 					break;
 				}
 			}
-			return (skill != null) ? owner.jdw(slot, skill.C) : null;
+			return (skill != null) ? owner.StartCoroutine(owner.jdw(slot, skill.Interval)) : null;
 		}
 
 		public void A(float value)
@@ -1090,7 +1120,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				// skills are never ticked here, because jgl and jgk drive them.
 				if (i != selectedIndex || owner.bfo)
 				{
-					if (groupSkills[i].B != Skill.SkillType.D && groupSkills[i].B != Skill.SkillType.C && groupSkills[i].jft())
+					if (groupSkills[i].Type != Skill.SkillType.D && groupSkills[i].Type != Skill.SkillType.C && groupSkills[i].jft())
 					{
 						groupSkills[i].G();
 					}
@@ -1100,7 +1130,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 		private bool IsTypeDDue(int index)
 		{
-			int interval = (int)groupSkills[index].C;
+			int interval = (int)groupSkills[index].Interval;
 			if (typeDTicks == interval)
 			{
 				typeDTicks = 0;
@@ -1123,24 +1153,24 @@ public sealed partial class Soldier : AnimationBehaviour
 			typeDTicks++;
 			if (typeDCount == 1)
 			{
-				return IsTypeDDue(typeDIndex) ? groupSkills[typeDIndex].C : (-1);
+				return IsTypeDDue(typeDIndex) ? groupSkills[typeDIndex].Interval : (-1);
 			}
 			if (!IsTypeDDue(typeDIndex))
 			{
 				return -1;
 			}
-			int result = groupSkills[typeDIndex].C;
+			int result = groupSkills[typeDIndex].Interval;
 			do
 			{
 				typeDIndex = (typeDIndex + 1) % groupSkills.Count;
 			}
-			while (groupSkills[typeDIndex].B != Skill.SkillType.D);
+			while (groupSkills[typeDIndex].Type != Skill.SkillType.D);
 			return result;
 		}
 
 		private bool IsTypeCDue(int index)
 		{
-			int interval = (int)groupSkills[index].C;
+			int interval = (int)groupSkills[index].Interval;
 			if (typeCTicks == interval)
 			{
 				typeCTicks = 0;
@@ -1161,18 +1191,18 @@ public sealed partial class Soldier : AnimationBehaviour
 			typeCTicks++;
 			if (typeCCount == 1)
 			{
-				return IsTypeCDue(typeCIndex) ? groupSkills[typeCIndex].C : (-1);
+				return IsTypeCDue(typeCIndex) ? groupSkills[typeCIndex].Interval : (-1);
 			}
 			if (!IsTypeCDue(typeCIndex))
 			{
 				return -1;
 			}
-			int result = (int)groupSkills[typeCIndex].C;
+			int result = (int)groupSkills[typeCIndex].Interval;
 			do
 			{
 				typeCIndex = (typeCIndex + 1) % groupSkills.Count;
 			}
-			while (groupSkills[typeCIndex].B != Skill.SkillType.C);
+			while (groupSkills[typeCIndex].Type != Skill.SkillType.C);
 			return result;
 		}
 
@@ -1203,15 +1233,15 @@ public sealed partial class Soldier : AnimationBehaviour
 				groupSkills[i].A(out partFirst, out partSecond, out partThird);
 				if (i != selectedIndex)
 				{
-					if (groupSkills[i].B == Skill.SkillType.C)
+					if (groupSkills[i].Type == Skill.SkillType.C)
 					{
 						cycledSkills++;
-						cycleTotal += groupSkills[i].C;
+						cycleTotal += groupSkills[i].Interval;
 					}
-					else if (groupSkills[i].B == Skill.SkillType.D)
+					else if (groupSkills[i].Type == Skill.SkillType.D)
 					{
 						cycledSkills++;
-						cycleTotal += groupSkills[i].B * owner.bdv;
+						cycleTotal += groupSkills[i].Interval * owner.bdv;
 					}
 				}
 				sumFirst += partFirst;

@@ -160,7 +160,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 				break;
 			}
 		}
-		var priority_axis = I;
+		var priority_axis = IsLocked;
 		var session_axis = !priority_axis;
 		bool is_left;
 		var step = A(axis_a, out is_left);
@@ -418,7 +418,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 					} else if (!P && bhg.bgn > 2) {
 						var nearby = jfa();
 						if (F(nearby)) {
-							if (!nearby.H) {
+							if (!nearby.IsBusy) {
 								this.B(4, new object[] {});
 								stop = true;
 							} else {
@@ -456,7 +456,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 					if (!neighbour) {
 						var enemy = jfa();
 						if (F(enemy)) {
-							if (!enemy.H) {
+							if (!enemy.IsBusy) {
 								this.B(4, new object[] {});
 								stop = true;
 							} else {
@@ -503,7 +503,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 				// Holding is allowed again on the first frame and again once the hold has lasted
 				// longer than reset_frame.
 				bgt = no_move_counter == 0 || no_move_counter > reset_frame;
-				if (first_reset && bek == WorldEntry.Category.PVE_MAIN && S && bgu == MoveState.B && no_move_counter < 90) {
+				if (first_reset && bek == WorldEntry.Category.PVE_MAIN && IsSpread && bgu == MoveState.B && no_move_counter < 90) {
 					Soldier up, down, special;
 					A(out up, out down, out special);
 					if (IsBackRow) {

@@ -1171,7 +1171,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				{
 					if (attacker.camp == Soldier.CampType.A)
 					{
-						if (attacker.R)
+						if (attacker.bfo)
 						{
 							if (attacker.summoner != null)
 							{
@@ -1183,7 +1183,7 @@ public sealed partial class Soldier : AnimationBehaviour
 							attacker.killCount++;
 						}
 					}
-					if (attacker.S)
+					if (attacker.IsHero)
 					{
 						attacker.skills.B();
 					}
@@ -1465,4 +1465,30 @@ public sealed partial class Soldier : AnimationBehaviour
 	internal LocalUtils.EveryDeltaTime silenceTimer = new LocalUtils.EveryDeltaTime(0f);
 	internal float PlaySoundAndSimulateSilence(AudioSource source, string clip, float volume, bool ignoreMute) { return this.PlayOneShot(source, clip, volume, ignoreMute); }
 	internal float PlaySoundAndSimulateSilence(AudioSource source, string clip, Soldier target, float volume, bool ignoreMute) { return this.PlayOneShot(source, clip, volume, ignoreMute); }
+	internal bool bdo;
+	internal float bgj;
+	internal bool P { get { return this.IsHero; } }
+	internal bool Q { get { return this.IsAir; } }
+	internal bool X { get { return this.IsHero; } }
+	internal void R() { this.isPaused = true; }
+	internal void S() { this.isPaused = false; }
+	internal void T() { this.isCasting = true; }
+	internal void U() { this.isCasting = false; }
+	internal void C(bool active) { this.AddBuffLayer(active); }
+	internal void C(float duration) { this.FlashTint(duration); }
+	internal void jey(Soldier taunter) { this.bhg = taunter; }
+	internal void jfl(int points) { this.AddEnergy(points); }
+	internal void M() { this.AddEnergy(this.bhl); }
+	internal void I() { base.B(8, new object[] { MoveState.B }); }
+	internal void F() { base.B(4, new object[0]); }
+	private IEnumerator F(int channel, params object[] args) { return this.E(channel, args); }
+	private IEnumerator A(bool appear, bool outer)
+	{
+		for (float t = 0f; t < 1f; t += Time.deltaTime)
+		{
+			this.SetIntensity(appear ? t : 1f - t);
+			yield return null;
+		}
+		this.SetIntensity(appear ? 1f : 0f);
+	}
 }

@@ -424,7 +424,7 @@ public sealed partial class Soldier : AnimationBehaviour
             if (target.bhe == HitBySkillState.None && target.Z)
             {
                 target.bhe = HitBySkillState.Untoughable;
-                if (target.C)
+                if (target.IsControlled)
                 {
                     target.H();
                 }
