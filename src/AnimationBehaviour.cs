@@ -409,6 +409,7 @@ public class AnimationBehaviour : CoroutineBehaviour
 	public void A(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null, bool crossFade = true, float speedScale = 1.0f) { DoPlay(id, onBegin, onEnd, onFinish, crossFade, speedScale); }
 	public void BindAni(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null) { DoPlay(id, onBegin, onEnd, onFinish); }
 	public void PlayOne(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null) { DoPlay(id, onBegin, onEnd, onFinish); }
+	public GameObject A(int id, Vector3 pos, Action<GameObject, List<ParticleSystem>> playCallback, Func<bool> loopCondition, Action endCallback) { return OnFx(id, pos, playCallback, loopCondition, endCallback); }
 	public void jdh() { OnSleep(); }
 	public void B() { OnWakeUp(); }
 	public string jdi(int id) { return GetFx(id); }

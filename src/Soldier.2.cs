@@ -245,7 +245,7 @@ public sealed partial class Soldier : AnimationBehaviour
     private bool IsInDoorRange(Soldier door)
     {
         // 根据门的范围设置探索范围
-        door.bgq.SetPivot(door.bdw, door.Scale);
+        door.bgq.SetPivot(door.bdw, door.Facing);
         // 跟你自身半径求算交集
         return door.bgq.IsCircleInterBox(bdw, bem);
     }

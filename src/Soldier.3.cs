@@ -679,7 +679,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		{
 			if (!string.IsNullOrEmpty(SkillData.BuffIds.aya[type]))
 			{
-				GlobalDelegate.showFightHUDText(t, SingletonBehaviour<LevelBehaviour>.instance.jex(t.bek), IsDebuff ? FightHUDInfoType.Debuff : FightHUDInfoType.Buff, type);
+				GlobalDelegate.showFightHUDText(t, SingletonBehaviour<LevelBehaviour>.instance.jex(t.bek), IsDebuff ? FightHUDInfoType.Debuff : FightHUDInfoType.Enbuff, type);
 			}
 			target.bfq.B(type);
 		}

@@ -745,7 +745,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			var num = (int) bic[0].B;
 
 			// Bits 18 and 19 sit above the id table and are chosen by the FightData flag.
-			return (num & (1 << (A.A ? 18 : 19))) > 0;
+			return (num & (1 << (A.UsePhysicalAttack ? 18 : 19))) > 0;
 		}
 
 		#endregion
@@ -831,8 +831,8 @@ public sealed partial class Soldier : AnimationBehaviour {
 			OnDisable(default(BuffRec));
 
 			var value = A.B;
-			var maxUpPercent = A.bhu.F;
-			incType = A.bhu.A;
+			var maxUpPercent = A.bhu.HeightToughIncValue;
+			incType = A.bhu.HeightToughIncType;
 			routine = C(value, maxUpPercent, A.D);
 			((Buff)this).C.StartCoroutine(routine);
 		}
@@ -1094,7 +1094,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			targetPos = ((Buff)this).C.bdw;
 			// An x of float.MaxValue marks "no target point", and the pull then heads toward the
 			// source soldier's position.
-			var t = (A.bhu.A.x != float.MaxValue) ? A.bhu.A : A.bht.bdw;
+			var t = (A.bhu.InitRestrictedPos.x != float.MaxValue) ? A.bhu.InitRestrictedPos : A.bht.bdw;
 			dir = t - targetPos;
 			var m = dir.magnitude;
 			if (!LocalUtils.Utils.IsZero(m, 0.001f))

@@ -70,7 +70,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					D = Buffs.A(D);
 					break;
 			}
-			buff.C(new BuffRec(B, C, D, E));
+			buff.B(new BuffRec(B, C, D, E));
 		}
 		
 		public void A(int A)

@@ -696,6 +696,8 @@ public sealed partial class Soldier : AnimationBehaviour
             /// 召唤波数
             /// </summary>
             public float waves;
+
+            public float B => waves;
         }
 
         internal IEnumerator DelayAction(bool untracked, float delay, bool ignoreActive, Action action)

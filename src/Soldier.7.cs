@@ -47,6 +47,18 @@ public sealed partial class Soldier : AnimationBehaviour
 		private IEnumerator A(Soldier target, Vector2 pos, float delay, float speed, int round) { return this.VFXMissile(delay, pos, round, target, speed); }
 		private void jgf(Soldier target) { this.PlayBuffFxOnTarget(target); }
 		private void jfz(Soldier target) { this.PlayFxOnTargetAfterHit(target); }
+		private void A(Soldier target, Skill skill) { target.A(skill); }
+		private IEnumerator A(float delay, Action action, bool untracked, bool ignoreActive) { return this.DelayAction(untracked, delay, ignoreActive, action); }
+		private IEnumerator jfr()
+		{
+			yield return null;
+			this.K();
+		}
+		private void A(string fx, Transform at, float time, bool sync)
+		{
+			float end = Time.time + time;
+			SingletonBehaviour<FXManager>.instance.A(fx, at, () => this.jfv() || Time.time >= end, null);
+		}
 		private IEnumerator jfx(float instantBuffTime)
 		{
 			yield return null;
@@ -822,6 +834,8 @@ public sealed partial class Soldier : AnimationBehaviour
 			internal Vector2 B;
 
 			internal Skill grq;
+
+			private SummonParam grp;
 
 			internal void A()
 			{

@@ -1491,4 +1491,20 @@ public sealed partial class Soldier : AnimationBehaviour
 		}
 		this.SetIntensity(appear ? 1f : 0f);
 	}
+	internal HitDamType A(Soldier attacker, Skill skill, out float damage) { return this.CalcSkillHit(attacker, skill, out damage); }
+	internal float B(DamType damType, float amount) { return this.ApplyDefense(damType, amount); }
+	internal void A(Skill skill) { this.OnSkillHit(skill); }
+	internal void B(bool on) { this.SetCombatSystemHurtBox(on); }
+	internal void E(float intensity) { this.SetIntensity(intensity); }
+	internal IEnumerator A(Vector2 dir, float speed, float time, bool knockedBack)
+	{
+		this.isKnockedBack = knockedBack;
+		for (float t = 0f; t < time; t += Time.deltaTime)
+		{
+			this.bdw += dir * speed * Time.deltaTime;
+			base.transform.position = new Vector3(this.bdw.x, base.transform.position.y, this.bdw.y);
+			yield return null;
+		}
+		this.isKnockedBack = false;
+	}
 }

@@ -222,7 +222,7 @@ public sealed partial class Soldier : AnimationBehaviour
                     // owner's bfl records the target, and it stays null when no record has buff id
                     // 36.
                     Teleport teleBuff = biv.bfq.jfp(36) as Teleport;
-                    teleBuff.C(target, bkw);
+                    teleBuff.Ready(target, bkw);
                     biv.bfl = target;
                     biv.bfq.A(36, biv, this,
                         (float)biu.axn[i + 2], biu.axn[i + 3] * 0.001f);
@@ -633,7 +633,7 @@ public sealed partial class Soldier : AnimationBehaviour
                                             // change or the delayed H.
                                             if (!target.bgr)
                                             {
-                                                target.StartCoroutine(target.A(biv.B,
+                                                target.StartCoroutine(target.A(biv.Facing,
                                                     ble.duration, ble.invalidDelta, true));
                                             }
                                             break;
