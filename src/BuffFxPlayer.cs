@@ -115,17 +115,17 @@ public sealed class BuffFxPlayer {
 		p2 = null;
 		switch (posId) {
 		case POS_HEAD:
-			p1 = owner.A;
+			p1 = owner.head;
 			break;
 		case POS_CHEST:
-			p1 = owner.B;
+			p1 = owner.body;
 			break;
 		case POS_FOOT:
-			p1 = owner.C;
+			p1 = owner.transform;
 			break;
 		case POS_DOUBLE_HAND:
-			p1 = owner.D;
-			p2 = owner.E;
+			p1 = owner.handL;
+			p2 = owner.handR;
 			break;
 		default:
 			p1 = null;

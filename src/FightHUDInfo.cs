@@ -108,13 +108,13 @@ public sealed class FightHUDInfo : SingletonBehaviour<FightHUDInfo> {
             }
         }
 
-        var camp = target.A;
+        var camp = target.camp;
         // Enemy targets use red styles and every other camp uses black; a type missing from that
         // camp's rows throws KeyNotFoundException.
         var info = camp == Soldier.CampType.Enemy ? redInfo[redIndex[type]] : blackInfo[blackIndex[type]];
         // Parabola tracks fly sideways by attack direction; any other track falls straight down.
-        FlyType track = info.track == FightHUDTrackType.ParabolaTrack ?
-            (fromLeftToRight ? FlyType.LeftToRight : FlyType.RightToLeft) : FlyType.UpToDown;
+        FlyType track = info.track == FightHUDTrackType.Parabola ?
+            (fromLeftToRight ? FlyType.flyDownRight : FlyType.flyDownLeft) : FlyType.flyUp;
         SingletonBehaviour<HUDTextManager>.instance.AddText(target.gameObject, new object[]
             {
                 type,
@@ -125,7 +125,7 @@ public sealed class FightHUDInfo : SingletonBehaviour<FightHUDInfo> {
                 info.bottomColor,
                 info.topColor,
                 info.shadowColor,
-                target.A,
+                target.camp,
                 fromLeftToRight
             }, typeof(HudDecreaseBloodText));
     }

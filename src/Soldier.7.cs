@@ -29,6 +29,8 @@ public sealed partial class Soldier : AnimationBehaviour
 		public int Group { get { return this.bjd - 10; } }
 		public int Interval { get { return (int)this.biu.skillBrandVal; } }
 		public bool Idle { get { return !this.bkn; } }
+		public bool IsNormalSkill { get { return this.biu.IsNormalSkillType; } }
+		public bool CanCumulateEnergy { get { return this.biu.CanCumulateEnergy; } }
 
 		public void D(float value) { this.bix += value; }
 		public void E(float damage) { this.bix += this.biu.energyGain; }

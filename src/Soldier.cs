@@ -1507,4 +1507,9 @@ public sealed partial class Soldier : AnimationBehaviour
 		}
 		this.isKnockedBack = false;
 	}
+	internal Transform handL { get { return this.handLBone; } }
+	internal Transform handR { get { return this.handRBone; } }
+	internal Soldier.MoveState m_movementState { get { return this.bgu; } }
+	internal float Radius { get { return this.bef; } }
+	internal Vector2 Position { get { return this.bdw; } }
 }
