@@ -229,7 +229,7 @@ public class AnimationBehaviour : CoroutineBehaviour
 	}
 
 	//只配置动作，不配置特效
-	public void Play(int id, bool needRandomTime = false, bool crossFade = true)
+	public void Play(int id, bool needRandomTime, bool crossFade)
 	{
 		if(m_aniPlaying != null && m_aniPlaying.id == id)
 		{

@@ -1667,6 +1667,8 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
     public void Show() { SetCameraEnabled(true); }
     public void Hide() { SetCameraEnabled(false); }
     public void NeedRotate(bool need) { rotateLocked = !need; }
+    public void jdn(bool need) { NeedRotate(need); }
+    public void EndPVEBattleCameraSpecial() { Show(); }
     public Vector3 B { get { return transform.position; } }
 
     public void QuitCurScene()

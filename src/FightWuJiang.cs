@@ -122,13 +122,13 @@ public sealed class FightWuJiang : MonoBehaviour
     {
         this.soldier = soldier;
         AtlasHelper.BindDropSprite(icon, soldier.name);
-        StarHelper.BindHeadFrame(spHeadFrame, soldier.C);
-        totalBlood = soldier.C;
-        currentBlood = soldier.A;
+        StarHelper.BindHeadFrame(spHeadFrame, soldier.Grade);
+        totalBlood = soldier.maxHealth;
+        currentBlood = soldier.currentHealth;
         // totalBlood comes from soldier.C; if it is 0 the float division gives NaN or infinity,
         // not an exception.
         blood.value = (float)currentBlood / (float)totalBlood;
-		nuqi.value = soldier.C;
+		nuqi.value = soldier.nuqiValue;
         icon.color = Color.white;
         MarkChangedHelper.MarkChanged(gameObject);
         clickWrapper.onClick = DoOnClick;
@@ -175,7 +175,7 @@ public sealed class FightWuJiang : MonoBehaviour
 
 	public bool isSkillReady()
 	{
-		return soldier.T;
+		return soldier.Skill_adv;
 	}
 
     /// <summary>
@@ -186,7 +186,7 @@ public sealed class FightWuJiang : MonoBehaviour
     {
         while (!stopped)
         {
-            if (soldier.T)
+            if (soldier.Skill_adv)
             {
                 if (autoRelease)
                 {
@@ -198,7 +198,7 @@ public sealed class FightWuJiang : MonoBehaviour
                     {
                         nuqi.value = 1;
                     }
-					if (soldier.U)
+					if (soldier.Skill_on)
 					{
 						PlayerInterruptFX();
 					}
@@ -221,16 +221,16 @@ public sealed class FightWuJiang : MonoBehaviour
 			{
 				StopClickFX();
 				StopInterruptFX();
-				if (soldier.C == 1)
+				if (soldier.nuqiValue == 1)
 				{
 					if (!Utils.Equals(nuqi.value, 1, 0.001f))
 					{
 						nuqi.value = 1;
 					}
 				}
-				else if (!Utils.Equals(nuqi.value, soldier.C, 0.02f))
+				else if (!Utils.Equals(nuqi.value, soldier.nuqiValue, 0.02f))
 				{
-					nuqi.value = soldier.C;
+					nuqi.value = soldier.nuqiValue;
 				}
 			}
             // Z is checked after the yield, so one more frame runs after the soldier stops being
@@ -252,7 +252,7 @@ public sealed class FightWuJiang : MonoBehaviour
     void DoOnClick(GameObject obj)
     {
         // Manual release needs manual mode, a running loop, a ready skill and a valid soldier.
-        if(!autoRelease && !stopped && soldier.T && soldier.Z)
+        if(!autoRelease && !stopped && soldier.Skill_adv && soldier.Z)
         {
             PlayClickFX();
             ReleaseSkill();

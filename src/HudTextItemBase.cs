@@ -37,7 +37,7 @@ public class HudTextItemBase : MonoBehaviour
         }
         else
         {
-            Vector2 pos = soldier.C;
+            Vector2 pos = soldier.Position;
             cameraPos = new Vector3(pos.x, pos.y, 0f);
         }
 
@@ -98,7 +98,7 @@ public class HudTextItemBase : MonoBehaviour
         }
         else
         {
-            Vector2 pos = soldier.C;
+            Vector2 pos = soldier.Position;
             changedPos = new Vector3(pos.x, pos.y, 0f);
         }
 

@@ -1512,4 +1512,33 @@ public sealed partial class Soldier : AnimationBehaviour
 	internal Soldier.MoveState m_movementState { get { return this.bgu; } }
 	internal float Radius { get { return this.bef; } }
 	internal Vector2 Position { get { return this.bdw; } }
+	public enum SType { NORMAL, NOBLOOD }
+	internal SType sType;
+	internal bool isReconnect;
+	internal bool hasRecovered;
+	internal Soldier.CampType campType { get { return this.bek; } }
+	internal bool isBoss { get { return this.IsBoss; } }
+	internal bool isMyDoor { get { return this.Explodes && this.bek == Soldier.CampType.A; } }
+	internal bool inBattle { get { return Soldier.IsAlive(this); } }
+	internal bool heroInBattle { get { return this.IsHero && Soldier.IsAlive(this); } }
+	internal bool isblood { get { return this.sType != SType.NOBLOOD; } }
+	internal bool needShowHP { get { return this.sType != SType.NOBLOOD; } }
+	internal long currentBlood { get { return this.Health; } }
+	internal long currentHealth { get { return this.Health; } }
+	internal long hp { get { return this.Health; } }
+	internal long HP { get { return this.Health; } }
+	internal long CurHp { get { return this.Health; } }
+	internal long maxBlood { get { return this.bej.awc; } }
+	internal long maxHealth { get { return this.bej.awc; } }
+	internal long maxHP { get { return this.bej.awc; } }
+	internal long MaxHP { get { return this.bej.awc; } }
+	internal long Hp { get { return this.bej.awc; } }
+	internal long maxMp { get { return this.bej.awc; } }
+	internal float nuqiValue { get { return this.bhl > 0 ? (float)this.bhk / this.bhl : 0f; } }
+	internal string nuqiAction { get { return this.bfm.ActiveSkill != null ? this.bfm.ActiveSkill.Name : null; } }
+	internal float height { get { return this.head != null ? this.head.position.y - base.transform.position.y : 1.4f; } }
+	internal float heroCameraHeight { get { return this.height; } }
+	internal float CachedRadius { get { return this.bef; } }
+	internal int idx { get { return this.bgl; } }
+	internal void W() { if (this.bfm.ActiveSkill != null) this.bfm.ActiveSkill.G(); }
 }

@@ -452,7 +452,7 @@ public sealed class battleUIManager : BattleBaseUIManager
 	{
         while (bossSoldier.inBattle && enabled)
         {
-            increaseEnergy = 5;
+            int increaseEnergy = 5;
             float num = (float)bossSoldier.Mp / (float)bossSoldier.maxMp;
             // The rage bar is redrawn only when it differs from the boss's MP ratio by more than
             // 0.02.

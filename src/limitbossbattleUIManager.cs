@@ -143,7 +143,7 @@ public sealed class limitbossbattleUIManager : BattleBaseUIManager
 
 		Soldier s = (Soldier)obj;
 		// Index 0 is excluded even when isBoss() holds.
-		if (s.idx != 0  && s.isBoss())
+		if (s.idx != 0  && s.isBoss)
 		{
 			OnBoss(s);
 		}
@@ -201,16 +201,16 @@ public sealed class limitbossbattleUIManager : BattleBaseUIManager
 
 	private void DecreaseBossBlood()
 	{
-		bossXue.fillAmount = (float)bossSoldier.A/bossSoldier.C;
+		bossXue.fillAmount = (float)bossSoldier.currentHealth/bossSoldier.maxHealth;
 	}
 
 	IEnumerator BossNuqi()
 	{
 		while(bossSoldier.Z && enabled)
 		{
-			if (!LocalUtils.Utils.Equals(bossNuqi.fillAmount, bossSoldier.C, 0.02f))
+			if (!LocalUtils.Utils.Equals(bossNuqi.fillAmount, bossSoldier.nuqiValue, 0.02f))
 			{
-				bossNuqi.fillAmount = bossSoldier.C;
+				bossNuqi.fillAmount = bossSoldier.nuqiValue;
 			}
 			yield return null;
 		}
@@ -223,7 +223,7 @@ public sealed class limitbossbattleUIManager : BattleBaseUIManager
 		bossNuqi.fillAmount = 0f;
 		bossName.text = ResTableFullNameWrapper.GetItem("actor", bossSoldier.name, "title");
 		AtlasHelper.BindDropSprite(bossIcon, bossSoldier.name, true);
-		if (!string.IsNullOrEmpty(bossSoldier.A))
+		if (!string.IsNullOrEmpty(bossSoldier.nuqiAction))
 		{
 			// Started by name so it can be stopped by name; restarting avoids two loops driving
 			// the rage bar when a new boss appears.

@@ -656,7 +656,7 @@ namespace LocalUtils
             return null;
         }
 
-        public static bool IsStrEqual(string str1, string str2)
+        public static bool IsStrEqual(this string str1, string str2)
         {
             // Null and empty strings count as equal; otherwise the comparison is ordinal.
             return (string.IsNullOrEmpty(str1) && string.IsNullOrEmpty(str2))
