@@ -410,6 +410,7 @@ public class AnimationBehaviour : CoroutineBehaviour
 	public void BindAni(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null) { DoPlay(id, onBegin, onEnd, onFinish); }
 	public void PlayOne(int id, Action<AnimationState> onBegin, Func<AnimationState, bool> onEnd = null, Action onFinish = null) { DoPlay(id, onBegin, onEnd, onFinish); }
 	public GameObject A(int id, Vector3 pos, Action<GameObject, List<ParticleSystem>> playCallback, Func<bool> loopCondition, Action endCallback) { return OnFx(id, pos, playCallback, loopCondition, endCallback); }
+	public void A(float time) { if (m_aniPlaying != null) m_aniPlaying.state.time = time; }
 	public void jdh() { OnSleep(); }
 	public void B() { OnWakeUp(); }
 	public string jdi(int id) { return GetFx(id); }

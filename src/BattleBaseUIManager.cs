@@ -295,7 +295,7 @@ public class BattleBaseUIManager : UIManager
     {
         Soldier NPC_ = (Soldier)obj;
 
-        SingletonBehaviour<HUDTextManager>.instance.CreateHudText(battleCamera, NPC_.gameObject, "ui_item_decreasebloodtext", NPC_.heroCameraHeight + 0.3f);
+        SingletonBehaviour<HUDTextManager>.instance.CreateHudText(battleCamera, NPC_.gameObject, "ui_item_decreasebloodtext", NPC_.heroCameraHeight + 0.3f, 16f);
         if (NPC_.sType != Soldier.SType.NOBLOOD)
         {
             if (NPC_.heroInBattle || SingletonBehaviour<LevelBehaviour>.instance.type == LevelBehaviour.Mode.PVE_LIEZHUAN || SingletonBehaviour<LevelBehaviour>.instance.type == LevelBehaviour.Mode.PVP || SingletonBehaviour<LevelBehaviour>.instance.type == LevelBehaviour.Mode.PVP_TONGTIAN)
