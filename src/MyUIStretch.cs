@@ -12,7 +12,7 @@ public sealed class MyUIStretch : MonoBehaviour
         // Rates are divided by Scale, e.g. XRate 1.5 with Scale 1.2 gives an x scale of 1.25.
         // Stretch_sameScale uses the larger rate on both axes. Other types leave the scale
         // unchanged.
-        if (stretchType == StretchType.BothStretch)
+        if (stretchType == StretchType.stretch_all)
         {
             transform.localScale = new Vector3(xScale / curScale, yScale / curScale, 1);
         }

@@ -62,7 +62,7 @@ public sealed class chooseheadUIManager : UIManager {
                     // Reuses the component if the prefab already carries one, so a second copy is
                     // never added.
                     var prop = obj.GetComponent<ChatHeadProp>() ?? obj.AddComponent<ChatHeadProp>();
-                    prop.head.BindDropSprite(wujiangId, false);
+                    AtlasHelper.BindDropSprite(prop.head, wujiangId, false);
                     prop.wujiangId = wujiangId;
                     prop.BindItemClick(chooseHead);
                 }

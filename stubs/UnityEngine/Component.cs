@@ -25,6 +25,7 @@ namespace UnityEngine
 			go?.components.Remove(this);
 		}
 
+		public bool active { get => go.active; set => go.active = value; }
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type type) => go.GetComponent(type);
 		public Component GetComponent(string type) => go.GetComponent(type);
