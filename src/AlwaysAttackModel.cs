@@ -61,6 +61,10 @@ public sealed class AlwaysAttackInfo
     public int minWuJiangLevel;
     [ProtoMember(7, IsRequired = true)]
     public List<string> wuJiangs;
+    [ProtoMember(8, IsRequired = true)]
+    public int currentHuiHe;
+    [ProtoMember(9, IsRequired = true)]
+    public int freeCount;
 
   public AlwaysAttackInfo()
   {
@@ -208,6 +212,8 @@ public sealed class AlwaysAttackSaoDangResp
     public List<BattleEndWuJiang> wuJiangs;
     [ProtoMember(8, IsRequired = true)]
     public int silver;
+    [ProtoMember(9, IsRequired = true)]
+    public bool infoValid;
 
   public AlwaysAttackSaoDangResp()
   {

@@ -5,6 +5,7 @@ public enum AttackType
 {
 	Normal = 0,
 	Skill = 1,
+	Attack = Normal,
 }
 
 /// <summary>
@@ -25,6 +26,7 @@ public enum DialogType
 	enemy = 1,
 	Me = 2,
 	NoPerson = 3,
+	Player = self,
 }
 
 public enum EquipType
@@ -53,12 +55,14 @@ public enum FightHUDInfoType
 	Enbuff = 5,
 	Debuff = 6,
 	Interupted = 7,
+	Buff = Enbuff,
 }
 
 public enum FightHUDTrackType
 {
 	Up = 0,
 	Parabola = 1,
+	ParabolaTrack = Parabola,
 }
 
 /// <summary>
@@ -77,6 +81,9 @@ public enum FlyType
 	flyUp = 0,
 	flyDownLeft = 1,
 	flyDownRight = 2,
+	UpToDown = flyUp,
+	RightToLeft = flyDownLeft,
+	LeftToRight = flyDownRight,
 }
 
 public enum FormationTab

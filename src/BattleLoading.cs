@@ -33,6 +33,10 @@ public sealed class BattleLoading : SingletonBehaviour<BattleLoading>
 
     public bool isShowing { get { return isLoading; } }
 
+    public enum LoadingState { Idle, Loading }
+
+    public LoadingState state { get { return isLoading ? LoadingState.Loading : LoadingState.Idle; } }
+
     public void ResetShow(Action callback = null)
     {
         var res = ResTableContainer.Load("battleloading");

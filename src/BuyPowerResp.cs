@@ -11,4 +11,14 @@ public sealed class BuyPowerResp
 	
 	[ProtoMember(2, IsRequired = true)]
 	public PlayerInfo playerInfo;
+	[ProtoMember(3, IsRequired = true)]
+	public bool success;
+	[ProtoMember(4, IsRequired = true)]
+	public int freeCount;
+	[ProtoMember(5, IsRequired = true)]
+	public int deductType;
+	[ProtoMember(6, IsRequired = true)]
+	public int deductCount;
+	[ProtoMember(7, IsRequired = true)]
+	public int resultCode;
 }

@@ -12,4 +12,12 @@ public sealed class BuyPvpCountResp
     public PVPInfo info;
     [ProtoMember(3, IsRequired = true)]
     public PlayerInfo playerInfo;
+    [ProtoMember(4, IsRequired = true)]
+    public int count;
+    [ProtoMember(5, IsRequired = true)]
+    public int deductType;
+    [ProtoMember(6, IsRequired = true)]
+    public int deductCount;
+    [ProtoMember(7, IsRequired = true)]
+    public int resultCode;
 }

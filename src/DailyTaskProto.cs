@@ -37,6 +37,10 @@ public sealed class TaskContent
 	
 	[ProtoMember(6, IsRequired = false)]
 	public List<Reward> rewards = new List<Reward>();
+	public int progress { get { return curTime; } set { curTime = value; } }
+	public int MaxProgress { get { return totalTime; } set { totalTime = value; } }
+	[ProtoMember(7, IsRequired = false)]
+	public bool reusedType;
 	
 	/// <summary>
 	/// Copies field by field into this instance; existing Reward objects are reused when the counts
@@ -112,5 +116,11 @@ public sealed class DailyTaskResp
 	
 	[ProtoMember(5, IsRequired = true)]
 	public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();
+	[ProtoMember(6, IsRequired = true)]
+	public bool bPanelChange;
+	[ProtoMember(7, IsRequired = true)]
+	public bool bMainUIChange;
+	[ProtoMember(8, IsRequired = true)]
+	public List<RewardItem> items = new List<RewardItem>();
 	
 }

@@ -5,6 +5,7 @@ public enum EPVPType
 {
 	
 	PVP,
+	PVP_LADDER = PVP,
 	
 	WangZhe,
 	

@@ -17,4 +17,6 @@ public sealed class ForgeCompleteResp
 	
 	[ProtoMember(4, IsRequired = true)]
 	public bool success;
+	[ProtoMember(5, IsRequired = true)]
+	public string wuJiangName;
 }

@@ -18,4 +18,6 @@ public sealed class ForgeResp
 	
 	[ProtoMember(4, IsRequired = true)]
 	public bool success;
+	[ProtoMember(5, IsRequired = true)]
+	public string wuJiangName;
 }

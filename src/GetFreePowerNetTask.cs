@@ -41,6 +41,12 @@ public sealed class FreePowerResp
     public List<FreePowerTime> times;
     [ProtoMember(4, IsRequired = true)]
     public int freePowerType;
+    [ProtoMember(5, IsRequired = true)]
+    public int allCount;
+    [ProtoMember(6, IsRequired = true)]
+    public int usedCount;
+    [ProtoMember(7, IsRequired = true)]
+    public long nextTime;
 
     public FreePowerResp()
     {
@@ -56,6 +62,9 @@ public sealed class FreePowerResp
         id = sou.id;
         timesup = sou.timesup;
         freePowerType = sou.freePowerType;
+        allCount = sou.allCount;
+        usedCount = sou.usedCount;
+        nextTime = sou.nextTime;
         if (times.Count == sou.times.Count)
         {
             for (int i = 0; i < sou.times.Count; i++)
@@ -96,4 +105,5 @@ public sealed class GetFreePowerResp
     public FreePowerResp freePowerResp;
     [ProtoMember(4, IsRequired = true)]
     public PlayerInfo playerInfo;
+    public FreePowerResp resp { get { return freePowerResp; } set { freePowerResp = value; } }
 }

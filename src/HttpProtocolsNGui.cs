@@ -44,6 +44,10 @@ public sealed class StoreItem
     public bool isBought;
 	[ProtoMember(8, IsRequired = true)]
     public int levelId;
+	[ProtoMember(9, IsRequired = true)]
+	public int index;
+	[ProtoMember(10, IsRequired = true)]
+	public int researchType;
 
     /// <summary>
     /// Copies all eight wire fields.
@@ -70,6 +74,7 @@ public sealed class StoreRefreshItem
     public long time;
     [ProtoMember(3, IsRequired = true)]
     public string timeStr;
+    public string type { get { return typeId; } set { typeId = value; } }
 }
 
 //购买商品
@@ -98,6 +103,16 @@ public sealed class StoreBuyItemResp
     public FightSoulItem fightSoulItem;
     [ProtoMember(7, IsRequired = true)]
     public PackageItemInfo secretItem;
+    [ProtoMember(8, IsRequired = true)]
+    public int deductType;
+    [ProtoMember(9, IsRequired = true)]
+    public int deductCount;
+    [ProtoMember(10, IsRequired = true)]
+    public List<RewardItem> items = new List<RewardItem>();
+    [ProtoMember(11, IsRequired = true)]
+    public BagInfo bag;
+    [ProtoMember(12, IsRequired = true)]
+    public int resultCode;
 }
 
 //商店刷新返回

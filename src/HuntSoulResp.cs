@@ -34,4 +34,20 @@ public sealed class HuntSoulResp
     /// </summary>
     [ProtoMember(6, IsRequired = true)]
     public int todayHuntSoulCount;
+    [ProtoMember(7, IsRequired = true)]
+    public bool hasMoney;
+    [ProtoMember(8, IsRequired = true)]
+    public long coolDown;
+    [ProtoMember(9, IsRequired = true)]
+    public long silverCoolDown;
+    [ProtoMember(10, IsRequired = true)]
+    public int exp;
+    [ProtoMember(11, IsRequired = true)]
+    public int gold;
+    [ProtoMember(12, IsRequired = true)]
+    public int silver;
+    [ProtoMember(13, IsRequired = true)]
+    public int levelSilver;
+    [ProtoMember(14, IsRequired = true)]
+    public FreePowerResp freePowerInfo;
 }

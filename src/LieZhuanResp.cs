@@ -108,6 +108,31 @@ public sealed class LieZhuanItem
         }
         return null;
     }
+
+    public void AddItem(LieZhuanItem item)
+    {
+        for (var i = 0; i < item.xiaoGuans.Count; i++)
+        {
+            var exist = FindXiaoGuan(item.xiaoGuans[i].xiaoguanId);
+            if (exist == null)
+            {
+                xiaoGuans.Add(item.xiaoGuans[i]);
+            }
+            else
+            {
+                exist.CopyFrom(item.xiaoGuans[i]);
+            }
+        }
+    }
+
+    public void CompleteGuan(string wuJiangName, int xiaoGuanId, List<PackageItemInfo> packItems)
+    {
+        var xiaoGuan = FindXiaoGuan(xiaoGuanId);
+        if (wuJiang == wuJiangName && xiaoGuan != null)
+        {
+            xiaoGuan.isPassed = true;
+        }
+    }
 }
 
 [ProtoContract]
@@ -165,6 +190,10 @@ public sealed class BuyLieZhuanCountResp
     [ProtoMember(2, IsRequired = true)] public bool success;
     [ProtoMember(3, IsRequired = true)] public LieZhuanXiaoGuan xiaoGuan;
     [ProtoMember(4, IsRequired = true)] public PlayerInfo playerInfo;
+    [ProtoMember(5, IsRequired = true)] public LieZhuanCount count;
+    [ProtoMember(6, IsRequired = true)] public int deductType;
+    [ProtoMember(7, IsRequired = true)] public int deductCount;
+    [ProtoMember(8, IsRequired = true)] public int resultCode;
 }
 
 [ProtoContract]

@@ -117,6 +117,20 @@ public sealed class LookForResp
     public int type;
     [ProtoMember(2, IsRequired = true)]
     public List<LookForRespItem> wuJiangs;
+    [ProtoMember(3, IsRequired = true)]
+    public long coolDown;
+    [ProtoMember(4, IsRequired = true)]
+    public long silverCoolDown;
+    [ProtoMember(5, IsRequired = true)]
+    public int exp;
+    [ProtoMember(6, IsRequired = true)]
+    public int gold;
+    [ProtoMember(7, IsRequired = true)]
+    public int silver;
+    [ProtoMember(8, IsRequired = true)]
+    public int levelSilver;
+    [ProtoMember(9, IsRequired = true)]
+    public FreePowerResp freePowerInfo;
 
     /// <summary>
     /// The list starts empty, so a reply with no characters still gives an empty list, never null.

@@ -16,6 +16,7 @@ public sealed class WuJiangLevelupResp
   public WuJiang wuJiang;
   [ProtoMember(3, IsRequired = true)]
   public PackageItemInfo yaoshui;
+  public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]
@@ -27,6 +28,7 @@ public sealed class WuJiangAutoLevelupResp
   public WuJiang wuJiang;
   [ProtoMember(3, IsRequired = true)]
   public List<PackageItemInfo> items;
+  public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]

@@ -19,6 +19,8 @@ public enum EmailType
 {
 	GONGGAO = 1,
 	JIANGLI = 2,
+	Announce = GONGGAO,
+	Reward = JIANGLI,
 }
 
 public static class EnterSelectWuJiangFrom
@@ -78,6 +80,7 @@ public enum StretchType
 	stretch_horz = 1,
 	stretch_vert = 2,
 	Stretch_sameScale = 3,
+	BothStretch = stretch_all,
 }
 
 public enum UpdateState

@@ -12,4 +12,8 @@ public sealed class PVPResetCDResp
     public PVPInfo info;
     [ProtoMember(3, IsRequired = true)]
     public PlayerInfo playerInfo;
+    [ProtoMember(4, IsRequired = true)]
+    public long cdTime;
+    [ProtoMember(5, IsRequired = true)]
+    public int resultCode;
 }

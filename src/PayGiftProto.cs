@@ -10,6 +10,8 @@ public sealed class VIPGiftResp
     public bool received;
 	[ProtoMember(2, IsRequired = true)]
     public List<RewardItem> rewardItemList;
+	[ProtoMember(3, IsRequired = true)]
+	public int status;
 
     /// <summary>
     /// Copies the claim flag always, but keeps the old reward list when the source list is null or
@@ -41,4 +43,7 @@ public sealed class RewardVIPGiftResp
     public PlayerInfo playerInfo;//更新铜钱、元宝、粮草
     [ProtoMember(4, IsRequired = true)]
     public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();//背包物品列表
+    public bool success { get { return status; } set { status = value; } }
+    [ProtoMember(5, IsRequired = true)]
+    public int resultCode;
 }

@@ -17,4 +17,6 @@ public sealed class RankType
 	public const int Army = 10;
 	public const int LimitBoss = 11;
 	public const int BigMillionaire = 12;
+	public const int Rank_Tianti = 13;
+	public const int Rank_Tiantis = 14;
 }

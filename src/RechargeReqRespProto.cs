@@ -30,4 +30,7 @@ public sealed class RewardFirstPayGiftResp
     public List<WuJiangBase> infos = new List<WuJiangBase>();
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();//背包物品列表
+    public bool success { get { return status; } set { status = value; } }
+    [ProtoMember(6, IsRequired = true)]
+    public int resultCode;
 }

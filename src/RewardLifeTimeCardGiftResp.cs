@@ -20,6 +20,8 @@ public sealed class RewardLifeTimeCardGiftResp
     public List<PackageItemInfo> packageItems;
     [ProtoMember(6, IsRequired = true)]
     public List<RewardItem> rewardItemList;
+    [ProtoMember(7, IsRequired = true)]
+    public int resultCode;
 
     public RewardLifeTimeCardGiftResp()
     {

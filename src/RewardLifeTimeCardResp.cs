@@ -17,6 +17,9 @@ public sealed class RewardLifeTimeCardResp
     public List<WuJiangBase> infos;
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems;
+    public bool success { get { return status; } set { status = value; } }
+    [ProtoMember(6, IsRequired = true)]
+    public int resultCode;
 
     public RewardLifeTimeCardResp()
     {

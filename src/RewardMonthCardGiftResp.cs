@@ -21,4 +21,6 @@ public sealed class RewardMonthCardGiftResp
     public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();//背包物品列表
     [ProtoMember(6, IsRequired = true)]
     public List<RewardItem> rewardItemList = new List<RewardItem>();//冲200元送VIP10获得的14个武将信息
+    [ProtoMember(7, IsRequired = true)]
+    public int resultCode;
 }

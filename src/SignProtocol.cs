@@ -140,6 +140,12 @@ public sealed class SignResp
     public PackageItemInfo packageItem;
     [ProtoMember(7, IsRequired = true)]
     public TotalSignReward totalSignReward;    
+    [ProtoMember(8, IsRequired = true)]
+    public int day;
+    [ProtoMember(9, IsRequired = true)]
+    public int signCount;
+    [ProtoMember(10, IsRequired = true)]
+    public List<AssetItem> assets = new List<AssetItem>();
 }
 
 [ProtoContract]
@@ -155,10 +161,13 @@ public sealed class GetTotalSignRewardResp
     public List<WuJiangBase> infos;
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems;
+    [ProtoMember(6, IsRequired = true)]
+    public List<AssetItem> assets;
 
     public GetTotalSignRewardResp()
     {
         infos = new List<WuJiangBase>();
         packageItems = new List<PackageItemInfo>();
+        assets = new List<AssetItem>();
     }
 }

@@ -33,6 +33,7 @@ public sealed class SkillBreakupResp
 	
 	[ProtoMember(3, IsRequired = true)]
 	public PackageItemInfo mat;
+	public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]
@@ -59,6 +60,7 @@ public sealed class SkillLevelupResp
 	
 	[ProtoMember(3, IsRequired = true)]
 	public PlayerInfo playerInfo;
+	public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]
@@ -69,4 +71,6 @@ public sealed class ResetSkillNumResp
 	
 	[ProtoMember(2, IsRequired = true)]
 	public PlayerInfo playerInfo;
+	[ProtoMember(3, IsRequired = true)]
+	public bool hasMoney;
 }

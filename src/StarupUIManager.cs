@@ -28,6 +28,7 @@ public sealed class WuJiangBreakupResp
     public WuJiang detail;
     [ProtoMember(3, IsRequired = true)]
     public WuJiangBase wuJiangBase;
+    public int code { get { return breakupStatus; } set { breakupStatus = value; } }
 }
 
 /// <summary>

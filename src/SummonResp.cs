@@ -9,4 +9,6 @@ public sealed class SummonResp
     public bool success;
     [ProtoMember(2, IsRequired = true)]
     public WuJiangBase wuJiangBase;
+    [ProtoMember(3, IsRequired = true)]
+    public List<AssetItem> assets = new List<AssetItem>();
 }

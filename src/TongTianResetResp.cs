@@ -12,4 +12,5 @@ public sealed class TongTianResetResp
     public TongTianInfo info;
     [ProtoMember(3, IsRequired = true)]
     public PlayerInfo playerInfo;
+    public bool succeed { get { return success; } set { success = value; } }
 }

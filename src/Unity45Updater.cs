@@ -10,7 +10,7 @@ public static class Unity45Updater
 		return go.GetComponent<Renderer>();
 	}
 
-	public static Renderer GetRenderer(Component c)
+	public static Renderer GetRenderer(this Component c)
 	{
 		return c.GetComponent<Renderer>();
 	}
@@ -30,7 +30,7 @@ public static class Unity45Updater
 		return go.GetComponent<Animation>();
 	}
 
-	public static ParticleSystem GetParticleSystem(Component c)
+	public static ParticleSystem GetParticleSystem(this Component c)
 	{
 		return c.GetComponent<ParticleSystem>();
 	}

@@ -139,6 +139,9 @@ public sealed class WangZheChangeFormationReq {
 public sealed class WangZheChangeFormationResp {
 	[ProtoMember (1, IsRequired = true)]
 	public bool success;
+	public bool succeed { get { return success; } set { success = value; } }
+	[ProtoMember(2, IsRequired = true)]
+	public int power;
 }
 
 [ProtoContract]
@@ -172,6 +175,7 @@ public sealed class BuyWangZheResp
 	
 	[ProtoMember (3, IsRequired = true)]
 	public PlayerInfo playerInfo;
+	public bool succeed { get { return success; } set { success = value; } }
 }
 
 [ProtoContract]
@@ -185,6 +189,7 @@ public sealed class WangZheResetCDResp
 	
 	[ProtoMember (3, IsRequired = true)]
 	public PlayerInfo playerInfo;
+	public bool succeed { get { return success; } set { success = value; } }
 }
 
 [ProtoContract]

@@ -35,6 +35,10 @@ public sealed class WangZheInfo
 	public int
 		resetCDMoney;
 
+	[ProtoMember (8, IsRequired = true)]
+	public int
+		fightCount;
+
 	/// <summary>
 	/// Copies every field in turn; a field added to the contract later also has to be copied here.
 	/// </summary>
@@ -49,5 +53,6 @@ public sealed class WangZheInfo
 	
 		dest.nextFightTime = sou.nextFightTime;
 		dest.resetCDMoney = sou.resetCDMoney;
+		dest.fightCount = sou.fightCount;
 	}
 }

@@ -136,6 +136,12 @@ public sealed class WuJiangBase
 
 	[ProtoMember(42, IsRequired = true)]
 	public int fightSoulNeedTotalExp;
+	[ProtoMember(43, IsRequired = true)]
+	public string element;
+	[ProtoMember(44, IsRequired = true)]
+	public string icon;
+	[ProtoMember(45, IsRequired = true)]
+	public string resTableId;
 
 	/// <summary>
 	/// Starts with an empty soul list so that code reading a deserialized or new object never meets
@@ -463,6 +469,8 @@ public sealed class FightSoulType
 	public const int FightSoulType_Tu = 5;
 
 	public const int FightSoulType_Exp = 6;
+
+	public const int Shaking = FightSoulType_Exp;
 }
 
 public sealed class FightSoulStar

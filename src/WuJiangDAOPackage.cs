@@ -49,6 +49,7 @@ public sealed class UseWuJiangKillItemResp {
     public WuJiang wuJiang;
 	[ProtoMember(3, IsRequired = true)]
     public PackageItemInfo item;
+	public int code { get { return status; } set { status = value; } }
 }
 
 

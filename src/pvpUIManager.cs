@@ -115,7 +115,7 @@ public sealed class pvpUIManager : BaseUIManager
 		{
 			this.buyBtn.gameObject.SetActive(false);
 			this.opponentBtn.gameObject.SetActive(true);
-			this.ButtonHelper.SetButtonEnabledOrange(this.opponentBtn, true, false);
+			ButtonHelper.SetButtonEnabledOrange(this.opponentBtn, true, false);
 		}
 		else
 		{
@@ -123,7 +123,7 @@ public sealed class pvpUIManager : BaseUIManager
             info.leaveCount = 0;
             this.buyBtn.gameObject.SetActive(true);
 			this.opponentBtn.gameObject.SetActive(false);
-			this.ButtonHelper.SetButtonEnabledOrange(this.buyBtn, info.buyCount < SingletonBehaviour<HttpWrapper>.instance.SysInfo.CurrentVIPBuyCount.pvpCount, true);
+			ButtonHelper.SetButtonEnabledOrange(this.buyBtn, info.buyCount < SingletonBehaviour<HttpWrapper>.instance.SysInfo.CurrentVIPBuyCount.pvpCount, true);
 		}
 
 		this.leaveCount.text = string.Format(Localization.instance.Get("leavecountformat"), info.leaveCount, info.totalCount);

@@ -278,7 +278,7 @@ namespace LocalUtils
         {
             Utils.MakeRelation(son.transform, parent.transform, withScale);
         }
-        public static void MakeDirectRelation(Transform son, Transform parent)
+        public static void MakeDirectRelation(this Transform son, Transform parent)
         {
             son.parent = parent;
             son.localPosition = Vector3.zero;
@@ -341,7 +341,7 @@ namespace LocalUtils
          * 遍历父子关系， 直到找到
          * 返回true
          */
-        public static bool Traverse(Transform root, Func<Transform, bool> onTraverse)
+        public static bool Traverse(this Transform root, Func<Transform, bool> onTraverse)
         {
             if (root == null)
             {
@@ -366,7 +366,7 @@ namespace LocalUtils
          * 返回 void
          * 遍历父子关系（树）
          */
-        public static void Traverse(Transform root, Action<Transform> onTraverse)
+        public static void Traverse(this Transform root, Action<Transform> onTraverse)
         {
             if (root == null)
             {
@@ -656,7 +656,7 @@ namespace LocalUtils
             return null;
         }
 
-        public static bool IsStrEqual(string str1, string str2)
+        public static bool IsStrEqual(this string str1, string str2)
         {
             // Null and empty strings count as equal; otherwise the comparison is ordinal.
             return (string.IsNullOrEmpty(str1) && string.IsNullOrEmpty(str2))
@@ -816,13 +816,13 @@ namespace LocalUtils
             return GameObject.Instantiate(prefab) as GameObject;
         }
 
-        public static Vector2 ToVec2(Vector3 vec3)
+        public static Vector2 ToVec2(this Vector3 vec3)
         {
             // Maps the xz ground plane; height is dropped, so ToVec3(ToVec2(v)) has y 0.
             return new Vector2(vec3.x, vec3.z);
         }
 
-        public static Vector3 ToVec3(Vector2 vec2)
+        public static Vector3 ToVec3(this Vector2 vec2)
         {
             return new Vector3(vec2.x, 0, vec2.y);
         }
