@@ -15,7 +15,6 @@ namespace UnityEngine
 		public virtual string name { get; set; }
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() => id;
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
 		public override int GetHashCode() => id;
 		public override string ToString() => $"{name} ({GetType().FullName})";
@@ -39,7 +38,6 @@ namespace UnityEngine
 		{
 			if (Alive(obj)) obj.DestroyNow();
 		}
-		public static void DestroyObject(Object obj) => Destroy(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			if ((object)target != null) target.dontDestroy = true;
@@ -73,7 +71,7 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { None = 0, DontSave = 52 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class UnityException : Exception

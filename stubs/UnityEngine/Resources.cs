@@ -22,19 +22,34 @@ namespace UnityEngine
 			return cache[key] = Read(path, systemTypeInstance);
 		}
 
+		// Unity's resource paths ignore case.
+		static string Locate(string path, string ext)
+		{
+			string dir = root;
+			var parts = (path + ext).Split('/');
+			foreach (var part in parts)
+			{
+				var next = Path.Combine(dir, part);
+				if (!File.Exists(next) && !Directory.Exists(next))
+					next = Directory.Exists(dir) ? Directory.EnumerateFileSystemEntries(dir).FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) : null;
+				if (next == null) return null;
+				dir = next;
+			}
+			return File.Exists(dir) ? dir : null;
+		}
+
 		static Object Read(string path, Type type)
 		{
-			var file = Path.Combine(root, path);
 			bool wantsGo = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
-			if (wantsGo && File.Exists(file + ".prefab"))
+			if (wantsGo && Locate(path, ".prefab") is string prefab)
 			{
-				var go = PrefabAssets.Load(File.ReadAllText(file + ".prefab"));
+				var go = PrefabAssets.Load(File.ReadAllText(prefab));
 				return type == typeof(Object) || type == typeof(GameObject) ? go : go.GetComponent(type);
 			}
 			if (type == typeof(Object) || type == typeof(TextAsset))
 				foreach (var ext in textExts)
-					if (File.Exists(file + ext))
-						return new TextAsset(File.ReadAllBytes(file + ext)) { name = Path.GetFileName(path) };
+					if (Locate(path, ext) is string file)
+						return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 			return Blank(path, type);
 		}
 
@@ -49,17 +64,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type type)
-		{
-			var dir = Path.Combine(root, path);
-			if (!Directory.Exists(dir)) return new Object[0];
-			return Directory.GetFiles(dir).Select(f => Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'))
-				.Distinct().Select(p => Load(p, type)).Where(o => type.IsInstanceOfType(o)).ToArray();
-		}
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-		public static void UnloadAsset(Object assetToUnload) { }
+		public static void UnloadUnusedAssets() { }
 	}
 
 	public class TextAsset : Object
@@ -75,7 +80,6 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-		public Object mainAsset => Load(name ?? "main");
 		public Object Load(string name) => Load(name, typeof(Object));
 		public Object Load(string name, Type type) => LoadAsset(name, type);
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
@@ -91,8 +95,5 @@ namespace UnityEngine
 			if (unloadAllLoadedObjects) foreach (var o in assets.Values) o.destroyed = true;
 			assets.Clear();
 		}
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) => new AssetBundle();
-		public static AssetBundle LoadFromMemory(byte[] binary) => new AssetBundle();
-		public static AssetBundle LoadFromFile(string path) => new AssetBundle { name = Path.GetFileNameWithoutExtension(path) };
 	}
 }
