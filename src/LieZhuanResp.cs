@@ -125,7 +125,7 @@ public sealed class LieZhuanItem
         }
     }
 
-    public void CompleteGuan(string wuJiangName, int xiaoGuanId, List<PackageItemInfo> packItems)
+    public void CompleteGuan(string wuJiangName, int xiaoGuanId, List<BattleDropItem> packItems)
     {
         var xiaoGuan = FindXiaoGuan(xiaoGuanId);
         if (wuJiang == wuJiangName && xiaoGuan != null)
@@ -201,4 +201,9 @@ public sealed class LieZhuanBattleResp
 {
     [ProtoMember(1, IsRequired = true)] public BattleEndRespExt battleEndResp;
     [ProtoMember(2, IsRequired = true)] public LieZhuanItem lieZhuan;
+    [ProtoMember(3, IsRequired = true)] public bool success;
+    [ProtoMember(4, IsRequired = true)] public List<QijiItem> newQijis = new List<QijiItem>();
+    [ProtoMember(5, IsRequired = true)] public BattleResultItems resultItems;
+    public PlayerInfo playerInfo { get { return battleEndResp.playerInfo; } set { battleEndResp.playerInfo = value; } }
+    public LieZhuanItem liezhuanItem { get { return lieZhuan; } set { lieZhuan = value; } }
 }

@@ -166,8 +166,10 @@ public sealed class MainPBResponse
     /// <summary>
     /// protobuf-net needs a parameterless constructor to create instances when deserializing.
     /// </summary>
+    public MainPBResponse()
+    {
 		daguans = new List<DaGuanIndex>();
 		storeRefreshItems = new List<StoreRefreshItem>();
 		storeInitItems = new List<StoreItem>();
-    public MainPBResponse() { }
+    }
 }

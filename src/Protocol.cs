@@ -655,6 +655,17 @@ public sealed class PlayerInfo
     [ProtoMember(24, IsRequired = true)] public bool guoGuanRewarded;
     [ProtoMember(25, IsRequired = true)] public int hb;
     [ProtoMember(26, IsRequired = true)] public int jg;
+    [ProtoMember(27, IsRequired = true)] public BagInfo bag = new BagInfo();
+    [ProtoMember(28, IsRequired = true)] public List<Formation> formations = new List<Formation>();
+    [ProtoMember(29, IsRequired = true)] public PlayerMails mail = new PlayerMails();
+    [ProtoMember(30, IsRequired = true)] public SummonWuJiangs summonWuJiangs = new SummonWuJiangs();
+    [ProtoMember(31, IsRequired = true)] public VIPLevelGiftStatus vipLevelGift = new VIPLevelGiftStatus();
+    [ProtoMember(32, IsRequired = true)] public int TopRank;
+    [ProtoMember(33, IsRequired = true)] public int topFight;
+    [ProtoMember(34, IsRequired = true)] public int freeBuyPowerCount;
+    [ProtoMember(35, IsRequired = true)] public int freeBuySilverCount;
+    [ProtoMember(36, IsRequired = true)] public bool gotOldUserBonus;
+    public QijiManager qijiManager = new QijiManager();
 
     public PlayerInfo()
     { }
@@ -690,5 +701,58 @@ public sealed class PlayerInfo
         this.guoGuanRewarded = info.guoGuanRewarded;
         this.hb = info.hb;
         this.jg = info.jg;
+        this.TopRank = info.TopRank;
+        this.topFight = info.topFight;
+        this.freeBuyPowerCount = info.freeBuyPowerCount;
+        this.freeBuySilverCount = info.freeBuySilverCount;
+        this.gotOldUserBonus = info.gotOldUserBonus;
+    }
+
+    /// <summary>
+    /// deductType 0 is silver, 1 is gold; false when the type is unknown or the balance is short.
+    /// </summary>
+    public bool DeductMoneyType(int deductType, int deductCount)
+    {
+        if (deductType == 0 && silver >= deductCount)
+        {
+            silver -= deductCount;
+            return true;
+        }
+        if (deductType == 1 && gold >= deductCount)
+        {
+            gold -= deductCount;
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Stacks each item onto the entry of the same name in destBag (the player's bag by default);
+    /// new entries go to the front when forward is set.
+    /// </summary>
+    public void AddItems(List<RewardItem> items, bool forward = false, BagInfo destBag = null)
+    {
+        BagInfo dest = destBag ?? bag;
+        foreach (RewardItem item in items)
+        {
+            RewardItem exist = dest.items.Find(i => i.itemName == item.itemName);
+            if (exist != null)
+            {
+                exist.count += item.count;
+            }
+            else if (forward)
+            {
+                dest.items.Insert(0, item);
+            }
+            else
+            {
+                dest.items.Add(item);
+            }
+        }
+    }
+
+    public void getedGotOldUserBonus()
+    {
+        gotOldUserBonus = true;
     }
 }

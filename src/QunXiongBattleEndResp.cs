@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 
 /// <summary>
@@ -15,4 +16,6 @@ public sealed class QunXiongBattleEndResp
 
 	[ProtoMember(3, IsRequired = true)]
 	public QunXiongXiaoGuanInfo xiaoGuanInfo;
+	[ProtoMember(4, IsRequired = true)]
+	public List<AssetItem> assets = new List<AssetItem>();
 }

@@ -60,6 +60,17 @@ public sealed class TotalSignReward
 }
 
 [ProtoContract]
+public sealed class SignTotalData
+{
+    [ProtoMember(1, IsRequired = true)]
+    public int todayIsSign;
+    [ProtoMember(2, IsRequired = true)]
+    public int signCount;
+    [ProtoMember(3, IsRequired = true)]
+    public int totalSignGot;
+}
+
+[ProtoContract]
 public sealed class SignInitResp
 {
     private const int SIGN_REWARD_READY_TO_SIGN = 1;
@@ -72,6 +83,8 @@ public sealed class SignInitResp
     public List<SignReward> signRewards;
     [ProtoMember(4, IsRequired = true)]
     public TotalSignReward totalSignReward;
+    [ProtoMember(5, IsRequired = true)]
+    public SignTotalData totalData;
 
     public SignInitResp()
     {

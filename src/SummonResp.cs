@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ProtoBuf;
 [ProtoContract]
 public sealed class SummonResp

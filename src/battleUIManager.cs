@@ -30,6 +30,7 @@ public sealed class battleUIManager : BattleBaseUIManager
 	Soldier bossSoldier;
 
 	int comboCount;
+	int increaseEnergy;
 	bool inShowCombo;
 	float startShowTime;
 

@@ -1,0 +1,6 @@
+using ProtoBuf;
+
+[ProtoContract]
+public sealed class QijiItem
+{
+}
