@@ -29,7 +29,7 @@ public sealed class StarHelper
     /// Sets a hero head frame from its break level: below 0 gives the empty frame, 0 to 17 map
     /// one-to-one to frames 1 to 18, and any level above 17 falls back to the level 0 frame.
     /// </summary>
-    public static void BindHeadFrame(UISprite sprite, int breakLevel, bool normalSize = true)
+    public static void BindHeadFrame(UISprite sprite, int breakLevel = 0, bool normalSize = true)
     {
         string spriteName;
 

@@ -248,7 +248,7 @@ public class UIManager : MonoBehaviour
         OnSureClickMethod, is3DFX);
     }
 
-    public void ShowWarning(string title, string content, string btntitle, Action OnBackClickMethod, bool is3DFX = false)
+    public void ShowWarning(string title, string content, string btntitle, Action OnBackClickMethod = null, bool is3DFX = false)
     {
         SysDelegate.showWarning(title, content, btntitle, OnBackClickMethod, is3DFX);
     }
