@@ -125,6 +125,17 @@ public sealed class LieZhuanItem
         }
     }
 
+    public void UpdateCount(string wuJiangName, int xiaoGuanId, LieZhuanCount count)
+    {
+        var xiaoGuan = FindXiaoGuan(xiaoGuanId);
+        if (wuJiang == wuJiangName && xiaoGuan != null)
+        {
+            xiaoGuan.leaveCount = count.leaveCount;
+            xiaoGuan.totalCount = count.totalCount;
+            xiaoGuan.buyCount = count.buyCount;
+        }
+    }
+
     public void CompleteGuan(string wuJiangName, int xiaoGuanId, List<BattleDropItem> packItems)
     {
         var xiaoGuan = FindXiaoGuan(xiaoGuanId);
