@@ -417,11 +417,11 @@ public sealed class hubaoUIManager : UIManager
       if (item.status == 0)
       {
         System.Action onClose = new System.Action(this.LoadValue);
-        this.ShowWindow(this.gameObject, "ui_win_hubaodetail", new object[2]{ (object) item, (object) onClose }, true, (System.Action<GameObject>) null);
+        this.ShowWindow(this.gameObject, "ui_win_hubaodetail", new object[2]{ (object) item, (object) onClose }, true, (System.Action) null);
       }
       else if (item.status == 1)
       {
-        this.ShowWindow(this.gameObject, "ui_win_hubaoitemdetail", new object[1]{ (object) item }, true, (System.Action<GameObject>) null);
+        this.ShowWindow(this.gameObject, "ui_win_hubaoitemdetail", new object[1]{ (object) item }, true, (System.Action) null);
       }
       else
       {
@@ -520,7 +520,7 @@ public sealed class hubaoUIManager : UIManager
       {
         this.LoadValue();
         // The window receives the search response, this screen's state and the value 2.
-        this.ShowWindow(this.gameObject, "ui_win_hubaosearch", new object[3]{ (object) resp, (object) this.myResp, (object) 2 }, true, (System.Action<GameObject>) null);
+        this.ShowWindow(this.gameObject, "ui_win_hubaosearch", new object[3]{ (object) resp, (object) this.myResp, (object) 2 }, true, (System.Action) null);
         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
       }
       else
@@ -530,12 +530,12 @@ public sealed class hubaoUIManager : UIManager
 
   private void OnRobRecordClick(GameObject sender)
   {
-    this.ShowWindow(this.gameObject, "ui_win_hubaorobrecord", (object[]) null, true, (System.Action<GameObject>) null);
+    this.ShowWindow(this.gameObject, "ui_win_hubaorobrecord", (object[]) null, true, (System.Action) null);
   }
 
   private void OnStoreClick(GameObject sender)
   {
-    this.ShowWindowWithOthersHide(sender, "ui_win_store", new object[1]{ (object) "hb" }, true, (System.Action<GameObject>) null);
+    this.ShowWindowWithOthersHide(sender, "ui_win_store", new object[1]{ (object) "hb" }, true, (System.Action) null);
   }
 
   private void OnCloseBtnClick(GameObject sender)
