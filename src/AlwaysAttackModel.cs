@@ -172,6 +172,13 @@ public sealed class AlwaysAttackWuJiang
     this.addNum = sou.addNum;
     this.killLevel = sou.killLevel;
   }
+
+  public void CopyFrom(AlwaysAttackWuJiangHurt hurt)
+  {
+    this.name = hurt.name;
+    this.isDead = hurt.isDead;
+    this.bloodLoss = hurt.bloodLoss;
+  }
 }
 
 [ProtoContract]
