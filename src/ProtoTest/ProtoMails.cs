@@ -13,6 +13,8 @@ namespace ProtoTest
         [ProtoMember(2, IsRequired = true)]
         public List<PlayerMailDetail> mails;
 
+        public bool readMail;
+
         public PlayerMailInfo()
         {
             mails = new List<PlayerMailDetail>();
@@ -44,6 +46,11 @@ namespace ProtoTest
                 }
             }
 
+        }
+
+        public void RemoveMailDetail(bool isPersonal, long mailId)
+        {
+            mails.RemoveAll(m => m.isPersonal == isPersonal && m.id == mailId);
         }
     }
 
