@@ -44,10 +44,8 @@ public sealed class StoreItem
     public bool isBought;
 	[ProtoMember(8, IsRequired = true)]
     public int levelId;
-	[ProtoMember(9, IsRequired = true)]
-	public int index;
 	[ProtoMember(10, IsRequired = true)]
-	public int researchType;
+	public int index;
 
     /// <summary>
     /// Copies all eight wire fields.
@@ -63,6 +61,7 @@ public sealed class StoreItem
         isBought = sou.isBought;
         levelId = sou.levelId;
     }
+    [ProtoMember(9, IsRequired = true)] public int researchType;
 }
 
 [ProtoContract]
@@ -103,16 +102,7 @@ public sealed class StoreBuyItemResp
     public FightSoulItem fightSoulItem;
     [ProtoMember(7, IsRequired = true)]
     public PackageItemInfo secretItem;
-    [ProtoMember(8, IsRequired = true)]
-    public int deductType;
-    [ProtoMember(9, IsRequired = true)]
-    public int deductCount;
-    [ProtoMember(10, IsRequired = true)]
-    public List<RewardItem> items = new List<RewardItem>();
-    [ProtoMember(11, IsRequired = true)]
-    public BagInfo bag;
-    [ProtoMember(12, IsRequired = true)]
-    public int resultCode;
+    [ProtoMember(8, IsRequired = true)] public int resultCode;
 }
 
 //商店刷新返回
@@ -401,7 +391,7 @@ public sealed class storeUIManager : BaseUIManager
 				jgTab.gameObject.SetActive(false);
 				jtTab.gameObject.SetActive(false);
 			}
-		});
+		}, null);
 	}
 
     void LoadPackageItems()
@@ -433,7 +423,7 @@ public sealed class storeUIManager : BaseUIManager
         {
             storeResp = resp;
             initList(storeResp.items);
-        });
+        }, null);
     }
 
     //入口判断是否显示军团科技tab（收购\军工）
@@ -452,7 +442,7 @@ public sealed class storeUIManager : BaseUIManager
                 jgTab.gameObject.SetActive(false);
                jtTab.gameObject.SetActive(false);
 			}
-		});
+		}, null);
     }
 
     void OnPageChanged(int index, GameObject target)
@@ -787,7 +777,7 @@ public sealed class storeUIManager : BaseUIManager
 				storeItemList.UpdateValue(currentItem);
 				ReceivedItemView.ShowReceivedItemView(gameObject, viewObj, getRewardItems(), allWuJiangNames, o => viewObj = o, false);
 				SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
-			});
+			}, null);
         }
     }
 
@@ -844,7 +834,7 @@ public sealed class storeUIManager : BaseUIManager
             // Reloading recomputes the total and hides the panel once nothing is left.
             LoadPackageItems();
             SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
-        });
+        }, null);
     }
 
     void OnSellCloseBtnClick(GameObject sender)
@@ -875,7 +865,7 @@ public sealed class storeUIManager : BaseUIManager
                         initList(storeResp.items);
                         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                     }
-                });
+                }, null);
             }, false, RefreshMoneyIcon);
         }
     }

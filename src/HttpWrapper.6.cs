@@ -167,6 +167,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		public List<PackageItemInfo> packageItems;
 		public List<StoreResp> storeResps;
 		public List<StoreRefreshItem> storeRefreshItems;
+		public List<StoreRefreshItem> storeInitItems;
+		public int lastYaoShuiID;
         public List<LegionTechInfo> legionInfos;
         public ExclusiveForgeResp exclusiveForgeInfo;
 	
@@ -638,11 +640,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		
 		public StoreItem UpdateStoreItem(StoreItem item)
 		{
-			// Shops are matched by research type, and items inside a shop are matched by slot
-			// index.
+			// Shops are matched by research type, and items inside a shop are matched by id.
 			StoreResp resp = this.storeResps.Find((StoreResp sr) => { return sr.reserarchType == item.researchType; });
 			
-			StoreItem exist = resp.items.Find((StoreItem si) => { return si.index == item.index; });
+			StoreItem exist = resp.items.Find((StoreItem si) => { return si.id == item.id; });
 			if (exist == null)
 			{
 				resp.items.Add(item);
@@ -796,7 +797,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void LegionResearch(int researchType,string techType, Action<LegionResearchResp> onFinished, Action onError)
@@ -810,7 +811,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void LegionResearchten(int researchType, string techType, int count, Action<ListLegionResearchResp> onFinished, Action onError)
@@ -827,7 +828,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void BookTechResearch(string wujiangName, string techType, int researchType, Action<BookTechResearchResp> onFinished, Action onError)
@@ -841,7 +842,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val);
-        });
+        }, onError);
     }
 
     public void BookTechResearchTen(string wujiangName,string techType,int researchType, int count,Action<List<BookTechResearchResult>> onFinished, Action onError)
@@ -858,7 +859,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if (onFinished != null)
                 onFinished(val.results);
-        });
+        }, onError);
     }
 
     public void InitBigMillionaire(Action<DiceResp> OnFinished)
@@ -868,7 +869,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             (DiceResp val)=>{
                 if(OnFinished != null)
                     OnFinished(val);
-        });
+        }, null);
     }
 
     public void BoxRewardBigMillionaire(int count,Action<RewardDiceResp> OnFinished)
@@ -879,7 +880,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if(OnFinished != null)
                     OnFinished(val);
-        }); 
+        }, null); 
     }
 
     public void startThrowBigMillionaire(Action<StartDiceResp> OnFinished)
@@ -890,21 +891,21 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if(OnFinished != null)
                     OnFinished(val);
-        });
+        }, null);
     }
 
     public void checkBuyGift(Action<CheckBuyGiftResp> onFinished)
     {
         ServerAccept req = new ServerAccept();
         req.accStr = playerInfo.playerId;
-        this.HttpRequest<ServerAccept, CheckBuyGiftResp>("checkBuyGift", req, (resp) => { if (null != onFinished) onFinished(resp); });
+        this.HttpRequest<ServerAccept, CheckBuyGiftResp>("checkBuyGift", req, (resp) => { if (null != onFinished) onFinished(resp); }, null);
     }
 
     public void doBuyGift(Action onFinished)
     {
         ServerAccept req = new ServerAccept();
         req.accStr = playerInfo.playerId;
-        this.HttpRequest<ServerAccept, ServerAccept>("DoBuyGift", req, (resp) => { if (null != onFinished) onFinished(); });
+        this.HttpRequest<ServerAccept, ServerAccept>("DoBuyGift", req, (resp) => { if (null != onFinished) onFinished(); }, null);
     }
 
     #region 神兵锻造
@@ -1018,7 +1019,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 onFinished(val);
             }
-        });
+        }, null);
     }
 
     private static void SortExclusiveWeapon(List<ExclusiveWeapon> weapons)
@@ -1049,9 +1050,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
              {
                     if(onFinished != null)
                 {
-                    onFinished(val.wuJiangName);
+                    onFinished(val.tips);
                 }
-            });
+            }, null);
     }
 
     public void SendFastForgeReq(string wuJiangName,Action<string> onFinished)
@@ -1063,9 +1064,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if(onFinished != null)
                 {
-                    onFinished(val.wuJiangName);
+                    onFinished(val.tips);
                 }
-            });
+            }, null);
     }
 
     public void SendForgeCompleteReq(string wuJiangName, Action<string> onFinished)
@@ -1077,15 +1078,15 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if(onFinished != null)
             {
-                onFinished(val.wuJiangName);
+                onFinished(val.tips);
             }
-        });
+        }, null);
     }
     #endregion
 
     /// <summary>
-    /// The callback receives only the response's left flag. The rest of the response is not passed
-    /// on.
+    /// The callback receives only the response's success flag. The rest of the response is not
+    /// passed on.
     /// </summary>
     public void SendInheritReq(string leftWuJiangName,string rightWuJiangName,Action<bool> onFinished)
     {
@@ -1097,9 +1098,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         {
             if(onFinished != null)
             {
-                onFinished(val.left);
+                onFinished(val.success);
             }
-        });
+        }, null);
     }
 
 	/// <summary>

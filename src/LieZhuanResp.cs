@@ -201,10 +201,7 @@ public sealed class BuyLieZhuanCountResp
     [ProtoMember(2, IsRequired = true)] public bool success;
     [ProtoMember(3, IsRequired = true)] public LieZhuanXiaoGuan xiaoGuan;
     [ProtoMember(4, IsRequired = true)] public PlayerInfo playerInfo;
-    [ProtoMember(5, IsRequired = true)] public LieZhuanCount count;
-    [ProtoMember(6, IsRequired = true)] public int deductType;
-    [ProtoMember(7, IsRequired = true)] public int deductCount;
-    [ProtoMember(8, IsRequired = true)] public int resultCode;
+    [ProtoMember(5, IsRequired = true)] public int resultCode;
 }
 
 [ProtoContract]

@@ -20,8 +20,6 @@ public sealed class RewardLifeTimeCardGiftResp
     public List<PackageItemInfo> packageItems;
     [ProtoMember(6, IsRequired = true)]
     public List<RewardItem> rewardItemList;
-    [ProtoMember(7, IsRequired = true)]
-    public int resultCode;
 
     public RewardLifeTimeCardGiftResp()
     {
@@ -29,4 +27,5 @@ public sealed class RewardLifeTimeCardGiftResp
         packageItems = new List<PackageItemInfo>();
         rewardItemList = new List<RewardItem>();
     }
+    [ProtoMember(7, IsRequired = true)] public int resultCode;
 }

@@ -18,12 +18,11 @@ public sealed class RewardLifeTimeCardResp
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems;
     public bool success { get { return status; } set { status = value; } }
-    [ProtoMember(6, IsRequired = true)]
-    public int resultCode;
 
     public RewardLifeTimeCardResp()
     {
         infos = new List<WuJiangBase>();
         packageItems = new List<PackageItemInfo>();
     }
+    [ProtoMember(6, IsRequired = true)] public int resultCode;
 }

@@ -12,7 +12,8 @@ public sealed partial class Soldier : AnimationBehaviour
 		public enum ToughIncType
 		{
 			A,
-			B
+			B,
+			None
 		}
 
 		private enum GradeType
@@ -22,9 +23,50 @@ public sealed partial class Soldier : AnimationBehaviour
 			C
 		}
 
+		/// <summary>
+		/// The skill's state coroutine (registered under bjd): one cast.
+		/// </summary>
+		private IEnumerator A(int channel, params object[] args)
+		{
+			cf cast = new cf();
+			cast.dql = this;
+			cast.dqf = channel;
+			cast.dps = args;
+			return cast;
+		}
+
 		internal sealed partial class cf : IDisposable, IEnumerator, IEnumerator<object>
 		{
 			private IEnumerator steps;
+			internal Skill dql;
+			internal int dqf;
+			internal object[] dps;
+			internal int dqh;
+			internal object dqi;
+			internal int dpp;
+			internal object[] dpq;
+			internal Skill dpr;
+			internal Soldier dpt;
+			internal Soldier dpu;
+			internal Vector2 dpv;
+			internal float dpw;
+			internal bool dpx;
+			internal bool dpy;
+			internal float dpz;
+			internal bool dqa;
+			internal float dqb;
+			internal Soldier dqc;
+			internal int dqd;
+			internal int dqe;
+			internal int dqg;
+			internal float D;
+			internal float E;
+			internal float F;
+			internal float G;
+
+			object IEnumerator<object>.Current => dqi;
+
+			object IEnumerator.Current => dqi;
 
 			public bool MoveNext()
 			{
@@ -78,7 +120,7 @@ public sealed partial class Soldier : AnimationBehaviour
 					dql.biu.axl *= 0.5f;
 					dql.blf++;
 				}
-				if (dql.biv.D)
+				if (dql.biv.IsControlled)
 				{
 					dql.bkr = true;
 				}
@@ -185,22 +227,22 @@ public sealed partial class Soldier : AnimationBehaviour
 						if (dpr == dql)
 						{
 							SingletonBehaviour<LevelBehaviour>.instance.B(dql.biv);
-							dpx = dql.H;
+							dpx = dql.PropH;
 							dql.bko = true;
 							if (dql.bkv != null)
 							{
 								dql.bkv.A(dpu, dql.bkw);
 							}
-							SingletonBehaviour<LevelBehaviour>.instance.A.A(dql.biv, LevelBehaviour.Highlight.Type.A);
+							SingletonBehaviour<LevelBehaviour>.instance.highlight.A(dql.biv, LevelBehaviour.Highlight.Type.A);
 							if (dpx)
 							{
 								SingletonBehaviour<LevelBehaviour>.instance.LastSlow = dql.biv;
 								// Records whether the game was already in slow motion before this
 								// cast slowed it. The close-up settings use this value.
 								dpy = Time.timeScale < 1f;
-								SingletonBehaviour<LevelBehaviour>.instance.A.SlowOne();
+								SingletonBehaviour<LevelBehaviour>.instance.highlight.SlowOne();
 								SingletonBehaviour<BattleCamera>.instance.StartCloseup(dql.biv, dpw);
-								dpz = SingletonBehaviour<LevelBehaviour>.instance.A.Scale;
+								dpz = SingletonBehaviour<LevelBehaviour>.instance.highlight.Scale;
 								dql.A(dpz, dpy);
 								dql.biv.A(dql.bjc, ApplySlowSpeed, KeepSlowSpeed, null, false, 1f);
 							}
@@ -228,7 +270,7 @@ public sealed partial class Soldier : AnimationBehaviour
 									dqa = true;
 									break;
 								}
-								if (dql.biv.D)
+								if (dql.biv.IsControlled)
 								{
 									dql.bkr = true;
 									dqa = true;
@@ -283,11 +325,11 @@ public sealed partial class Soldier : AnimationBehaviour
 							if (dpx && SingletonBehaviour<LevelBehaviour>.instance.LastSlow == dql.biv)
 							{
 								SingletonBehaviour<LevelBehaviour>.instance.LastSlow = null;
-								SingletonBehaviour<LevelBehaviour>.instance.A.Clear();
-								SingletonBehaviour<LevelBehaviour>.instance.A.B();
+								SingletonBehaviour<LevelBehaviour>.instance.highlight.Clear();
+								SingletonBehaviour<LevelBehaviour>.instance.highlight.B();
 								SingletonBehaviour<BattleCamera>.instance.A(dql.biv, 0.8f);
 							}
-							SingletonBehaviour<LevelBehaviour>.instance.A.A();
+							SingletonBehaviour<LevelBehaviour>.instance.highlight.A();
 							stopped = dqa;
 						}
 						if (!stopped)
@@ -324,7 +366,7 @@ public sealed partial class Soldier : AnimationBehaviour
 								{
 									dql.biv.beu.skill = dql;
 								}
-								dql.biv.A(dql.bjb, OnAttackStart, OnAttackFrame, OnAttackEnd, false, dql.biv.B);
+								dql.biv.A(dql.bjb, OnAttackStart, OnAttackFrame, OnAttackEnd, false, dql.biv.AnimSpeed);
 							}
 							else if (dql.bjb >= 0)
 							{
@@ -395,7 +437,7 @@ public sealed partial class Soldier : AnimationBehaviour
 									dql.biv.B(6);
 									break;
 								}
-								if (dql.biv.D)
+								if (dql.biv.IsControlled)
 								{
 									dql.bkr = true;
 									break;
@@ -755,7 +797,7 @@ public sealed partial class Soldier : AnimationBehaviour
 			{
 				if (SingletonBehaviour<LevelBehaviour>.instance.N)
 				{
-					List<Soldier> soldiers = SingletonBehaviour<LevelBehaviour>.instance.C(grq.A.bek);
+					List<Soldier> soldiers = SingletonBehaviour<LevelBehaviour>.instance.C(grq.Owner.bek);
 					for (int i = 0; i < soldiers.Count; i++)
 					{
 						// Clears awc on the first soldier in the camp with the same name. Only the
@@ -773,13 +815,13 @@ public sealed partial class Soldier : AnimationBehaviour
 					{
 						gro = grq.biv.bdw + SingletonBehaviour<LevelBehaviour>.instance.jej(grq.biv.bek) + SingletonBehaviour<LevelBehaviour>.instance.jes(grq.biv.bek) * 1f;
 					}
-					Soldier summoned = SingletonBehaviour<LevelBehaviour>.instance.A(grq.A.bek, grn);
+					Soldier summoned = SingletonBehaviour<LevelBehaviour>.instance.Summon(grq.Owner.bek, grn);
 					summoned.beo = FightMode.Positive;
 					summoned.bgg = grq.biv;
 					summoned.bfo = true;
 					LocalUtils.Utils.SetActive(summoned.gameObject, true);
 					summoned.A(gro.x, gro.y, B);
-					SingletonBehaviour<LevelBehaviour>.instance.C(grq.A.bek).Add(summoned);
+					SingletonBehaviour<LevelBehaviour>.instance.C(grq.Owner.bek).Add(summoned);
 					summoned.J();
 					MsgCenterT<int>.instance.Broadcast(114, summoned);
 					if (grp.B > 0f)

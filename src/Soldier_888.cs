@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using LocalUtils;
+using AdditionalMath = LocalUtils.AdditionalMath;
 
 
 public sealed partial class Soldier : AnimationBehaviour
@@ -25,28 +26,28 @@ public sealed partial class Soldier : AnimationBehaviour
             {
                 if (!string.IsNullOrEmpty(bjl[0]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[0], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[0], biv.transform, jfv, null);
                 }
             }
             else if (bjb == 1)
             {
                 if (!string.IsNullOrEmpty(bjl[1]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[1], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[1], biv.transform, jfv, null);
                 }
             }
             else if (bjb == 2)
             {
                 if (!string.IsNullOrEmpty(bjl[2]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[2], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[2], biv.transform, jfv, null);
                 }
             }
             else if (bjb == 16)
             {
                 if (!string.IsNullOrEmpty(bjl[3]))
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjl[3], biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjl[3], biv.transform, jfv, null);
                 }
             }
 
@@ -56,11 +57,11 @@ public sealed partial class Soldier : AnimationBehaviour
                 // launch effect here.
                 if (biu.OB == 5)
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.C, null, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.transform, null, null);
                 }
                 else
                 {
-                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.C, jfv, null);
+                    SingletonBehaviour<FXManager>.instance.A(bjn, biv.transform, jfv, null);
                 }
             }
 
@@ -261,7 +262,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
                         // A target counts only if the skill in its bfm slot exists and jfu()
                         // passes.
-                        Skill skillInBuff = target.bfm.A;
+                        Skill skillInBuff = target.bfm.ActiveSkill;
 
                         if (skillInBuff == null || !skillInBuff.jfu())
                         {
@@ -300,7 +301,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             // Level cleanup and the interrupt text only run when this skill is still the owner's
             // current one in bfm.
-            if (biv.bfm.A == this)
+            if (biv.bfm.ActiveSkill == this)
             {
                 SingletonBehaviour<LevelBehaviour>.instance.C(biv);
 
@@ -420,7 +421,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             // Stun only starts from the None state; the state is set to Untoughable first so a
             // second hit in the same window does nothing.
-            if (target.bhe == HitBySkillState.None && target.G)
+            if (target.bhe == HitBySkillState.None && target.Z)
             {
                 target.bhe = HitBySkillState.Untoughable;
                 if (target.C)
@@ -576,7 +577,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
             // A target at 0 HP or less gets a death reaction (state 6) chosen by bkc instead of a
             // hit reaction. DieType values not listed here send nothing.
-            if (target.A <= 0L)
+            if (target.Health <= 0L)
             {
                 switch (bkc)
                 {
@@ -584,7 +585,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         ((CoroutineBehaviour)target).B(6, new object[0]);
                         break;
                     case DieType.Push:
-                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.B, blb, blc });
+                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.Facing, blb, blc });
                         break;
                     case DieType.PushTo:
                         // The push direction points from caster to target. If both stand at the
@@ -594,7 +595,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         ((CoroutineBehaviour)target).B(6, new object[] { bkc, offsetDir, blb, blc });
                         break;
                     case DieType.Down:
-                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.B });
+                        ((CoroutineBehaviour)target).B(6, new object[] { bkc, biv.Facing });
                         break;
                     case DieType.DownTo:
                         UnityEngine.Vector2 moveVec2Down = target.bdw - biv.bdw;
@@ -603,19 +604,19 @@ public sealed partial class Soldier : AnimationBehaviour
                         break;
                 }
             }
-            else if (target.G)
+            else if (target.Z)
             {
                 // prevHp above 0 means a real hit landed; the reaction roll is made only then.
                 if (prevHp > 0)
                 {
                     HitReactionType hitReaction = ble.A;
                     float hitProb = ble.A;
-                    if (hitReaction != HitReactionType.None && target.G)
+                    if (hitReaction != HitReactionType.None && target.Z)
                     {
                         if (target.bhe == Soldier.HitBySkillState.None ||
                             target.bhe == HitBySkillState.Untoughable)
                         {
-                            if (SingletonBehaviour<LevelBehaviour>.instance.A.Randf() < hitProb)
+                            if (SingletonBehaviour<LevelBehaviour>.instance.random.Randf() < hitProb)
                             {
                                 if (!(target.bfq.jfp(10) as CtrlShield).C() &&
                                     !(target.bfq.jfp(40) as ImmuneBuff).C(hitReaction))
@@ -738,17 +739,17 @@ public sealed partial class Soldier : AnimationBehaviour
                         time = 60f;
                         break;
                 }
-                if (biv.bej.A)
+                if (biv.bej.UsePhysicalAttack)
                 {
                     // The rate is spread over time and goes to paramA or paramB depending on
                     // bej.A. For example 100 * 0.6 / 10 gives 6. A zero time divides by zero.
-                    paramA = biv.bej.A * biu.axu / time;
+                    paramA = biv.bej.Health * biu.axu / time;
                     paramB = 0;
                 }
                 else
                 {
                     paramA = 0;
-                    paramB = biv.bej.A * biu.axu / time;
+                    paramB = biv.bej.Health * biu.axu / time;
                 }
 
             }
@@ -853,7 +854,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                return biv.bei.A * biu.axu;
+                return biv.bei.Health * biu.axu;
             }
         }
 
@@ -861,7 +862,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                return IsNeedCount && biv.bej.A;
+                return IsNeedCount && biv.bej.UsePhysicalAttack;
             }
         }
 
@@ -869,7 +870,7 @@ public sealed partial class Soldier : AnimationBehaviour
         {
             get
             {
-                return IsNeedCount && !biv.bej.A;
+                return IsNeedCount && !biv.bej.UsePhysicalAttack;
             }
         }
 
@@ -924,6 +925,13 @@ public sealed partial class Soldier : AnimationBehaviour
 
             protected Skill m_refOwner;
             protected UnityEngine.GameObject m_hintGo;
+            protected UnityEngine.GameObject hintObj { get { return m_hintGo; } set { m_hintGo = value; } }
+            protected Skill belong { get { return m_refOwner; } }
+
+            public static Skill.ScopeHint D(Skill skill) { return CreateHint(skill); }
+            public void A(Soldier target, UnityEngine.Vector2 mousePos) { RefreshHint(target, mousePos); }
+            public void B() { OutHint(); }
+            public void C() { Destory(); }
 
             public static Skill.ScopeHint CreateHint(Skill skill)
             {
@@ -983,7 +991,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 {
                     if (box.IsCircleInterBox(enemyList[i].bdw, enemyList[i].bef))
                     {
-                        SingletonBehaviour<LevelBehaviour>.instance.A.A(
+                        SingletonBehaviour<LevelBehaviour>.instance.highlight.A(
                             enemyList[i], LevelBehaviour.Highlight.Type.Parter4);
                     }
                 }
@@ -1003,12 +1011,12 @@ public sealed partial class Soldier : AnimationBehaviour
             {
                 if (target != null)
                 {
-                    SingletonBehaviour<LevelBehaviour>.instance.A.A(target, LevelBehaviour.Highlight.Type.Parter4);
+                    SingletonBehaviour<LevelBehaviour>.instance.highlight.A(target, LevelBehaviour.Highlight.Type.Parter4);
                     Utils.SetActive(m_sh_aim, true);
                     // Resets position before parenting so the aim marker lands on the target's
                     // anchor A rather than keeping an old offset.
                     m_sh_aim.transform.position = UnityEngine.Vector3.zero;
-                    Utils.MakeRelation(m_sh_aim.transform, target.A, true);
+                    Utils.MakeRelation(m_sh_aim.transform, target.anchor, true);
                 }
             }
 
@@ -1042,11 +1050,11 @@ public sealed partial class Soldier : AnimationBehaviour
                 m_sh_aims.Clear();
                 for (int i = 0; i < enemyList.Count; i++)
                 {
-                    SingletonBehaviour<LevelBehaviour>.instance.A.A(enemyList[i], LevelBehaviour.Highlight.Type.Parter4);
+                    SingletonBehaviour<LevelBehaviour>.instance.highlight.A(enemyList[i], LevelBehaviour.Highlight.Type.Parter4);
                     UnityEngine.GameObject fingerObj = (SingletonBehaviour<ObjectCache>.instance.CreateObject("sh_aim", true) 
                         as UnityEngine.GameObject);
                     fingerObj.transform.position = UnityEngine.Vector3.zero;
-                    Utils.MakeRelation(fingerObj.transform, enemyList[i].A, true);
+                    Utils.MakeRelation(fingerObj.transform, enemyList[i].anchor, true);
                     m_sh_aims.Add(fingerObj);
                 }
             }
@@ -1123,7 +1131,7 @@ public sealed partial class Soldier : AnimationBehaviour
                         m_hintGo.transform.rotation = UnityEngine.Quaternion.identity;
                     }
                     Utils.SetActive(m_hintGo, true);
-                    m_getDamageShape.SetPivot(mousePos, m_refOwner.biv.E);
+                    m_getDamageShape.SetPivot(mousePos, m_refOwner.biv.Facing);
                 }
                 else
                 {
@@ -1148,7 +1156,7 @@ public sealed partial class Soldier : AnimationBehaviour
             public HintFlyColliderBox(Skill skill) : base(skill)
             {
                 // The length is 2.5 units per unit of biu.A; for example 4 gives 10.
-                float yardLength = 2.5f * skill.biu.A;
+                float yardLength = 2.5f * skill.biu.flyRange;
                 m_hintGo = SingletonBehaviour<ObjectCache>.instance.CreateObject("sh_zhixian", false) as UnityEngine.GameObject;
                 UnityEngine.GameObject resourceGo = SingletonBehaviour<ObjectCache>.instance.CreateObject(skill.bjt, 
                     false) as UnityEngine.GameObject;
@@ -1191,6 +1199,12 @@ public sealed partial class Soldier : AnimationBehaviour
         private sealed partial class HintParamBox : Skill.ScopeHint
         {
             private AdditionalMath.RangeBox2D m_getDamageShape;
+            private AdditionalMath.RangeBox2D blu { get { return m_getDamageShape; } set { m_getDamageShape = value; } }
+
+            private void OnHint(AdditionalMath.RangeBox2D box)
+            {
+                RefreshSkillTargetPoints(box);
+            }
         }
     }
 }

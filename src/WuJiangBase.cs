@@ -470,7 +470,7 @@ public sealed class FightSoulType
 
 	public const int FightSoulType_Exp = 6;
 
-	public const int Shaking = FightSoulType_Exp;
+	public const int Shaking = 7;
 }
 
 public sealed class FightSoulStar

@@ -181,7 +181,7 @@ public sealed class legionwarselectUIManager : UIManager
 			{
 				OnCloseBtnClick(base.gameObject);
 			}
-		});
+		}, null);
 	}
 
 	private void LoadValue()
@@ -422,7 +422,7 @@ public sealed class legionwarselectUIManager : UIManager
 					allTeam = resp.allTeam;
 					LoadValue();
 				}
-			});
+			}, null);
 		}
 	}
 

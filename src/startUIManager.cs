@@ -344,7 +344,7 @@ public sealed class startUIManager : UIManager
                     Utils.SetActive(firstLogin, false);
                     afterLogin(x);
                     SingletonBehaviour<GenSDKHelper>.instance.doFaceBookLogin();
-                });
+                }, null);
             }
             else
             {
@@ -1070,7 +1070,7 @@ public sealed class startUIManager : UIManager
             }
             else
             {
-                SingletonBehaviour<HttpWrapper>.instance.ShowError(e);
+                SingletonBehaviour<HttpWrapper>.instance.ShowError(e, null);
             }
         }
         );
