@@ -1,8 +1,12 @@
+
+/// <summary>
+/// Kind of a pay item (giftType).
+/// </summary>
 public enum GiftType
 {
-	GT_COMMON = 0,
-	GT_MONTH_CARD = 1,
-	GT_GROWTH_FUND = 2,
-	GT_PAY_DAY = 3,
-	GT_LIFE_TIME_CARD = 4,
+	GT_COMMON,
+	GT_MONTH_CARD,
+	GT_GROWTH_FUND,
+	GT_PAY_DAY,
+	GT_LIFE_TIME_CARD,
 }

@@ -161,7 +161,7 @@ namespace LocalUtils
         }
 
         //设置scale
-        public static void SetScale(Transform trans, float scaleX, float scaleY, float scaleZ)
+        public static void SetScale(this Transform trans, float scaleX, float scaleY, float scaleZ)
         {
             trans.localScale = new Vector3(scaleX, scaleY, scaleZ);
         }
