@@ -63,10 +63,4 @@ public sealed class AlwaysAttackBattleEndResp
 	public List<BattleDropItem> rewardItems = new List<BattleDropItem>();
 	[ProtoMember(5, IsRequired = true)]
 	public List<AlwaysAttackWuJiang> wuJiangs = new List<AlwaysAttackWuJiang>();
-	[ProtoMember(6, IsRequired = true)]
-	public AlwaysAttackBattleHurtResp battleHurtResp;
-	[ProtoMember(7, IsRequired = true)]
-	public List<QijiItem> newQijis = new List<QijiItem>();
-	[ProtoMember(8, IsRequired = true)]
-	public BattleResultItems resultItems;
 }

@@ -18,14 +18,6 @@ public sealed class AlwaysAttackBattleEndRespEx
 
 	[global::ProtoBuf.ProtoMemberAttribute(5, IsRequired=true)]
 	public List<PackageItemInfo> packageItems;
-	[global::ProtoBuf.ProtoMemberAttribute(6, IsRequired=true)]
-	public bool success;
-	[global::ProtoBuf.ProtoMemberAttribute(7, IsRequired=true)]
-	public AlwaysAttackBattleHurtResp battleHurtResp;
-	[global::ProtoBuf.ProtoMemberAttribute(8, IsRequired=true)]
-	public List<QijiItem> newQijis;
-	[global::ProtoBuf.ProtoMemberAttribute(9, IsRequired=true)]
-	public BattleResultItems resultItems;
 
 	
 	/// <summary>
@@ -35,6 +27,5 @@ public sealed class AlwaysAttackBattleEndRespEx
 	public AlwaysAttackBattleEndRespEx() {
     this.infos = new List<WuJiangBase>();
     this.packageItems = new List<PackageItemInfo>();
-    this.newQijis = new List<QijiItem>();
     }  
 }

@@ -61,10 +61,6 @@ public sealed class AlwaysAttackInfo
     public int minWuJiangLevel;
     [ProtoMember(7, IsRequired = true)]
     public List<string> wuJiangs;
-    [ProtoMember(8, IsRequired = true)]
-    public int currentHuiHe;
-    [ProtoMember(9, IsRequired = true)]
-    public int freeCount;
 
   public AlwaysAttackInfo()
   {
@@ -172,13 +168,6 @@ public sealed class AlwaysAttackWuJiang
     this.addNum = sou.addNum;
     this.killLevel = sou.killLevel;
   }
-
-  public void CopyFrom(AlwaysAttackWuJiangHurt hurt)
-  {
-    this.name = hurt.name;
-    this.isDead = hurt.isDead;
-    this.bloodLoss = hurt.bloodLoss;
-  }
 }
 
 [ProtoContract]
@@ -219,8 +208,6 @@ public sealed class AlwaysAttackSaoDangResp
     public List<BattleEndWuJiang> wuJiangs;
     [ProtoMember(8, IsRequired = true)]
     public int silver;
-    [ProtoMember(9, IsRequired = true)]
-    public bool infoValid;
 
   public AlwaysAttackSaoDangResp()
   {

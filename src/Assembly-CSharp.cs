@@ -39,10 +39,6 @@ public sealed class StartHuSongReq
   public int type;
   [global::ProtoBuf.ProtoMember(4, IsRequired=true)]
   public int grade;
-  [global::ProtoBuf.ProtoMember(5, IsRequired=true)]
-  public int reward;
-  [global::ProtoBuf.ProtoMember(6, IsRequired=true)]
-  public Formation formation;
 
   public StartHuSongReq()
   {
@@ -58,13 +54,9 @@ public sealed class EndHuSongResp
   public bool success;
   [global::ProtoBuf.ProtoMember(2, IsRequired=true)]
   public HuBaoItem item;
-  public bool succeed { get { return success; } set { success = value; } }
-  [global::ProtoBuf.ProtoMember(3, IsRequired=true)]
-  public List<AssetItem> assets;
 
   public EndHuSongResp()
   {
-  	assets = new List<AssetItem>();
   }
 }
 
@@ -94,7 +86,6 @@ public sealed class HuBaoRewardResp
   public PlayerInfo playerInfo;
   [global::ProtoBuf.ProtoMember(6, IsRequired=true)]
   public PackageItemInfo packageItem;
-  public bool succeed { get { return success; } set { success = value; } }
 
   public HuBaoRewardResp()
   {

@@ -4,8 +4,6 @@ using System.Linq;
 
 public sealed class AssetHelper
 {
-  public const int VIP_STATUS_WANGZHE_NUM = 1;
-
   /// <summary>
   /// Adds the scene asset and, when lightmaps are enabled, its two lightmaps. Returns the scene's
   /// full name.

@@ -37,8 +37,4 @@ public sealed class BattleEndResp
     public int leaveCount;
     [global::ProtoBuf.ProtoMember(13, IsRequired = true)]
     public int star;
-    [global::ProtoBuf.ProtoMember(14, IsRequired = true)]
-    public List<QijiItem> newQijis = new List<QijiItem>();
-    [global::ProtoBuf.ProtoMember(15, IsRequired = true)]
-    public BattleResultItems resultItems;
 }

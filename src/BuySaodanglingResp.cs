@@ -19,10 +19,4 @@ public sealed class BuySaodanglingResp
 	
 	[ProtoMemberAttribute(3, IsRequired = true)]
 	public PackageItemInfo item;
-	[ProtoMemberAttribute(4, IsRequired = true)]
-	public int freeCount;
-	[ProtoMemberAttribute(5, IsRequired = true)]
-	public int deductType;
-	[ProtoMemberAttribute(6, IsRequired = true)]
-	public int deductCount;
 }

@@ -22,20 +22,11 @@ public sealed class BuySilverResp
 
 	[ProtoMember(5, IsRequired = true)]
 	public List<BuySilverResult> results;
-	[ProtoMember(6, IsRequired = true)]
-	public int freeCount;
-	[ProtoMember(7, IsRequired = true)]
-	public int deductType;
-	[ProtoMember(8, IsRequired = true)]
-	public int deductCount;
-	[ProtoMember(9, IsRequired = true)]
-	public List<RewardItem> items;
 
 	public BuySilverResp ()
 	{
 		// The list is created up front so that it is never null, even before any results are
 		// filled in.
 		results = new List<BuySilverResult> ();
-		items = new List<RewardItem>();
 	}
 }

@@ -51,7 +51,6 @@ public sealed class ChatInfo{
 	//禁言剩余时间
 	[ProtoMember(6, IsRequired = true)]
 	public int silenceHour;
-	public List<ChatDetail> list { get { return detailList; } set { detailList = value; } }
 }
 
 [ProtoContract]
@@ -82,7 +81,6 @@ public sealed class MainChatReq{
 public sealed class MainChatInfo{
 	[ProtoMember(1, IsRequired = true)]
 	public List<MainChatDetail> detailList;
-	public List<MainChatDetail> chatDetails { get { return detailList; } set { detailList = value; } }
 	
 	/// <summary>
 	/// The constructor creates an empty list so detailList is non-null even when the reply carries
@@ -129,15 +127,12 @@ public sealed class ChatHeadsInfo {
 	
 	[ProtoMember(1, IsRequired = true)]
 	public List<string> wujiangIds;
-	[ProtoMember(2, IsRequired = true)]
-	public List<ChatHeadsPage> pages;
 	
 	/// <summary>
 	/// Starts non-null so an empty reply still gives an empty list.
 	/// </summary>
 	public ChatHeadsInfo () {
 		wujiangIds = new List<string> ();
-		pages = new List<ChatHeadsPage>();
 	}
 }
 
@@ -149,7 +144,6 @@ public sealed class ChooseHeadReq {
 	public string time;
 	[ProtoMember(3, IsRequired = true)]
 	public int chatType;
-	public string wujiangName { get { return wuJiangId; } set { wuJiangId = value; } }
 }
 
 [ProtoContract]

@@ -37,8 +37,6 @@ public sealed class TaskContent
 	
 	[ProtoMember(6, IsRequired = false)]
 	public List<Reward> rewards = new List<Reward>();
-	public int progress { get { return curTime; } set { curTime = value; } }
-	public int MaxProgress { get { return totalTime; } set { totalTime = value; } }
 	
 	/// <summary>
 	/// Copies field by field into this instance; existing Reward objects are reused when the counts
@@ -115,8 +113,6 @@ public sealed class DailyTaskResp
 	
 	[ProtoMember(5, IsRequired = true)]
 	public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();
-	[ProtoMember(8, IsRequired = true)]
-	public List<RewardItem> items = new List<RewardItem>();
 	
 	[ProtoMember(6, IsRequired = true)] public bool bPanelChange;
 	[ProtoMember(7, IsRequired = true)] public bool bMainUIChange;

@@ -13,11 +13,4 @@ public sealed class EatFightSoulExpResp {
     public bool isLevelup;
 	[ProtoMember(4, IsRequired = true)]
 	public FightSoulItem item;
-	public bool succeed { get { return success; } set { success = value; } }
-	[ProtoMember(5, IsRequired = true)]
-	public bool isMax;
-	[ProtoMember(6, IsRequired = true)]
-	public FightSoulItem fightSoul;
-	[ProtoMember(7, IsRequired = true)]
-	public FightSoulItem exceptSoul;
 }

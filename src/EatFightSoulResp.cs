@@ -14,11 +14,6 @@ public sealed class EatFightSoulResp {
     public bool isLevelup;
     [ProtoMember(4, IsRequired = true)]
     public List<int> removedSoulIds;
-    public bool succeed { get { return success; } set { success = value; } }
-    [ProtoMember(5, IsRequired = true)]
-    public bool isMax;
-    [ProtoMember(6, IsRequired = true)]
-    public FightSoulItem fightSoul;
 	
 	public EatFightSoulResp ()
 	{	

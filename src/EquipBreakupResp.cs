@@ -14,5 +14,4 @@ public sealed class EquipBreakupResp
 	public PackageItemInfo mat1;
 	[ProtoMember(4, IsRequired = true)]
 	public PackageItemInfo mat2;
-	public int code { get { return status; } set { status = value; } }
 }

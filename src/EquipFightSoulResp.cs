@@ -12,9 +12,6 @@ public sealed class EquipFightSoulResp {
     public WuJiang wuJiang;
     [ProtoMember(3, IsRequired = true)]
     public List<FightSoulItem> soulItems;
-    public bool succeed { get { return success; } set { success = value; } }
-    [ProtoMember(4, IsRequired = true)]
-    public FightSoulItem fightSoul;
 	
 	public EquipFightSoulResp ()
 	{		

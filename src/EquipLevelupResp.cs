@@ -11,5 +11,4 @@ public sealed class EquipLevelupResp
 
 	[ProtoMember(3, IsRequired = true)]
 	public PlayerInfo playerInfo;
-	public int code { get { return status; } set { status = value; } }
 }

@@ -20,6 +20,4 @@ public sealed class FastForgeResp
     
     [ProtoMember(5, IsRequired = true)]
     public PlayerInfo playerInfo;
-    [ProtoMember(6, IsRequired = true)]
-    public string wuJiangName;
 }

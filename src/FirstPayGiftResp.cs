@@ -11,7 +11,6 @@ public sealed class FirstPayGiftResp
     public int ReceivedStatus;
     [ProtoMember(2, IsRequired = true)]
     public List<RewardItem> rewardItemList;
-    public int status { get { return ReceivedStatus; } set { ReceivedStatus = value; } }
 
     public FirstPayGiftResp()
     {

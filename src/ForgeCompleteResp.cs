@@ -17,6 +17,4 @@ public sealed class ForgeCompleteResp
 	
 	[ProtoMember(4, IsRequired = true)]
 	public bool success;
-	[ProtoMember(5, IsRequired = true)]
-	public string wuJiangName;
 }

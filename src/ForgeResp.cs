@@ -18,6 +18,4 @@ public sealed class ForgeResp
 	
 	[ProtoMember(4, IsRequired = true)]
 	public bool success;
-	[ProtoMember(5, IsRequired = true)]
-	public string wuJiangName;
 }

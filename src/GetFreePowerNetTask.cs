@@ -59,9 +59,6 @@ public sealed class FreePowerResp
         id = sou.id;
         timesup = sou.timesup;
         freePowerType = sou.freePowerType;
-        allCount = sou.allCount;
-        usedCount = sou.usedCount;
-        nextTime = sou.nextTime;
         if (times.Count == sou.times.Count)
         {
             for (int i = 0; i < sou.times.Count; i++)
@@ -102,5 +99,4 @@ public sealed class GetFreePowerResp
     public FreePowerResp freePowerResp;
     [ProtoMember(4, IsRequired = true)]
     public PlayerInfo playerInfo;
-    public FreePowerResp resp { get { return freePowerResp; } set { freePowerResp = value; } }
 }

@@ -14,7 +14,6 @@ public sealed class HengSaoBattleEndResp
        wuJiangDetails = new List<WuJiang>();
        // Created up front so the field is not null when the result is absent.
        battleEnd = new HengSaoBattleEnd();
-       assets = new List<AssetItem>();
     }
 
     [ProtoMember (1, IsRequired = true)]
@@ -34,12 +33,4 @@ public sealed class HengSaoBattleEndResp
 
     [ProtoMember(6, IsRequired = true)]
     public HengSaoBattleEnd battleEnd = default(HengSaoBattleEnd);
-    [ProtoMember(7, IsRequired = true)]
-    public bool succeed;
-    [ProtoMember(8, IsRequired = true)]
-    public int key;
-    [ProtoMember(9, IsRequired = true)]
-    public int next;
-    [ProtoMember(10, IsRequired = true)]
-    public List<AssetItem> assets;
 }

@@ -27,6 +27,5 @@ public sealed class HengSaoEndPB
 
     [ProtoMember (4, IsRequired = true)]
     public List<KillWuJiangItem> killItems = default (List<KillWuJiangItem>);
-    public int daguanId { get { return daguanID; } set { daguanID = value; } }
     
 }

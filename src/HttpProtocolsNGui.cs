@@ -44,8 +44,6 @@ public sealed class StoreItem
     public bool isBought;
 	[ProtoMember(8, IsRequired = true)]
     public int levelId;
-	[ProtoMember(10, IsRequired = true)]
-	public int index;
 
     /// <summary>
     /// Copies all eight wire fields.
@@ -73,7 +71,6 @@ public sealed class StoreRefreshItem
     public long time;
     [ProtoMember(3, IsRequired = true)]
     public string timeStr;
-    public string type { get { return typeId; } set { typeId = value; } }
 }
 
 //购买商品

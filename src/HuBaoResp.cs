@@ -62,9 +62,6 @@ public sealed class HuBaoResp
 [ProtoContract]
 public sealed class HuBaoItem
 {
-    public const int STATUS_STOPPED = 0;
-    public const int STATUS_WAITING = 1;
-
     [ProtoMember(1, IsRequired = true)]
     public int pos;
     [ProtoMember(2, IsRequired = true)]
@@ -83,10 +80,6 @@ public sealed class HuBaoItem
     public int vipLevel;
     [ProtoMember(9, IsRequired = true)]
     public Formation formation;
-    [ProtoMember(10, IsRequired = true)]
-    public int weight;
-    [ProtoMember(11, IsRequired = true)]
-    public int bonus;
 
     /// <summary>
     /// formation is not created here, so CopyFrom needs it set by deserialization first.

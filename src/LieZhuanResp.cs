@@ -108,42 +108,6 @@ public sealed class LieZhuanItem
         }
         return null;
     }
-
-    public void AddItem(LieZhuanItem item)
-    {
-        for (var i = 0; i < item.xiaoGuans.Count; i++)
-        {
-            var exist = FindXiaoGuan(item.xiaoGuans[i].xiaoguanId);
-            if (exist == null)
-            {
-                xiaoGuans.Add(item.xiaoGuans[i]);
-            }
-            else
-            {
-                exist.CopyFrom(item.xiaoGuans[i]);
-            }
-        }
-    }
-
-    public void UpdateCount(string wuJiangName, int xiaoGuanId, LieZhuanCount count)
-    {
-        var xiaoGuan = FindXiaoGuan(xiaoGuanId);
-        if (wuJiang == wuJiangName && xiaoGuan != null)
-        {
-            xiaoGuan.leaveCount = count.leaveCount;
-            xiaoGuan.totalCount = count.totalCount;
-            xiaoGuan.buyCount = count.buyCount;
-        }
-    }
-
-    public void CompleteGuan(string wuJiangName, int xiaoGuanId, List<BattleDropItem> packItems)
-    {
-        var xiaoGuan = FindXiaoGuan(xiaoGuanId);
-        if (wuJiang == wuJiangName && xiaoGuan != null)
-        {
-            xiaoGuan.isPassed = true;
-        }
-    }
 }
 
 [ProtoContract]
@@ -209,9 +173,4 @@ public sealed class LieZhuanBattleResp
 {
     [ProtoMember(1, IsRequired = true)] public BattleEndRespExt battleEndResp;
     [ProtoMember(2, IsRequired = true)] public LieZhuanItem lieZhuan;
-    [ProtoMember(3, IsRequired = true)] public bool success;
-    [ProtoMember(4, IsRequired = true)] public List<QijiItem> newQijis = new List<QijiItem>();
-    [ProtoMember(5, IsRequired = true)] public BattleResultItems resultItems;
-    public PlayerInfo playerInfo { get { return battleEndResp.playerInfo; } set { battleEndResp.playerInfo = value; } }
-    public LieZhuanItem liezhuanItem { get { return lieZhuan; } set { lieZhuan = value; } }
 }

@@ -15,12 +15,6 @@ public sealed class LifeTimeCardResp
     public List<RewardItem> rewardItemList;
     [ProtoMember(4, IsRequired = true)]
     public int lifeTimeCardGiftStatus;
-    [ProtoMember(5, IsRequired = true)]
-    public bool success;
-    [ProtoMember(6, IsRequired = true)]
-    public bool GetLifeTimeCard;
-    [ProtoMember(7, IsRequired = true)]
-    public bool GetLifeTimeCardPayGift;
 
     public LifeTimeCardResp()
     {

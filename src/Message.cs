@@ -16,7 +16,6 @@ public sealed class WuJiangLevelupResp
   public WuJiang wuJiang;
   [ProtoMember(3, IsRequired = true)]
   public PackageItemInfo yaoshui;
-  public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]
@@ -28,7 +27,6 @@ public sealed class WuJiangAutoLevelupResp
   public WuJiang wuJiang;
   [ProtoMember(3, IsRequired = true)]
   public List<PackageItemInfo> items;
-  public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]

@@ -17,12 +17,6 @@ public sealed class MonthCardResp
     public List<RewardItem> rewardItemList;
     [ProtoMember(5, IsRequired = true)]
     public int monthCardGiftStatus;
-    [ProtoMember(6, IsRequired = true)]
-    public bool success;
-    [ProtoMember(7, IsRequired = true)]
-    public bool GetMonthCard;
-    [ProtoMember(8, IsRequired = true)]
-    public bool GetMonthCardDailyGift;
 
     public MonthCardResp()
     {

@@ -22,8 +22,4 @@ public sealed class GiftCodeResp
     public List<WuJiangBase> infos = new List<WuJiangBase>();//武将信息
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems = new List<PackageItemInfo>();//背包物品列表
-    [ProtoMember(6, IsRequired = true)]
-    public bool succeed;
-    [ProtoMember(7, IsRequired = true)]
-    public List<AssetItem> assets = new List<AssetItem>();
 }

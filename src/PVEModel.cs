@@ -200,11 +200,6 @@ public sealed class DaGuanDetail
 		info.CopyFrom(sou.info);
 		CopyList(this.xiaoGuans, sou.xiaoGuans);
 	}
-
-	public XiaoGuan FindXiaoGuanById(int id)
-	{
-		return xiaoGuans.Find(xg => xg.id == id);
-	}
 }
 
 [ProtoContract]
@@ -306,8 +301,6 @@ public sealed class BuyPVECountResp
 	public XiaoGuan xiaoGuan;
 	[ProtoMember(5, IsRequired = true)]
 	public PlayerInfo playerInfo;
-	[ProtoMember(6, IsRequired = true)]
-	public bool hasmoney;
 }
 
 [ProtoContract]
@@ -332,15 +325,11 @@ public sealed class GetDaguanRewardResp
 	public List<PackageItemInfo> packageItems;
 	[ProtoMember(5, IsRequired = true)]
 	public List<WuJiangBase> infos;
-	public bool succeed { get { return success; } set { success = value; } }
-	[ProtoMember(6, IsRequired = true)]
-	public List<AssetItem> assets;
 
 	public GetDaguanRewardResp()
 	{
 		packageItems = new List<PackageItemInfo>( );
 		infos = new List<WuJiangBase>( );
-		assets = new List<AssetItem>();
 	}
 }
 
@@ -364,14 +353,10 @@ public sealed class GetPassRewardResp
 	public List<PackageItemInfo> packageItems;
 	[ProtoMember(5, IsRequired = true)]
 	public List<WuJiangBase> infos;
-	public bool succeed { get { return success; } set { success = value; } }
-	[ProtoMember(6, IsRequired = true)]
-	public List<AssetItem> assets;
 
 	public GetPassRewardResp()
 	{
 		packageItems = new List<PackageItemInfo>( );
 		infos = new List<WuJiangBase>( );
-		assets = new List<AssetItem>();
 	}
 }

@@ -19,10 +19,4 @@ public sealed class PVPBattleEndResp
     public int newRank;
     [ProtoMember(6, IsRequired = true)]
     public int rewardGold;
-    [ProtoMember(7, IsRequired = true)]
-    public bool success;
-    [ProtoMember(8, IsRequired = true)]
-    public PlayerInfo playerInfo;
-    [ProtoMember(9, IsRequired = true)]
-    public PVPOppResp opppResp;
 }

@@ -22,10 +22,6 @@ public sealed class PVPInfo
     public long nextFightTime;
     [ProtoMember(8, IsRequired = true)]
     public int resetCDMoney;
-    [ProtoMember(9, IsRequired = true)]
-    public int count;
-    [ProtoMember(10, IsRequired = true)]
-    public long cdTime;
 
     public PVPInfo()
     {

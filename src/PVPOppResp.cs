@@ -22,10 +22,5 @@ public sealed class PVPOppResp
         get { return _opponents; }
         set { _opponents = value; }
     }
-
-    public void CopyFrom(PVPOppResp sou)
-    {
-        opponents = new List<RankPlayerInfo>(sou.opponents);
-    }
 }
 #endregion

@@ -401,8 +401,6 @@ public sealed class PackageResp
 	public List<FightSoulItem> fightSoulItems;
 	[ProtoMember(6, IsRequired = true)]
 	public List<RewardItem> rewardItems;
-	[ProtoMember(7, IsRequired = true)]
-	public bool hasMoney;
 
 	/// <summary>
 	/// The lists start empty, so readers get an empty list rather than null when the message leaves

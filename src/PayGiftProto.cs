@@ -10,8 +10,6 @@ public sealed class VIPGiftResp
     public bool received;
 	[ProtoMember(2, IsRequired = true)]
     public List<RewardItem> rewardItemList;
-	[ProtoMember(3, IsRequired = true)]
-	public int status;
 
     /// <summary>
     /// Copies the claim flag always, but keeps the old reward list when the source list is null or

@@ -64,24 +64,6 @@ public sealed class MoWangResp {
     public double buffValueLife;
     [global::ProtoBuf.ProtoMemberAttribute(25, IsRequired = true)]
     public double buffValueAttack;
-    [global::ProtoBuf.ProtoMemberAttribute(26, IsRequired = true)]
-    public global::System.Collections.Generic.List<RankPlayerInfo> opponents = new global::System.Collections.Generic.List<RankPlayerInfo>();
-    [global::ProtoBuf.ProtoMemberAttribute(27, IsRequired = true)]
-    public int hurtCount;
-    [global::ProtoBuf.ProtoMemberAttribute(28, IsRequired = true)]
-    public int battleCount;
-    [global::ProtoBuf.ProtoMemberAttribute(29, IsRequired = true)]
-    public int hpBuffPercent;
-    [global::ProtoBuf.ProtoMemberAttribute(30, IsRequired = true)]
-    public int hpBuffCount;
-    [global::ProtoBuf.ProtoMemberAttribute(31, IsRequired = true)]
-    public int hurtBuffPercent;
-    [global::ProtoBuf.ProtoMemberAttribute(32, IsRequired = true)]
-    public int hurtBuffCount;
-    [global::ProtoBuf.ProtoMemberAttribute(33, IsRequired = true)]
-    public int coolBuffPercent;
-    [global::ProtoBuf.ProtoMemberAttribute(34, IsRequired = true)]
-    public int coolBuffCount;
 
     /// <summary>
     /// Copies field by field so holders of this instance see new values. The formation is copied
@@ -149,16 +131,6 @@ public sealed class MoWangBattleEndResp {
     /// </summary>
     [global::ProtoBuf.ProtoMemberAttribute(3, IsRequired = true)]
     public MoWangResp moWangResp;
-    [global::ProtoBuf.ProtoMemberAttribute(4, IsRequired = true)]
-    public global::System.Collections.Generic.List<RewardRecord> rewards = new global::System.Collections.Generic.List<RewardRecord>();
-    [global::ProtoBuf.ProtoMemberAttribute(5, IsRequired = true)]
-    public global::System.Collections.Generic.List<RankPlayerInfo> opponents = new global::System.Collections.Generic.List<RankPlayerInfo>();
-    [global::ProtoBuf.ProtoMemberAttribute(6, IsRequired = true)]
-    public int hurtCount;
-    [global::ProtoBuf.ProtoMemberAttribute(7, IsRequired = true)]
-    public int battleCount;
-    [global::ProtoBuf.ProtoMemberAttribute(8, IsRequired = true)]
-    public int myRank;
 }
 
 /// <summary>
@@ -181,8 +153,4 @@ public sealed class MoWangBuffResp {
     public MoWangResp moWangResp;
     [global::ProtoBuf.ProtoMemberAttribute(3, IsRequired = true)]
     public PlayerInfo playerInfo;
-    [global::ProtoBuf.ProtoMemberAttribute(4, IsRequired = true)]
-    public int percent;
-    [global::ProtoBuf.ProtoMemberAttribute(5, IsRequired = true)]
-    public int count;
 }

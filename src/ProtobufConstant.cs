@@ -81,7 +81,6 @@ public sealed class SysNotice
 	public List<string> noticeList;
 	[ProtoMember(2, IsRequired = true)]
 	public string time;
-	public List<string> strNotices { get { return noticeList; } set { noticeList = value; } }
 }
 
 [ProtoContract]
@@ -98,7 +97,6 @@ public sealed class SysNoticeEx
 	public PlayerInfo playerInfo;
     [ProtoMember(4, IsRequired = true)]
     public bool success;
-	public List<string> strNotices { get { return notice.noticeList; } }
 }
 
 
@@ -122,54 +120,9 @@ public sealed class MainPBResponse
 	public PlayerInfo playerInfo;
 	[ProtoMember(2, IsRequired = true)]
 	public Formation formation;
-	[ProtoMember(3, IsRequired = true)]
-	public List<DaGuanIndex> daguans;
-	[ProtoMember(4, IsRequired = true)]
-	public int currentDaGuanIndex;
-	[ProtoMember(5, IsRequired = true)]
-	public int currentXiaoGuanIndex;
-	[ProtoMember(6, IsRequired = true)]
-	public List<StoreRefreshItem> storeRefreshItems;
-	[ProtoMember(7, IsRequired = true)]
-	public List<StoreItem> storeInitItems;
-	[ProtoMember(8, IsRequired = true)]
-	public int lastYaoShuiID;
-	[ProtoMember(9, IsRequired = true)]
-	public PlayerMailInfo mails;
-	[ProtoMember(10, IsRequired = true)]
-	public long lookForNextFreeTime;
-	[ProtoMember(11, IsRequired = true)]
-	public long lookForNextSilverFreeTime;
-	[ProtoMember(12, IsRequired = true)]
-	public FreePowerInitPB freePower;
-	[ProtoMember(13, IsRequired = true)]
-	public PayGiftResp payGiftResp;
-	[ProtoMember(14, IsRequired = true)]
-	public LookForGiftResp lookForGiftResp;
-	[ProtoMember(15, IsRequired = true)]
-	public HuntSoulGiftResp huntSoulGiftResp;
-	[ProtoMember(16, IsRequired = true)]
-	public PayDayGiftResp payDayGiftResp;
-	[ProtoMember(17, IsRequired = true)]
-	public DailyPayGiftResp dailyPayGiftResp;
-	[ProtoMember(18, IsRequired = true)]
-	public SpendGoldGiftResp spendgoldGiftResp;
-	[ProtoMember(19, IsRequired = true)]
-	public long secretStoreStartTime;
-	[ProtoMember(20, IsRequired = true)]
-	public long secretStoreEndTime;
-	[ProtoMember(21, IsRequired = true)]
-	public long serverTime;
-	[ProtoMember(22, IsRequired = true)]
-	public long refreshTime;
 
     /// <summary>
     /// protobuf-net needs a parameterless constructor to create instances when deserializing.
     /// </summary>
-    public MainPBResponse()
-    {
-		daguans = new List<DaGuanIndex>();
-		storeRefreshItems = new List<StoreRefreshItem>();
-		storeInitItems = new List<StoreItem>();
-    }
+    public MainPBResponse() { }
 }

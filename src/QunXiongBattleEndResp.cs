@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ProtoBuf;
 
 /// <summary>
@@ -16,6 +15,4 @@ public sealed class QunXiongBattleEndResp
 
 	[ProtoMember(3, IsRequired = true)]
 	public QunXiongXiaoGuanInfo xiaoGuanInfo;
-	[ProtoMember(4, IsRequired = true)]
-	public List<AssetItem> assets = new List<AssetItem>();
 }

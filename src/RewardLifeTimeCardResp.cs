@@ -17,7 +17,6 @@ public sealed class RewardLifeTimeCardResp
     public List<WuJiangBase> infos;
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems;
-    public bool success { get { return status; } set { status = value; } }
 
     public RewardLifeTimeCardResp()
     {

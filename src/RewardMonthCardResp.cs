@@ -18,7 +18,6 @@ public sealed class RewardMonthCardResp
     public List<WuJiangBase> infos;
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems;
-    public bool success { get { return status; } set { status = value; } }
 
     public RewardMonthCardResp()
     {

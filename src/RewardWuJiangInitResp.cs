@@ -47,20 +47,6 @@ public sealed class RewardWuJiangInitResp
         get { return _validity; }
         set { _validity = value; }
     }
-    private int _expireTillNow;
-    [global::ProtoBuf.ProtoMemberAttribute(6, IsRequired = true, Name=@"expireTillNow", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
-    public int expireTillNow
-    {
-        get { return _expireTillNow; }
-        set { _expireTillNow = value; }
-    }
-    private int _received;
-    [global::ProtoBuf.ProtoMemberAttribute(7, IsRequired = true, Name=@"received", DataFormat = global::ProtoBuf.DataFormat.TwosComplement)]
-    public int received
-    {
-        get { return _received; }
-        set { _received = value; }
-    }
 
     /// <summary>
     /// Copies every field; any new field must also be copied here or it will be lost in the copy.
@@ -72,8 +58,6 @@ public sealed class RewardWuJiangInitResp
 		this.totalDay = sou.totalDay;
 		this.dailyCount = sou.dailyCount;
 		this.validity = sou.validity;
-		this.expireTillNow = sou.expireTillNow;
-		this.received = sou.received;
     }
 }
 #endregion

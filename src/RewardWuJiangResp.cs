@@ -35,11 +35,5 @@ public sealed class RewardWuJiangResp
         get { return _info; }
         set { _info = value; }
     }
-    private readonly global::System.Collections.Generic.List<AssetItem> _assets = new global::System.Collections.Generic.List<AssetItem>();
-    [global::ProtoBuf.ProtoMemberAttribute(4, Name=@"assets", DataFormat = global::ProtoBuf.DataFormat.Default)]
-    public global::System.Collections.Generic.List<AssetItem> assets
-    {
-        get { return _assets; }
-    }
 }
 #endregion

@@ -14,7 +14,4 @@ public sealed class SelectWangZheOppResp
 	}
 	[ProtoMember (1, IsRequired = true)]
 	public List<WangZheOpp> opps;
-	[ProtoMember(2, IsRequired = true)]
-	public bool succeed;
-	public List<WangZheOpp> opponents { get { return opps; } set { opps = value; } }
 }

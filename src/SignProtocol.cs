@@ -60,17 +60,6 @@ public sealed class TotalSignReward
 }
 
 [ProtoContract]
-public sealed class SignTotalData
-{
-    [ProtoMember(1, IsRequired = true)]
-    public int todayIsSign;
-    [ProtoMember(2, IsRequired = true)]
-    public int signCount;
-    [ProtoMember(3, IsRequired = true)]
-    public int totalSignGot;
-}
-
-[ProtoContract]
 public sealed class SignInitResp
 {
     private const int SIGN_REWARD_READY_TO_SIGN = 1;
@@ -83,8 +72,6 @@ public sealed class SignInitResp
     public List<SignReward> signRewards;
     [ProtoMember(4, IsRequired = true)]
     public TotalSignReward totalSignReward;
-    [ProtoMember(5, IsRequired = true)]
-    public SignTotalData totalData;
 
     public SignInitResp()
     {
@@ -153,12 +140,6 @@ public sealed class SignResp
     public PackageItemInfo packageItem;
     [ProtoMember(7, IsRequired = true)]
     public TotalSignReward totalSignReward;    
-    [ProtoMember(8, IsRequired = true)]
-    public int day;
-    [ProtoMember(9, IsRequired = true)]
-    public int signCount;
-    [ProtoMember(10, IsRequired = true)]
-    public List<AssetItem> assets = new List<AssetItem>();
 }
 
 [ProtoContract]
@@ -174,13 +155,10 @@ public sealed class GetTotalSignRewardResp
     public List<WuJiangBase> infos;
     [ProtoMember(5, IsRequired = true)]
     public List<PackageItemInfo> packageItems;
-    [ProtoMember(6, IsRequired = true)]
-    public List<AssetItem> assets;
 
     public GetTotalSignRewardResp()
     {
         infos = new List<WuJiangBase>();
         packageItems = new List<PackageItemInfo>();
-        assets = new List<AssetItem>();
     }
 }

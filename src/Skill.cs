@@ -33,7 +33,6 @@ public sealed class SkillBreakupResp
 	
 	[ProtoMember(3, IsRequired = true)]
 	public PackageItemInfo mat;
-	public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]
@@ -60,7 +59,6 @@ public sealed class SkillLevelupResp
 	
 	[ProtoMember(3, IsRequired = true)]
 	public PlayerInfo playerInfo;
-	public int code { get { return status; } set { status = value; } }
 }
 
 [ProtoContract]
@@ -71,6 +69,4 @@ public sealed class ResetSkillNumResp
 	
 	[ProtoMember(2, IsRequired = true)]
 	public PlayerInfo playerInfo;
-	[ProtoMember(3, IsRequired = true)]
-	public bool hasMoney;
 }

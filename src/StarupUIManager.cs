@@ -28,7 +28,6 @@ public sealed class WuJiangBreakupResp
     public WuJiang detail;
     [ProtoMember(3, IsRequired = true)]
     public WuJiangBase wuJiangBase;
-    public int code { get { return breakupStatus; } set { breakupStatus = value; } }
 }
 
 /// <summary>

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ProtoBuf;
 [ProtoContract]
 public sealed class SummonResp
@@ -10,6 +9,4 @@ public sealed class SummonResp
     public bool success;
     [ProtoMember(2, IsRequired = true)]
     public WuJiangBase wuJiangBase;
-    [ProtoMember(3, IsRequired = true)]
-    public List<AssetItem> assets = new List<AssetItem>();
 }

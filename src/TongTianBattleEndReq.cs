@@ -72,12 +72,6 @@ public sealed class TongTianBattleEndRespEx
 
     [ProtoMember(5, IsRequired = true)]
     public List<FightSoulItem> fightSoulItems;
-    [ProtoMember(6, IsRequired = true)]
-    public bool succeed;
-    [ProtoMember(7, IsRequired = true)]
-    public int currMiddenId;
-    [ProtoMember(8, IsRequired = true)]
-    public int middenHp;
 
     /// <summary>
     /// resp, playerInfo and info are not created here and stay null until deserialised.

@@ -91,10 +91,6 @@ public sealed class TongTianInfo
     public Formation formation;
     [ProtoMember(9, IsRequired = true)]
     public List<TongTianWuJiangItem> wuJiangs;
-    [ProtoMember(10, IsRequired = true)]
-    public int currMiddenID;
-    [ProtoMember(11, IsRequired = true)]
-    public int middenHP;
 
     public TongTianInfo()
     {

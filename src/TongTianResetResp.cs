@@ -12,5 +12,4 @@ public sealed class TongTianResetResp
     public TongTianInfo info;
     [ProtoMember(3, IsRequired = true)]
     public PlayerInfo playerInfo;
-    public bool succeed { get { return success; } set { success = value; } }
 }

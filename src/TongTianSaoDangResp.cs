@@ -25,11 +25,6 @@ public sealed class TongTianSaoDangResp
     public List<FightSoulItem> fightSoulItems;
     [ProtoMember(5, IsRequired = true)]
     public List<BattleDropItem> rewardItems;
-    public bool succeed { get { return success; } set { success = value; } }
-    [ProtoMember(6, IsRequired = true)]
-    public int currMiddenId;
-    [ProtoMember(7, IsRequired = true)]
-    public int middenHp;
 
     /// <summary>
     /// The result lists are never null, even if the server sends no rewards.

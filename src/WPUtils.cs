@@ -22,9 +22,4 @@ public static class WPUtils
 		}
 		return result;
 	}
-
-	public static T FindOrNullor<T>(this List<T> list, Predicate<T> match) where T : class
-	{
-		return list.Find(match);
-	}
 }

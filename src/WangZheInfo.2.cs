@@ -139,9 +139,6 @@ public sealed class WangZheChangeFormationReq {
 public sealed class WangZheChangeFormationResp {
 	[ProtoMember (1, IsRequired = true)]
 	public bool success;
-	public bool succeed { get { return success; } set { success = value; } }
-	[ProtoMember(2, IsRequired = true)]
-	public int power;
 }
 
 [ProtoContract]
@@ -175,7 +172,6 @@ public sealed class BuyWangZheResp
 	
 	[ProtoMember (3, IsRequired = true)]
 	public PlayerInfo playerInfo;
-	public bool succeed { get { return success; } set { success = value; } }
 }
 
 [ProtoContract]
@@ -189,7 +185,6 @@ public sealed class WangZheResetCDResp
 	
 	[ProtoMember (3, IsRequired = true)]
 	public PlayerInfo playerInfo;
-	public bool succeed { get { return success; } set { success = value; } }
 }
 
 [ProtoContract]

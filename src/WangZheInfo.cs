@@ -35,10 +35,6 @@ public sealed class WangZheInfo
 	public int
 		resetCDMoney;
 
-	[ProtoMember (8, IsRequired = true)]
-	public int
-		fightCount;
-
 	/// <summary>
 	/// Copies every field in turn; a field added to the contract later also has to be copied here.
 	/// </summary>
@@ -53,6 +49,5 @@ public sealed class WangZheInfo
 	
 		dest.nextFightTime = sou.nextFightTime;
 		dest.resetCDMoney = sou.resetCDMoney;
-		dest.fightCount = sou.fightCount;
 	}
 }

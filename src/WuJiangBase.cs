@@ -136,12 +136,6 @@ public sealed class WuJiangBase
 
 	[ProtoMember(42, IsRequired = true)]
 	public int fightSoulNeedTotalExp;
-	[ProtoMember(43, IsRequired = true)]
-	public string element;
-	[ProtoMember(44, IsRequired = true)]
-	public string icon;
-	[ProtoMember(45, IsRequired = true)]
-	public string resTableId;
 
 	/// <summary>
 	/// Starts with an empty soul list so that code reading a deserialized or new object never meets

@@ -49,7 +49,6 @@ public sealed class UseWuJiangKillItemResp {
     public WuJiang wuJiang;
 	[ProtoMember(3, IsRequired = true)]
     public PackageItemInfo item;
-	public int code { get { return status; } set { status = value; } }
 }
 
 

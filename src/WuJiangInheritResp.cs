@@ -12,6 +12,4 @@ public sealed class WuJiangInheritResp
     public WuJiang rightWuJiang;
     [ProtoMember(3, IsRequired = true)]
     public bool success;
-    [ProtoMember(4, IsRequired = true)]
-    public bool left;
 }

@@ -20,8 +20,6 @@ public sealed class CheckOrderIosResp
     /// </summary>
     [ProtoBuf.ProtoMember(2, IsRequired = true)]
     public global::System.Collections.Generic.List<global::System.String> receipts;
-    [ProtoBuf.ProtoMember(3, IsRequired = true)]
-    public global::System.Collections.Generic.List<global::CheckOrderResp> responses;
 
     public CheckOrderIosResp()
     {
@@ -266,9 +264,6 @@ public sealed class RewardVIPLevelGiftResp
     /// </summary>
     [ProtoBuf.ProtoMember(5, IsRequired = true)]
     public global::System.Collections.Generic.List<global::WuJiangBase> infos;
-    public bool succeed { get { return success; } set { success = value; } }
-    [ProtoBuf.ProtoMember(6, IsRequired = true)]
-    public global::System.Collections.Generic.List<global::AssetItem> assets;
 
     public RewardVIPLevelGiftResp()
     {

@@ -20,9 +20,6 @@ public sealed class FightRewardItem
 	public bool received;
 	[ProtoMember (5, IsRequired = true)]
 	public List<RewardItem> rewardItemList;
-	[ProtoMember(6, IsRequired = true)]
-	public int status;
-	public int condValue { get { return needFight; } set { needFight = value; } }
 
 	/// <summary>
 	/// Starts with an empty list so the reward list is not null before it is filled.
@@ -68,8 +65,6 @@ public sealed class GetFightRewardResp
 	public List<WuJiangBase> infos;
 	[ProtoMember (6, IsRequired = true)]
 	public bool allReceived;
-	[ProtoMember(7, IsRequired = true)]
-	public int rewardId;
 
 	public GetFightRewardResp ()
 	{

@@ -40,7 +40,4 @@ public sealed class EquipFightSoulOneResp
 	/// </summary>
 	[ProtoMember(4, IsRequired = true)]
 	public List<FightSoulItem> addedSoulItems = new List<FightSoulItem>();
-	public bool succeed { get { return success; } set { success = value; } }
-	[ProtoMember(5, IsRequired = true)]
-	public List<FightSoulItem> fightSouls = new List<FightSoulItem>();
 }

@@ -13,8 +13,6 @@ namespace ProtoTest
         [ProtoMember(2, IsRequired = true)]
         public List<PlayerMailDetail> mails;
 
-        public bool readMail;
-
         public PlayerMailInfo()
         {
             mails = new List<PlayerMailDetail>();
@@ -46,11 +44,6 @@ namespace ProtoTest
                 }
             }
 
-        }
-
-        public void RemoveMailDetail(bool isPersonal, long mailId)
-        {
-            mails.RemoveAll(m => m.isPersonal == isPersonal && m.id == mailId);
         }
     }
 

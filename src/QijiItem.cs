@@ -1,6 +1,0 @@
-using ProtoBuf;
-
-[ProtoContract]
-public sealed class QijiItem
-{
-}
