@@ -70,7 +70,7 @@ public sealed class AudioManager : SingletonBehaviour<AudioManager>
 		base.gameObject.AddComponent<AudioListener>();
 	}
 
-	public void InitAudios(Action onFinished)
+	public void InitAudios(Action onFinished = null)
 	{
 		IResTable table = ResTableContainer.GetBase("sound");
 		string[] col = table.GetCol("sound");

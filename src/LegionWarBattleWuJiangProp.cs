@@ -31,7 +31,7 @@ public sealed class LegionWarBattleWuJiangProp : MonoBehaviour
 		deadObj = pars[1];
 	}
 
-	public void BindValue(LegionWarTeamWuJiang val, bool show)
+	public void BindValue(LegionWarTeamWuJiang val, bool show = true)
 	{
 		if (show)
 		{

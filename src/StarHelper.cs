@@ -401,7 +401,7 @@ public sealed class StarHelper
     /// Loads both star prefabs on first use, then draws the row. Until loading finishes, nothing is
     /// drawn for that call.
     /// </summary>
-    public static void ShowStar(GameObject parent, int count, int depth, Vector3 pos, Vector3 delta, int size, bool center = true, bool smallstar = true)
+    public static void ShowStar(GameObject parent, int count, int depth, Vector3 pos, Vector3 delta, int size = 13, bool center = true, bool smallstar = true)
     {
         if (smallstar)
         {

@@ -210,7 +210,7 @@ public class UIManager : MonoBehaviour
 	/// The navigation methods below only forward to the UIController singleton, which must exist
 	/// when they are called.
 	/// </summary>
-	public void TransTo (GameObject sender, string windowName, object[] pars, bool before3D = false, Action onFinished = null){
+	public void TransTo (GameObject sender, string windowName, object[] pars = null, bool before3D = false, Action onFinished = null){
 		UIController.instance.TransTo (sender, windowName, pars, before3D, onFinished);
 	}
 	public void ShowWindow (GameObject sender, string windowName, object[] pars, bool before3D = false, Action onFinished = null){
