@@ -210,7 +210,7 @@ public class UIManager : MonoBehaviour
 	/// The navigation methods below only forward to the UIController singleton, which must exist
 	/// when they are called.
 	/// </summary>
-	public void TransTo (GameObject sender, string windowName, object[] pars, bool before3D = false, Action onFinished = null){
+	public void TransTo (GameObject sender, string windowName, object[] pars = null, bool before3D = false, Action onFinished = null){
 		UIController.instance.TransTo (sender, windowName, pars, before3D, onFinished);
 	}
 	public void ShowWindow (GameObject sender, string windowName, object[] pars, bool before3D = false, Action onFinished = null){
@@ -248,7 +248,7 @@ public class UIManager : MonoBehaviour
         OnSureClickMethod, is3DFX);
     }
 
-    public void ShowWarning(string title, string content, string btntitle, Action OnBackClickMethod, bool is3DFX = false)
+    public void ShowWarning(string title, string content, string btntitle, Action OnBackClickMethod = null, bool is3DFX = false)
     {
         SysDelegate.showWarning(title, content, btntitle, OnBackClickMethod, is3DFX);
     }
