@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public static class AtlasHelper
+public sealed class AtlasHelper
 {
     /// <summary>
     /// Resolves a round head portrait from the actor table and binds it from the headcircle atlas;
@@ -59,7 +59,7 @@ public static class AtlasHelper
     /// Maps a drop id to an atlas and sprite by its prefix; each branch picks the table, the key
     /// and the column, and anything unmatched falls back to the item table.
     /// </summary>
-    public static void BindDropSprite(this UISprite sprite, string itemName, bool normalSize = true)
+    public static void BindDropSprite(UISprite sprite, string itemName, bool normalSize = true)
     {
         if (string.IsNullOrEmpty(itemName))
         {

@@ -80,7 +80,6 @@ public enum StretchType
 	stretch_horz = 1,
 	stretch_vert = 2,
 	Stretch_sameScale = 3,
-	BothStretch = stretch_all,
 }
 
 public enum UpdateState
