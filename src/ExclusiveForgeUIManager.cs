@@ -429,10 +429,10 @@ public sealed class ExclusiveForgeUIManager : UIManager
             UI3DHelper instance = SingletonBehaviour<UI3DHelper>.instance;
             instance.SetModel(0, weapon, ispermanent, false, false);
             // The transform is set before the model is loaded so the load uses this placement.
-            Pos = pos;
-            Rotate = rotate;
-            Scale = scale;
-            Load3DModel_New(instance.GetModel(0), false, false, null, false, null, onFinished);
+            instance.Pos = pos;
+            instance.Rotate = rotate;
+            instance.Scale = scale;
+            instance.Load3DModel_New(instance.GetModel(0), false, false, null, false, null, onFinished);
         }, resources.ToArray());
     }
 

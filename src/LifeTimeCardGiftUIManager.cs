@@ -104,7 +104,7 @@ public sealed class LifeTimeCardGiftUIManager : UIManager
         // call.
         var pii = new RewardItem();
 
-        var tbl = ResTableContainer.Get((ResTables.cardgiftrewards).ToString());
+        var tbl = ResTableContainer.Get(CardGiftTbl.tblName);
         for (int i = 0; i < rewards.Count; i++)
         {
             var key = "lifetime" + i;

@@ -19,7 +19,7 @@ public sealed class LocalizationWrapper
 
         if (string.IsNullOrEmpty(localVal) || localVal == key)
         {
-            var tbl = ResTableContainer.Get(ResTables.localization.ToString());
+            var tbl = ResTableContainer.Get(LocalizationTbl.tblName);
             if (tbl != null && tbl.HasKey(key))
             {
                 var vals = tbl.GetRow(key, LocalizationTbl.valueName, LocalizationTbl.isBase64);

@@ -106,18 +106,12 @@ public sealed class UI3DHelper : SingletonBehaviour<UI3DHelper>
 		{
 			string sceneFullName = ResTableFullNameWrapper.GetSceneFullName(sceneName);
 			IResTable resTable = ResTableContainer.Get("scene");
-			string value = resTable.Get(sceneFullName, new string[]
-			{
-				"lightmap1FullName"
-			});
+			string value = resTable.Get(sceneFullName, "lightmap1FullName");
 			if (!string.IsNullOrEmpty(value))
 			{
 				lmNames.Add(value);
 			}
-			string value2 = resTable.Get(sceneFullName, new string[]
-			{
-				"lightmap2FullName"
-			});
+			string value2 = resTable.Get(sceneFullName, "lightmap2FullName");
 			if (!string.IsNullOrEmpty(value2))
 			{
 				lmNames.Add(value2);
@@ -230,6 +224,37 @@ public sealed class UI3DHelper : SingletonBehaviour<UI3DHelper>
 			}
 		}, tempassets.ToArray());
 		yield break;
+	}
+
+	public Vector3 Pos;
+	public Vector3 Rotate;
+	public Vector3 Scale;
+	private readonly Dictionary<int, string> models = new Dictionary<int, string>();
+
+	public void SetModel(int index, string name, bool ispermanent, bool isWuJiang, bool withShadow)
+	{
+		this.models[index] = name;
+	}
+
+	public string GetModel(int index)
+	{
+		return this.models[index];
+	}
+
+	/// <summary>
+	/// Builds the cached equip model and places it at Pos, Rotate and Scale.
+	/// </summary>
+	public void Load3DModel_New(string weapon, bool isWuJiang, bool withShadow, string[] actionNames, bool ispermanent, Action<GameObject> onCreated, Action<GameObject> onFinished)
+	{
+		IResTable resTable = ResTableContainer.Get("equip_mod");
+		GameObject gameObject = SingletonBehaviour<ObjectCache>.instance.CreateObject(resTable.Get(weapon, "modFullName"), true) as GameObject;
+		gameObject.layer = LayerManager.Weapon;
+		MatBinder.Decorate(gameObject, resTable.Get(weapon, "matFullName"), true);
+		this.InitObj(gameObject, this.Pos, this.Rotate, this.Scale);
+		if (onFinished != null)
+		{
+			onFinished(gameObject);
+		}
 	}
 
 	public void Load3DEquip(string weapon, Vector3 pos, Vector3 rotate, Vector3 scale, bool ispermanent = false)

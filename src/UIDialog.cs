@@ -364,7 +364,7 @@ public sealed class UIDialog : SingletonBehaviour<UIDialog>
         // The animation speed is divided by timeScale so the portrait plays at normal speed even
         // while the game is slowed or sped up; a timeScale of 0 falls back to 1.
         float curTimeScale = Time.timeScale != 0 ? (1 / Time.timeScale) : 1;
-        ani.A(1, false, false, curTimeScale);
+        ani.Play(1, false, false, curTimeScale);
         ani.A(3.3333333f); 
         yield return null;
         obj.transform.localPosition = pos;

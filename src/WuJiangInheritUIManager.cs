@@ -569,7 +569,7 @@ public sealed class WuJiangInheritUIManager : UIManager
                 if (random == 0 && showRandomAction && currentObj != null && currentObj.activeInHierarchy)
                 {
                     ++step;
-                    animation.Play(step, null, null, () =>
+                    animation.DoPlay(step, null, null, () =>
                     {
                         if (showRandomAction && currentObj != null && currentObj.activeInHierarchy)
                         {

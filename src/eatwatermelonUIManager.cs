@@ -441,7 +441,7 @@ public sealed class eatwatermelonUIManager : UIManager
 
         StopScreenFx();
 
-        ab.Play((int)EatWaterMelonStatus.Throw, null, null, () =>
+        ab.DoPlay((int)EatWaterMelonStatus.Throw, null, null, () =>
         {
             ab.Play((int)EatWaterMelonStatus.End, false, true);
 
@@ -475,9 +475,9 @@ public sealed class eatwatermelonUIManager : UIManager
 
         bool isPlay = false;
 
-        ab.Play((int)EatWaterMelonStatus.Bow, null, null, () =>
+        ab.DoPlay((int)EatWaterMelonStatus.Bow, null, null, () =>
         {
-            ab.Play((int)EatWaterMelonStatus.PickUp, null, null, () =>
+            ab.DoPlay((int)EatWaterMelonStatus.PickUp, null, null, () =>
             {
                 isPlay = true;
                 Eating();
@@ -501,7 +501,7 @@ public sealed class eatwatermelonUIManager : UIManager
                 Utils.Free(xiguanFx);
                 wipeMouth = true;
 
-                ab.Play((int)EatWaterMelonStatus.WipeMouth, null, null, () =>
+                ab.DoPlay((int)EatWaterMelonStatus.WipeMouth, null, null, () =>
                 {
                     wipeMouth = false;
                     Eating();

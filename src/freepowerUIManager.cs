@@ -167,7 +167,7 @@ public sealed class freepowerUIManager : UIManager
 		string[] anis = this.LoadAni(this.currentWuJiang.name);
 		AnimationBehaviour animation = ModelWrapper.BindAni(model, Playing, anis[0], 0.1f);
 		ModelWrapper.BindAni(model, Visit, anis[2], 0.1f);
-		animation.A(Playing, true, true, 1f);
+		animation.Play(Playing, true, true, 1f);
 		yield return null;
 		model.transform.localPosition = pos;
 		SingletonBehaviour<UI3DHelper>.instance.LoadWuJiangFx(model, this.currentWuJiang.name, this.currentWuJiang.star, this.groupName);

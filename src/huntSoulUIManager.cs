@@ -1023,7 +1023,7 @@ public sealed class huntsoulUIManager : BaseUIManager
         SingletonBehaviour<UI3DHelper>.instance.EquipWeapon(obj, SingletonBehaviour<UI3DHelper>.instance.UI3DGroup,
             int.Parse(weapons[0]), weapons[1], weapons[2], false, true);
         obj.transform.localPosition = pos;
-        ab.Play(2, null, null, () => 
+        ab.DoPlay(2, null, null, () => 
         {
             isLoopFinished = true;
             ab.Play(1, false, true);

@@ -142,7 +142,7 @@ public sealed class legionwarselectUIManager : UIManager
 		pos = 2;
 		// LoadValue runs only after the squad item asset is cached, because the lane lists
 		// instantiate it. onFinished must be called last so the screen is not shown half bound.
-		SingletonBehaviour<ObjectCache>.instance.CacheAssets(autoDestroy: false, groupName, null, delegate
+		SingletonBehaviour<ObjectCache>.instance.CacheAssets(isPermanent: false, groupName, null, delegate
 		{
 			LoadValue();
 			onFinished();

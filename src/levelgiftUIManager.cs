@@ -87,7 +87,7 @@ public sealed class levelgiftUIManager : JiangLiUIBase<levelgiftUIManager>
 				ReceivedItemView.ShowReceivedItemView(base.gameObject, viewObj, item.rewardItems, allWuJiangNames, delegate(GameObject o)
 				{
 					viewObj = o;
-				}, isShowBagFullTips: false);
+				});
 			}
 		}, null);
 	}

@@ -566,7 +566,7 @@ public sealed class lookforUIManager : BaseUIManager {
 
 		ske.transform.localPosition = pos;
 		bool end = false;
-		ab.Play(Kneel, playCallback: () => {
+		ab.DoPlay(Kneel, null, onFinish: () => {
 			end=true;
 			ab.Play(Playing, false, true);
 		});

@@ -372,7 +372,7 @@ public sealed class mainUIManager : BaseUIManager
             aniMap.Add(obj, true);
         }
         AnimationBehaviour ab = obj.GetComponent<AnimationBehaviour>();
-        ab.Play(aniIndex, null, null, delegate
+        ab.DoPlay(aniIndex, null, null, delegate
         {
             aniMap[obj] = false;
             ab.Play(Stand, false, true);
@@ -690,7 +690,7 @@ public sealed class mainUIManager : BaseUIManager
                 LocalUtils.Utils.Free(liuxue);
             }
             // The detail window opens only when the visit animation finishes.
-            ab.Play(Visit, null, null, delegate
+            ab.DoPlay(Visit, null, null, delegate
             {
                 ChangeWindow(this.gameObject, UIWindowNameDefines.wujiangDetail, new object[]
                 {

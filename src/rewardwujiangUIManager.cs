@@ -213,7 +213,7 @@ public sealed class rewardwujiangUIManager : UIManager
 					if (random == 0)
 					{
 						actionIndex++;
-						wujiang3DAni.Play(actionIndex, null, null, () =>
+						wujiang3DAni.DoPlay(actionIndex, null, null, () =>
 						{
 							if (obj != null && obj.activeInHierarchy)
 							{

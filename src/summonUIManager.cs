@@ -438,7 +438,7 @@ public sealed class summonUIManager : UIManager
                     // Requires the model to be loaded, because currentObj is used without a null
                     // check.
                     AnimationBehaviour ab = currentObj.GetComponent<AnimationBehaviour>();
-                    ab.BindAni(Kneel, null, null, () =>
+                    ab.DoPlay(Kneel, null, null, () =>
                     {
                         // After the kneel finishes, the model returns to slot 0 before the result
                         // pops up.
@@ -551,7 +551,7 @@ public sealed class summonUIManager : UIManager
                     // When this completion callback fires, index is still 1. With three actions
                     // there is only one extra action, so the model goes back to idle. With more,
                     // index becomes 2, and the branch below holds that action for six seconds.
-                    ab.BindAni(index, null, null, () =>
+                    ab.DoPlay(index, null, null, () =>
                     {
                         if (showRandomAction && currentObj != null && currentObj.activeInHierarchy)
                         {
@@ -673,7 +673,7 @@ public sealed class summonUIManager : UIManager
         {
             playFinish = false;
             // The completion callback switches to the stand action and releases the wait.
-            mb.BindAni(0, null, null, () =>
+            mb.DoPlay(0, null, null, () =>
             {
                 playFinish = true; 
                 mb.BindAni(1, true, true);
@@ -683,7 +683,7 @@ public sealed class summonUIManager : UIManager
             yield return new WaitForSeconds(5);
 
             playFinish = false;
-            mb.BindAni(2, null, null, () =>
+            mb.DoPlay(2, null, null, () =>
             {
                 playFinish = true;
             }, true);
