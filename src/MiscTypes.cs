@@ -19,6 +19,8 @@ public enum EmailType
 {
 	GONGGAO = 1,
 	JIANGLI = 2,
+	Announce = GONGGAO,
+	Reward = JIANGLI,
 }
 
 public static class EnterSelectWuJiangFrom

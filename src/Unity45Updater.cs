@@ -30,7 +30,7 @@ public static class Unity45Updater
 		return go.GetComponent<Animation>();
 	}
 
-	public static ParticleSystem GetParticleSystem(Component c)
+	public static ParticleSystem GetParticleSystem(this Component c)
 	{
 		return c.GetComponent<ParticleSystem>();
 	}
