@@ -7,7 +7,6 @@ using Xunit;
 
 public class LibrariesTests
 {
-#if ORDERS_COMPILES // OrdersCache.cs and LocalUtils/Utils.cs are still in Game.csproj's Compile Remove list
     [Fact]
     public void OrdersSurviveTheJsonRoundTrip()
     {
@@ -21,7 +20,6 @@ public class LibrariesTests
         Assert.Equal("SN-2", back.findOrder("receipt-2").orderSN);
         Assert.Null(LocalUtils.Utils.FromJson<Orders>(string.Empty));
     }
-#endif
 
     [Fact]
     public async Task RequestGetsBytesAndStatusWithoutBlocking()

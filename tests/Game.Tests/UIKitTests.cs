@@ -42,7 +42,6 @@ public class UIKitTests
 		Click(items[2]);
 		Assert.Equal(new[] { items[2] }, centred);
 	}
-#if UIEVENT_COMPILES // UIEvent.cs waits on SysDelegate.cs, still in Game.csproj's Compile Remove list (it needs UIManager, AbstractWWWAdapter)
 
 	[Fact]
 	public void QueuedClickReachesTheGamesClickHandler()
@@ -59,5 +58,4 @@ public class UIKitTests
 
 		Assert.Equal(new[] { "OnStartClick" }, calls);
 	}
-#endif
 }
