@@ -56,7 +56,10 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject) || type == typeof(Object))
 				return EngineLoop.Roots.SelectMany(r => r.transform.Walk()).Where(t => t.gameObject.activeInHierarchy).Select(t => (Object)t.gameObject).ToArray();
-			return SceneComponents(type).Cast<Object>().ToArray();
+			var found = SceneComponents(type).ToArray();
+			var array = Array.CreateInstance(type, found.Length);
+			Array.Copy(found, array, found.Length);
+			return (Object[])array;
 		}
 	}
 

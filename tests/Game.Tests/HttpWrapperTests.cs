@@ -26,6 +26,7 @@ public class HttpWrapperTests : IDisposable
         listener.Start();
         new Thread(Serve) { IsBackground = true }.Start();
 
+        new GameObject("ResourceManager").AddComponent<ResourceManager>();
         new GameObject("http").AddComponent<HttpBehaviour>();
         SingletonBehaviour<HttpBehaviour>.instance.F = "http://127.0.0.1:" + port + "/";
         Widgets<Loading>(3, 2).pars[1].SetActive(true);
