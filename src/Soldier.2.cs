@@ -769,7 +769,7 @@ public sealed partial class Soldier : AnimationBehaviour
     {
         this.bhe = HitBySkillState.A;
 
-        if (this.bfq.jfp(34).C)
+        if (this.bfq.jfp(34).Buff_C)
         {
             base.A(14, false, true);
         }

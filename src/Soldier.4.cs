@@ -401,7 +401,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		/// </summary>
 		public bool C()
 		{
-			if (!((Buff)this).C)
+			if (!((Buff)this).Buff_C)
 				return false;
 			base.C -= 1;
 			SingletonBehaviour<FXManager>.instance.B(SpecialFX.sf_name[8], ((Buff)this).C.transform, null, null);
@@ -433,7 +433,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		}
 
 		public bool C {
-			get { return !((Buff)this).C.bdo && ((Buff)this).C; }
+			get { return !((Buff)this).C.bdo && ((Buff)this).Buff_C; }
 		}
 	}
 
@@ -485,7 +485,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		/// and 0 passes through.
 		/// </summary>
 		public float C(float A) {
-			if (((Buff)this).C) {
+			if (((Buff)this).Buff_C) {
 				A = base.C - A;
 				base.C = A;
 				if (A >= 0f)
@@ -515,7 +515,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		/// unchanged.
 		/// </summary>
 		public float C(float A, DamType B) {
-			if (((Buff)this).C && B == DamType.B) {
+			if (((Buff)this).Buff_C && B == DamType.B) {
 				A = base.C - A;
 				base.C = A;
 				if (A >= 0f)
@@ -560,17 +560,17 @@ public sealed partial class Soldier : AnimationBehaviour {
 
 						break;
 					case 0x00000002:
-						if (A.bfq.jfp(28).C)
+						if (A.bfq.jfp(28).Buff_C)
 							buf += (float) buffAmplestVal;
 
 						break;
 					case 0x00000004:
-						if (A.bfq.jfp(27).C)
+						if (A.bfq.jfp(27).Buff_C)
 							buf += (float) buffAmplestVal;
 
 						break;
 					case 0x00000008:
-						if (A.bfq.jfp(29).C)
+						if (A.bfq.jfp(29).Buff_C)
 							buf += (float) buffAmplestVal;
 
 						break;
@@ -619,7 +619,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		}
 
 		public float C(DamType A) {
-			if (!((Buff)this).C)
+			if (!((Buff)this).Buff_C)
 				return 1f;
 
 			switch(A) {
@@ -783,7 +783,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 			// A negative duration means the buff runs until it ends or the owner fails the check.
 			if (duration < 0)
 				duration = float.MaxValue;
-			while (Soldier.F(((Buff)this).C) && s < duration && ((Buff)this).C) {
+			while (Soldier.F(((Buff)this).C) && s < duration && ((Buff)this).Buff_C) {
 				numA = Mathf.Min(rate * ((float) ((Buff)this).C.bej.Health / ((Buff)this).C.bei.awc - 1f), maxValue);
 				if (incType == Skill.ToughIncType.A) {
 					((Buff)this).C.bei.V(appliedValue);
@@ -870,7 +870,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		#region methods
 
 		internal override void B(BuffRec A) {
-			if (!((Buff)this).C)
+			if (!((Buff)this).Buff_C)
 				return;
 
 			base.B(A);
@@ -994,7 +994,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		#region methods
 
 		public void C(float A) {
-			if (((Buff)this).C) {
+			if (((Buff)this).Buff_C) {
 				// Heal is B times the given amount, rounded and capped at bej.awc. The HUD and
 				// broadcast show only the HP actually gained.
 				var num = Mathf.RoundToInt(base.C * A);
@@ -1023,7 +1023,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		public void C(Soldier A, DamType B, float C) {
 			// DamType.C is never reflected. Other damage is returned as the incoming amount times
 			// the stored value, with this soldier as the dealer.
-			if (((Buff)this).C && B != DamType.C) {
+			if (((Buff)this).Buff_C && B != DamType.C) {
 				SingletonBehaviour<FXManager>.instance.B(SpecialFX.sf_name[9], ((Buff)this).C.transform, null, null);
 				var damage = A.B(B, C * base.C);
 				A.A(damage, HitDamType.B, ((Buff)this).C);
@@ -1044,7 +1044,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		/// Same absorption as HpShield, but only for DamType.A.
 		/// </summary>
 		public float C(float A, DamType B) {
-			if (((Buff)this).C && B == DamType.A) {
+			if (((Buff)this).Buff_C && B == DamType.A) {
 				A = base.C - A;
 				base.C = A;
 				if (A >= 0f)

@@ -418,7 +418,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 					} else if (!P && bhg.bgn > 2) {
 						var nearby = jfa();
 						if (F(nearby)) {
-							if (!nearby.IsBusy) {
+							if (!nearby.Z) {
 								this.B(4, new object[] {});
 								stop = true;
 							} else {
@@ -456,7 +456,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 					if (!neighbour) {
 						var enemy = jfa();
 						if (F(enemy)) {
-							if (!enemy.IsBusy) {
+							if (!enemy.Z) {
 								this.B(4, new object[] {});
 								stop = true;
 							} else {

@@ -422,7 +422,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			return this.buffs.jfp(35).C;
+			return this.buffs.jfp(35).Buff_C;
 		}
 	}
 
@@ -430,7 +430,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			return this.hitBySkillState == Soldier.HitBySkillState.C || this.hitBySkillState == Soldier.HitBySkillState.D || this.buffs.jfp(34).C || this.buffs.jfp(31).C || this.buffs.jfp(32).C || this.buffs.jfp(33).C || ((Soldier.Enchant)this.buffs.jfp(39)).C;
+			return this.hitBySkillState == Soldier.HitBySkillState.C || this.hitBySkillState == Soldier.HitBySkillState.D || this.buffs.jfp(34).Buff_C || this.buffs.jfp(31).Buff_C || this.buffs.jfp(32).Buff_C || this.buffs.jfp(33).Buff_C || ((Soldier.Enchant)this.buffs.jfp(39)).C;
 		}
 	}
 
@@ -462,7 +462,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			return this.skills.AllSkillsReady && !this.buffs.jfp(14).C;
+			return this.skills.AllSkillsReady && !this.buffs.jfp(14).Buff_C;
 		}
 	}
 
@@ -470,7 +470,7 @@ public sealed partial class Soldier : AnimationBehaviour
 	{
 		get
 		{
-			return !this.buffs.jfp(16).C;
+			return !this.buffs.jfp(16).Buff_C;
 		}
 	}
 
@@ -492,7 +492,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private bool CanBeHitBy(Soldier attacker)
 	{
-		return !this.buffs.jfp(14).C && !((Soldier.ImmuneBuff)this.buffs.jfp(40)).C(attacker.fightData);
+		return !this.buffs.jfp(14).Buff_C && !((Soldier.ImmuneBuff)this.buffs.jfp(40)).C(attacker.fightData);
 	}
 
 	public void A(bool stopCoroutines = true)

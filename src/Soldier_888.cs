@@ -235,7 +235,7 @@ public sealed partial class Soldier : AnimationBehaviour
         private bool IsConnectBuffPlaying()
         {
             // True only if this cast applied buff 16 and that buff is still active on the owner.
-            return bks && biv.bfq.jfp(16).C;
+            return bks && biv.bfq.jfp(16).Buff_C;
         }
 
         public bool IsConnectSkillTargetListNotEmpty
@@ -432,7 +432,7 @@ public sealed partial class Soldier : AnimationBehaviour
                 {
                     // Targets already under buff 8, or under buff 9 when the skill is a special
                     // generator, get no delayed H call.
-                    bool isControlled = target.bfq.jfp(8).C || IsGenerateSpecial && target.bfq.jfp(9).C;
+                    bool isControlled = target.bfq.jfp(8).Buff_C || IsGenerateSpecial && target.bfq.jfp(9).Buff_C;
                     if (!isControlled)
                     {
                         target.A(3, new Action(target.H));
@@ -475,21 +475,21 @@ public sealed partial class Soldier : AnimationBehaviour
                     break;
 
                 case 2:
-                    if (target.bfq.jfp(28).C)
+                    if (target.bfq.jfp(28).Buff_C)
                     {
                         return ble.rageAdd;
                     }
                     break;
 
                 case 4:
-                    if (target.bfq.jfp(27).C)
+                    if (target.bfq.jfp(27).Buff_C)
                     {
                         return ble.rageAdd;
                     }
                     break;
 
                 case 8:
-                    if (target.bfq.jfp(29).C)
+                    if (target.bfq.jfp(29).Buff_C)
                     {
                         return ble.rageAdd;
                     }
@@ -666,7 +666,7 @@ public sealed partial class Soldier : AnimationBehaviour
                     // immunity, or a state already set.
                     target.H();
                 }
-                else if (target.bfq.jfp(34).C)
+                else if (target.bfq.jfp(34).Buff_C)
                 {
                     ((AnimationBehaviour)target).A(14, false, true);
                 }

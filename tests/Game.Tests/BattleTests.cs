@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -52,5 +53,55 @@ public class BattleTests
         states.B(1, "d");
         for (int i = 0; i < 3; i++) EngineLoop.RunFrame();
         Assert.Equal(new[] { "short a", "poll", "signal 1 c", "die", "short d" }, log);
+    }
+
+    [Fact]
+    public void PveLevelEndsWithTheStrongerSideWinning()
+    {
+        EngineLoop.Reset();
+        var main = new GameObject("Main").AddComponent<InitManager>();
+        EngineLoop.RunFrame();
+        main.afterUpdate(false, false);
+        for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
+        WarriorData Unit(string name, long hp)
+        {
+            var w = new WarriorData();
+            w.warriorName = name;
+            w.fightData.hp = hp;
+            w.fightData.reqHit = 100;
+            w.fightData.reqNoCrit = 850;
+            w.ayl = 0.5f;
+            w.ayn = 3f;
+            w.ayo = 30f;
+            w.ayp = 1.5f;
+            return w;
+        }
+        var info = new LevelInfo();
+        info.mode = (int)LevelBehaviour.Mode.PVE;
+        info.randomSeed = 7;
+        info.map.roadLength = 10;
+        info.playerWarrior.Add(Unit("guanyu", 5000));
+        info.playerWarrior.Add(Unit("guanyu", 5000));
+        info.enemyWarrior.Add(Unit("wujiang_sunjian", 300));
+        info.enemyWarrior.Add(Unit("wujiang_sunjian", 300));
+
+        var assets = new List<string>();
+        foreach (var w in info.playerWarrior.Concat(info.enemyWarrior)) ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
+        bool cached = false;
+        ObjectCache.instance.CacheAssets(false, "battle", null, () => cached = true, assets.ToArray());
+        for (int i = 0; i < 100 && !cached; i++) EngineLoop.RunFrame();
+
+        BattleEndInfo end = null;
+        MsgCenterT<int>.instance.Subscribe((int)MessageType.EVENT_BATTLE_END, o => end = (BattleEndInfo)o);
+        var level = LevelBehaviour.instance;
+        level.StartSeqLevel(info, true);
+        level.DoStartBattle();
+        for (int i = 0; i < 30 * 120 && end == null; i++) EngineLoop.RunFrame();
+
+        Assert.NotNull(end);
+        Assert.True(end.isWin);
+        Assert.Equal(2, end.alivePlayerCnt);
+        Assert.All(end.enemyInfo, e => Assert.False(e.alive));
+        Assert.Contains(level.C(Soldier.CampType.A), s => s.Health < 5000);
     }
 }
