@@ -704,12 +704,12 @@ public sealed partial class Soldier : AnimationBehaviour
         HitDamType hitType;
         if (roll >= missChance + normalChance)
         {
-            amount = attacker.bej.awo * attacker.bei.Health;
+            amount = attacker.bej.awo * attacker.bei.AttackResult;
             hitType = HitDamType.C;
         }
         else
         {
-            amount = attacker.bei.Health;
+            amount = attacker.bei.AttackResult;
             hitType = HitDamType.B;
         }
         amount *= UnityEngine.Random.Range(0.95f, 1.05f);
