@@ -49,6 +49,8 @@ public sealed partial class GameServer
 		resp.signInitResp.month = DateTime.UtcNow.Month;
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		for (int vip = 0; vip <= 15; vip++)
+			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
 		return resp;
 	}
 

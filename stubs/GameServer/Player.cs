@@ -43,6 +43,11 @@ public sealed partial class GameServer
 		{
 			info = Fill(new PlayerInfo { playerId = playerId, nickName = "", Level = 1, NextExp = 100, gold = 100, silver = 10000,
 				power = 60, maxPower = 60, nextVipNeedMoney = 10 });
+			foreach (string name in new[] { "wujiang_zhangfei", "wujiang_sunjian" })
+			{
+				wuJiangs.Add(Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true }));
+				formation.wuJiangs.Add(name);
+			}
 		}
 	}
 
