@@ -563,8 +563,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public List<WuJiangBase> GetSummonWuJiangs()
     {
-        // A null filter is passed, so every character is returned, owned or not.
-        List<WuJiangBase> wujiangs = wuJCache.FindWuJiangs(null);
+        // Every character is returned, owned or not.
+        List<WuJiangBase> wujiangs = wuJCache.FindWuJiangs(wj => true);
         return wujiangs;
     }
 
