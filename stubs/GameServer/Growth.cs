@@ -6,7 +6,7 @@ public sealed partial class GameServer
 {
 	// The exp potions: package item name and the exp one potion gives.
 	static readonly YaoShuiItem[] yaoShuiKinds = { new YaoShuiItem { id = 1, exp = 50, name = "exp_1" } };
-	const int maxWuJiangLevel = 100;
+	const int maxWuJiangLevel = 100, maxKillLevel = 5;
 
 	static int NextLevelExp(int level) { return 100 * level; }
 
@@ -33,6 +33,10 @@ public sealed partial class GameServer
 		me.wuJiangExp.TryGetValue(wj.name, out exp);
 		var d = Fill(new WuJiang { name = wj.name, posType = wj.posType, county = wj.county, currentExp = exp, nextLevelExp = NextLevelExp(wj.level),
 			nextStarupSoul = 10 * (wj.star + 1), detail = Attr(wj, wj.star), nextStarAttr = Attr(wj, wj.star + 1) });
+		for (int k = 1; k <= maxKillLevel; k++)
+			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
+		d.killLevel = wj.killLevel;
+		d.killNum = wj.killNum;
 		wj.fight = d.detail.fight;
 		return d;
 	}

@@ -41,6 +41,7 @@ public sealed partial class GameServer
 		resp.fightSouls.AddRange(me.fightSouls);
 		resp.yaoShuis.AddRange(yaoShuiKinds);
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
+		resp.sysInfo.maxKillLevel = maxKillLevel;
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;
