@@ -5,7 +5,7 @@ using System.Linq;
 public sealed partial class GameServer
 {
 	// The exp potions: package item name and the exp one potion gives.
-	static readonly YaoShuiItem[] yaoShuiKinds = { new YaoShuiItem { id = 1, exp = 50, name = "exp_1" } };
+	static readonly YaoShuiItem[] yaoShuiKinds = { new YaoShuiItem { id = 1, exp = 50, name = "item_xiaohao_jingyan_1" } };
 	const int maxWuJiangLevel = 100, maxKillLevel = 5;
 
 	static int NextLevelExp(int level) { return 100 * level; }
@@ -73,5 +73,13 @@ public sealed partial class GameServer
 		resp.wuJiang = Detail(me, wj);
 		resp.yaoshui = potion;
 		return resp;
+	}
+
+	// No exclusive weapons are forged yet: the lists stay empty.
+	[Cmd("ExclusiveForge")]
+	ExclusiveForgeResp ExclusiveForge(ServerAccept req)
+	{
+		Player me = Me;
+		return Fill(new ExclusiveForgeResp { limitNum = me.info.Level, maxForgeLevel = 10 });
 	}
 }
