@@ -658,6 +658,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     case Command.SUC:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
+                        wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                        wuJCache.UpdatePackageItem(resp.yaoshui);
                         if (onFinished != null)
                         {
                             onFinished(resp.status);
