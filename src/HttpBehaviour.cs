@@ -48,6 +48,7 @@ public sealed partial class HttpBehaviour
 		OnServerResponse<ResponseT> onResponse, Dictionary<string, string> headers = null, bool showLoading = true, bool retry = true, bool includeOther = false, bool isRetrying = false)
 	{
 		int id = genReqiD++;
+		Logger.Debug("request cmd:" + cmd + " object:" + request.GetType());
 		if (showLoading)
 		{
 			SysDelegate.showLoading();

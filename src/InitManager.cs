@@ -21,6 +21,7 @@ public sealed class InitManager : SingletonBehaviour<InitManager>
 	void Start()
 	{
 		initScene = new InitScene();
+		Logger.Info("InitScene.Init");
 		initScene.Init(gameObject);
 	}
 
