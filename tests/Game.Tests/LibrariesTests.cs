@@ -22,7 +22,7 @@ public class LibrariesTests
     }
 
     [Fact]
-    public async Task RequestGetsBytesAndStatusWithoutBlocking()
+    public async Task WWWAdapterGetsBytesThroughHttpRequestWithoutBlocking()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -41,21 +41,20 @@ public class LibrariesTests
             ctx.Response.Close();
         });
 
-        HTTP.Request req = new HTTP.Request("get", "http://127.0.0.1:" + port + "/file");
-        req.Send(null);
-        Assert.False(req.isDone);
+        if (ResourceManager.instance == null) new UnityEngine.GameObject("ResourceManager").AddComponent<ResourceManager>();
+        AbstractWWWAdapter www = WWWAdapter.WWWGet("http://127.0.0.1:" + port + "/file");
+        Assert.False(www.isDone);
         release.Release();
         DateTime deadline = DateTime.UtcNow.AddSeconds(10);
-        while (!req.isDone && DateTime.UtcNow < deadline)
+        while (!www.isDone && DateTime.UtcNow < deadline)
         {
             await Task.Delay(10);
         }
         await serve;
 
-        Assert.Null(req.exception);
-        Assert.Equal(202, req.response.status);
-        Assert.Equal(new byte[] { 1, 2, 3 }, req.response.bytes);
-        Assert.Equal(1f, req.progress);
-        req.Close();
+        Assert.Null(www.error);
+        Assert.Equal(new byte[] { 1, 2, 3 }, www.bytes);
+        Assert.Equal(1f, www.progress);
+        www.Dispose();
     }
 }
