@@ -7,7 +7,7 @@ public sealed partial class GameServer
 {
 	static PlayerMailDetail WelcomeMail()
 	{
-		var mail = Fill(new PlayerMailDetail { id = 1, isPersonal = true, status = PlayerMailDetail.Status_New, title = "Welcome", abs = "Welcome", content = "Welcome", sender = "GM" });
+		var mail = Fill(new PlayerMailDetail { id = 1, mailType = (int)EmailType.Reward, isPersonal = true, status = PlayerMailDetail.Status_New, title = "Welcome", abs = "Welcome", content = "Welcome", sender = "GM" });
 		mail.attachements.Add(new Attachement { ItemId = "item_gold", ItemNum = 50 });
 		return mail;
 	}
