@@ -90,10 +90,14 @@ public sealed partial class GameServer
 	ChatInfo DoChat(DoChatReq req)
 	{
 		Player me = Me;
-		if (string.IsNullOrEmpty(req.content))
+		PackageItemInfo horn = me.items.FirstOrDefault(i => i.itemId == "item_xiaohao_xiaolaba" && i.count > 0);
+		if (string.IsNullOrEmpty(req.content) || horn == null)
 			Reject("EmptyChat");
+		horn.count--;
 		chat.Add(new ChatDetail { sender = me.info.nickName, context = req.content, time = Now.ToString(), senderId = me.info.playerId, textureName = me.info.headTexture });
-		return ChatAnswer(me);
+		ChatInfo resp = ChatAnswer(me);
+		resp.num_xiaolaba = horn.count;
+		return resp;
 	}
 
 	[Cmd("syncChatInfo")]

@@ -48,6 +48,7 @@ public sealed partial class GameServer
 				wuJiangs.Add(Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true }));
 				formation.wuJiangs.Add(name);
 			}
+			items.Add(new PackageItemInfo { itemId = "item_xiaohao_xiaolaba", itemType = 1, count = 5, price = 1 });
 		}
 	}
 
