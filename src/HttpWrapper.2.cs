@@ -1461,6 +1461,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.typeId = typeId;
         HttpRequest<StoreReq, StoreResp>("InitStore", req, delegate(StoreResp resp)
         {
+            wuJCache.UpdateStoreResp(resp);
             // 处理回调
             if (onFinished != null)
             {

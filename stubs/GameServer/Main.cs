@@ -39,6 +39,7 @@ public sealed partial class GameServer
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
+		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;

@@ -1,4 +1,5 @@
 // Stand-in for the game's server: formation, store, buying silver and stamina, task and sign rewards.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -39,10 +40,11 @@ public sealed partial class GameServer
 	StoreBuyItemResp BuyStoreItem(StoreBuyItemReq req)
 	{
 		Player me = Me;
-		StoreItem item = StoreOf(me, "store" + req.id / 100).items.FirstOrDefault(i => i.id == req.id);
-		if (item == null || item.isBought || me.info.gold < item.price)
+		StoreItem item = req.id / 100 < 1 || req.id / 100 > storeTypes.Length ? null
+			: StoreOf(me, storeTypes[req.id / 100 - 1]).items.FirstOrDefault(i => i.id == req.id);
+		if (item == null || item.isBought || Money(me, item.typeId) < item.price)
 			return Rejected<StoreBuyItemResp>("BuyFail");
-		me.info.gold -= item.price;
+		Money(me, item.typeId) -= item.price;
 		me.bought.Add(item.id);
 		PackageItemInfo owned = me.items.FirstOrDefault(i => i.itemId == item.itemId);
 		if (owned == null)
@@ -52,20 +54,44 @@ public sealed partial class GameServer
 		return Fill(new StoreBuyItemResp { success = true, playerInfo = me.info, item = owned, storeItem = item });
 	}
 
+	static readonly string[] storeTypes = { "yuanbao", "jjc", "gcbz", "wz", "jt", "hb", "shenmi", "jg" };
+
 	static int StoreNo(string typeId)
 	{
-		int n;
-		return typeId != null && typeId.StartsWith("store") && int.TryParse(typeId.Substring(5), out n) ? n : 1;
+		return Array.IndexOf(storeTypes, typeId) + 1;
+	}
+
+	static ref int Money(Player me, string typeId)
+	{
+		switch (typeId)
+		{
+			case "jjc": return ref me.info.honor;
+			case "gcbz": return ref me.info.popularity;
+			case "wz": return ref me.info.moneyWZ;
+			case "jt": return ref me.info.jt;
+			case "hb": return ref me.info.hb;
+			case "jg": return ref me.info.jg;
+			default: return ref me.info.gold;
+		}
+	}
+
+	// Each store refreshes at 9, 12, 18 and 21 o'clock; time counts down the milliseconds to a refresh still due today.
+	static IEnumerable<StoreRefreshItem> StoreRefreshTimes()
+	{
+		DateTime now = DateTime.Now;
+		foreach (string type in storeTypes)
+			foreach (int hour in new[] { 9, 12, 18, 21 })
+				yield return new StoreRefreshItem { typeId = type, time = (long)(now.Date.AddHours(hour) - now).TotalMilliseconds, timeStr = hour + ":00" };
 	}
 
 	StoreResp StoreOf(Player me, string typeId)
 	{
 		int no = StoreNo(typeId);
-		var resp = Fill(new StoreResp { refreshTypeId = "store" + no, refreshMoney = 20 });
+		var resp = Fill(new StoreResp { refreshTypeId = typeId, refreshMoney = 20 });
 		for (int i = 1; i <= storeItems.Length; i++)
 		{
 			int id = no * 100 + i;
-			resp.items.Add(new StoreItem { id = id, typeId = "store" + no, itemId = storeItems[i - 1], price = 10 * i, count = 1, disCount = 10, isBought = me.bought.Contains(id) });
+			resp.items.Add(new StoreItem { id = id, typeId = typeId, itemId = storeItems[i - 1], price = 10 * i, count = 1, disCount = 10, isBought = me.bought.Contains(id) });
 		}
 		return resp;
 	}
