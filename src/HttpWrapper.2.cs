@@ -1413,6 +1413,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         HttpRequest<PackageUseItem, PackageResp>("useItem", req, delegate(PackageResp pkResp)
             {
+                AssetChange(pkResp.playerInfo, pkResp.infos, pkResp.items);
                 if (onFinished != null)
                 {
                     onFinished(pkResp);
@@ -1429,9 +1430,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.itemId = itemId;
         req.sellCount = count;
 
-        // Only the payment flag reaches the caller. The rest of the PackageResp is dropped.
         HttpRequest<PackageSellItem, PackageResp>("sellItem", req, delegate(PackageResp pkResp)
             {
+                AssetChange(pkResp.playerInfo, pkResp.infos, pkResp.items);
                 if (onFinished != null)
                 {
                     onFinished(pkResp.success);

@@ -305,9 +305,9 @@ public sealed partial class GameServer
 
 	PackageResp Bag(Player me)
 	{
-		me.items.RemoveAll(i => i.count <= 0);
 		var resp = Fill(new PackageResp { success = true, playerInfo = me.info });
 		resp.items.AddRange(me.items);
+		me.items.RemoveAll(i => i.count <= 0);
 		resp.infos.AddRange(me.wuJiangs);
 		return resp;
 	}
