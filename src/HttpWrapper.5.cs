@@ -204,6 +204,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.taskId = taskId;
         this.HttpRequest<RewardGoalTaskReq, RewardGoalTaskResp>("RewardGoalTask", req, (resp) =>
         {
+            if (resp.success)
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             if (onFinished != null)
             {
                 onFinished(resp);

@@ -1,5 +1,6 @@
 // Stand-in for the game's server: login, level, online, VIP and first-pay gifts, the month card, goal
 // tasks, gift codes, the level ladder, friends' details and stamina gifts.
+using System;
 using System.Linq;
 
 public sealed partial class GameServer
@@ -46,17 +47,22 @@ public sealed partial class GameServer
 	GoalTaskResp GoalTasks(ServerAccept req)
 	{
 		Player me = Me;
-		var resp = Fill(new GoalTaskResp { currentDay = 1, totalDay = 7 });
+		DateTime tomorrow = DateTime.Now.Date.AddDays(1);
+		var resp = Fill(new GoalTaskResp { currentDay = 1, totalDay = 7, expireTime = tomorrow.AddDays(6).ToString("yyyy-MM-dd HH:mm"),
+			todayExpireTime = (long)(tomorrow - DateTime.Now).TotalMilliseconds });
+		resp.totalRewards.Add(new RewardItem { itemName = "item_gold", count = 200 });
+		resp.tasks.Add(GoalTask(me, "goal_formation", me.formation.wuJiangs.Count, 2));
 		resp.tasks.Add(GoalTask(me, "goal_level", me.info.Level, 5));
 		resp.tasks.Add(GoalTask(me, "goal_wujiang", me.wuJiangs.Count, 3));
-		resp.total = resp.tasks.Count(t => t.status == 2);
+		resp.total = resp.tasks.Count(t => t.status == 3);
 		return resp;
 	}
 
 	GoalTaskItem GoalTask(Player me, string id, int current, int need)
 	{
-		int status = me.rewarded.Contains(id) ? 2 : current >= need ? 1 : 0;
-		return Fill(new GoalTaskItem { day = 1, taskId = id, taskType = id, needCount = need, currentCount = current, status = status });
+		int status = me.rewarded.Contains(id) ? 3 : current >= need ? 1 : 0;
+		return Fill(new GoalTaskItem { day = 1, taskId = id, taskType = id, needCount = need, currentCount = current, status = status,
+			reward = new RewardItem { itemName = "item_gold", count = 50 }, limitReward = new RewardItem { itemName = "money_silver", count = 1000 } });
 	}
 
 	[Cmd("RewardGoalTask")]
@@ -64,9 +70,9 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		GoalTaskItem task = GoalTasks(null).tasks.FirstOrDefault(t => t.taskId == req.taskId);
-		if (task == null || task.status != 1 || !Reward(me, task.taskId, 0, 50))
+		if (task == null || task.status != 1 || !Reward(me, task.taskId, 0, task.reward.count))
 			return Rejected<RewardGoalTaskResp>("TaskNotDone");
-		task.status = 2;
+		task.status = 3;
 		return Fill(new RewardGoalTaskResp { success = true, playerInfo = me.info, item = task, total = me.rewarded.Count(k => k.StartsWith("goal_")) });
 	}
 

@@ -40,6 +40,7 @@ public sealed partial class GameServer
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
+		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;
