@@ -318,10 +318,40 @@ public sealed partial class GameServer
 		Player me = Me;
 		if (me.signedDay == DateTime.UtcNow.Date)
 			return Rejected<SignResp>("AlreadySigned");
+		if (req.day != me.signCount + 1)
+			return Rejected<SignResp>("NotSignDay");
 		me.signedDay = DateTime.UtcNow.Date;
 		me.signCount++;
-		me.info.silver += 1000;
-		return Fill(new SignResp { success = true, signStatus = 1, monthSignTotal = me.signCount, playerInfo = me.info });
+		RewardItem reward = SignRewardOf(req.day);
+		var resp = new SignResp { success = true, signStatus = 2, monthSignTotal = me.signCount, playerInfo = me.info,
+			totalSignReward = SignInit(me).totalSignReward };
+		if (reward.itemName == "money_silver")
+			me.info.silver += reward.count;
+		else
+		{
+			resp.info = me.wuJiangs.First(w => "soul_" + w.name == reward.itemName);
+			resp.info.soulCount += reward.count;
+		}
+		return Fill(resp);
+	}
+
+	static RewardItem SignRewardOf(int day)
+	{
+		return day % 7 == 0 ? new RewardItem { itemName = "soul_wujiang_zhangfei", count = 5 } : new RewardItem { itemName = "money_silver", count = 1000 };
+	}
+
+	// The month's sign-in rewards: signed days 2, the day that can be signed today 1, later days 0.
+	SignInitResp SignInit(Player me)
+	{
+		var resp = Fill(new SignInitResp { monthSignTotal = me.signCount, month = DateTime.UtcNow.Month });
+		bool canSign = me.signedDay != DateTime.UtcNow.Date;
+		for (int day = 1; day <= 30; day++)
+			resp.signRewards.Add(new SignReward { day = day, signStatus = day <= me.signCount ? 2 : day == me.signCount + 1 && canSign ? 1 : 0,
+				rewardItem = SignRewardOf(day) });
+		resp.totalSignReward = new TotalSignReward { currentDay = me.signCount, needDay = 7,
+			status = me.rewarded.Contains("totalSign") ? 2 : me.signCount >= 7 ? 1 : 0 };
+		resp.totalSignReward.rewarItemList.Add(new RewardItem { itemName = "item_gold", count = 50 });
+		return resp;
 	}
 
 	[Cmd("CreateOnlyOrder")]

@@ -47,8 +47,7 @@ public sealed partial class GameServer
 		for (int c = 1; c <= chapters; c++)
 			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
-		resp.signInitResp.monthSignTotal = me.signCount;
-		resp.signInitResp.month = DateTime.UtcNow.Month;
+		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)
