@@ -1415,6 +1415,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         HttpRequest<PackageUseItem, PackageResp>("useItem", req, delegate(PackageResp pkResp)
             {
+                AssetChange(pkResp.playerInfo, pkResp.infos, pkResp.items);
                 if (onFinished != null)
                 {
                     onFinished(pkResp);
@@ -1431,9 +1432,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.itemId = itemId;
         req.sellCount = count;
 
-        // Only the payment flag reaches the caller. The rest of the PackageResp is dropped.
         HttpRequest<PackageSellItem, PackageResp>("sellItem", req, delegate(PackageResp pkResp)
             {
+                AssetChange(pkResp.playerInfo, pkResp.infos, pkResp.items);
                 if (onFinished != null)
                 {
                     onFinished(pkResp.success);
@@ -1463,6 +1464,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.typeId = typeId;
         HttpRequest<StoreReq, StoreResp>("InitStore", req, delegate(StoreResp resp)
         {
+            wuJCache.UpdateStoreResp(resp);
             // 处理回调
             if (onFinished != null)
             {

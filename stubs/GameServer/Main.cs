@@ -39,17 +39,21 @@ public sealed partial class GameServer
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
+<<<<<<< HEAD
 		resp.yaoShuis.AddRange(yaoShuiKinds);
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
 		resp.sysInfo.maxKillLevel = maxKillLevel;
+=======
+		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
+		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
+>>>>>>> jobs4
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;
 		for (int c = 1; c <= chapters; c++)
 			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
-		resp.signInitResp.monthSignTotal = me.signCount;
-		resp.signInitResp.month = DateTime.UtcNow.Month;
+		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)
