@@ -24,11 +24,13 @@ public sealed class Formation
 
 	public void CopyFrom(Formation sou)
 	{
+		List<string> names = new List<string>(sou.wuJiangs);
+		Dictionary<int, FightSoulItem> souls = new Dictionary<int, FightSoulItem>(sou.fightSouls);
 		wuJiangs.Clear();
-		wuJiangs.AddRange(sou.wuJiangs);
+		wuJiangs.AddRange(names);
 		name = sou.name;
 		fightSouls.Clear();
-		foreach (KeyValuePair<int, FightSoulItem> soul in sou.fightSouls)
+		foreach (KeyValuePair<int, FightSoulItem> soul in souls)
 		{
 			fightSouls[soul.Key] = soul.Value;
 		}

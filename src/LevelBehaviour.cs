@@ -438,9 +438,21 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 		MsgCenterT<int>.instance.Broadcast((int)MessageType.BATTLE_RELOADLVLSWITCH, new object[] { heroes[Soldier.CampType.A].ToArray(), show });
 	}
 
+	/// <summary>
+	/// Loads both armies' models into the battle group, then builds the level.
+	/// </summary>
 	public void StartLocalLevel(LevelInfo info)
 	{
-		StartSeqLevel(info, true);
+		List<string> assets = new List<string>();
+		foreach (WarriorData w in info.playerWarrior)
+		{
+			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
+		}
+		foreach (WarriorData w in info.enemyWarrior)
+		{
+			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
+		}
+		SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, "battle", null, () => StartSeqLevel(info, true), assets.ToArray());
 	}
 
 	private void Spawn(List<WarriorData> army, Soldier.CampType camp, float front)

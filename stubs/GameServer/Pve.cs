@@ -117,3 +117,34 @@ public sealed partial class GameServer
 		return resp;
 	}
 }
+
+public sealed partial class GameServer
+{
+	// A unit of the battle: its health grows with the general's level and star, or with the stage for the enemy.
+	static WarriorData Warrior(string name, bool isWuJiang, long hp)
+	{
+		var w = new WarriorData { warriorName = name, isWujiang = isWuJiang, ayl = 0.5f, ayn = 3f, ayo = 30f, ayp = 1.5f };
+		w.fightData.hp = hp;
+		w.fightData.reqHit = 100;
+		w.fightData.reqNoCrit = 850;
+		return w;
+	}
+
+	// The battle of a stage: the generals the player sends against one enemy more than the stage's number (at most five).
+	[Cmd("PVEBattle")]
+	LevelInfo StartBattle(StartPVEPB req)
+	{
+		Player me = Me;
+		if (!StageExists(req.daguanID, req.xiaoguanID) || !Unlocked(me, req.xiaoguanID))
+			Reject("XiaoGuanLocked");
+		if (me.info.power < stagePower)
+			Reject("NoPower");
+		var info = new LevelInfo { mode = (int)LevelBehaviour.Mode.PVE, randomSeed = req.xiaoguanID };
+		info.map.roadLength = 10;
+		foreach (var w in me.wuJiangs.Where(w => req.wuJiangs.Contains(w.name)))
+			info.playerWarrior.Add(Warrior(w.name, true, 1000 * w.level + 500 * w.star));
+		for (int i = 0; i <= Math.Min(4, req.xiaoguanID % 100); i++)
+			info.enemyWarrior.Add(Warrior("guanyu", false, 200 * req.daguanID + 50 * (req.xiaoguanID % 100)));
+		return info;
+	}
+}
