@@ -39,14 +39,11 @@ public sealed partial class GameServer
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
-<<<<<<< HEAD
 		resp.yaoShuis.AddRange(yaoShuiKinds);
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
 		resp.sysInfo.maxKillLevel = maxKillLevel;
-=======
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
->>>>>>> jobs4
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;
