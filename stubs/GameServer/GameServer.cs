@@ -49,6 +49,33 @@ public sealed partial class GameServer
 			return doc.RootElement.TryGetProperty("LoginURL", out var url) ? new Uri(url.GetString()).Port : 18080;
 	}
 
+	// A cell of the game's own tables (Resources/tables/resRoot.json beside the assembly), or "" if there is none.
+	static string TableValue(string table, string key, string column)
+	{
+		var path = Path.Combine(AppContext.BaseDirectory, "Resources", "tables", "resRoot.json");
+		if (!File.Exists(path))
+			return "";
+		using (var doc = JsonDocument.Parse(File.ReadAllText(path), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }))
+		{
+			var files = doc.RootElement.GetProperty("Files").EnumerateArray().Select(f => f.GetString()).ToList();
+			int index = files.IndexOf(table);
+			if (index < 0)
+				return "";
+			var items = doc.RootElement.GetProperty("resFiles")[index].GetProperty("Items").EnumerateArray().ToList();
+			int row = items[0].GetProperty("columns").EnumerateArray().Select(c => c.GetString()).ToList().IndexOf(key);
+			var col = items.FirstOrDefault(i => i.GetProperty("Key").GetString() == column);
+			return row < 0 || col.ValueKind == JsonValueKind.Undefined ? "" : col.GetProperty("columns")[row].GetString();
+		}
+	}
+
+	// A general as a new player or a recruit gets it, armed as the game's startAni table arms it.
+	static WuJiangBase NewGeneral(string name)
+	{
+		int.TryParse(TableValue("startAni", name, "weaponHandType"), out int hand);
+		return Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = TableValue("startAni", name, "weapon"),
+			assistWeapon = TableValue("startAni", name, "assistWeapon"), weaponHandType = hand });
+	}
+
 	// Run on its own (the player starts it so): serves until its standard input closes.
 	public static void Main(string[] args)
 	{

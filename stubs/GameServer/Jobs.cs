@@ -57,7 +57,7 @@ public sealed partial class GameServer
 				string name = recruitPool[random.Next(recruitPool.Length)];
 				WuJiangBase owned = me.wuJiangs.FirstOrDefault(w => w.name == name);
 				if (owned == null)
-					me.wuJiangs.Add(Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true }));
+					me.wuJiangs.Add(NewGeneral(name));
 				else
 					owned.soulCount += 10;
 				resp.resp.wuJiangs.Add(Fill(new LookForRespItem { name = owned == null ? name : "soul_" + name, count = owned == null ? 1 : 10, star = 1, isNew = owned == null }));

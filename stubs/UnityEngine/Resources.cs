@@ -56,6 +56,13 @@ namespace UnityEngine
 		internal static Object Blank(string path, Type type)
 		{
 			var name = path.Split('/').Last();
+			if ((type == typeof(Object) || type == typeof(GameObject)) && name.Contains('@'))
+			{
+				// A model's "name@clip" asset imports as an object whose Animation holds that clip.
+				var model = new GameObject(name, true);
+				model.AddComponent<Animation>().clip = new AnimationClip { name = name };
+				return model;
+			}
 			if (type == typeof(Object) || type == typeof(GameObject)) return new GameObject(name, true);
 			if (typeof(Component).IsAssignableFrom(type)) return new GameObject(name, true).AddComponent(type);
 			if (type == typeof(TextAsset)) return new TextAsset(new byte[0]) { name = name };
