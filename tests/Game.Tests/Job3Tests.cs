@@ -10,7 +10,12 @@ public class Job3Tests : IDisposable
 
 	public Job3Tests()
 	{
-		server.Start(18193);
+		server.Start(18093);
+		Boot();
+	}
+
+	void Boot()
+	{
 		Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "job3-" + Guid.NewGuid().ToString("N"));
 		typeof(PlayerPrefs).GetField("values", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		EngineLoop.Reset();
@@ -72,19 +77,30 @@ public class Job3Tests : IDisposable
 		return WaitFor(path).GetComponent<UILabel>().text;
 	}
 
-	static void LoginToMain()
+	static void LoginToMain(string account = null, string nickName = "Zhao")
 	{
 		Click("LoginGame");
 		Click("NewLogin");
-		string account = "job3" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@mail.com";
-		Type("ui_win_start/hgLogin/register/account", account);
+		Type("ui_win_start/hgLogin/register/account", account ?? "job3" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@mail.com");
 		Type("ui_win_start/hgLogin/register/password", "secret1");
 		Type("ui_win_start/hgLogin/register/rePassword", "secret1");
 		Click("ui_win_start/hgLogin/register/NewRegBtn");
 		Click("alertview/window/sure");
 		Click("ui_win_start/zone/gotoGame");
-		Type("ui_win_nickname/window/name", "Zhao");
+		Type("ui_win_nickname/window/name", nickName);
 		Click("ui_win_nickname/window/ConfirmNickName");
+		WaitFor("root/ui_win_main/window/Mail");
+		Frames(60);
+	}
+
+	static void LoginAgain(string account)
+	{
+		Click("LoginGame");
+		Click("NewLogin");
+		Type("ui_win_start/hgLogin/login/account", account);
+		Type("ui_win_start/hgLogin/login/password", "secret1");
+		Click("ui_win_start/hgLogin/login/NewLoginGame");
+		Click("ui_win_start/zone/gotoGame");
 		WaitFor("root/ui_win_main/window/Mail");
 		Frames(60);
 	}
@@ -120,6 +136,39 @@ public class Job3Tests : IDisposable
 
 		Assert.Equal("Hello all", Text("root/ui_win_chat/window/chatArea/grid/ui_win_chat_detail/content"));
 		Assert.Equal("Zhao", Text("root/ui_win_chat/window/chatArea/grid/ui_win_chat_detail/sender"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void AFriendFoundBySearchAndAskedAppearsInTheOthersFriendListOnceAgreed()
+	{
+		LoginToMain("guan@mail.com", "Guan");
+		Boot();
+		LoginToMain();
+
+		Click("root/ui_win_main/window/bottomRightList/friend");
+		Frames(30);
+		Click("root/ui_win_friend/window/pages/add");
+		Frames(30);
+		Type("root/ui_win_friend/window/searchInput", "10000");
+		Click("root/ui_win_friend/window/Search");
+		Until(() => Text("root/ui_win_friend/window/addFriendObjs/grid/ui_item_addfriend/title") == "Guan");
+		Assert.Equal("Guan", Text("root/ui_win_friend/window/addFriendObjs/grid/ui_item_addfriend/title"));
+		Click("root/ui_win_friend/window/addFriendObjs/grid/ui_item_addfriend/onBtnClick");
+		Until(() => EngineLoop.Find("root/ui_win_friend/window/addFriendObjs/grid/ui_item_addfriend") == null);
+
+		Boot();
+		LoginAgain("guan@mail.com");
+		Click("root/ui_win_main/window/bottomRightList/friend");
+		Frames(30);
+		Click("root/ui_win_friend/window/pages/apply");
+		Assert.Equal("Zhao", Text("root/ui_win_friend/window/applyFriendObjs/grid/ui_item_applyfriend/title"));
+		Click("root/ui_win_friend/window/AgreeOnce");
+		Frames(30);
+		Click("root/ui_win_friend/window/pages/friends");
+
+		Assert.Equal("Zhao", Text("root/ui_win_friend/window/friendObjs/grid/ui_item_friend/title"));
+		Assert.Equal("1/50", Text("root/ui_win_friend/window/friendCount"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
