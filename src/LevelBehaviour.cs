@@ -434,6 +434,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			{
 				camp.ForEach(s => LocalUtils.Utils.SetActive(s.gameObject, true));
 			}
+			MsgCenterT<int>.instance.Broadcast(ConstantMessages.START_PVE, request);
 		};
 		MsgCenterT<int>.instance.Broadcast((int)MessageType.BATTLE_RELOADLVLSWITCH, new object[] { heroes[Soldier.CampType.A].ToArray(), show });
 	}
