@@ -20,6 +20,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             req, delegate(LookForRespExt resp1)
             {
                 var resp = resp1.resp;
+                lookForInit.CopyFrom(resp1.initResp);
+                playerInfo.CopyFrom(resp1.playerInfo);
+                wuJCache.UpdateWuJiangs(resp1.infos);
+                wuJCache.UpdatePackageItems(resp1.packageItems);
+                payCache.UpdateLookForCount(resp1.totalGoldLookForCount);
                 // A successful recruit clears the pending free-power reminder, so the free-power
                 // popup is not shown again until a later time sync sets timesup once more.
                 if (resp.freePowerInfo != null)
@@ -76,6 +81,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     return;
                 }
+                playerInfo.CopyFrom(resp.playerInfo);
+                huntSoulInit.CopyFrom(resp.resp);
+                fightSoulCache.UpdateFightSouls(resp.addFightSouls);
+                payCache.UpdateHuntSoulCount(resp.todayHuntSoulCount);
                 if (resp.freePowerInfo != null)
                 {
                     resp.freePowerInfo.timesup = false;

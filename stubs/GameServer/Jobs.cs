@@ -76,6 +76,7 @@ public sealed partial class GameServer
 		if (!Pay(me, req.isSilverHuntSoul, req.count))
 			return resp;
 		resp.type = HuntSoulResp.Result_success;
+		resp.hasMoney = true;
 		for (int i = 0; i < req.count; i++)
 		{
 			var soul = new FightSoulItem { id = me.fightSouls.Count + 1, type = random.Next(1, 5), star = 1, level = 1, count = 1 };

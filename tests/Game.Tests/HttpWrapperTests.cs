@@ -87,7 +87,7 @@ public class HttpWrapperTests : IDisposable
     [Fact]
     public void SilverLookForMovesOnlyTheSilverTimer()
     {
-        answer = new LookForRespExt { resp = new LookForResp { type = LookForResp.Result_success, silverCoolDown = 300000, coolDown = 7000 } };
+        answer = new LookForRespExt { resp = new LookForResp { type = LookForResp.Result_success, silverCoolDown = 300000, coolDown = 7000 }, initResp = new LookForInitResp(), playerInfo = new PlayerInfo() };
         SingletonBehaviour<HttpWrapper>.instance.ServerTime = 1000000;
         long normalBefore = Timers().nextFreeTime;
         LookForResp got = null;
