@@ -82,7 +82,7 @@ public sealed partial class GameServer
 			var soul = new FightSoulItem { id = me.fightSouls.Count + 1, type = random.Next(1, 5), star = 1, level = 1, count = 1 };
 			me.fightSouls.Add(soul);
 			resp.addFightSouls.Add(soul);
-			resp.items.Add(new HuntSoulRespItem { name = "fightsoul_" + soul.type, count = 1 });
+			resp.items.Add(new HuntSoulRespItem { name = "fightsoul_" + soul.type + "_" + soul.star, count = 1 });
 		}
 		return resp;
 	}
