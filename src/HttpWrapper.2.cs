@@ -634,6 +634,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     case Command.SUC:
                     case Command.WUJIANG_BREAKUP_MAX_STAR:
+                        wuJCache.UpdateWuJiangDetail(resp.detail);
+                        wuJCache.UpdateWuJiangInfo(resp.wuJiangBase);
                         if (onFinished != null)
                         {
                             onFinished(resp.breakupStatus);

@@ -6,9 +6,11 @@ public sealed partial class GameServer
 {
 	// The exp potions: package item name and the exp one potion gives.
 	static readonly YaoShuiItem[] yaoShuiKinds = { new YaoShuiItem { id = 1, exp = 50, name = "item_xiaohao_jingyan_1" } };
-	const int maxWuJiangLevel = 100, maxKillLevel = 5;
+	const int maxWuJiangLevel = 100, maxKillLevel = 5, maxWuJiangStar = 5;
 
 	static int NextLevelExp(int level) { return 100 * level; }
+
+	static int StarupSoul(int star) { return 10 * star; }
 
 	WuJiangBase OwnedWuJiang(Player me, string name)
 	{
@@ -32,7 +34,7 @@ public sealed partial class GameServer
 		int exp;
 		me.wuJiangExp.TryGetValue(wj.name, out exp);
 		var d = Fill(new WuJiang { name = wj.name, posType = wj.posType, county = wj.county, currentExp = exp, nextLevelExp = NextLevelExp(wj.level),
-			nextStarupSoul = 10 * (wj.star + 1), detail = Attr(wj, wj.star), nextStarAttr = Attr(wj, wj.star + 1) });
+			nextStarupSoul = StarupSoul(wj.star), detail = Attr(wj, wj.star), nextStarAttr = Attr(wj, wj.star + 1) });
 		for (int k = 1; k <= maxKillLevel; k++)
 			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
 		d.killLevel = wj.killLevel;
@@ -81,5 +83,26 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		return Fill(new ExclusiveForgeResp { limitNum = me.info.Level, maxForgeLevel = 10 });
+	}
+
+	// A star costs the general's soul stones; the star the client shows must be the current one.
+	[Cmd("WuJiangBreakup")]
+	WuJiangBreakupResp WuJiangStarup(WuJiangBreakupReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.name);
+		var resp = new WuJiangBreakupResp { breakupStatus = (int)Command.SUC };
+		if (wj.star >= maxWuJiangStar)
+			resp.breakupStatus = (int)Command.WUJIANG_BREAKUP_MAX_STAR;
+		else if (req.star != wj.star || wj.soulCount < StarupSoul(wj.star))
+			resp.breakupStatus = (int)Command.WUJIANG_BREAKUP_SOUL_NOT_ENOUGH;
+		else
+		{
+			wj.soulCount -= StarupSoul(wj.star);
+			wj.star++;
+		}
+		resp.detail = Detail(me, wj);
+		resp.wuJiangBase = wj;
+		return resp;
 	}
 }

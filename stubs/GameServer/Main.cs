@@ -42,6 +42,7 @@ public sealed partial class GameServer
 		resp.yaoShuis.AddRange(yaoShuiKinds);
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
 		resp.sysInfo.maxKillLevel = maxKillLevel;
+		resp.sysInfo.maxWuJiangStar = maxWuJiangStar;
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;

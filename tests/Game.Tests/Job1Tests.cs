@@ -98,4 +98,26 @@ public class Job1Tests : IDisposable
 		AwaitText(potion + "num", "x8");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
+
+	[Fact]
+	public void RecruitedSoulStonesRaiseAGeneralsStar()
+	{
+		const string starup = "ui_win_wujiangdetail/ui_win_starup/window/";
+		Click("window/bottomList/HuntSoul");
+		Click("ui_win_huntsoul/window/lookfor");
+		AwaitText("ui_win_huntsoul/window/par19/wuJiangName", "Zhang Fei soul");
+		Frames(60);
+		Click("ui_win_huntsoul/window/background");
+		Frames(30);
+		Click("ui_win_huntsoul/window/CloseBtn");
+		Frames(60);
+		Click("window/bottomList/WuJiang");
+		Frames(60);
+		Click("ui_win_wujiangdetail/window/Starup");
+		Click(starup + "onStarUpClick");
+
+		AwaitText(starup + "soulCount", "0/20");
+		Assert.Equal(2, HttpWrapper.instance.GetWuJiang("wujiang_zhangfei").star);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
 }
