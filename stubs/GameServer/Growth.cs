@@ -1,4 +1,5 @@
 // Stand-in for the game's server: the generals' details and their growth (level up with exp potions).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -29,12 +30,25 @@ public sealed partial class GameServer
 		return a;
 	}
 
+	// A general's three skills are named after it: skill_NAME_1 (active), _2 and _3 (automatic).
+	static Skill SkillOf(WuJiangBase wj, int type, int level)
+	{
+		string name = "skill_" + wj.name.Substring("wujiang_".Length) + "_" + (type + 1);
+		return new Skill { name = name, type = type, owner = wj.name, detail = new SkillAttr { resName = name, level = Math.Max(level, 1) } };
+	}
+
 	WuJiang Detail(Player me, WuJiangBase wj)
 	{
 		int exp;
 		me.wuJiangExp.TryGetValue(wj.name, out exp);
 		var d = Fill(new WuJiang { name = wj.name, posType = wj.posType, county = wj.county, currentExp = exp, nextLevelExp = NextLevelExp(wj.level),
 			nextStarupSoul = StarupSoul(wj.star), detail = Attr(wj, wj.star), nextStarAttr = Attr(wj, wj.star + 1) });
+		d.activeSkill = SkillOf(wj, 0, wj.skill0Level);
+		d.autoSkill1 = SkillOf(wj, 1, wj.skill1Level);
+		d.autoSkill2 = SkillOf(wj, 2, wj.skill2Level);
+		d.activeSkillNextAttr = d.activeSkill.detail;
+		d.autoSkill1NextAttr = d.autoSkill1.detail;
+		d.autoSkill2NextAttr = d.autoSkill2.detail;
 		for (int k = 1; k <= maxKillLevel; k++)
 			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
 		d.killLevel = wj.killLevel;
