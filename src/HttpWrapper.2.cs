@@ -889,6 +889,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
+                        wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                        playerInfo.CopyFrom(resp.playerInfo);
                         if (onFinished != null)
                         {
                             onFinished(resp.status);

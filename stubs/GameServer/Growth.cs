@@ -7,7 +7,7 @@ public sealed partial class GameServer
 {
 	// The exp potions: package item name and the exp one potion gives.
 	static readonly YaoShuiItem[] yaoShuiKinds = { new YaoShuiItem { id = 1, exp = 50, name = "item_xiaohao_jingyan_1" } };
-	const int maxWuJiangLevel = 100, maxKillLevel = 5, maxWuJiangStar = 5;
+	const int maxWuJiangLevel = 100, maxKillLevel = 5, maxWuJiangStar = 5, maxSkillLevel = 100, maxSkillNum = 10;
 
 	static int NextLevelExp(int level) { return 100 * level; }
 
@@ -37,6 +37,8 @@ public sealed partial class GameServer
 		return new Skill { name = name, type = type, owner = wj.name, detail = new SkillAttr { resName = name, level = Math.Max(level, 1) } };
 	}
 
+	static int SkillCost(Skill skill) { return 100 * skill.detail.level; }
+
 	WuJiang Detail(Player me, WuJiangBase wj)
 	{
 		int exp;
@@ -46,6 +48,9 @@ public sealed partial class GameServer
 		d.activeSkill = SkillOf(wj, 0, wj.skill0Level);
 		d.autoSkill1 = SkillOf(wj, 1, wj.skill1Level);
 		d.autoSkill2 = SkillOf(wj, 2, wj.skill2Level);
+		d.activeSkillCost = SkillCost(d.activeSkill);
+		d.autoSkill1Cost = SkillCost(d.autoSkill1);
+		d.autoSkill2Cost = SkillCost(d.autoSkill2);
 		d.activeSkillNextAttr = d.activeSkill.detail;
 		d.autoSkill1NextAttr = d.autoSkill1.detail;
 		d.autoSkill2NextAttr = d.autoSkill2.detail;
@@ -117,6 +122,31 @@ public sealed partial class GameServer
 		}
 		resp.detail = Detail(me, wj);
 		resp.wuJiangBase = wj;
+		return resp;
+	}
+
+	// type 1 is the active skill, 2 and 3 the automatic ones; a level costs silver and a skill point.
+	[Cmd("SkillLevelup")]
+	SkillLevelupResp SkillLevelup(SkillLevelupReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.owner);
+		int level = req.type == 1 ? wj.skill0Level : req.type == 2 ? wj.skill1Level : wj.skill2Level;
+		Skill skill = SkillOf(wj, req.type - 1, level);
+		var resp = new SkillLevelupResp { status = (int)Command.SUC, playerInfo = me.info };
+		if (skill.detail.level >= maxSkillLevel)
+			resp.status = (int)Command.WUJIANG_LEVELUP_MAX_LEVEL;
+		else if (req.level != skill.detail.level || me.info.silver < SkillCost(skill) || me.info.skillNum <= 0)
+			resp.status = (int)Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH;
+		else
+		{
+			me.info.silver -= SkillCost(skill);
+			me.info.skillNum--;
+			if (req.type == 1) wj.skill0Level = skill.detail.level + 1;
+			else if (req.type == 2) wj.skill1Level = skill.detail.level + 1;
+			else wj.skill2Level = skill.detail.level + 1;
+		}
+		resp.wuJiang = Detail(me, wj);
 		return resp;
 	}
 }

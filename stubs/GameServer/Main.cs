@@ -43,6 +43,7 @@ public sealed partial class GameServer
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
 		resp.sysInfo.maxKillLevel = maxKillLevel;
 		resp.sysInfo.maxWuJiangStar = maxWuJiangStar;
+		resp.sysInfo.maxSkillLevel = maxSkillLevel;
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;

@@ -112,12 +112,27 @@ public class Job1Tests : IDisposable
 		Click("ui_win_huntsoul/window/CloseBtn");
 		Frames(60);
 		Click("window/bottomList/WuJiang");
-		Frames(60);
+		AwaitText("ui_win_wujiangdetail/window/detail_level", "Lv.1");
 		Click("ui_win_wujiangdetail/window/Starup");
 		Click(starup + "onStarUpClick");
 
 		AwaitText(starup + "soulCount", "0/20");
 		Assert.Equal(2, HttpWrapper.instance.GetWuJiang("wujiang_zhangfei").star);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void SilverAndASkillPointRaiseASkillLevel()
+	{
+		const string skills = "ui_win_wujiangdetail/ui_win_skillupgrade/window/";
+		Click("window/bottomList/WuJiang");
+		AwaitText("ui_win_wujiangdetail/window/detail_level", "Lv.1");
+		Click("ui_win_wujiangdetail/window/Skillup");
+		Click(skills + "onLevelUpClick");
+
+		AwaitText(skills + "activeSkillItem/level", "2");
+		Assert.Equal(9900, HttpWrapper.instance.PlayerInfo.silver);
+		Assert.Equal(9, HttpWrapper.instance.PlayerInfo.skillNum);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
