@@ -88,6 +88,7 @@ public class Job1Tests : IDisposable
 	{
 		const string potion = "window/yaoshuiList/grid/ui_item_exp/";
 		Click("window/bottomList/WuJiang");
+		AwaitText("ui_win_wujiangdetail/window/detail_level", "Lv.1");
 		Click("ui_win_wujiangdetail/window/Levelup");
 		Click(potion + "onDetailClick");
 		AwaitText("ui_win_wujiangdetail/window/detail_exp", "50/100");
