@@ -20,6 +20,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             req, delegate(LookForRespExt resp1)
             {
                 var resp = resp1.resp;
+                lookForInit.CopyFrom(resp1.initResp);
+                playerInfo.CopyFrom(resp1.playerInfo);
+                wuJCache.UpdateWuJiangs(resp1.infos);
+                wuJCache.UpdatePackageItems(resp1.packageItems);
+                payCache.UpdateLookForCount(resp1.totalGoldLookForCount);
                 // A successful recruit clears the pending free-power reminder, so the free-power
                 // popup is not shown again until a later time sync sets timesup once more.
                 if (resp.freePowerInfo != null)
@@ -76,6 +81,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     return;
                 }
+                playerInfo.CopyFrom(resp.playerInfo);
+                huntSoulInit.CopyFrom(resp.resp);
+                fightSoulCache.UpdateFightSouls(resp.addFightSouls);
+                payCache.UpdateHuntSoulCount(resp.todayHuntSoulCount);
                 if (resp.freePowerInfo != null)
                 {
                     resp.freePowerInfo.timesup = false;
@@ -625,6 +634,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     case Command.SUC:
                     case Command.WUJIANG_BREAKUP_MAX_STAR:
+                        wuJCache.UpdateWuJiangDetail(resp.detail);
+                        wuJCache.UpdateWuJiangInfo(resp.wuJiangBase);
                         if (onFinished != null)
                         {
                             onFinished(resp.breakupStatus);
@@ -878,6 +889,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
+                        wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                        playerInfo.CopyFrom(resp.playerInfo);
                         if (onFinished != null)
                         {
                             onFinished(resp.status);

@@ -1,4 +1,5 @@
 // Stand-in for the game's server: the generals' details and their growth (level up with exp potions).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,9 +7,11 @@ public sealed partial class GameServer
 {
 	// The exp potions: package item name and the exp one potion gives.
 	static readonly YaoShuiItem[] yaoShuiKinds = { new YaoShuiItem { id = 1, exp = 50, name = "item_xiaohao_jingyan_1" } };
-	const int maxWuJiangLevel = 100, maxKillLevel = 5;
+	const int maxWuJiangLevel = 100, maxKillLevel = 5, maxWuJiangStar = 5, maxSkillLevel = 100, maxSkillNum = 10;
 
 	static int NextLevelExp(int level) { return 100 * level; }
+
+	static int StarupSoul(int star) { return 10 * star; }
 
 	WuJiangBase OwnedWuJiang(Player me, string name)
 	{
@@ -27,12 +30,30 @@ public sealed partial class GameServer
 		return a;
 	}
 
+	// A general's three skills are named after it: skill_NAME_1 (active), _2 and _3 (automatic).
+	static Skill SkillOf(WuJiangBase wj, int type, int level)
+	{
+		string name = "skill_" + wj.name.Substring("wujiang_".Length) + "_" + (type + 1);
+		return new Skill { name = name, type = type, owner = wj.name, detail = new SkillAttr { resName = name, level = Math.Max(level, 1) } };
+	}
+
+	static int SkillCost(Skill skill) { return 100 * skill.detail.level; }
+
 	WuJiang Detail(Player me, WuJiangBase wj)
 	{
 		int exp;
 		me.wuJiangExp.TryGetValue(wj.name, out exp);
 		var d = Fill(new WuJiang { name = wj.name, posType = wj.posType, county = wj.county, currentExp = exp, nextLevelExp = NextLevelExp(wj.level),
-			nextStarupSoul = 10 * (wj.star + 1), detail = Attr(wj, wj.star), nextStarAttr = Attr(wj, wj.star + 1) });
+			nextStarupSoul = StarupSoul(wj.star), detail = Attr(wj, wj.star), nextStarAttr = Attr(wj, wj.star + 1) });
+		d.activeSkill = SkillOf(wj, 0, wj.skill0Level);
+		d.autoSkill1 = SkillOf(wj, 1, wj.skill1Level);
+		d.autoSkill2 = SkillOf(wj, 2, wj.skill2Level);
+		d.activeSkillCost = SkillCost(d.activeSkill);
+		d.autoSkill1Cost = SkillCost(d.autoSkill1);
+		d.autoSkill2Cost = SkillCost(d.autoSkill2);
+		d.activeSkillNextAttr = d.activeSkill.detail;
+		d.autoSkill1NextAttr = d.autoSkill1.detail;
+		d.autoSkill2NextAttr = d.autoSkill2.detail;
 		for (int k = 1; k <= maxKillLevel; k++)
 			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
 		d.killLevel = wj.killLevel;
@@ -81,5 +102,51 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		return Fill(new ExclusiveForgeResp { limitNum = me.info.Level, maxForgeLevel = 10 });
+	}
+
+	// A star costs the general's soul stones; the star the client shows must be the current one.
+	[Cmd("WuJiangBreakup")]
+	WuJiangBreakupResp WuJiangStarup(WuJiangBreakupReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.name);
+		var resp = new WuJiangBreakupResp { breakupStatus = (int)Command.SUC };
+		if (wj.star >= maxWuJiangStar)
+			resp.breakupStatus = (int)Command.WUJIANG_BREAKUP_MAX_STAR;
+		else if (req.star != wj.star || wj.soulCount < StarupSoul(wj.star))
+			resp.breakupStatus = (int)Command.WUJIANG_BREAKUP_SOUL_NOT_ENOUGH;
+		else
+		{
+			wj.soulCount -= StarupSoul(wj.star);
+			wj.star++;
+		}
+		resp.detail = Detail(me, wj);
+		resp.wuJiangBase = wj;
+		return resp;
+	}
+
+	// type 1 is the active skill, 2 and 3 the automatic ones; a level costs silver and a skill point.
+	[Cmd("SkillLevelup")]
+	SkillLevelupResp SkillLevelup(SkillLevelupReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.owner);
+		int level = req.type == 1 ? wj.skill0Level : req.type == 2 ? wj.skill1Level : wj.skill2Level;
+		Skill skill = SkillOf(wj, req.type - 1, level);
+		var resp = new SkillLevelupResp { status = (int)Command.SUC, playerInfo = me.info };
+		if (skill.detail.level >= maxSkillLevel)
+			resp.status = (int)Command.WUJIANG_LEVELUP_MAX_LEVEL;
+		else if (req.level != skill.detail.level || me.info.silver < SkillCost(skill) || me.info.skillNum <= 0)
+			resp.status = (int)Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH;
+		else
+		{
+			me.info.silver -= SkillCost(skill);
+			me.info.skillNum--;
+			if (req.type == 1) wj.skill0Level = skill.detail.level + 1;
+			else if (req.type == 2) wj.skill1Level = skill.detail.level + 1;
+			else wj.skill2Level = skill.detail.level + 1;
+		}
+		resp.wuJiang = Detail(me, wj);
+		return resp;
 	}
 }

@@ -44,6 +44,8 @@ public sealed partial class GameServer
 		resp.sysInfo.maxKillLevel = maxKillLevel;
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
+		resp.sysInfo.maxWuJiangStar = maxWuJiangStar;
+		resp.sysInfo.maxSkillLevel = maxSkillLevel;
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;
