@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The login job in-process, as the player drives it: register (an empty account is refused first),
-// choose the zone, set a nickname, and reach the main screen with the server stand-in's values.
+// choose the zone, set a nickname, reach the main screen with the server stand-in's values, and log out.
 public class LoginTests : IDisposable
 {
 	readonly GameServer server = new GameServer();
@@ -87,5 +87,10 @@ public class LoginTests : IDisposable
 		Assert.Equal("1", Text("ui_win_main/window/level"));
 		Assert.Equal("10000", Text("ui_win_main/window/silver"));
 		Assert.Equal("100", Text("ui_win_main/window/gold"));
+
+		Click("ui_win_main/window/nickname");
+		Click("ui_win_mainplayerinfo/window/QuitBtn");
+		Await("ui_win_start/u9login/LoginGame");
+		Assert.Null(EngineLoop.Find("ui_win_main"));
 	}
 }
