@@ -51,7 +51,12 @@ public sealed partial class GameServer
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)
+		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
+			if (vip > 0)
+				resp.vipLevelGiftResp.items.Add(Fill(new VIPLevelGiftItem { vipLevel = vip, status = 0, oriPrice = 100 * vip, nowPrice = 50 * vip,
+					rewardItems = { new RewardItem { itemName = "item_gold", count = 100 * vip } } }));
+		}
 		return resp;
 	}
 
