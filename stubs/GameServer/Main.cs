@@ -40,6 +40,10 @@ public sealed partial class GameServer
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
+		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
+		for (int i = 0; i < golds.Length; i++)
+			resp.gifts.Add(new GiftItem { id = i + 1, itemId = "gold", price = golds[i] / 10f, giftType = (int)GiftType.GT_COMMON,
+				isCanBuy = true, isFirstPay = !me.orders.ContainsValue(true), count = golds[i], addCount = golds[i] / 10, firstAddCount = golds[i] });
 		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
