@@ -39,6 +39,9 @@ public sealed partial class GameServer
 		resp.wuJiangs.AddRange(me.wuJiangs);
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
+		resp.yaoShuis.AddRange(yaoShuiKinds);
+		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
+		resp.sysInfo.maxKillLevel = maxKillLevel;
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
 		for (int i = 0; i < golds.Length; i++)
