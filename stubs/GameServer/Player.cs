@@ -46,7 +46,8 @@ public sealed partial class GameServer
 				power = 60, maxPower = 60, nextVipNeedMoney = 10 });
 			foreach (string name in new[] { "wujiang_zhangfei", "wujiang_sunjian" })
 			{
-				wuJiangs.Add(Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true }));
+				wuJiangs.Add(Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weaponHandType = 1,
+					weapon = name == "wujiang_zhangfei" ? "weapon_spear" : "weapon_blade" }));
 				formation.wuJiangs.Add(name);
 			}
 			items.Add(new PackageItemInfo { itemId = "item_xiaohao_xiaolaba", itemType = 1, count = 5, price = 1 });
