@@ -145,4 +145,20 @@ public class Job4Tests : IDisposable
 		Assert.Equal("100", Text("topwindow/panel/gold"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
+
+	[Fact]
+	public void ClaimingAReachedGoalGrantsItsGold()
+	{
+		LoginToMain();
+
+		Click("root/ui_win_main/window/bottomRightList/GoalTask");
+		Frames(60);
+		Assert.Equal("0/7", Text("root/ui_win_goaltask/window/totalDesp"));
+		Click("root/ui_win_goaltask/window/goalTaskList/grid/ui_item_goaltask/onBtnClick");
+		Until(() => Text("root/ui_win_goaltask/window/totalDesp") == "1/7");
+
+		Assert.Equal("1/7", Text("root/ui_win_goaltask/window/totalDesp"));
+		Assert.Equal(150, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
 }
