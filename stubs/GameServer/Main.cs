@@ -43,6 +43,10 @@ public sealed partial class GameServer
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
 		resp.sysInfo.maxKillLevel = maxKillLevel;
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
+		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
+		for (int i = 0; i < golds.Length; i++)
+			resp.gifts.Add(new GiftItem { id = i + 1, itemId = "gold", price = golds[i] / 10f, giftType = (int)GiftType.GT_COMMON,
+				isCanBuy = true, isFirstPay = !me.orders.ContainsValue(true), count = golds[i], addCount = golds[i] / 10, firstAddCount = golds[i] });
 		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
 		resp.sysInfo.maxWuJiangStar = maxWuJiangStar;
 		resp.sysInfo.maxSkillLevel = maxSkillLevel;
@@ -56,7 +60,12 @@ public sealed partial class GameServer
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)
+		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
+			if (vip > 0)
+				resp.vipLevelGiftResp.items.Add(Fill(new VIPLevelGiftItem { vipLevel = vip, status = 0, oriPrice = 100 * vip, nowPrice = 50 * vip,
+					rewardItems = { new RewardItem { itemName = "item_gold", count = 100 * vip } } }));
+		}
 		return resp;
 	}
 
