@@ -1,72 +1,15 @@
 using System;
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 // From the main screen, as the player drives it: recruiting a general with gold, and levelling a
 // general up with exp potions on the general's detail screen.
-public class Job1Tests : IDisposable
+public class Job1Tests : PlayTest
 {
-	readonly GameServer server = new GameServer();
-
 	public Job1Tests()
 	{
-		EngineLoop.Reset();
-		LocalPrefs.SetBool("IsLogin", false);
-		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		server.Start(port);
-		new GameObject("Main").AddComponent<InitManager>();
-		Frames(5);
-		HttpBehaviour.instance.F = server.BaseUrl + "game/";
-		const string form = "ui_win_start/hgLogin/register/";
-		Click("LoginGame");
-		Click("NewLogin");
-		Type(form + "account", "hero@mail.com");
-		Type(form + "password", "secret1");
-		Type(form + "rePassword", "secret1");
-		Click(form + "NewRegBtn");
-		Click("alertview/window/sure");
-		Click("ui_win_start/zone/gotoGame");
-		Type("ui_win_nickname/window/name", "Zhao");
-		Click("ui_win_nickname/window/ConfirmNickName");
+		LoginToMain("hero@mail.com");
 		Await("ui_win_main/window/nickName", go => go.GetComponent<UILabel>().text == "Zhao");
-		Frames(30);
-	}
-
-	public void Dispose() => server.Stop();
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++) EngineLoop.RunFrame();
-	}
-
-	static GameObject Await(string path, Func<GameObject, bool> ready = null)
-	{
-		var clock = Stopwatch.StartNew();
-		GameObject found;
-		while (((found = EngineLoop.Find(path)) == null || (ready != null && !ready(found))) && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.RunFrame();
-			Thread.Sleep(5);
-		}
-		Assert.True(found != null && (ready == null || ready(found)), path + " did not appear");
-		return found;
-	}
-
-	static void Click(string path)
-	{
-		EngineLoop.input.Enqueue(new InputEvent { kind = "click", target = Await(path) });
-		Frames(2);
-	}
-
-	static void Type(string path, string text)
-	{
-		EngineLoop.input.Enqueue(new InputEvent { kind = "type", target = Await(path), text = text });
-		Frames(1);
 	}
 
 	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);

@@ -1,67 +1,12 @@
 using System;
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 // The login job in-process, as the player drives it: register (an empty account is refused first),
 // choose the zone, set a nickname, reach the main screen with the server stand-in's values, and log out.
-public class LoginTests : IDisposable
+public class LoginTests : PlayTest
 {
-	readonly GameServer server = new GameServer();
-
-	public LoginTests()
-	{
-		EngineLoop.Reset();
-		LocalPrefs.SetBool("IsLogin", false);
-		server.Start(FreePort());
-		new GameObject("Main").AddComponent<InitManager>();
-		Frames(5);
-		HttpBehaviour.instance.F = server.BaseUrl + "game/";
-	}
-
-	public void Dispose() => server.Stop();
-
-	static int FreePort()
-	{
-		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		return port;
-	}
-
-	static void Frames(int n)
-	{
-		for (int i = 0; i < n; i++) EngineLoop.RunFrame();
-	}
-
-	static GameObject Await(string path, Func<GameObject, bool> ready = null)
-	{
-		var clock = Stopwatch.StartNew();
-		GameObject found;
-		while (((found = EngineLoop.Find(path)) == null || (ready != null && !ready(found))) && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.RunFrame();
-			Thread.Sleep(5);
-		}
-		Assert.True(found != null, path + " did not appear");
-		return found;
-	}
-
-	static void Click(string path)
-	{
-		EngineLoop.input.Enqueue(new InputEvent { kind = "click", target = Await(path) });
-		Frames(2);
-	}
-
-	static void Type(string path, string text)
-	{
-		EngineLoop.input.Enqueue(new InputEvent { kind = "type", target = Await(path), text = text });
-		Frames(1);
-	}
-
-	static string Text(string path) => Await(path, go => go.GetComponent<UILabel>().text != "").GetComponent<UILabel>().text;
+	static new string Text(string path) => Await(path, go => go.GetComponent<UILabel>().text != "").GetComponent<UILabel>().text;
 
 	[Fact]
 	public void RegisterChooseZoneAndNameReachTheMainScreen()
@@ -90,7 +35,7 @@ public class LoginTests : IDisposable
 
 		Click("ui_win_main/window/nickname");
 		Click("ui_win_mainplayerinfo/window/QuitBtn");
-		Await("ui_win_start/u9login/LoginGame");
+		WaitFor("ui_win_start/u9login/LoginGame");
 		Assert.Null(EngineLoop.Find("ui_win_main"));
 	}
 }

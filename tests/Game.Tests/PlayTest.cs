@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Drives the game in-process as the player does (clicks and typing through the UI kit) against the
+// game-server stand-in on the given port, from a fresh prefs folder.
+public abstract class PlayTest : IDisposable
+{
+	protected readonly GameServer server = new GameServer();
+
+	protected PlayTest() : this(FreePort())
+	{
+	}
+
+	protected PlayTest(int port)
+	{
+		server.Start(port);
+		Boot();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+	}
+
+	protected void Boot()
+	{
+		Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+		typeof(PlayerPrefs).GetField("values", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		EngineLoop.Reset();
+		new GameObject("Main").AddComponent<InitManager>();
+		EngineLoop.RunFrame();
+		HttpBehaviour.instance.F = server.BaseUrl + "game/";
+	}
+
+	static int FreePort()
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	protected static GameObject WaitFor(string path, int ms = 10000)
+	{
+		return Await(path, null, ms);
+	}
+
+	// The active object at path once ready (if given) holds for it.
+	protected static GameObject Await(string path, Func<GameObject, bool> ready, int ms = 10000)
+	{
+		var clock = Stopwatch.StartNew();
+		GameObject found;
+		while (((found = EngineLoop.Find(path)) == null || (ready != null && !ready(found))) && clock.ElapsedMilliseconds < ms)
+		{
+			EngineLoop.RunFrame();
+			Thread.Sleep(5);
+		}
+		Assert.True(found != null && (ready == null || ready(found)), path + " did not appear");
+		return found;
+	}
+
+	protected static void Until(Func<bool> done)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!done() && clock.ElapsedMilliseconds < 10000)
+		{
+			EngineLoop.RunFrame();
+			Thread.Sleep(5);
+		}
+	}
+
+	protected static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			EngineLoop.RunFrame();
+			Thread.Sleep(20);
+		}
+	}
+
+	protected static void Click(string path)
+	{
+		EngineLoop.input.Enqueue(new InputEvent { kind = "click", target = WaitFor(path) });
+		EngineLoop.RunFrame();
+	}
+
+	protected static void Type(string path, string text)
+	{
+		EngineLoop.input.Enqueue(new InputEvent { kind = "type", target = WaitFor(path), text = text });
+		EngineLoop.RunFrame();
+	}
+
+	protected static string Text(string path)
+	{
+		return WaitFor(path).GetComponent<UILabel>().text;
+	}
+
+	// Registers a new account, chooses the zone and sets the nickname, up to the main screen.
+	protected static void LoginToMain(string account = null, string nickName = "Zhao")
+	{
+		Click("LoginGame");
+		Click("NewLogin");
+		Type("ui_win_start/hgLogin/register/account", account ?? "p" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@mail.com");
+		Type("ui_win_start/hgLogin/register/password", "secret1");
+		Type("ui_win_start/hgLogin/register/rePassword", "secret1");
+		Click("ui_win_start/hgLogin/register/NewRegBtn");
+		Click("alertview/window/sure");
+		Click("ui_win_start/zone/gotoGame");
+		Type("ui_win_nickname/window/name", nickName);
+		Click("ui_win_nickname/window/ConfirmNickName");
+		WaitFor("root/ui_win_main/window/Mail");
+		Frames(60);
+	}
+}
