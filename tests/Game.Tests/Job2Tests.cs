@@ -4,10 +4,6 @@ using Xunit;
 
 public class Job2Tests : PlayTest
 {
-	public Job2Tests() : base(18192)
-	{
-	}
-
 	[Fact]
 	public void TheFirstCampaignStageIsFoughtAndWonToTheBattleEndScreen()
 	{

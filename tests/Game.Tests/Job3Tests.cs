@@ -4,10 +4,6 @@ using Xunit;
 
 public class Job3Tests : PlayTest
 {
-	public Job3Tests() : base(18093)
-	{
-	}
-
 	static void LoginAgain(string account)
 	{
 		Click("LoginGame");

@@ -4,10 +4,6 @@ using Xunit;
 
 public class Job4Tests : PlayTest
 {
-	public Job4Tests() : base(18194)
-	{
-	}
-
 	[Fact]
 	public void BuyingInTheStoreSpendsGoldAndPutsTheItemInTheBag()
 	{
