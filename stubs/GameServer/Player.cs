@@ -1,4 +1,5 @@
-// Stand-in for the game's server: its in-memory accounts and players (one player per account and zone).
+// Stand-in for the game's server: its in-memory accounts and players (one player per account and zone); each
+// job's file adds the fields it keeps on a player in a part of its own.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +19,7 @@ public sealed partial class GameServer
 		public string PlayerId { get { return uid + "," + uid; } }
 	}
 
-	sealed class Player
+	sealed partial class Player
 	{
 		public readonly PlayerInfo info;
 		public readonly List<WuJiangBase> wuJiangs = new List<WuJiangBase>();
