@@ -1328,6 +1328,8 @@ public sealed partial class HttpWrapper
             ServerAccept req = new ServerAccept();
             HttpRequest<ServerAccept, PlayerMailInfo>("RefreshMail", req, (infos) =>
                  {
+                     mailCache.UpdateMails(infos.mails);
+                     infos.mails = new List<PlayerMailDetail>(mailCache.FindMails(mail => (mail.status != PlayerMailDetail.Status_DontShow) && ((mail.condType == 0) || (mail.condType == 1 && PlayerInfo.Level >= mail.condValue) || (mail.condType == 2 && PlayerInfo.VipLevel >= mail.condValue))));
                      if (onFinished != null)
                      {
                          onFinished.Invoke(infos);

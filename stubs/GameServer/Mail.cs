@@ -68,7 +68,11 @@ public sealed partial class GameServer
 		Player me = Me;
 		PlayerMailDetail mail = MailOf(me, req);
 		if (mail.status == PlayerMailDetail.Status_Rewarded)
-			return Rejected<ClickMailAttachementResp>("MailRewarded");
+		{
+			var refused = Rejected<ClickMailAttachementResp>("MailRewarded");
+			refused.mailResult.status = ClickMailAttachementResp.Status_Fail;
+			return refused;
+		}
 		var resp = Fill(new ClickMailAttachementResp { success = true, playerInfo = me.info });
 		resp.items.AddRange(TakeAttachements(me, mail));
 		resp.mailResult = new MailResult { status = ClickMailAttachementResp.Status_Success, mail = mail };
@@ -85,7 +89,7 @@ public sealed partial class GameServer
 		{
 			PlayerMailDetail mail = MailOf(me, r);
 			TakeAttachements(me, mail);
-			resp.results.Add(new MailResult { status = GetAllMailItemResp.Status_Success, mail = mail });
+			resp.result.Add(new MailResult { status = GetAllMailItemResp.Status_Success, mail = mail });
 		}
 		resp.playerMailInfo = MailsOf(me);
 		return resp;

@@ -32,6 +32,15 @@ public class Job3Tests : PlayTest
 		Until(() => Text("root/ui_win_main/window/gold") == "150");
 
 		Assert.Equal("150", Text("root/ui_win_main/window/gold"));
+		Assert.Equal("150", Text("topwindow/panel/gold"));
+		Assert.Equal("Delete", Text("root/ui_win_maildetail/window/status"));
+
+		// The taken mail's button now deletes it, and the list drops its row.
+		Click("root/ui_win_maildetail/window/attach");
+		Until(() => EngineLoop.Find("root/ui_win_mailmain/window/mailList/grid/ui_win_mail_content") == null);
+
+		Assert.Null(EngineLoop.Find("root/ui_win_mailmain/window/mailList/grid/ui_win_mail_content"));
+		Assert.Equal("150", Text("root/ui_win_main/window/gold"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
