@@ -1886,6 +1886,7 @@ public sealed class mainUIManager : BaseUIManager
     void UpdatePlayer()
     {
         UpdatePlayerInfo(resp.playerInfo);
+        SingletonBehaviour<TopWindowContent>.instance.UpdateValueWithOutOther();
         LoadHint();
     }
 

@@ -42,6 +42,8 @@ public class Job4Tests : PlayTest
 
 		Assert.Equal("1", Text("root/ui_win_sign/window/signTotal"));
 		Assert.Equal(11000, HttpWrapper.instance.PlayerInfo.silver);
+		Until(() => Text("topwindow/panel/silver") == "11000");
+		Assert.Equal("11000", Text("topwindow/panel/silver"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
@@ -52,6 +54,7 @@ public class Job4Tests : PlayTest
 
 		Click("root/ui_win_main/window/vipRight");
 		Frames(60);
+		Assert.Equal("0/10", Text("root/ui_win_pay/window/lbMoney"));
 		Click("root/ui_win_pay/window/VipBtn");
 		Frames(30);
 		Click("root/ui_win_pay/window/payItemList/grid/ui_item_pay/onDetailClick");
