@@ -68,12 +68,14 @@ public sealed partial class GameServer
 		}
 	}
 
-	// A general as a new player or a recruit gets it, armed as the game's startAni table arms it.
+	// A general as a new player or a recruit gets it, armed as the game's startAni table arms it, with the fight its values give.
 	static WuJiangBase NewGeneral(string name)
 	{
 		int.TryParse(TableValue("startAni", name, "weaponHandType"), out int hand);
-		return Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = TableValue("startAni", name, "weapon"),
+		WuJiangBase wj = Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = TableValue("startAni", name, "weapon"),
 			assistWeapon = TableValue("startAni", name, "assistWeapon"), weaponHandType = hand });
+		wj.fight = Attr(wj, wj.star).fight;
+		return wj;
 	}
 
 	// Run on its own (the player starts it so): serves until its standard input closes.

@@ -49,6 +49,7 @@ public sealed partial class GameServer
 		{
 			WuJiangBase wj = NewGeneral(recruitPool[(n + i) % recruitPool.Length]);
 			wj.level = robot.info.Level;
+			wj.fight = Attr(wj, wj.star).fight;
 			robot.wuJiangs.Add(wj);
 			robot.formation.wuJiangs.Add(wj.name);
 		}

@@ -32,6 +32,7 @@ public class LoginTests : PlayTest
 		Assert.Equal("1", Text("ui_win_main/window/level"));
 		Assert.Equal("10000", Text("ui_win_main/window/silver"));
 		Assert.Equal("100", Text("ui_win_main/window/gold"));
+		Assert.NotEqual("0", Text("ui_win_main/window/fight"));
 
 		Click("ui_win_main/window/nickname");
 		Click("ui_win_mainplayerinfo/window/QuitBtn");
