@@ -7,6 +7,9 @@ public sealed partial class GameServer
 {
 	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
 
+	// The game's VipRight table runs to VIP 5.
+	const int maxVipLevel = 5;
+
 	[Cmd("CheckGuide")]
 	GuideListPB CheckGuide(GuideListPB req)
 	{
@@ -59,7 +62,8 @@ public sealed partial class GameServer
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
-		for (int vip = 0; vip <= 15; vip++)
+		resp.sysInfo.maxVipLevel = maxVipLevel;
+		for (int vip = 0; vip <= maxVipLevel; vip++)
 		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
 			if (vip > 0)

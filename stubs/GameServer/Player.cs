@@ -23,7 +23,7 @@ public sealed partial class GameServer
 	{
 		public readonly PlayerInfo info;
 		public readonly List<WuJiangBase> wuJiangs = new List<WuJiangBase>();
-		public readonly List<PackageItemInfo> items = new List<PackageItemInfo> { new PackageItemInfo { itemId = "item_xiaohao_jingyan_1", itemType = 1, count = 10 } };
+		public readonly List<PackageItemInfo> items = new List<PackageItemInfo> { new PackageItemInfo { itemId = "item_xiaohao_jingyan_1", itemType = 1, count = 10, price = 20 } };
 		public readonly Dictionary<string, int> wuJiangExp = new Dictionary<string, int>();
 		public readonly List<FightSoulItem> fightSouls = new List<FightSoulItem>();
 		public readonly List<string> friends = new List<string>();
