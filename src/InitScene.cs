@@ -92,6 +92,7 @@ public sealed class InitScene
         gameObject.AddComponent<InitBehaviour>();
         gameObject.AddComponent<ObjectCache>();
         gameObject.AddComponent<MsgCenter>();
+        gameObject.AddComponent<ViewManager>();
 
         SingletonScriptable<PathManager>.Init();
         gameObject.AddComponent<AudioManager>();

@@ -58,6 +58,7 @@ public sealed partial class GameServer
 			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
 		d.killLevel = wj.killLevel;
 		d.killNum = wj.killNum;
+		Ride(me, wj, d);
 		wj.fight = d.detail.fight;
 		return d;
 	}
