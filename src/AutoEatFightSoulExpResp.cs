@@ -12,6 +12,8 @@ public sealed class AutoEatFightSoulExpResp
 	public FightSoulItem fightSoul;
 	[ProtoMember(4, IsRequired = true)]
 	public List<FightSoulItem> exceptSouls;
+	[ProtoMember(5, IsRequired = true)]
+	public WuJiang wuJiang;
 
 	public AutoEatFightSoulExpResp()
 	{

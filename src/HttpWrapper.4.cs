@@ -317,6 +317,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // The hero and the soul list from the server are mirrored locally, and the
                 // success flag is reported.
                 wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                fightSoulCache.clear();
                 fightSoulCache.UpdateFightSouls(resp.soulItems);
             }
             if(onFinished != null) {
@@ -344,6 +345,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             wuJiang = wuJiang, pos = pos
         }, resp=> {
             if(resp.succeed) {
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
                 fightSoulCache.UpdateFightSoul(resp.fightSoul);
             }
             if(onFinished != null) {

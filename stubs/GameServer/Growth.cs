@@ -59,6 +59,7 @@ public sealed partial class GameServer
 		d.killLevel = wj.killLevel;
 		d.killNum = wj.killNum;
 		Ride(me, wj, d);
+		WearSouls(me, wj, d);
 		wj.fight = d.detail.fight;
 		return d;
 	}

@@ -79,7 +79,7 @@ public sealed partial class GameServer
 		resp.hasMoney = true;
 		for (int i = 0; i < req.count; i++)
 		{
-			var soul = new FightSoulItem { id = me.fightSouls.Count + 1, type = random.Next(1, 5), star = 1, level = 1, count = 1 };
+			var soul = NewSoul(me, random.Next(1, 5), 1);
 			me.fightSouls.Add(soul);
 			resp.addFightSouls.Add(soul);
 			resp.items.Add(new HuntSoulRespItem { name = "fightsoul_" + soul.type + "_" + soul.star, count = 1 });

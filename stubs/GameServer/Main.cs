@@ -50,6 +50,7 @@ public sealed partial class GameServer
 		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
 		resp.sysInfo.maxWuJiangStar = maxWuJiangStar;
 		resp.sysInfo.maxSkillLevel = maxSkillLevel;
+		SoulLimits(resp.sysInfo);
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
 		resp.currentXiaoGuanID = stage;

@@ -51,6 +51,7 @@ public sealed partial class GameServer
 				formation.wuJiangs.Add(name);
 			}
 			items.Add(new PackageItemInfo { itemId = "item_xiaohao_xiaolaba", itemType = 1, count = 5, price = 1 });
+			fightSouls.Add(NewSoul(this, FightSoulType.FightSoulType_Exp, 1, 5));
 		}
 	}
 
