@@ -132,6 +132,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	private Dictionary<Soldier.CampType, List<Soldier>> soldiers = new Dictionary<Soldier.CampType, List<Soldier>>();
 	private Dictionary<Soldier.CampType, List<Soldier>> heroes = new Dictionary<Soldier.CampType, List<Soldier>>();
 	private Dictionary<Soldier.CampType, List<WarriorData>> warData = new Dictionary<Soldier.CampType, List<WarriorData>>();
+	private Dictionary<Soldier, Soldier> killers = new Dictionary<Soldier, Soldier>();
 
 	protected override void Awake()
 	{
@@ -490,6 +491,10 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 		{
 			return;
 		}
+		foreach (Soldier s in soldiers[Soldier.CampType.B].FindAll(e => !Soldier.F(e) && e.bhf != null && !killers.ContainsKey(e)))
+		{
+			killers[s] = s.bhf;
+		}
 		bool playerLives = soldiers[Soldier.CampType.A].Exists(Soldier.F);
 		bool enemyLives = soldiers[Soldier.CampType.B].Exists(Soldier.F);
 		if (!playerLives || !enemyLives)
@@ -516,6 +521,8 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			PlayerInfoOnBattleEnd p = new PlayerInfoOnBattleEnd();
 			p.name = s.name;
 			p.alive = Soldier.F(s);
+			p.bloodLoss = (int)(s.maxBlood - s.currentBlood);
+			p.killCnt = new List<Soldier>(killers.Values).FindAll(k => k == s).Count;
 			end.playerInfo.Add(p);
 			if (p.alive)
 			{
@@ -527,6 +534,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			EnemyInfoOnBattleEnd e = new EnemyInfoOnBattleEnd();
 			e.name = s.name;
 			e.alive = Soldier.F(s);
+			e.bloodLoss = s.maxBlood - s.currentBlood;
 			e.isWujiang = heroes[Soldier.CampType.B].Contains(s);
 			end.enemyInfo.Add(e);
 		}
@@ -588,6 +596,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 		LastSlow = null;
 		defended = null;
 		highlight.Clear();
+		killers.Clear();
 		foreach (List<Soldier> camp in soldiers.Values)
 		{
 			camp.ForEach(s => s.A());

@@ -59,6 +59,8 @@ public sealed partial class GameServer
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		resp.hengSaoInitPb = HengSaoOf(me);
+		resp.qunxiong = QunXiongOf(me);
 		for (int vip = 0; vip <= 15; vip++)
 		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });

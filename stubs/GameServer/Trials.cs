@@ -1,0 +1,266 @@
+// Stand-in for the game's server: the trials of the activities screen. HengSao (two chapters of stages fought for
+// kills, a try a chapter, ranked by the best kills of a stage) and QunXiong (chapters of stages won for stars,
+// swept once won with three stars); the battles they open, and what the main sync tells of them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+	sealed partial class Player
+	{
+		public readonly Dictionary<int, int> hengSaoTries = new Dictionary<int, int>();
+		public readonly Dictionary<string, int> hengSaoKills = new Dictionary<string, int>();
+		public readonly Dictionary<int, int> qunXiongTries = new Dictionary<int, int>();
+		public readonly Dictionary<int, int> qunXiongStars = new Dictionary<int, int>();
+	}
+
+	const int trialStages = 3, hengSaoTries = 1, qunXiongTries = 3, qunXiongPower = 6;
+	static readonly int[] hengSaoChapterLevel = { 1, 10 };
+	static readonly int[] qunXiongChapterLevel = { 1, 5, 10, 15 };
+
+	// A trial's battle: the player's chosen generals (less those the wounds list as dead, each with its wounds taken
+	// off its health) against the given enemies.
+	static LevelInfo TrialLevel(Player me, LevelBehaviour.Mode mode, List<string> wuJiangs, IEnumerable<WarriorData> enemies, Func<string, int> wounds = null)
+	{
+		var info = new LevelInfo { mode = (int)mode, randomSeed = wuJiangs.Count + me.info.Level };
+		info.map.roadLength = 10;
+		foreach (var w in me.wuJiangs.Where(w => wuJiangs.Contains(w.name)))
+		{
+			long hp = 1000 * w.level + 500 * w.star - (wounds == null ? 0 : wounds(w.name));
+			if (hp > 0)
+				info.playerWarrior.Add(Warrior(w.name, true, hp));
+		}
+		info.enemyWarrior.AddRange(enemies);
+		if (info.playerWarrior.Count == 0)
+			Reject("NoWuJiang");
+		return info;
+	}
+
+	static IEnumerable<WarriorData> Enemies(int count, long hp)
+	{
+		return Enumerable.Range(0, count).Select(i => Warrior("guanyu", false, hp));
+	}
+
+	static void AddItem(Player me, string itemId, int count)
+	{
+		PackageItemInfo owned = me.items.FirstOrDefault(i => i.itemId == itemId);
+		if (owned == null)
+			me.items.Add(owned = new PackageItemInfo { itemId = itemId, itemType = 1, price = 1 });
+		owned.count += count;
+	}
+
+	// The generals a result shows: those of the list the player has, at their level and star.
+	static IEnumerable<BattleEndWuJiang> ResultWuJiangs(Player me, IEnumerable<string> names)
+	{
+		return me.wuJiangs.Where(w => names.Contains(w.name))
+			.Select(w => Fill(new BattleEndWuJiang { name = w.name, oldLevel = w.level, newLevel = w.level, star = w.star, breakLevel = w.breakLevel }));
+	}
+}
+
+// HengSao
+public sealed partial class GameServer
+{
+	static string HengSaoKey(int chapter, int stage)
+	{
+		return chapter + "_" + stage;
+	}
+
+	static HengSaoDaGuanAll HengSaoChapter(Player me, int chapter)
+	{
+		int used;
+		me.hengSaoTries.TryGetValue(chapter, out used);
+		var all = new HengSaoDaGuanAll();
+		all.info = new HengSaoDaGuanInfo { id = chapter, islocked = me.info.Level < hengSaoChapterLevel[chapter - 1], leaveCount = hengSaoTries - used,
+			totalCount = hengSaoTries, formation = me.formation };
+		for (int n = 1; n <= trialStages; n++)
+			all.xiaoguans.Add(new HengSaoXiaoGuanInfo { daguanId = chapter, id = n, unlockLevel = hengSaoChapterLevel[chapter - 1] + (n - 1) * 2,
+				fight = 100 * (chapter * 3 + n), dropItems = { "item_xiaohao_jingyan_3", "item_tongyongcailiao1" } });
+		return all;
+	}
+
+	static HengSaoInitPB HengSaoOf(Player me)
+	{
+		return new HengSaoInitPB { changbanpo = HengSaoChapter(me, 1), qixingguan = HengSaoChapter(me, 2) };
+	}
+
+	static HengSaoXiaoGuanInfo HengSaoStage(Player me, int chapter, int stage)
+	{
+		HengSaoDaGuanAll all = chapter == 1 || chapter == 2 ? HengSaoChapter(me, chapter) : null;
+		HengSaoXiaoGuanInfo xiaoGuan = all == null ? null : all.xiaoguans.FirstOrDefault(x => x.id == stage);
+		if (xiaoGuan == null || all.info.islocked || me.info.Level < xiaoGuan.unlockLevel)
+			Reject("XiaoGuanLocked");
+		if (all.info.leaveCount <= 0)
+			Reject("NoLeaveCount");
+		return xiaoGuan;
+	}
+
+	static int HengSaoEnemyCount(int chapter, int stage)
+	{
+		return 2 + chapter + stage;
+	}
+
+	// A stage sends waves of light enemies: the more the generals cut down, the better.
+	[Cmd("startHengSao")]
+	LevelInfo StartHengSao(StartHengSaoReq req)
+	{
+		Player me = Me;
+		HengSaoStage(me, req.daGuanId, req.xiaoGuanId);
+		return TrialLevel(me, LevelBehaviour.Mode.PVE, req.wuJiangs, Enemies(HengSaoEnemyCount(req.daGuanId, req.xiaoGuanId), 150 * req.daGuanId));
+	}
+
+	[Cmd("HengSaoBattleEnd")]
+	HengSaoBattleEndResp HengSaoBattleEnd(HengSaoEndPB req)
+	{
+		Player me = Me;
+		HengSaoXiaoGuanInfo xiaoGuan = HengSaoStage(me, req.daguanID, req.xiaoguanID);
+		int kills = Math.Max(0, Math.Min(req.killCount, HengSaoEnemyCount(req.daguanID, req.xiaoguanID)));
+		me.hengSaoTries[req.daguanID] = me.hengSaoTries.TryGetValue(req.daguanID, out int used) ? used + 1 : 1;
+		string key = HengSaoKey(req.daguanID, req.xiaoguanID);
+		me.hengSaoKills[key] = Math.Max(kills, me.hengSaoKills.TryGetValue(key, out int best) ? best : 0);
+
+		var end = new HengSaoBattleEnd { killCount = kills, rank = HengSaoRanking(key).IndexOf(me) + 1 };
+		end.items.Add(new BattleDropItem { name = "money_silver", count = 50 * kills });
+		me.info.silver += 50 * kills;
+		foreach (string item in xiaoGuan.dropItems.Take(kills > 0 ? 1 : 0))
+		{
+			AddItem(me, item, 1);
+			end.items.Add(new BattleDropItem { name = item, count = 1 });
+		}
+		end.wuJiangs.AddRange(ResultWuJiangs(me, me.formation.wuJiangs));
+		foreach (var w in end.wuJiangs)
+			w.killNum = req.killItems.Where(k => k.wuJiang == w.name).Sum(k => k.killCount);
+		HengSaoDaGuanAll all = HengSaoChapter(me, req.daguanID);
+		var resp = new HengSaoBattleEndResp { playerInfo = me.info, daGuanInfo = all.info, xiaoGuanInfo = xiaoGuan, battleEnd = end };
+		resp.packageItems.AddRange(me.items);
+		return resp;
+	}
+
+	// The zone's players (and robots) by their best kills of the stage.
+	List<Player> HengSaoRanking(string key)
+	{
+		Func<Player, int> kills = p => p.hengSaoKills.TryGetValue(key, out int k) ? k : 0;
+		return ZonePlayers.Where(p => kills(p) > 0).OrderByDescending(kills).ToList();
+	}
+
+	[Cmd("GetHengSaoRank")]
+	SingleRankResp GetHengSaoRank(HengSaoRankReq req)
+	{
+		LoggedIn();
+		string key = HengSaoKey(req.daguanId, req.xiaoguanId);
+		var resp = new SingleRankResp();
+		List<Player> ranking = HengSaoRanking(key);
+		for (int i = 0; i < ranking.Count && i < req.count; i++)
+			resp.players.Add(new RankPlayerInfo { playerBaseInfo = BaseInfoOf(ranking[i]), rank = i + 1, val = ranking[i].hengSaoKills[key] });
+		return resp;
+	}
+}
+
+// QunXiong
+public sealed partial class GameServer
+{
+	static QunXiongDaGuanAll QunXiongChapter(Player me, int chapter)
+	{
+		int used;
+		me.qunXiongTries.TryGetValue(chapter, out used);
+		var all = new QunXiongDaGuanAll();
+		all.info = new QunXiongDaGuanInfo { id = chapter, islocked = me.info.Level < qunXiongChapterLevel[chapter - 1], power = qunXiongPower,
+			leaveCount = qunXiongTries - used, totalCount = qunXiongTries, formation = me.formation };
+		for (int n = 1; n <= trialStages; n++)
+		{
+			int star;
+			me.qunXiongStars.TryGetValue(chapter * 100 + n, out star);
+			all.xiaoguans.Add(new QunXiongXiaoGuanInfo { daguanId = chapter, id = n, unlockLevel = qunXiongChapterLevel[chapter - 1] + (n - 1) * 2,
+				star = star, fight = 100 * (chapter * 3 + n), dropItems = { "item_xiaohao_saodangling", "item_tongyongcailiao1" } });
+		}
+		return all;
+	}
+
+	static QunXiongInitPB QunXiongOf(Player me)
+	{
+		var pb = new QunXiongInitPB();
+		for (int c = 1; c <= qunXiongChapterLevel.Length; c++)
+			pb.daGuans.Add(QunXiongChapter(me, c));
+		return pb;
+	}
+
+	static QunXiongDaGuanAll QunXiongStage(Player me, int chapter, int stage, int count)
+	{
+		QunXiongDaGuanAll all = chapter >= 1 && chapter <= qunXiongChapterLevel.Length ? QunXiongChapter(me, chapter) : null;
+		QunXiongXiaoGuanInfo xiaoGuan = all == null ? null : all.xiaoguans.FirstOrDefault(x => x.id == stage);
+		if (xiaoGuan == null || all.info.islocked || me.info.Level < xiaoGuan.unlockLevel)
+			Reject("XiaoGuanLocked");
+		if (all.info.leaveCount < count)
+			Reject("NoLeaveCount");
+		if (me.info.power < qunXiongPower * count)
+			Reject("NoPower");
+		return all;
+	}
+
+	[Cmd("startQunXiong")]
+	LevelInfo StartQunXiong(StartQunXiongReq req)
+	{
+		Player me = Me;
+		QunXiongStage(me, req.daGuanId, req.xiaoGuanId, 1);
+		return TrialLevel(me, LevelBehaviour.Mode.PVE, req.wuJiangs, Enemies(1 + req.xiaoGuanId, 200 * req.daGuanId + 50 * req.xiaoGuanId));
+	}
+
+	[Cmd("QunXiongBattleEnd")]
+	QunXiongBattleEndResp QunXiongBattleEnd(QunXiongEndPB req)
+	{
+		Player me = Me;
+		QunXiongStage(me, req.daguanID, req.xiaoguanID, 1);
+		return QunXiongResult(me, req.daguanID, req.xiaoguanID, req.isWin, req.isWin ? Math.Max(1, Math.Min(3, req.activePlayerCount)) : 0, 1);
+	}
+
+	// Sweeps of a stage won with three stars: each takes a try, its stamina and a sweep token.
+	[Cmd("QunXiongSaoDang")]
+	QunXiongBattleEndResp QunXiongSaoDang(QunXiongSaoDangReq req)
+	{
+		Player me = Me;
+		int star;
+		me.qunXiongStars.TryGetValue(req.daguanID * 100 + req.xiaoguanID, out star);
+		if (star < 3)
+			Reject("SaoDangNotAllowed");
+		int count = Math.Min(req.count, QunXiongChapter(me, req.daguanID).info.leaveCount);
+		QunXiongStage(me, req.daguanID, req.xiaoguanID, Math.Max(1, count));
+		PackageItemInfo tokens = me.items.FirstOrDefault(i => i.itemId == "item_xiaohao_saodangling");
+		if (tokens == null || tokens.count < count)
+			Reject("NoSaoDangLing");
+		tokens.count -= count;
+		return QunXiongResult(me, req.daguanID, req.xiaoguanID, true, star, count);
+	}
+
+	// A won fight (or count sweeps) of a stage: its stamina, a try, silver, experience and its drops.
+	static QunXiongBattleEndResp QunXiongResult(Player me, int chapter, int stage, bool win, int star, int count)
+	{
+		QunXiongXiaoGuanInfo before = QunXiongChapter(me, chapter).xiaoguans.First(x => x.id == stage);
+		var end = Fill(new BattleEndResp { isWin = win, star = star, count = count, needPower = qunXiongPower, playerOldLevel = me.info.Level,
+			oldPlayerExpRate = (float)me.info.Exp / me.info.NextExp });
+		if (win)
+		{
+			me.info.power -= qunXiongPower * count;
+			me.qunXiongTries[chapter] = (me.qunXiongTries.TryGetValue(chapter, out int used) ? used : 0) + count;
+			if (star > before.star)
+				me.qunXiongStars[chapter * 100 + stage] = star;
+			end.moneyAdd = 100 * stage * count;
+			end.playerExpAdd = 100 * count;
+			me.info.silver += end.moneyAdd;
+			AddExp(me, end.playerExpAdd);
+			foreach (string item in before.dropItems)
+			{
+				AddItem(me, item, count);
+				end.items.Add(new BattleDropItem { name = item, count = count });
+			}
+			end.wuJiangs.AddRange(ResultWuJiangs(me, me.formation.wuJiangs));
+		}
+		end.playerNewLevel = me.info.Level;
+		end.newPlayerExpRate = (float)me.info.Exp / me.info.NextExp;
+		QunXiongDaGuanAll all = QunXiongChapter(me, chapter);
+		end.leaveCount = all.info.leaveCount;
+		var ext = Fill(new BattleEndRespExt { resp = end, playerInfo = me.info, formation = me.formation });
+		ext.infos.AddRange(me.wuJiangs);
+		ext.packageItems.AddRange(me.items);
+		return new QunXiongBattleEndResp { battleEndResp = ext, daGuanInfo = all.info, xiaoGuanInfo = all.xiaoguans.First(x => x.id == stage) };
+	}
+}
