@@ -1127,6 +1127,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.count = count;
         HttpRequest<QunXiongSaoDangReq, QunXiongBattleEndResp>("QunXiongSaoDang", req, delegate(QunXiongBattleEndResp resp)
         {
+            UpdateQunXiongInfo(resp);
+            AssetChange(resp.battleEndResp.playerInfo, resp.battleEndResp.infos, resp.battleEndResp.packageItems);
             // 处理回调
             if (onFinished != null)
             {

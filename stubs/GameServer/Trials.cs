@@ -210,7 +210,9 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		QunXiongStage(me, req.daguanID, req.xiaoguanID, 1);
-		return QunXiongResult(me, req.daguanID, req.xiaoguanID, req.isWin, req.isWin ? Math.Max(1, Math.Min(3, req.activePlayerCount)) : 0, 1);
+		// Three stars when every general sent comes back, two when at least half do.
+		int sent = Math.Max(1, req.killItems.Count), star = req.activePlayerCount >= sent ? 3 : req.activePlayerCount * 2 >= sent ? 2 : 1;
+		return QunXiongResult(me, req.daguanID, req.xiaoguanID, req.isWin, req.isWin ? star : 0, 1);
 	}
 
 	// Sweeps of a stage won with three stars: each takes a try, its stamina and a sweep token.
