@@ -59,6 +59,7 @@ public sealed partial class GameServer
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		AlwaysAttackSync(me, resp);
 		resp.hengSaoInitPb = HengSaoOf(me);
 		resp.qunxiong = QunXiongOf(me);
 		for (int vip = 0; vip <= 15; vip++)

@@ -266,3 +266,151 @@ public sealed partial class GameServer
 		return new QunXiongBattleEndResp { battleEndResp = ext, daGuanInfo = all.info, xiaoGuanInfo = all.xiaoguans.First(x => x.id == stage) };
 	}
 }
+
+// AlwaysAttack: a run through the stages in order with the generals' wounds carried from fight to fight; starting a
+// run takes one of the day's tries (by VIP), a run ends when the last stage is won or every general has fallen, and
+// once passed the stages can be swept for a try.
+public sealed partial class GameServer
+{
+	sealed partial class Player
+	{
+		public readonly AlwaysAttackInfo alwaysAttack = new AlwaysAttackInfo { minWuJiangLevel = 1 };
+		public readonly Dictionary<string, AlwaysAttackWuJiang> wounds = new Dictionary<string, AlwaysAttackWuJiang>();
+	}
+
+	const int alwaysAttackStages = 5;
+
+	static AlwaysAttackDaGuanItem AlwaysAttackStage(int id)
+	{
+		var stage = new AlwaysAttackDaGuanItem { id = id, silver = 200 * (id + 1) };
+		stage.rewards.Add(new BattleDropItem { name = "item_xiaohao_jingyan_3", count = 1 });
+		stage.rewards.Add(new BattleDropItem { name = id % 2 == 0 ? "item_tongyongcailiao1" : "box_1", count = 1 + id / 2 });
+		return stage;
+	}
+
+	static int AlwaysAttackLeft(Player me)
+	{
+		return 3 + me.info.VipLevel / 3 - me.alwaysAttack.todayCount;
+	}
+
+	static void AlwaysAttackSync(Player me, MainPBRespExt resp)
+	{
+		me.alwaysAttack.totalCount = alwaysAttackStages;
+		resp.alwaysAttackInfo = me.alwaysAttack;
+		for (int i = 0; i < alwaysAttackStages; i++)
+			resp.alwaysAttackDaGuans.Add(AlwaysAttackStage(i));
+		resp.alwaysAttackWuJiangs.AddRange(me.wounds.Values);
+	}
+
+	// The stage fight of the run (a new run when none is going): the chosen generals, wounded as they came out of the last fight.
+	[Cmd("AlwaysAttackBattle")]
+	LevelInfo AlwaysAttackBattle(AlwaysAttackBattleReq req)
+	{
+		Player me = Me;
+		AlwaysAttackInfo run = me.alwaysAttack;
+		if (run.status == 0)
+		{
+			if (AlwaysAttackLeft(me) <= 0)
+				Reject("NoLeaveCount");
+			run.todayCount++;
+			run.status = 1;
+			run.currentDaGuan = 0;
+			me.wounds.Clear();
+		}
+		else if (run.status != 1)
+			Reject("AlwaysAttackOver");
+		run.wuJiangs = req.wuJiangs.Where(w => !me.wounds.ContainsKey(w) || !me.wounds[w].isDead).ToList();
+		return TrialLevel(me, LevelBehaviour.Mode.PVE_ALLWAYSATTACK, run.wuJiangs, Enemies(2 + run.currentDaGuan, 250 + 150 * run.currentDaGuan),
+			w => me.wounds.ContainsKey(w) ? me.wounds[w].bloodLoss : 0);
+	}
+
+	[Cmd("AlwaysAttackBattleEnd")]
+	AlwaysAttackBattleEndRespEx AlwaysAttackBattleEnd(AlwaysAttackBattleEndReq req)
+	{
+		Player me = Me;
+		AlwaysAttackInfo run = me.alwaysAttack;
+		if (run.status != 1)
+			Reject("AlwaysAttackOver");
+		var end = new AlwaysAttackBattleEndResp { isWin = req.isWin };
+		foreach (var w in req.wuJiangs.Where(w => me.wuJiangs.Any(m => m.name == w.name)))
+		{
+			AlwaysAttackWuJiang wound;
+			if (!me.wounds.TryGetValue(w.name, out wound))
+				me.wounds[w.name] = wound = new AlwaysAttackWuJiang { name = w.name };
+			wound.isDead = w.isDead;
+			wound.bloodLoss += Math.Max(0, w.bloodLoss);
+			wound.killNum = req.killItems.Where(k => k.wuJiang == w.name).Sum(k => k.killCount);
+			end.wuJiangs.Add(wound);
+		}
+		if (req.isWin)
+		{
+			AlwaysAttackDaGuanItem stage = AlwaysAttackStage(run.currentDaGuan);
+			end.silver = stage.silver;
+			me.info.silver += stage.silver;
+			foreach (var drop in stage.rewards)
+			{
+				AddItem(me, drop.name, drop.count);
+				end.rewardItems.Add(drop);
+			}
+			if (run.currentDaGuan + 1 < alwaysAttackStages)
+				run.currentDaGuan++;
+			else
+				run.passed = end.isGameOver = true;
+		}
+		else if (me.wuJiangs.All(w => me.wounds.ContainsKey(w.name) && me.wounds[w.name].isDead))
+			end.isGameOver = true;
+		if (end.isGameOver)
+		{
+			run.status = 2;
+			run.wuJiangs.Clear();
+			me.wounds.Clear();
+		}
+		var resp = new AlwaysAttackBattleEndRespEx { resp = end, alwaysAttackInfo = run, playerInfo = me.info, infos = me.wuJiangs.ToList(), packageItems = me.items.ToList() };
+		return resp;
+	}
+
+	// Sweeps every stage of a passed run at once, for one of the day's tries.
+	[Cmd("AlwaysAttackSaoDang")]
+	AlwaysAttackSaoDangResp AlwaysAttackSaoDang(AlwaysAttackSaoDangReq req)
+	{
+		Player me = Me;
+		AlwaysAttackInfo run = me.alwaysAttack;
+		if (AlwaysAttackLeft(me) <= 0 || run.status != 0 || !run.passed)
+			return Rejected<AlwaysAttackSaoDangResp>("SaoDangNotAllowed");
+		run.todayCount++;
+		var resp = Fill(new AlwaysAttackSaoDangResp { success = true, info = run, playerInfo = me.info });
+		for (int i = 0; i < alwaysAttackStages; i++)
+		{
+			AlwaysAttackDaGuanItem stage = AlwaysAttackStage(i);
+			resp.silver += stage.silver;
+			foreach (var drop in stage.rewards)
+			{
+				AddItem(me, drop.name, drop.count);
+				BattleDropItem got = resp.rewardItems.FirstOrDefault(r => r.name == drop.name);
+				if (got == null)
+					resp.rewardItems.Add(got = new BattleDropItem { name = drop.name });
+				got.count += drop.count;
+			}
+		}
+		me.info.silver += resp.silver;
+		resp.wuJiangs.AddRange(ResultWuJiangs(me, me.formation.wuJiangs));
+		resp.infos.AddRange(me.wuJiangs);
+		resp.packageItems.AddRange(me.items);
+		return resp;
+	}
+
+	// Ends the run going (or over) so the next fight starts a new one from the first stage.
+	[Cmd("AlwaysAttackRestart")]
+	AlwaysAttackRestartResp AlwaysAttackRestart(ServerAccept req)
+	{
+		Player me = Me;
+		AlwaysAttackInfo run = me.alwaysAttack;
+		if (AlwaysAttackLeft(me) <= 0 || run.status == 0)
+			return Rejected<AlwaysAttackRestartResp>("RestartNotAllowed");
+		run.status = 0;
+		run.currentDaGuan = 0;
+		run.wuJiangs.Clear();
+		me.wounds.Clear();
+		return new AlwaysAttackRestartResp { success = true, info = run, playerInfo = me.info };
+	}
+}
