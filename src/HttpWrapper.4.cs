@@ -546,7 +546,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     public void TongTianBattleEnd(TongTianBattleEndReq req, Action<TongTianBattleEndRespEx> onFinished, Action onError) {
         HttpRequest<TongTianBattleEndReq, TongTianBattleEndRespEx>("TongTianBattleEnd", req, resp=> {
             if(resp.info != null) {
+                playerInfo.CopyFrom(resp.playerInfo);
                 tongTianCache.UpdateTongTianInfo(resp.info);
+                tongTianCache.UpdateFloorItems(resp.floors);
+                fightSoulCache.UpdateFightSouls(resp.fightSoulItems);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -561,7 +564,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             playerId = playerInfo.playerId
         }, resp=> {
             if(resp.success) {
+                playerInfo.CopyFrom(resp.playerInfo);
                 tongTianCache.UpdateTongTianInfo(resp.info);
+                fightSoulCache.UpdateFightSouls(resp.fightSoulItems);
             }
             if(onFinished != null) {
                 onFinished(resp);

@@ -436,6 +436,11 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 				camp.ForEach(s => LocalUtils.Utils.SetActive(s.gameObject, true));
 			}
 			MsgCenterT<int>.instance.Broadcast(ConstantMessages.START_PVE, request);
+			// No PVP overlay starts the fight (battleUIManager does on START_PVE): the level starts it.
+			if (IsPvp)
+			{
+				DoStartBattle();
+			}
 		};
 		MsgCenterT<int>.instance.Broadcast((int)MessageType.BATTLE_RELOADLVLSWITCH, new object[] { heroes[Soldier.CampType.A].ToArray(), show });
 	}

@@ -62,6 +62,7 @@ public sealed partial class GameServer
 		AlwaysAttackSync(me, resp);
 		resp.hengSaoInitPb = HengSaoOf(me);
 		resp.qunxiong = QunXiongOf(me);
+		resp.tongTianInitResp = TongTianOf(me);
 		for (int vip = 0; vip <= 15; vip++)
 		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
