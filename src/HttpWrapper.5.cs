@@ -828,8 +828,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void CheckGuoGuanInfo(System.Action<GuoGuanInfo> onFinished)
     {
-        // A null info triggers the "GuoGuanInfo" request. The response is passed on but not
-        // assigned to info here, so the cached branch is used only once info is set.
+        // A null info triggers the "GuoGuanInfo" request, whose answer is kept in info.
         if (info == null)
         {
             ServerAccept req = new ServerAccept();
@@ -837,6 +836,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             req.accStr = PlayerInfo.playerId;
             HttpRequest<ServerAccept, GuoGuanInfo>("GuoGuanInfo", req, (r) =>
             {
+                info = r;
                 if (onFinished != null)
                 {
                     onFinished(r);
@@ -870,6 +870,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.accStr = PlayerInfo.playerId;
         HttpRequest<ServerAccept, GuoGuanInfo>("ResetGuoGuanInfo", req, (r) =>
         {
+            info = r;
             if (onFinished != null)
             {
                 onFinished(r);

@@ -745,6 +745,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		this.HttpRequest<GuoGuanBattleEndReq, GuoGuanBattleEndResp>("GuoGuanBattleEnd", req, 
 		(GuoGuanBattleEndResp val) =>
 		{
+			info = val.info;
 			if (onFinished != null)
 				onFinished(val);
 		}, null);
