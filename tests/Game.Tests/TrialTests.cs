@@ -82,4 +82,40 @@ public class TrialTests : PlayTest
 		Assert.Equal(1, HttpWrapper.instance.AlwaysAttackInfo.todayCount);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
+
+	[Fact]
+	public void ATongTianFloorIsWonForAFightSoul()
+	{
+		OpenTrials();
+		Step(bottom + "TongTian");
+		Assert.Equal("Tries left: 1/1", Text("root/ui_win_tongtian/window/leaveCount"));
+		Step("root/ui_win_tongtian/window/Fight");
+		Step("root/ui_win_tongtiandetail/window/TiaoZhan");
+		WaitFor("root/ui_win_pvpbattle");
+		Await("root/ui_win_tongtianbattleend/window/drop0/soulName", o => o.GetComponent<UILabel>().text == "Soul of Guard", 60000);
+
+		Assert.Equal(2, HttpWrapper.instance.GetTongTianInfo().currentFloor);
+		Assert.Equal(1, HttpWrapper.instance.FightSoulCount());
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void AGuoGuanGateIsBeatenInTurn()
+	{
+		OpenTrials();
+		Step(bottom + "GuoGuan");
+		Step("root/ui_win_GuoGuan/window/gate1/onClick");
+		Assert.Equal("Beat the gates before this one first", Text("alertview/window/normal/hint"));
+		Step("alertview/window/sure");
+		Step("root/ui_win_GuoGuan/window/TiaoZhan");
+		Step("root/ui_win_GuoGuanDetail/window/TiaoZhan");
+		Step("root/ui_win_GuoGuanFormation/window/list/grid/ui_item_tongtianformationwujiang/onDetailClick");
+		Step("root/ui_win_GuoGuanFormation/window/FightBtn");
+		WaitFor("root/ui_win_battle");
+		Await("root/ui_win_GuoGuanBattleEnd/window/drop0/count", o => o.GetComponent<UILabel>().text == "300", 60000);
+
+		Step("root/ui_win_GuoGuanBattleEnd/window/Sure");
+		Assert.Equal("Luoyang Pass", Text("root/ui_win_GuoGuan/window/gate1/guanQiaName"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
 }
