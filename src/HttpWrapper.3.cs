@@ -1088,7 +1088,7 @@ public sealed partial class HttpWrapper
                     {
                         // The cached info is replaced only when the server sends one; otherwise
                         // the previous endless-mode state is kept.
-                        alwaysAttackCache.alwaysAttackInfo = resp.info;                            
+                        alwaysAttackCache.UpdateAlwaysAttackInfo(resp.info);
                     }
 
 
@@ -1117,7 +1117,7 @@ public sealed partial class HttpWrapper
                     // Restart clears every stored hero's blood loss and death, so
                     // AlwaysAttackFormation shows all heroes at full life afterwards.
                     alwaysAttackCache.bloodWuJiangs.Clear();
-                    alwaysAttackCache.alwaysAttackInfo = resp.info;
+                    alwaysAttackCache.UpdateAlwaysAttackInfo(resp.info);
 
                     playerInfo.CopyFrom(resp.playerInfo);
                 }
