@@ -63,6 +63,10 @@ public sealed partial class GameServer
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		AlwaysAttackSync(me, resp);
+		resp.hengSaoInitPb = HengSaoOf(me);
+		resp.qunxiong = QunXiongOf(me);
+		resp.tongTianInitResp = TongTianOf(me);
 		resp.sysInfo.maxVipLevel = maxVipLevel;
 		for (int vip = 0; vip <= maxVipLevel; vip++)
 		{
