@@ -87,15 +87,16 @@ public class TrialTests : PlayTest
 	public void ATongTianFloorIsWonForAFightSoul()
 	{
 		OpenTrials();
+		int souls = HttpWrapper.instance.FightSoulCount();
 		Step(bottom + "TongTian");
 		Assert.Equal("Tries left: 1/1", Text("root/ui_win_tongtian/window/leaveCount"));
 		Step("root/ui_win_tongtian/window/Fight");
 		Step("root/ui_win_tongtiandetail/window/TiaoZhan");
 		WaitFor("root/ui_win_pvpbattle");
-		Await("root/ui_win_tongtianbattleend/window/drop0/soulName", o => o.GetComponent<UILabel>().text == "Soul of Guard", 60000);
+		Await("root/ui_win_tongtianbattleend/window/drop0/soulName", o => o.GetComponent<UILabel>().text == "Wood soul", 60000);
 
 		Assert.Equal(2, HttpWrapper.instance.GetTongTianInfo().currentFloor);
-		Assert.Equal(1, HttpWrapper.instance.FightSoulCount());
+		Assert.Equal(souls + 1, HttpWrapper.instance.FightSoulCount());
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
