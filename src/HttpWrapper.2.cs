@@ -352,8 +352,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     this.refreshTime = resp.refreshTime;
 
                     // The flag is set only after every cache has been filled, so a failed request
-                    // leaves the next call to retry the full sync.
+                    // leaves the next call to retry the full sync. The time sync then runs every
+                    // refreshTime seconds until Clear stops it by name.
                     isInited = true;
+                    StartCoroutine("RefreshTime");
                     
                     // The response's playerInfo is cleared after caching, so callbacks from the
                     // full sync receive null. LoadMain puts the cached playerInfo back in, and the

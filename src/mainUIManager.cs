@@ -192,7 +192,7 @@ public sealed class mainUIManager : BaseUIManager
     public static void clear()
     {
         hasLogin = false;
-        MoveSysNotice = false;
+        MoveSysNotice = true;
         wuJiangObjs.Clear();
 
         Transform parent = SingletonBehaviour<UI3DHelper>.instance.Root.transform;

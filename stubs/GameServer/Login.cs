@@ -5,10 +5,17 @@ using System.Security.Cryptography;
 
 public sealed partial class GameServer
 {
+	// Whether the connect answer offers the new-player guide: the GAMESERVER_GUIDE setting (1), or a test's own call.
+	public bool NewGuide = Environment.GetEnvironmentVariable("GAMESERVER_GUIDE") == "1";
+
 	[Cmd("firstConnect")]
 	LoginResponse FirstConnect(LoginRequest req)
 	{
-		return Fill(new LoginResponse { sessionId = Guid.NewGuid().ToString("N"), randomBytes = RandomNumberGenerator.GetBytes(16) });
+		var resp = Fill(new LoginResponse { sessionId = Guid.NewGuid().ToString("N"), randomBytes = RandomNumberGenerator.GetBytes(16) });
+		resp.config.notice = notice;
+		resp.config.activity = activity;
+		resp.config.hasNewGuide = NewGuide;
+		return resp;
 	}
 
 	[Cmd("update/checkDownload")]

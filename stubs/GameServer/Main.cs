@@ -7,6 +7,14 @@ public sealed partial class GameServer
 {
 	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
 
+	// What the stand-in announces: the notice and activity pages after login, the system notices that scroll
+	// over the main screen and the centre notices, each shown for its seconds.
+	const string notice = "Welcome, my lord. Zones 1 and 2 are open.";
+	const string activity = "Sign in every day for gold and items.";
+	static readonly string[] sysNotices = { "Zone 2 is open to new players.", "Win campaign stages to raise your level." };
+	static readonly CenterNoticeItem[] centerNotices = { new CenterNoticeItem { content = "The arena opens at level 10.", seconds = 3 },
+		new CenterNoticeItem { content = "Recruit generals in the tavern.", seconds = 3 } };
+
 	[Cmd("CheckGuide")]
 	GuideListPB CheckGuide(GuideListPB req)
 	{
@@ -59,6 +67,7 @@ public sealed partial class GameServer
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		resp.refreshTime = refreshSeconds;
 		for (int vip = 0; vip <= 15; vip++)
 		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
@@ -69,6 +78,9 @@ public sealed partial class GameServer
 		return resp;
 	}
 
+	// Seconds between the client's time syncs (loadTime).
+	const int refreshSeconds = 5;
+
 	[Cmd("loadTime")]
 	LoadTimeResp LoadTime(ServerAccept req)
 	{
@@ -78,6 +90,7 @@ public sealed partial class GameServer
 		resp.hasMail = me.mails.Any(m => m.status == PlayerMailDetail.Status_New);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		resp.refreshTime = refreshSeconds;
 		return resp;
 	}
 
@@ -86,6 +99,7 @@ public sealed partial class GameServer
 	{
 		var resp = Fill(new SysNoticeEx());
 		resp.playerInfo = Me.info;
+		resp.notice.noticeList.AddRange(sysNotices);
 		resp.success = true;
 		return resp;
 	}
@@ -101,7 +115,10 @@ public sealed partial class GameServer
 	[Cmd("getCenterNotice")]
 	CenterNotice CenterNotice(ServerAccept req)
 	{
-		return Fill(new CenterNotice());
+		LoggedIn();
+		var resp = Fill(new CenterNotice());
+		resp.noticeList.AddRange(centerNotices);
+		return resp;
 	}
 
 	[Cmd("syncMainChatInfo")]

@@ -4,18 +4,6 @@ using Xunit;
 
 public class Job3Tests : PlayTest
 {
-	static void LoginAgain(string account)
-	{
-		Click("LoginGame");
-		Click("NewLogin");
-		Type("ui_win_start/hgLogin/login/account", account);
-		Type("ui_win_start/hgLogin/login/password", "secret1");
-		Click("ui_win_start/hgLogin/login/NewLoginGame");
-		Click("ui_win_start/zone/gotoGame");
-		WaitFor("root/ui_win_main/window/Mail");
-		Frames(60);
-	}
-
 	[Fact]
 	public void TakingTheWelcomeMailsAttachmentRaisesTheGoldOnTheMainScreen()
 	{

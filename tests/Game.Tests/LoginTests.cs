@@ -24,6 +24,7 @@ public class LoginTests : PlayTest
 		Click(form + "NewRegBtn");
 		Assert.Equal("Account created.", Text("alertview/window/normal/hint"));
 		Click("alertview/window/sure");
+		CloseNotice();
 		Click("ui_win_start/zone/gotoGame");
 		Type("ui_win_nickname/window/name", "Zhao");
 		Click("ui_win_nickname/window/ConfirmNickName");

@@ -25,9 +25,11 @@ public abstract class PlayTest : IDisposable
 		server.Stop();
 	}
 
-	protected void Boot()
+	// Starts the game, on a fresh prefs folder unless it keeps the last start's (a second start of the same player).
+	protected void Boot(bool keepPrefs = false)
 	{
-		Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+		if (!keepPrefs)
+			Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
 		typeof(PlayerPrefs).GetField("values", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		EngineLoop.Reset();
 		new GameObject("Main").AddComponent<InitManager>();
@@ -99,6 +101,20 @@ public abstract class PlayTest : IDisposable
 		return WaitFor(path).GetComponent<UILabel>().text;
 	}
 
+	// Closes the notice window that a login opens, back to the start screen's zone panel.
+	protected static void CloseNotice()
+	{
+		AwaitWindow<noticeUIManager>();
+		Click("ui_win_notice/window/CloseBtn");
+		AwaitWindow<startUIManager>();
+	}
+
+	// Waits until the window of that manager is open and takes the clicks.
+	protected static void AwaitWindow<T>() where T : UIManager
+	{
+		Until(() => UIController.instance.uiManager is T && !UIController.instance.IsShowingWindow);
+	}
+
 	// Registers a new account, chooses the zone and sets the nickname, up to the main screen.
 	protected static void LoginToMain(string account = null, string nickName = "Zhao")
 	{
@@ -109,9 +125,24 @@ public abstract class PlayTest : IDisposable
 		Type("ui_win_start/hgLogin/register/rePassword", "secret1");
 		Click("ui_win_start/hgLogin/register/NewRegBtn");
 		Click("alertview/window/sure");
+		CloseNotice();
 		Click("ui_win_start/zone/gotoGame");
 		Type("ui_win_nickname/window/name", nickName);
 		Click("ui_win_nickname/window/ConfirmNickName");
+		WaitFor("root/ui_win_main/window/Mail");
+		Frames(60);
+	}
+
+	// Logs in to an existing account (password secret1) and enters its zone, up to the main screen.
+	protected static void LoginAgain(string account)
+	{
+		Click("LoginGame");
+		Click("NewLogin");
+		Type("ui_win_start/hgLogin/login/account", account);
+		Type("ui_win_start/hgLogin/login/password", "secret1");
+		Click("ui_win_start/hgLogin/login/NewLoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
 		WaitFor("root/ui_win_main/window/Mail");
 		Frames(60);
 	}

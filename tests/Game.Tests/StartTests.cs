@@ -1,0 +1,110 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The start and account jobs, as the player drives them: guest login and binding it, the login of the next
+// start, the notices, the time sync of the main screen.
+public class StartTests : PlayTest
+{
+	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
+
+	static void EnterAsNew(string nickName)
+	{
+		Click("ui_win_start/zone/gotoGame");
+		Type("ui_win_nickname/window/name", nickName);
+		Click("ui_win_nickname/window/ConfirmNickName");
+		WaitFor("root/ui_win_main/window/Mail");
+	}
+
+	// Logs out to the start screen, which then talks to this test's server again (logging out resets it to the config's).
+	void Logout()
+	{
+		AwaitWindow<mainUIManager>();
+		Click("ui_win_main/window/nickname");
+		AwaitWindow<mainplayerinfoUIManager>();
+		Click("ui_win_mainplayerinfo/window/QuitBtn");
+		WaitFor("ui_win_start/u9login/LoginGame");
+		AwaitWindow<startUIManager>();
+		HttpBehaviour.instance.F = server.BaseUrl + "game/";
+	}
+
+	[Fact]
+	public void AGuestBindsAFreeAccountThatThenLogsInToTheSamePlayer()
+	{
+		const string bind = "ui_win_bind/window/";
+		LoginToMain("hero@mail.com");
+		Logout();
+		Click("LoginGame");
+		Click("AnonNewLogin");
+		CloseNotice();
+		EnterAsNew("Guest");
+		string guest = HttpWrapper.instance.PlayerInfo.playerId;
+		Assert.True(HttpWrapper.instance.IsAnonLogin);
+
+		Click("ui_win_main/window/nickname");
+		AwaitWindow<mainplayerinfoUIManager>();
+		Click("ui_win_mainplayerinfo/window/BindUserBtn");
+		AwaitWindow<bindUIManager>();
+		Type(bind + "account", "hero@mail.com");
+		Click(bind + "CheckName");
+		AwaitText("alertview/window/normal/hint", "This account name is taken.");
+		Click("alertview/window/sure");
+		Type(bind + "account", "guest@mail.com");
+		Type(bind + "password", "secret1");
+		Type(bind + "rePassword", "secret1");
+		Click(bind + "CheckName");
+		AwaitText("alertview/window/normal/hint", "This account name is free.");
+		Click("alertview/window/sure");
+		Click(bind + "Bind");
+		AwaitText("floatView/window/content", "The account is bound.");
+		Assert.False(HttpWrapper.instance.IsAnonLogin);
+
+		Logout();
+		LoginAgain("guest@mail.com");
+		AwaitText("ui_win_main/window/nickName", "Guest");
+		Assert.Equal(guest, HttpWrapper.instance.PlayerInfo.playerId);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheNextStartLogsInByItselfToTheSamePlayer()
+	{
+		LoginToMain(null, "Zhao");
+		string id = HttpWrapper.instance.PlayerInfo.playerId;
+
+		Boot(true);
+		Click("LoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+
+		AwaitText("ui_win_main/window/nickName", "Zhao");
+		Assert.Equal(id, HttpWrapper.instance.PlayerInfo.playerId);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void NoticesShowAfterEachLoginAndOverTheMainScreenWhileItsTimeKeepsSyncing()
+	{
+		const string content = "ui_win_notice/window/content";
+		Click("LoginGame");
+		Click("AnonNewLogin");
+		AwaitText(content, "[333333]Sign in every day for gold and items.[-]");
+		Click("ui_win_notice/window/pages/notice");
+		AwaitText(content, "[333333]Welcome, my lord. Zones 1 and 2 are open.[-]");
+		CloseNotice();
+		EnterAsNew("Guest");
+		Logout();
+		Click("LoginGame");
+		Click("AnonNewLogin");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+
+		AwaitText("sysnoticeview/window/notice", "Zone 2 is open to new players.");
+		AwaitText("centerview/window/content", "The arena opens at level 10.");
+		AwaitText("centerview/window/content", "Recruit generals in the tavern.");
+		long synced = HttpWrapper.instance.ServerTime;
+		Until(() => HttpWrapper.instance.ServerTime > synced);
+		Assert.True(HttpWrapper.instance.ServerTime > synced);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+}
