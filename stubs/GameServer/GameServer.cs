@@ -125,6 +125,8 @@ public sealed partial class GameServer
 		try
 		{
 			string cmd = ctx.Request.Headers["cmd"];
+			if (cmd == null && ServePackage(ctx))
+				return;
 			MethodInfo handler;
 			if (cmd == null || !commands.TryGetValue(cmd, out handler))
 			{

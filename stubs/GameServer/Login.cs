@@ -1,4 +1,4 @@
-// Stand-in for the game's server: connect, update check, accounts, zones and nickname.
+// Stand-in for the game's server: connect, the background and resource checks, accounts, zones and nickname.
 using System;
 using System.Linq;
 using System.Security.Cryptography;
@@ -16,12 +16,6 @@ public sealed partial class GameServer
 		resp.config.activity = activity;
 		resp.config.hasNewGuide = NewGuide;
 		return resp;
-	}
-
-	[Cmd("update/checkDownload")]
-	CheckDownloadResp CheckDownload(CheckDownloadReq req)
-	{
-		return Fill(new CheckDownloadResp { updateType = 0, mainVersion = req.majorVersion, subVersion = req.subVersion, macroVersion = req.macroVersion });
 	}
 
 	[Cmd("update/checkDownloadBack")]

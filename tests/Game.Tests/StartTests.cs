@@ -1,9 +1,11 @@
 using System;
+using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 using Xunit;
 
 // The start and account jobs, as the player drives them: guest login and binding it, the login of the next
-// start, the notices, the time sync of the main screen.
+// start, the update package, the notices, the time sync of the main screen.
 public class StartTests : PlayTest
 {
 	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
@@ -105,6 +107,60 @@ public class StartTests : PlayTest
 		long synced = HttpWrapper.instance.ServerTime;
 		Until(() => HttpWrapper.instance.ServerTime > synced);
 		Assert.True(HttpWrapper.instance.ServerTime > synced);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// A resource package of that version, as the server offers it, holding one file.
+	string Package(string version)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "package-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(folder, "language"));
+		File.WriteAllText(Path.Combine(folder, "language", "news.txt"), "news");
+		string zip = folder + "-" + version + ".zip";
+		ZipFile.CreateFromDirectory(folder, zip);
+		return zip;
+	}
+
+	[Fact]
+	public void ANewerPackageIsDownloadedUnpackedAndNotAskedForOnTheNextStart()
+	{
+		server.Package = Package("1.0.1");
+		Click("LoginGame");
+		Await("ui_win_start/progress/status", go => go.GetComponent<UILabel>().text == "Updating resources...");
+		WaitFor("ui_win_start/firstLogin/AnonNewLogin");
+		string news = Path.Combine(PathManager.instance.DownloadPath, "language", "news.txt");
+		Assert.Equal("news", File.ReadAllText(news));
+		Assert.Equal(1, LocalVerison.instance.LocalMacroVersion);
+
+		File.Delete(news);
+		Boot(true);
+		Click("LoginGame");
+		WaitFor("ui_win_start/firstLogin/AnonNewLogin");
+		Assert.False(File.Exists(news));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void ANewerMainVersionSendsThePlayerToTheStore()
+	{
+		server.Package = Package("2.0.0");
+		Click("LoginGame");
+		AwaitText("alertview/window/normal/hint", "Please install the new version from the store.");
+		var log = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(log);
+		try
+		{
+			Click("alertview/window/sure");
+			Frames(5);
+		}
+		finally
+		{
+			Console.SetError(stderr);
+		}
+
+		Assert.Contains("OpenURL " + server.BaseUrl + "update/", log.ToString());
+		Assert.Null(EngineLoop.Find("ui_win_start/firstLogin"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
