@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The start and account jobs, as the player drives them: guest login and binding it, the login of the next
-// start, the update package, the notices, the time sync of the main screen.
+// start, the update package, the new-player guide, the notices, the time sync of the main screen.
 public class StartTests : PlayTest
 {
 	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
@@ -161,6 +161,33 @@ public class StartTests : PlayTest
 
 		Assert.Contains("OpenURL " + server.BaseUrl + "update/", log.ToString());
 		Assert.Null(EngineLoop.Find("ui_win_start/firstLogin"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheGuideLeadsToTheFirstStageAndResumesThereOnTheNextStart()
+	{
+		const string hint = "guide/window/hint/label";
+		server.NewGuide = true;
+		LoginToMain();
+		AwaitText(hint, "Lead your army: tap Campaign.");
+		Click("guide/window/parent/Chuzheng(Clone)");
+		AwaitText(hint, "Tap the first stage to fight.");
+
+		Boot(true);
+		Click("LoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+		AwaitWindow<mainUIManager>();
+		Frames(30);
+		Assert.Null(EngineLoop.Find("guide/window"));
+		Click("ui_win_main/window/bottomList/Chuzheng");
+		AwaitText(hint, "Tap the first stage to fight.");
+		Click("guide/window/parent/onClick(Clone)");
+
+		WaitFor("ui_win_pvexiaoguandetail");
+		Until(() => HttpWrapper.instance.PlayerInfo.guideCompleted);
+		Assert.True(HttpWrapper.instance.PlayerInfo.guideCompleted);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
