@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// 玩家升级: 播放升级音效, 并在没有窗口切换时弹出本级解锁的功能 (PlayerLevelUpInfo 表中以等级为键的行).
+/// 玩家升级: 播放升级音效, 向服务器取升级信息 (getPlayerLevelUp), 并在没有窗口切换时弹出本级解锁的功能 (PlayerLevelUpInfo 表中以等级为键的行).
 /// Inside a battle's end window the popup waits until that window closes (GameMsg.UI_POPWINDOW).
 /// </summary>
 public sealed class PlayerLevelUpBehaviour : MonoBehaviour
@@ -27,6 +27,7 @@ public sealed class PlayerLevelUpBehaviour : MonoBehaviour
 	private void OnLevelUp(object msg)
 	{
 		SingletonBehaviour<AudioManager>.instance.PlayUI(LevelUpSound);
+		SingletonBehaviour<HttpWrapper>.instance.getPlayerLevelUp(new ServerAccept(), null, null);
 		pending = true;
 		if (!(SingletonBehaviour<UIController>.instance.uiManager is BattleEndManager))
 		{

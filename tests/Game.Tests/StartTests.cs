@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The start and account jobs, as the player drives them: guest login and binding it, the login of the next
-// start, the update package, the new-player guide, the notices, the time sync of the main screen.
+// start, the update package, the new-player guide, level-up, the notices, the time sync of the main screen.
 public class StartTests : PlayTest
 {
 	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
@@ -188,6 +188,35 @@ public class StartTests : PlayTest
 		WaitFor("ui_win_pvexiaoguandetail");
 		Until(() => HttpWrapper.instance.PlayerInfo.guideCompleted);
 		Assert.True(HttpWrapper.instance.PlayerInfo.guideCompleted);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// Fights the first campaign stage to its battle-end screen, which it leaves after waiting that many frames.
+	static void FightTheFirstStage(int frames)
+	{
+		AwaitWindow<pveUIManager>();
+		Click("ui_win_pve/window/par5/onClick");
+		AwaitWindow<pvexiaoguandetailUIManager>();
+		Click("ui_win_pvexiaoguandetail/window/TiaoZhan");
+		WaitFor("root/ui_win_battleend/window/Sure", 60000);
+		AwaitWindow<battleendUIManager>();
+		Frames(frames);
+		Click("ui_win_battleend/window/Sure");
+	}
+
+	[Fact]
+	public void WinningStagesToTheNextLevelShowsWhatItUnlocks()
+	{
+		LoginToMain();
+		Click("ui_win_main/window/bottomList/Chuzheng");
+		for (int i = 0; i < 4; i++)
+			FightTheFirstStage(0);
+		Assert.Equal(1, HttpWrapper.instance.PlayerInfo.Level);
+		FightTheFirstStage(70);
+
+		AwaitText("ui_win_playerlevelupunlock/window/desc", "Recruiting unlocked");
+		Assert.Equal(2, HttpWrapper.instance.PlayerInfo.Level);
+		Assert.Equal(60, OfflineData.Instance.Power);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
