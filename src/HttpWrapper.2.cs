@@ -1072,6 +1072,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.duration = duration;
         HttpRequest<PVEBattleEndReq, PVEBattleResp>("PVEBattleEnd", req, delegate(PVEBattleResp resp)
             {
+                // The player's new level and exp are cached before the battle-end screen shows them.
+                playerInfo.CopyFrom(resp.battleEndResp.playerInfo);
                 // 处理回调
                 if (onFinished != null)
                 {
