@@ -352,8 +352,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     this.refreshTime = resp.refreshTime;
 
                     // The flag is set only after every cache has been filled, so a failed request
-                    // leaves the next call to retry the full sync.
+                    // leaves the next call to retry the full sync. The time sync then runs every
+                    // refreshTime seconds until Clear stops it by name.
                     isInited = true;
+                    StartCoroutine("RefreshTime");
                     
                     // The response's playerInfo is cleared after caching, so callbacks from the
                     // full sync receive null. LoadMain puts the cached playerInfo back in, and the
@@ -1070,6 +1072,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.duration = duration;
         HttpRequest<PVEBattleEndReq, PVEBattleResp>("PVEBattleEnd", req, delegate(PVEBattleResp resp)
             {
+                // The player's new level and exp are cached before the battle-end screen shows them.
+                playerInfo.CopyFrom(resp.battleEndResp.playerInfo);
                 // 处理回调
                 if (onFinished != null)
                 {

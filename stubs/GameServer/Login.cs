@@ -1,20 +1,21 @@
-// Stand-in for the game's server: connect, update check, accounts, zones and nickname.
+// Stand-in for the game's server: connect, the background and resource checks, accounts, zones and nickname.
 using System;
 using System.Linq;
 using System.Security.Cryptography;
 
 public sealed partial class GameServer
 {
+	// Whether the connect answer offers the new-player guide: the GAMESERVER_GUIDE setting (1), or a test's own call.
+	public bool NewGuide = Environment.GetEnvironmentVariable("GAMESERVER_GUIDE") == "1";
+
 	[Cmd("firstConnect")]
 	LoginResponse FirstConnect(LoginRequest req)
 	{
-		return Fill(new LoginResponse { sessionId = Guid.NewGuid().ToString("N"), randomBytes = RandomNumberGenerator.GetBytes(16) });
-	}
-
-	[Cmd("update/checkDownload")]
-	CheckDownloadResp CheckDownload(CheckDownloadReq req)
-	{
-		return Fill(new CheckDownloadResp { updateType = 0, mainVersion = req.majorVersion, subVersion = req.subVersion, macroVersion = req.macroVersion });
+		var resp = Fill(new LoginResponse { sessionId = Guid.NewGuid().ToString("N"), randomBytes = RandomNumberGenerator.GetBytes(16) });
+		resp.config.notice = notice;
+		resp.config.activity = activity;
+		resp.config.hasNewGuide = NewGuide;
+		return resp;
 	}
 
 	[Cmd("update/checkDownloadBack")]

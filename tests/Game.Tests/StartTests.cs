@@ -1,0 +1,222 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using UnityEngine;
+using Xunit;
+
+// The start and account jobs, as the player drives them: guest login and binding it, the login of the next
+// start, the update package, the new-player guide, level-up, the notices, the time sync of the main screen.
+public class StartTests : PlayTest
+{
+	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
+
+	static void EnterAsNew(string nickName)
+	{
+		Click("ui_win_start/zone/gotoGame");
+		Type("ui_win_nickname/window/name", nickName);
+		Click("ui_win_nickname/window/ConfirmNickName");
+		WaitFor("root/ui_win_main/window/Mail");
+	}
+
+	// Logs out to the start screen, which then talks to this test's server again (logging out resets it to the config's).
+	void Logout()
+	{
+		AwaitWindow<mainUIManager>();
+		Click("ui_win_main/window/nickname");
+		AwaitWindow<mainplayerinfoUIManager>();
+		Click("ui_win_mainplayerinfo/window/QuitBtn");
+		WaitFor("ui_win_start/u9login/LoginGame");
+		AwaitWindow<startUIManager>();
+		HttpBehaviour.instance.F = server.BaseUrl + "game/";
+	}
+
+	[Fact]
+	public void AGuestBindsAFreeAccountThatThenLogsInToTheSamePlayer()
+	{
+		const string bind = "ui_win_bind/window/";
+		LoginToMain("hero@mail.com");
+		Logout();
+		Click("LoginGame");
+		Click("AnonNewLogin");
+		CloseNotice();
+		EnterAsNew("Guest");
+		string guest = HttpWrapper.instance.PlayerInfo.playerId;
+		Assert.True(HttpWrapper.instance.IsAnonLogin);
+
+		Click("ui_win_main/window/nickname");
+		AwaitWindow<mainplayerinfoUIManager>();
+		Click("ui_win_mainplayerinfo/window/BindUserBtn");
+		AwaitWindow<bindUIManager>();
+		Type(bind + "account", "hero@mail.com");
+		Click(bind + "CheckName");
+		AwaitText("alertview/window/normal/hint", "This account name is taken.");
+		Click("alertview/window/sure");
+		Type(bind + "account", "guest@mail.com");
+		Type(bind + "password", "secret1");
+		Type(bind + "rePassword", "secret1");
+		Click(bind + "CheckName");
+		AwaitText("alertview/window/normal/hint", "This account name is free.");
+		Click("alertview/window/sure");
+		Click(bind + "Bind");
+		AwaitText("floatView/window/content", "The account is bound.");
+		Assert.False(HttpWrapper.instance.IsAnonLogin);
+
+		Logout();
+		LoginAgain("guest@mail.com");
+		AwaitText("ui_win_main/window/nickName", "Guest");
+		Assert.Equal(guest, HttpWrapper.instance.PlayerInfo.playerId);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheNextStartLogsInByItselfToTheSamePlayer()
+	{
+		LoginToMain(null, "Zhao");
+		string id = HttpWrapper.instance.PlayerInfo.playerId;
+
+		Boot(true);
+		Click("LoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+
+		AwaitText("ui_win_main/window/nickName", "Zhao");
+		Assert.Equal(id, HttpWrapper.instance.PlayerInfo.playerId);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void NoticesShowAfterEachLoginAndOverTheMainScreenWhileItsTimeKeepsSyncing()
+	{
+		const string content = "ui_win_notice/window/content";
+		Click("LoginGame");
+		Click("AnonNewLogin");
+		AwaitText(content, "[333333]Sign in every day for gold and items.[-]");
+		Click("ui_win_notice/window/pages/notice");
+		AwaitText(content, "[333333]Welcome, my lord. Zones 1 and 2 are open.[-]");
+		CloseNotice();
+		EnterAsNew("Guest");
+		Logout();
+		Click("LoginGame");
+		Click("AnonNewLogin");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+
+		AwaitText("sysnoticeview/window/notice", "Zone 2 is open to new players.");
+		AwaitText("centerview/window/content", "The arena opens at level 10.");
+		AwaitText("centerview/window/content", "Recruit generals in the tavern.");
+		long synced = HttpWrapper.instance.ServerTime;
+		Until(() => HttpWrapper.instance.ServerTime > synced);
+		Assert.True(HttpWrapper.instance.ServerTime > synced);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// A resource package of that version, as the server offers it, holding one file.
+	string Package(string version)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "package-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(folder, "language"));
+		File.WriteAllText(Path.Combine(folder, "language", "news.txt"), "news");
+		string zip = folder + "-" + version + ".zip";
+		ZipFile.CreateFromDirectory(folder, zip);
+		return zip;
+	}
+
+	[Fact]
+	public void ANewerPackageIsDownloadedUnpackedAndNotAskedForOnTheNextStart()
+	{
+		server.Package = Package("1.0.1");
+		Click("LoginGame");
+		Await("ui_win_start/progress/status", go => go.GetComponent<UILabel>().text == "Updating resources...");
+		WaitFor("ui_win_start/firstLogin/AnonNewLogin");
+		string news = Path.Combine(PathManager.instance.DownloadPath, "language", "news.txt");
+		Assert.Equal("news", File.ReadAllText(news));
+		Assert.Equal(1, LocalVerison.instance.LocalMacroVersion);
+
+		File.Delete(news);
+		Boot(true);
+		Click("LoginGame");
+		WaitFor("ui_win_start/firstLogin/AnonNewLogin");
+		Assert.False(File.Exists(news));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void ANewerMainVersionSendsThePlayerToTheStore()
+	{
+		server.Package = Package("2.0.0");
+		Click("LoginGame");
+		AwaitText("alertview/window/normal/hint", "Please install the new version from the store.");
+		var log = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(log);
+		try
+		{
+			Click("alertview/window/sure");
+			Frames(5);
+		}
+		finally
+		{
+			Console.SetError(stderr);
+		}
+
+		Assert.Contains("OpenURL " + server.BaseUrl + "update/", log.ToString());
+		Assert.Null(EngineLoop.Find("ui_win_start/firstLogin"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheGuideLeadsToTheFirstStageAndResumesThereOnTheNextStart()
+	{
+		const string hint = "guide/window/hint/label";
+		server.NewGuide = true;
+		LoginToMain();
+		AwaitText(hint, "Lead your army: tap Campaign.");
+		Click("guide/window/parent/Chuzheng(Clone)");
+		AwaitText(hint, "Tap the first stage to fight.");
+
+		Boot(true);
+		Click("LoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+		AwaitWindow<mainUIManager>();
+		Frames(30);
+		Assert.Null(EngineLoop.Find("guide/window"));
+		Click("ui_win_main/window/bottomList/Chuzheng");
+		AwaitText(hint, "Tap the first stage to fight.");
+		Click("guide/window/parent/onClick(Clone)");
+
+		WaitFor("ui_win_pvexiaoguandetail");
+		Until(() => HttpWrapper.instance.PlayerInfo.guideCompleted);
+		Assert.True(HttpWrapper.instance.PlayerInfo.guideCompleted);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// Fights the first campaign stage to its battle-end screen, which it leaves after waiting that many frames.
+	static void FightTheFirstStage(int frames)
+	{
+		AwaitWindow<pveUIManager>();
+		Click("ui_win_pve/window/par5/onClick");
+		AwaitWindow<pvexiaoguandetailUIManager>();
+		Click("ui_win_pvexiaoguandetail/window/TiaoZhan");
+		WaitFor("root/ui_win_battleend/window/Sure", 60000);
+		AwaitWindow<battleendUIManager>();
+		Frames(frames);
+		Click("ui_win_battleend/window/Sure");
+	}
+
+	[Fact]
+	public void WinningStagesToTheNextLevelShowsWhatItUnlocks()
+	{
+		LoginToMain();
+		Click("ui_win_main/window/bottomList/Chuzheng");
+		for (int i = 0; i < 4; i++)
+			FightTheFirstStage(0);
+		Assert.Equal(1, HttpWrapper.instance.PlayerInfo.Level);
+		FightTheFirstStage(70);
+
+		AwaitText("ui_win_playerlevelupunlock/window/desc", "Recruiting unlocked");
+		Assert.Equal(2, HttpWrapper.instance.PlayerInfo.Level);
+		Assert.Equal(60, OfflineData.Instance.Power);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+}
