@@ -38,7 +38,7 @@ public sealed partial class GameServer
 	}
 
 	readonly List<LegionRec> allLegions = new List<LegionRec>();
-	const int legionCost = 100, maxMember = 20, maxApply = 3, maxSubChief = 2, packetParts = 5, researchPerDay = 5;
+	const int legionCost = 50, maxMember = 20, maxApply = 3, maxSubChief = 2, packetParts = 5, researchPerDay = 5;
 	// Per donation kind: its price (silver, silver, gold), the contribution it gives and the legion exp it adds.
 	static readonly int[] donatePrice = { 1000, 10000, 50 }, donateVal = { 10, 60, 100 }, donateExp = { 10, 50, 100 };
 	static readonly string[] techTypes = { LegionTechType.FrontLife, LegionTechType.BackLife, LegionTechType.FrontHurt, LegionTechType.BackHurt };

@@ -1,0 +1,160 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class LegionTests : PlayTest
+{
+	const string legion = "root/ui_win_legion/window/";
+
+	static void LoginAgain(string account)
+	{
+		Click("LoginGame");
+		Click("NewLogin");
+		Type("ui_win_start/hgLogin/login/account", account);
+		Type("ui_win_start/hgLogin/login/password", "secret1");
+		Click("ui_win_start/hgLogin/login/NewLoginGame");
+		Click("ui_win_start/zone/gotoGame");
+		WaitFor("root/ui_win_main/window/Mail");
+		Frames(60);
+	}
+
+	// The row of a list whose label shows text.
+	static GameObject Row(string grid, string label, string text)
+	{
+		GameObject row = null;
+		Until(() =>
+		{
+			Transform g = EngineLoop.Find(grid)?.transform;
+			for (int i = 0; g != null && i < g.childCount && row == null; i++)
+				if (g.GetChild(i).Find(label)?.GetComponent<UILabel>().text == text)
+					row = g.GetChild(i).gameObject;
+			return row != null;
+		});
+		Assert.NotNull(row);
+		return row;
+	}
+
+	static void ClickIn(GameObject row, string child)
+	{
+		EngineLoop.input.Enqueue(new InputEvent { kind = "click", target = row.transform.Find(child).gameObject });
+		EngineLoop.RunFrame();
+	}
+
+	static void CreateLegion(string name)
+	{
+		Click("root/ui_win_main/window/bottomRightList/legion");
+		Frames(30);
+		Click("root/ui_win_addLegion/window/Create");
+		Frames(30);
+		Type("root/ui_win_createLegion/window/nameInput", name);
+		Click("root/ui_win_createLegion/window/createlegion");
+		Click("alertview/window/sure");
+		WaitFor(legion + "legionName");
+		Frames(30);
+	}
+
+	[Fact]
+	public void ALegionIsFoundedFromTheJoinWindowWithItsNameAndItsFounderAsChief()
+	{
+		LoginToMain();
+		Click("root/ui_win_main/window/bottomRightList/legion");
+		Frames(30);
+		Click("root/ui_win_addLegion/window/Create");
+		Frames(30);
+		Click("root/ui_win_createLegion/window/createlegion");
+		Assert.Equal("The legion name is too short", Text("alertview/window/normal/hint"));
+		Click("alertview/window/sure");
+		Type("root/ui_win_createLegion/window/nameInput", "Tigers");
+		Click("root/ui_win_createLegion/window/createlegion");
+		Click("alertview/window/sure");
+
+		Assert.Equal("Tigers", Text(legion + "legionName"));
+		Frames(30);
+		Assert.Equal("Zhao", Text(legion + "memberScrollView/grid/ui_item_legionmember/nickName"));
+		Assert.Equal("Chief", Text(legion + "memberScrollView/grid/ui_item_legionmember/job"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void AnApplicantApprovedByTheChiefJoinsAndIsMadeViceChief()
+	{
+		LoginToMain("guan@mail.com", "Guan");
+		CreateLegion("Tigers");
+		Boot();
+		LoginToMain();
+		Click("root/ui_win_main/window/bottomRightList/legion");
+		Frames(30);
+		Assert.Equal("Tigers", Text("root/ui_win_addLegion/window/scrollView/grid/ui_item_legion/legionName"));
+		Click("root/ui_win_addLegion/window/Add");
+		Assert.Equal("Applied. Wait for the legion's approval", Text("alertview/window/normal/hint"));
+
+		Boot();
+		LoginAgain("guan@mail.com");
+		Click("root/ui_win_main/window/bottomRightList/legion");
+		Frames(30);
+		Click(legion + "pages/apply");
+		Assert.Equal("Zhao", Text(legion + "applyScrollView/grid/ui_item_legionapply/nickName"));
+		Click(legion + "applyScrollView/grid/ui_item_legionapply/onDetailClick");
+		Until(() => EngineLoop.Find(legion + "applyScrollView/grid/ui_item_legionapply") == null);
+		Click(legion + "pages/member");
+		GameObject zhao = Row(legion + "memberScrollView/grid", "nickName", "Zhao");
+		ClickIn(zhao, "onDetailClick");
+		Frames(30);
+		Assert.Equal("Zhao", Text("root/ui_win_legionmemberdetail/window/nickName"));
+		Click("root/ui_win_legionmemberdetail/window/SubCheifBtn");
+		Click("alertview/window/sure");
+		Until(() => EngineLoop.Find("root/ui_win_legionmemberdetail") == null);
+
+		Assert.Equal("Vice chief", zhao.transform.Find("job").GetComponent<UILabel>().text);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void AGoldDonationRaisesTheLegionsExpAndLeavesARedPacketThatGivesGold()
+	{
+		LoginToMain();
+		CreateLegion("Tigers");
+		Click(legion + "DonateBtn");
+		Frames(30);
+		Click("root/ui_win_donate/window/Item2");
+		Assert.Equal("Donated 50 gold\nContribution +100\nLegion exp +100", Text("alertview/window/normal/hint"));
+		Click("alertview/window/sure");
+		Until(() => Text(legion + "exp") == "100/1000");
+		Assert.Equal("0", Text("root/ui_win_main/window/gold"));
+		Click(legion + "memberScrollView/grid/ui_item_legionmember/onPacket");
+
+		Assert.Equal("10", Text("root/ui_win_legionpacket/window/gold"));
+		Assert.Equal("Picked 1/5", Text("root/ui_win_legionpacket/window/count"));
+		Until(() => Text("root/ui_win_main/window/gold") == "10");
+		Assert.Equal("10", Text("root/ui_win_main/window/gold"));
+		Click("root/ui_win_legionpacket/window/SureBtn");
+		Frames(30);
+		Click(legion + "DonateBtn");
+		Assert.Equal("You donated today already", Text("alertview/window/normal/hint"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void ResearchPaidWithContributionAddsTechExpUntilTheContributionRunsOut()
+	{
+		LoginToMain();
+		CreateLegion("Tigers");
+		Click(legion + "DonateBtn");
+		Frames(30);
+		Click("root/ui_win_donate/window/Item0");
+		Click("alertview/window/sure");
+		Until(() => Text(legion + "exp") == "10/1000");
+		Click(legion + "TechBtn");
+		Frames(30);
+		Assert.Equal("Front line health", Text("root/ui_win_legiontech/window/techName"));
+		Click("root/ui_win_legiontech/window/gongxianPanel/gongxian");
+		Until(() => Text("root/ui_win_legiontech/window/exp") == "10/100");
+
+		Assert.Equal("10/100", Text("root/ui_win_legiontech/window/exp"));
+		Assert.Equal("Contribute (4 left)", Text("root/ui_win_legiontech/window/gongxianPanel/title"));
+		Click("root/ui_win_legiontech/window/gongxianPanel/gongxian");
+		Assert.Equal("Not enough contribution", Text("floatView/window/content"));
+		Assert.Equal("10/100", Text("root/ui_win_legiontech/window/exp"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+}
