@@ -516,6 +516,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			PlayerInfoOnBattleEnd p = new PlayerInfoOnBattleEnd();
 			p.name = s.name;
 			p.alive = Soldier.F(s);
+			p.bloodLoss = (int)(s.Hp - s.CurHp);
 			end.playerInfo.Add(p);
 			if (p.alive)
 			{
@@ -527,6 +528,8 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			EnemyInfoOnBattleEnd e = new EnemyInfoOnBattleEnd();
 			e.name = s.name;
 			e.alive = Soldier.F(s);
+			e.bloodLoss = s.Hp - s.CurHp;
+			e.bloodLossThisRound = (int)e.bloodLoss;
 			e.isWujiang = heroes[Soldier.CampType.B].Contains(s);
 			end.enemyInfo.Add(e);
 		}

@@ -7,7 +7,7 @@ using ProtoTest;
 
 public sealed partial class GameServer
 {
-	sealed class LegionRec
+	sealed partial class LegionRec
 	{
 		public int id, level = 1, exp, needLevel = 1, addCond = 1, packetSerial;
 		public string zone, name, flag, declaration = "";

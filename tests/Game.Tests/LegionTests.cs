@@ -157,4 +157,30 @@ public class LegionTests : PlayTest
 		Assert.Equal("10/100", Text("root/ui_win_legiontech/window/exp"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
+
+	[Fact]
+	public void TheSummonedLegionBossIsFoughtToItsBattleEndAndThenRests()
+	{
+		LoginToMain();
+		CreateLegion("Tigers");
+		Click(legion + "LegionPVE");
+		Frames(30);
+		Click("root/ui_win_legionboss/window/activeObj/activebtn");
+		Assert.Equal("The legion boss is summoned", Text("alertview/window/normal/hint"));
+		Click("alertview/window/sure");
+		Assert.Equal("Life left: 100%", Text("root/ui_win_legionboss/window/lifeObj/life"));
+		Click("root/ui_win_legionboss/window/fightObj/fightbtn");
+		Frames(30);
+		Click("ui_win_limitbossformation/window/FightBtn");
+		WaitFor("root/ui_win_limitbossbattle");
+		WaitFor("root/ui_win_legionbossbattleend/window/Sure", 60000);
+		Until(() => Text("root/ui_win_legionbossbattleend/window/par0/hurt") == "3000");
+
+		Assert.Equal("3000", Text("root/ui_win_legionbossbattleend/window/par0/hurt"));
+		Assert.Equal("You slew the legion boss!", Text("root/ui_win_legionbossbattleend/window/par0/killObj/kill"));
+		Click("root/ui_win_legionbossbattleend/window/Sure");
+		Click("root/ui_win_legionboss/window/activeObj/activebtn");
+		Assert.Equal("The legion boss is still resting", Text("alertview/window/normal/hint"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
 }
