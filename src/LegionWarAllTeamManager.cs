@@ -27,7 +27,8 @@ public sealed class LegionWarAllTeamManager
 			}
 		}
 		HttpWrapper wrapper = SingletonBehaviour<HttpWrapper>.instance;
-		foreach (LegionWarFormation mine in info.myformations)
+		// The team list pads the player's teams with empty places (pos -1): those are no teams.
+		foreach (LegionWarFormation mine in info.myformations.FindAll(f => f.pos >= 0))
 		{
 			UnAssignTeamFormation team = new UnAssignTeamFormation();
 			team.pos = mine.pos;

@@ -435,6 +435,11 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 				camp.ForEach(s => LocalUtils.Utils.SetActive(s.gameObject, true));
 			}
 			MsgCenterT<int>.instance.Broadcast(ConstantMessages.START_PVE, request);
+			// A fight between players has no start dialog: it begins as soon as it shows.
+			if (IsPvp)
+			{
+				DoStartBattle();
+			}
 		};
 		MsgCenterT<int>.instance.Broadcast((int)MessageType.BATTLE_RELOADLVLSWITCH, new object[] { heroes[Soldier.CampType.A].ToArray(), show });
 	}
@@ -516,7 +521,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			PlayerInfoOnBattleEnd p = new PlayerInfoOnBattleEnd();
 			p.name = s.name;
 			p.alive = Soldier.F(s);
-			p.bloodLoss = (int)(s.Hp - s.CurHp);
+			p.bloodLoss = (int)(s.maxBlood - s.currentBlood);
 			end.playerInfo.Add(p);
 			if (p.alive)
 			{
@@ -528,7 +533,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			EnemyInfoOnBattleEnd e = new EnemyInfoOnBattleEnd();
 			e.name = s.name;
 			e.alive = Soldier.F(s);
-			e.bloodLoss = s.Hp - s.CurHp;
+			e.bloodLoss = s.maxBlood - s.currentBlood;
 			e.bloodLossThisRound = (int)e.bloodLoss;
 			e.isWujiang = heroes[Soldier.CampType.B].Contains(s);
 			end.enemyInfo.Add(e);

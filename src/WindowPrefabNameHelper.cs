@@ -9,4 +9,5 @@ public static class WindowPrefabNameHelper
 	public const string PVP_BATTLE_END = "ui_win_pvpbattleend";
 	public const string HUBAO_BATTLE_END = "ui_win_hubaobattleend";
 	public const string TONGTIAN_BATTLE_END = "ui_win_tongtianbattleend";
+	public const string LEGIONWAR_BATTLE_END = "ui_win_legionwarbattleend";
 }

@@ -360,7 +360,7 @@ public sealed class pvpbattleUIManager : BattleBaseUIManager
                 // inspire, or back two windows to pick again.
                 if (resp.status == (int)RetStatus.LegionWarOver)
                 {
-                    ShowWindow(this.gameObject, WindowPrefabNameHelper.BATTLE_END, new object[] { this.hurtRecords, resp, LegionWarContants.PVP_TYPE }, true, null);
+                    ShowWindow(this.gameObject, WindowPrefabNameHelper.LEGIONWAR_BATTLE_END, new object[] { this.hurtRecords, resp, LegionWarContants.PVP_TYPE }, true, null);
                 }
                 else if (resp.status == (int)RetStatus.LegionWarCanBuyInspire)
                 {

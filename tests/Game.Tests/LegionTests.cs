@@ -183,4 +183,57 @@ public class LegionTests : PlayTest
 		Assert.Equal("The legion boss is still resting", Text("alertview/window/normal/hint"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
+
+	[Fact]
+	public void ATeamSentToALaneFightsARobotLegionsTeamInTheLegionWarAndFallsForGood()
+	{
+		const string war = "root/ui_win_legionWar/window/";
+		LoginToMain("guan@mail.com", "Guan");
+		server.GiveGenerals("guan@mail.com", "wujiang_sunshangxiang", "liubei", "guanyu");
+		Boot();
+		LoginAgain("guan@mail.com");
+		CreateLegion("Tigers");
+		Click(legion + "LegionPVP");
+		Frames(30);
+		Click(war + "mutilFunctionBtn");
+		Assert.Equal("The legion is registered for the war", Text("floatView/window/content"));
+		Click(war + "CloseBtn");
+		Frames(30);
+		Click(legion + "LegionPVP");
+		Frames(30);
+		Assert.Equal("Send teams", Text(war + "mutilFunctionBtn/mutilFuncitonLbl"));
+		Click(war + "rightWindow/AddTeamBtn");
+		Frames(30);
+		Transform generals = WaitFor("root/ui_win_pveformation/window/list/grid").transform;
+		for (int i = 0; i < 5; i++)
+			ClickIn(generals.GetChild(i).gameObject, "onDetailClick");
+		Click("root/ui_win_pveformation/window/FightBtn");
+		Frames(30);
+		Click(war + "mutilFunctionBtn");
+		Frames(30);
+		Click("root/ui_win_legionWarSetTeam/window/unAssignScrollView/grid/ui_item_wujiangTeamDetail/onDetailClick");
+		Click("root/ui_win_legionWarSetTeam/window/SaveBtn");
+		Frames(30);
+		Click(war + "CloseBtn");
+		Frames(30);
+		Click(legion + "LegionPVP");
+		Frames(30);
+		Assert.Equal("Fight", Text(war + "mutilFunctionBtn/mutilFuncitonLbl"));
+		Click(war + "mutilFunctionBtn");
+		Frames(30);
+		Click("root/ui_win_legionwarselect/window/map/up0/onDetailClick");
+		Click("root/ui_win_legionwarselect/window/battleWindow/TiaoZhan");
+		WaitFor("root/ui_win_pvpbattle");
+		WaitFor("root/ui_win_legionwarbattleend/window/Sure", 60000);
+
+		Assert.NotNull(EngineLoop.Find("root/ui_win_legionwarbattleend/window/loseWindow"));
+		Assert.Equal("Zhang Fei", Text("root/ui_win_legionwarbattleend/window/wuJiang0/wujiangName"));
+		Assert.NotNull(EngineLoop.Find("root/ui_win_legionwarbattleend/window/wuJiang0/deadObj"));
+		Click("root/ui_win_legionwarbattleend/window/Sure");
+		Frames(30);
+		Click("root/ui_win_legionwarselect/window/map/up0/onDetailClick");
+		Click("root/ui_win_legionwarselect/window/battleWindow/TiaoZhan");
+		Assert.Equal("Every general of this team has fallen", Text("floatView/window/content"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
 }
