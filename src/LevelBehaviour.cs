@@ -132,6 +132,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	private Dictionary<Soldier.CampType, List<Soldier>> soldiers = new Dictionary<Soldier.CampType, List<Soldier>>();
 	private Dictionary<Soldier.CampType, List<Soldier>> heroes = new Dictionary<Soldier.CampType, List<Soldier>>();
 	private Dictionary<Soldier.CampType, List<WarriorData>> warData = new Dictionary<Soldier.CampType, List<WarriorData>>();
+	private Dictionary<Soldier, Soldier> killers = new Dictionary<Soldier, Soldier>();
 
 	protected override void Awake()
 	{
@@ -435,7 +436,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 				camp.ForEach(s => LocalUtils.Utils.SetActive(s.gameObject, true));
 			}
 			MsgCenterT<int>.instance.Broadcast(ConstantMessages.START_PVE, request);
-			// A fight between players has no start dialog: it begins as soon as it shows.
+			// No PVP overlay starts the fight (battleUIManager does on START_PVE): the level starts it.
 			if (IsPvp)
 			{
 				DoStartBattle();
@@ -495,6 +496,10 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 		{
 			return;
 		}
+		foreach (Soldier s in soldiers[Soldier.CampType.B].FindAll(e => !Soldier.F(e) && e.bhf != null && !killers.ContainsKey(e)))
+		{
+			killers[s] = s.bhf;
+		}
 		bool playerLives = soldiers[Soldier.CampType.A].Exists(Soldier.F);
 		bool enemyLives = soldiers[Soldier.CampType.B].Exists(Soldier.F);
 		if (!playerLives || !enemyLives)
@@ -522,6 +527,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			p.name = s.name;
 			p.alive = Soldier.F(s);
 			p.bloodLoss = (int)(s.maxBlood - s.currentBlood);
+			p.killCnt = new List<Soldier>(killers.Values).FindAll(k => k == s).Count;
 			end.playerInfo.Add(p);
 			if (p.alive)
 			{
@@ -596,6 +602,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 		LastSlow = null;
 		defended = null;
 		highlight.Clear();
+		killers.Clear();
 		foreach (List<Soldier> camp in soldiers.Values)
 		{
 			camp.ForEach(s => s.A());
