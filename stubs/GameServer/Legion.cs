@@ -35,10 +35,12 @@ public sealed partial class GameServer
 		public DateTime donatedDay;
 		public int todayDonate, weekDonate;
 		public readonly Dictionary<string, int> researchCount = new Dictionary<string, int>();
+		public DateTime sparredDay;
+		public int sparCount;
 	}
 
 	readonly List<LegionRec> allLegions = new List<LegionRec>();
-	const int legionCost = 50, maxMember = 20, maxApply = 3, maxSubChief = 2, packetParts = 5, researchPerDay = 5;
+	const int legionCost = 50, maxSpar = 3, maxMember = 20, maxApply = 3, maxSubChief = 2, packetParts = 5, researchPerDay = 5;
 	// Per donation kind: its price (silver, silver, gold), the contribution it gives and the legion exp it adds.
 	static readonly int[] donatePrice = { 1000, 10000, 50 }, donateVal = { 10, 60, 100 }, donateExp = { 10, 50, 100 };
 	static readonly string[] techTypes = { LegionTechType.FrontLife, LegionTechType.BackLife, LegionTechType.FrontHurt, LegionTechType.BackHurt };
@@ -107,7 +109,7 @@ public sealed partial class GameServer
 	{
 		bool donated = Today(me.donatedDay);
 		return new SelfInfo { enableBattle = true, enableBoss = true, enableStore = true, enableDonate = true, enableTech = true, memberType = l.duties[me.info.playerId],
-			hasDonate = donated, todayDonate = donated ? me.todayDonate : 0, maxBattleCount = 3 };
+			hasDonate = donated, todayDonate = donated ? me.todayDonate : 0, todayBattleCount = Today(me.sparredDay) ? me.sparCount : 0, maxBattleCount = maxSpar };
 	}
 
 	[Cmd("InitLegion")]
@@ -141,6 +143,28 @@ public sealed partial class GameServer
 		foreach (var packet in legion.packets.Where(k => k.owner == p.info.playerId && k.picks.Count < k.parts && !k.picks.Any(x => x.playerId == viewer.info.playerId)))
 			m.packets.Add(new Packet { id = packet.id });
 		return m;
+	}
+
+	// Sparring with a member, three times a day: the formations of both fight (a PVP level), nothing is at stake.
+	[Cmd("LegionBattle")]
+	LegionBattleResp LegionBattle(LegionBattleReq req)
+	{
+		Player me = Me;
+		LegionRec legion = LegionOf(me);
+		Player opp = legion == null || !legion.members.Contains(req.oppId) ? null : Find(req.oppId);
+		if (opp == null)
+			return new LegionBattleResp { status = LegionBattleStatus.status_NotInArmy };
+		if (Today(me.sparredDay) && me.sparCount >= maxSpar)
+			return new LegionBattleResp { status = LegionBattleStatus.status_NoCount };
+		me.sparCount = Today(me.sparredDay) ? me.sparCount + 1 : 1;
+		me.sparredDay = DateTime.Now;
+		var info = new LevelInfo { mode = (int)LevelBehaviour.Mode.PVP, randomSeed = me.sparCount };
+		info.map.roadLength = 10;
+		foreach (var w in me.wuJiangs.Where(w => me.formation.wuJiangs.Contains(w.name)))
+			info.playerWarrior.Add(Warrior(w.name, true, 1000 * w.level + 500 * w.star));
+		foreach (var w in opp.wuJiangs.Where(w => opp.formation.wuJiangs.Contains(w.name)))
+			info.enemyWarrior.Add(Warrior(w.name, true, 1000 * w.level + 500 * w.star));
+		return new LegionBattleResp { status = LegionBattleStatus.status_success, selfInfo = SelfOf(legion, me), playerInfo = me.info, levelInfo = info };
 	}
 
 	[Cmd("legionDetail")]

@@ -76,7 +76,7 @@ public class LegionTests : PlayTest
 	}
 
 	[Fact]
-	public void AnApplicantApprovedByTheChiefJoinsAndIsMadeViceChief()
+	public void AnApplicantApprovedByTheChiefJoinsIsMadeViceChiefAndSparsWithTheChief()
 	{
 		LoginToMain("guan@mail.com", "Guan");
 		CreateLegion("Tigers");
@@ -106,6 +106,16 @@ public class LegionTests : PlayTest
 		Until(() => EngineLoop.Find("root/ui_win_legionmemberdetail") == null);
 
 		Assert.Equal("Vice chief", zhao.transform.Find("job").GetComponent<UILabel>().text);
+		Click(legion + "Close");
+		Frames(30);
+		Click("root/ui_win_main/window/bottomRightList/legion");
+		Frames(30);
+		ClickIn(Row(legion + "memberScrollView/grid", "nickName", "Zhao"), "onBtnClick");
+		Frames(30);
+		Assert.Equal("Sparring today: 0/3", Text("root/ui_win_friendbattle/window/countLabel"));
+		Click("root/ui_win_friendbattle/window/Battle");
+		WaitFor("root/ui_win_pvpbattle");
+		WaitFor("root/ui_win_pvpbattleend", 60000);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
