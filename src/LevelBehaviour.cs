@@ -540,6 +540,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			e.name = s.name;
 			e.alive = Soldier.F(s);
 			e.bloodLoss = s.maxBlood - s.currentBlood;
+			e.bloodLossThisRound = (int)e.bloodLoss;
 			e.isWujiang = heroes[Soldier.CampType.B].Contains(s);
 			end.enemyInfo.Add(e);
 		}
