@@ -6,18 +6,6 @@ public class LegionTests : PlayTest
 {
 	const string legion = "root/ui_win_legion/window/";
 
-	static void LoginAgain(string account)
-	{
-		Click("LoginGame");
-		Click("NewLogin");
-		Type("ui_win_start/hgLogin/login/account", account);
-		Type("ui_win_start/hgLogin/login/password", "secret1");
-		Click("ui_win_start/hgLogin/login/NewLoginGame");
-		Click("ui_win_start/zone/gotoGame");
-		WaitFor("root/ui_win_main/window/Mail");
-		Frames(60);
-	}
-
 	// The row of a list whose label shows text.
 	static GameObject Row(string grid, string label, string text)
 	{
