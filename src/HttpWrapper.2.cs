@@ -1462,6 +1462,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         HttpRequest<PackageSellItems, PackageResp>("sellItems", req, delegate(PackageResp pkResp)
             {
+                AssetChange(pkResp.playerInfo, pkResp.infos, pkResp.items);
                 if (onFinished != null)
                 {
                     onFinished(pkResp.success);

@@ -126,6 +126,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             // The cached free-power state is replaced with the server's copy, so InitFreePower
             // later returns this response.
             freePowerInit = resp.freePowerResp;
+            playerInfo.CopyFrom(resp.playerInfo);
             if(onFinished != null) {
                 onFinished(resp);
             }

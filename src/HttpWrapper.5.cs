@@ -140,9 +140,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.Level = level;
         HttpRequest<RewardLevelGiftReq, RewardLevelGiftResp>("RewardLevelGift", req, (resp) =>
         {
+            payCache.UpdateLevelGiftItem(resp.item);
+            playerInfo.CopyFrom(resp.playerInfo);
             if (onFinished != null)
             {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, true);
     }
@@ -160,9 +162,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.day = day;
         HttpRequest<RewardLoginGiftReq, RewardLoginGiftResp>("RewardLoginGift", req, (resp) =>
         {
+            payCache.UpdateLoginGiftItem(resp.item);
+            playerInfo.CopyFrom(resp.playerInfo);
+            wuJCache.UpdatePackageItems(resp.packageItems);
             if (onFinished != null)
             {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, true);
     }
@@ -518,9 +523,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         this.HttpRequest<ServerAccept, GetOnlineGiftResp>("GetOnlineGift", req, (resp) =>
         {
-            // The GetOnlineGiftResp body is ignored. The caller receives the cached
-            // payCache.onlineGiftResp, which this callback does not update. onFinished has no null
-            // check here.
+            // The caller receives the cached payCache.onlineGiftResp once the reply is merged into
+            // it. onFinished has no null check here.
+            payCache.UpdateOnlineGiftResp(resp.resp);
+            playerInfo.CopyFrom(resp.playerInfo);
+            wuJCache.UpdatePackageItems(resp.packageItems);
             onFinished(payCache.onlineGiftResp);
         }, onError, true, true, true, true);
     }

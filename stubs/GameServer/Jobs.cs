@@ -280,7 +280,9 @@ public sealed partial class GameServer
 		PackageItemInfo item = me.items.FirstOrDefault(i => i.itemId == req.itemId && i.count > 0);
 		if (item == null)
 			return Rejected<PackageResp>("NoItem");
-		item.count -= req.isBatchUse ? item.count : 1;
+		int used = req.isBatchUse ? item.count : 1;
+		item.count -= used;
+		UseItem(me, item.itemId, used);
 		return Bag(me);
 	}
 
@@ -385,6 +387,7 @@ public sealed partial class GameServer
 			}
 			resp.success = true;
 		}
+		PayState(me, resp);
 		return resp;
 	}
 }

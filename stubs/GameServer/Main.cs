@@ -71,6 +71,7 @@ public sealed partial class GameServer
 				resp.vipLevelGiftResp.items.Add(Fill(new VIPLevelGiftItem { vipLevel = vip, status = 0, oriPrice = 100 * vip, nowPrice = 50 * vip,
 					rewardItems = { new RewardItem { itemName = "item_gold", count = 100 * vip } } }));
 		}
+		ShopAndGiftsSync(me, resp);
 		return resp;
 	}
 
@@ -83,6 +84,7 @@ public sealed partial class GameServer
 		resp.hasMail = me.mails.Any(m => m.status == PlayerMailDetail.Status_New);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		resp.freePowerTimes.AddRange(FreePowerOf(me).times);
 		return resp;
 	}
 

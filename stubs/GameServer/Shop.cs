@@ -1,4 +1,5 @@
-// Stand-in for the game's server: formation, store, buying silver and stamina, task and sign rewards.
+// Stand-in for the game's server: formation, store, buying silver and stamina (counted a day on the player's clock by
+// VIP level), free stamina, the bag items' use, task and sign rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -96,34 +97,54 @@ public sealed partial class GameServer
 		return resp;
 	}
 
+	// Buying silver: 10 gold for 10000 silver, ten at once for 95; VIP 0 may buy 10 a day, each VIP level 5 more.
+	static int SilverBuys(int vip) { return 10 + 5 * vip; }
+
+	static BuySilver SilverOffer(Player me, bool ok)
+	{
+		return new BuySilver { price = 10, num = 10000, buyCount = me.silverBuys, totalCount = SilverBuys(me.info.VipLevel), success = ok,
+			tenOldPrice = 100, tenPrice = 95, tenNum = 100000 };
+	}
+
 	[Cmd("BuySilver")]
 	BuySilverResp BuySilver(BuyReq req)
 	{
 		Player me = Me;
-		int count = req.count < 1 ? 1 : req.count;
-		if (me.info.gold < 10 * count)
-			return Fill(new BuySilverResp { playerInfo = me.info });
-		me.info.gold -= 10 * count;
+		Today(me);
+		int count = req.count == 10 ? 10 : 1;
+		int price = count == 10 ? SilverOffer(me, true).tenPrice : SilverOffer(me, true).price;
+		if (me.info.gold < price || me.silverBuys + count > SilverBuys(me.info.VipLevel))
+			return Fill(new BuySilverResp { resp = SilverOffer(me, false), playerInfo = me.info });
+		me.info.gold -= price;
 		me.info.silver += 10000 * count;
 		me.silverBuys += count;
-		var resp = Fill(new BuySilverResp { multiple = 1, addSilver = 10000 * count, playerInfo = me.info });
-		resp.resp = new BuySilver { price = 10, num = 10000, buyCount = me.silverBuys, totalCount = 20, success = true, tenPrice = 100, tenNum = 100000, tenOldPrice = 100 };
-		resp.results.Add(new BuySilverResult { multiple = 1, addSilver = 10000 * count });
+		var resp = Fill(new BuySilverResp { resp = SilverOffer(me, true), multiple = 1, addSilver = 10000 * count, playerInfo = me.info });
+		for (int i = 0; i < count; i++)
+			resp.results.Add(new BuySilverResult { multiple = 1, addSilver = 10000 });
 		return resp;
+	}
+
+	// Buying stamina: 60 stamina for 50 gold, and 25 gold more for each buy already made today; VIP 0 may buy once a
+	// day, each VIP level once more.
+	static int PowerBuys(int vip) { return 1 + vip; }
+
+	static BuyResp PowerOffer(Player me, bool ok)
+	{
+		return new BuyResp { price = 50 + 25 * me.powerBuys, num = 60, buyCount = me.powerBuys, totalCount = PowerBuys(me.info.VipLevel), success = ok };
 	}
 
 	[Cmd("BuyPower")]
 	BuyPowerResp BuyPower(BuyReq req)
 	{
 		Player me = Me;
-		bool ok = me.info.gold >= 50;
-		if (ok)
-		{
-			me.info.gold -= 50;
-			me.info.power += 60;
-			me.powerBuys++;
-		}
-		return new BuyPowerResp { resp = new BuyResp { price = 50, num = 60, buyCount = me.powerBuys, totalCount = 10, success = ok }, playerInfo = me.info };
+		Today(me);
+		BuyResp offer = PowerOffer(me, true);
+		if (me.info.gold < offer.price || me.powerBuys >= offer.totalCount)
+			return new BuyPowerResp { resp = PowerOffer(me, false), playerInfo = me.info };
+		me.info.gold -= offer.price;
+		me.info.power += offer.num;
+		me.powerBuys++;
+		return new BuyPowerResp { resp = PowerOffer(me, true), playerInfo = me.info };
 	}
 
 	[Cmd("clickReward")]
@@ -148,14 +169,55 @@ public sealed partial class GameServer
 		return Fill(new GetTotalSignRewardResp { success = true, playerInfo = me.info });
 	}
 
+	// Free stamina at noon (12 to 14 o'clock: eating melons, type 1) and in the evening (18 to 20: sleeping, type 2),
+	// once in each on the player's clock.
+	static readonly int[][] freePowerHours = { new[] { 1, 12, 14, 1 }, new[] { 2, 18, 20, 2 } };
+
+	string FreePowerKey(int id) { return "freePower" + PlayerNow.ToString("yyyyMMdd") + id; }
+
+	FreePowerResp FreePowerOf(Player me)
+	{
+		var resp = new FreePowerResp { allCount = freePowerHours.Length };
+		foreach (int[] hours in freePowerHours)
+		{
+			DateTime start = PlayerNow.Date.AddHours(hours[1]), end = PlayerNow.Date.AddHours(hours[2]);
+			var time = new FreePowerTime { id = hours[0], freePowerType = hours[3], received = me.rewarded.Contains(FreePowerKey(hours[0])),
+				startTime = Math.Max(0, (long)(start - PlayerNow).TotalMilliseconds), endTime = Math.Max(0, (long)(end - PlayerNow).TotalMilliseconds) };
+			resp.times.Add(time);
+			if (time.received)
+				resp.usedCount++;
+			else if (time.startTime == 0 && time.endTime > 0)
+			{
+				resp.id = time.id;
+				resp.freePowerType = time.freePowerType;
+				resp.timesup = true;
+			}
+			else if (time.startTime > 0 && (resp.nextTime == 0 || time.startTime < resp.nextTime))
+				resp.nextTime = time.startTime;
+		}
+		return resp;
+	}
+
 	[Cmd("GetFreePower")]
 	GetFreePowerResp FreePower(GetFreePowerReq req)
 	{
 		Player me = Me;
-		if (!me.rewarded.Add("freePower" + System.DateTime.UtcNow.ToString("yyyyMMdd") + req.id))
-			return Rejected<GetFreePowerResp>("FreePowerReceived");
-		me.info.power += 60;
-		return Fill(new GetFreePowerResp { success = true, addPower = 60, playerInfo = me.info });
+		FreePowerResp free = FreePowerOf(me);
+		if (!free.timesup || free.id != req.id || !me.rewarded.Add(FreePowerKey(req.id)))
+			return Fill(new GetFreePowerResp { freePowerResp = free, playerInfo = me.info });
+		// Eating melons gives 30 and one more for each tap, up to 60; sleeping gives 60.
+		int power = free.freePowerType == 1 ? 30 + Math.Min(30, req.clickCount) : 60;
+		me.info.power += power;
+		return Fill(new GetFreePowerResp { success = true, addPower = power, freePowerResp = FreePowerOf(me), playerInfo = me.info });
+	}
+
+	// Items used in the bag: a stamina pill gives 30 stamina.
+	const string staminaPill = "item_xiaohao_tili";
+
+	static void UseItem(Player me, string itemId, int count)
+	{
+		if (itemId == staminaPill)
+			me.info.power += 30 * count;
 	}
 
 	[Cmd("BuySaodangling")]
