@@ -509,7 +509,7 @@ public sealed partial class HttpWrapper
                     }
                     else
                     {               
-                        DoCheckOrderResp(resp, () => onFinished(resp));
+                        onFinished(resp);
                     }
                 }, null);
             }

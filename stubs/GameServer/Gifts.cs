@@ -305,7 +305,7 @@ public sealed partial class GameServer
 		public bool lifeTimeCard, growthFund;
 	}
 
-	// The pay gifts and cards as the player holds them: for the main sync and for a checked order.
+	// The pay gifts and cards as the player holds them, in the main sync.
 	void PayState(Player me, MainPBRespExt sync)
 	{
 		sync.vipGiftResp = VipGiftOf(me);
@@ -318,16 +318,6 @@ public sealed partial class GameServer
 		sync.gifts.Add(new GiftItem { id = 8, itemId = "growthfund", price = 98, giftType = (int)GiftType.GT_GROWTH_FUND, isCanBuy = !me.growthFund, count = 980 });
 		sync.gifts.Add(new GiftItem { id = 9, itemId = "lifetimecard", price = 98, giftType = (int)GiftType.GT_LIFE_TIME_CARD, isCanBuy = !me.lifeTimeCard, count = 980 });
 		sync.showBuyGift = BuyGiftOf(me) != null;
-	}
-
-	void PayState(Player me, CheckOrderResp order)
-	{
-		order.vipGiftResp = VipGiftOf(me);
-		order.vipLevelGiftResp = VipLevelGiftsOf(me);
-		order.firstPay = FirstPayGiftOf(me);
-		order.monthCard = MonthCardOf(me);
-		order.lifeTimeCardResp = LifeTimeCardOf(me);
-		order.growthFundResp = GrowthFundOf(me);
 	}
 
 	// The result codes of a refused claim (the texts resultCode_N): taken already, VIP 0, nothing paid, no card held.

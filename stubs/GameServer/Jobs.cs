@@ -387,7 +387,6 @@ public sealed partial class GameServer
 			}
 			resp.success = true;
 		}
-		PayState(me, resp);
 		return resp;
 	}
 }
