@@ -982,8 +982,9 @@ public sealed partial class HttpWrapper
             {
                 if (resp.status)
                 {
+                    // RewardVIPGift also leaves playerInfo unchanged and only takes the gift's state
+                    // from the reply.
                     payCache.UpdateVIPGiftResp(resp.vipGiftResp);
-                    playerInfo.CopyFrom(resp.playerInfo);
 
                     if (onFinished != null)
                     {
@@ -1047,8 +1048,9 @@ public sealed partial class HttpWrapper
             {
                 if (resp.success)
                 {
+                    // Unlike the other claims, this does not copy playerInfo from the reply, so
+                    // any currency it grants shows only after a later sync.
                     payCache.UpdateMonthCard(resp.monthCardResp);
-                    playerInfo.CopyFrom(resp.playerInfo);
 
                     if (onFinished != null)
                     {
