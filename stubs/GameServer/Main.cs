@@ -78,12 +78,8 @@ public sealed partial class GameServer
 		resp.refreshTime = refreshSeconds;
 		resp.sysInfo.maxVipLevel = maxVipLevel;
 		for (int vip = 0; vip <= maxVipLevel; vip++)
-		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
-			if (vip > 0)
-				resp.vipLevelGiftResp.items.Add(Fill(new VIPLevelGiftItem { vipLevel = vip, status = 0, oriPrice = 100 * vip, nowPrice = 50 * vip,
-					rewardItems = { new RewardItem { itemName = "item_gold", count = 100 * vip } } }));
-		}
+		ShopAndGiftsSync(me, resp);
 		return resp;
 	}
 
@@ -100,6 +96,7 @@ public sealed partial class GameServer
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		resp.refreshTime = refreshSeconds;
+		resp.freePowerTimes.AddRange(FreePowerOf(me).times);
 		return resp;
 	}
 
