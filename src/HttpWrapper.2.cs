@@ -241,9 +241,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 	private void LoadTime(Action onFinished)
 	{
 		// ServerAccept is sent as an empty request, and the server replies with the full time
-		// state.
+		// state, packed with the daily tasks that DoRequest puts in the task cache.
 		ServerAccept p = new ServerAccept();
-		HttpRequest<ServerAccept, LoadTimeResp> ("loadTime", p, delegate(LoadTimeResp timeInfo) {
+		StartCoroutine(DoRequest<ServerAccept, LoadTimeResp>(true, "loadTime", p, true, true, true, delegate(LoadTimeResp timeInfo) {
 
             // The caches are updated before the caller's callback runs, so the callback always
             // sees the new timers.
@@ -254,7 +254,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		    {
                 onFinished.Invoke();
             }
-		}, null);
+		}, null));
 	}
 
     ////////////////加载主城//////////////////

@@ -1162,7 +1162,7 @@ public sealed partial class HttpWrapper
         {
             // A true clickReward means the reward was claimed, so the task is hidden from the
             // list.
-            bool isCompleted = !task.clickReward;
+            bool isCompleted = task.clickReward;
             if (isCompleted)
             {
                 return false;

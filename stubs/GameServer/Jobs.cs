@@ -52,6 +52,7 @@ public sealed partial class GameServer
 		if (Pay(me, req.isSilverLookFor, req.count))
 		{
 			resp.resp.type = LookForResp.Result_success;
+			Done(me, "huntsoul", req.count);
 			for (int i = 0; i < req.count; i++)
 			{
 				string name = recruitPool[random.Next(recruitPool.Length)];

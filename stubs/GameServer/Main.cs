@@ -90,8 +90,9 @@ public sealed partial class GameServer
 	// Seconds between the client's time syncs (loadTime).
 	const int refreshSeconds = 5;
 
+	// Answered with today's tasks (DailyTasks.cs).
 	[Cmd("loadTime")]
-	LoadTimeResp LoadTime(ServerAccept req)
+	ObjPackage<LoadTimeResp> LoadTime(ServerAccept req)
 	{
 		var resp = Fill(new LoadTimeResp());
 		Player me = Me;
@@ -100,7 +101,7 @@ public sealed partial class GameServer
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		resp.refreshTime = refreshSeconds;
-		return resp;
+		return WithTasks(me, resp);
 	}
 
 	[Cmd("syncSysInfo")]

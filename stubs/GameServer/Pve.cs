@@ -92,6 +92,7 @@ public sealed partial class GameServer
 		if (win)
 		{
 			me.info.power -= stagePower * count;
+			Done(me, "completeguanka", count);
 			me.info.silver += before.silver * count;
 			AddExp(me, before.exp * count);
 			end.playerExpAdd = before.exp * count;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: formation, store, buying silver and stamina, task and sign rewards.
+// Stand-in for the game's server: formation, store, buying silver and stamina, sign rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,18 +124,6 @@ public sealed partial class GameServer
 			me.powerBuys++;
 		}
 		return new BuyPowerResp { resp = new BuyResp { price = 50, num = 60, buyCount = me.powerBuys, totalCount = 10, success = ok }, playerInfo = me.info };
-	}
-
-	[Cmd("clickReward")]
-	DailyTaskResp TaskReward(ServerAccept req)
-	{
-		Player me = Me;
-		if (string.IsNullOrEmpty(req.accStr) || !me.rewarded.Add(req.accStr))
-			return Rejected<DailyTaskResp>("AlreadyRewarded");
-		int level = me.info.Level;
-		me.info.silver += 1000;
-		AddExp(me, 50);
-		return Fill(new DailyTaskResp { success = true, levelup = me.info.Level > level, playerInfo = me.info });
 	}
 
 	[Cmd("GetTotalSignReward")]
