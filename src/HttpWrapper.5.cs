@@ -374,9 +374,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.giftID = id;
         HttpRequest<GetHuoDongGiftReq, GetHuoDongGiftResp>("GetLookForGift", req, (resp) =>
         {
+            payCache.UpdateLookForGift(resp.gift);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             if (onFinished != null)
             {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, true);
     }
@@ -408,9 +410,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.giftID = id;
         HttpRequest<GetHuoDongGiftReq, GetHuoDongGiftResp>("GetHuntSoulGift", req, (resp) =>
         {
+            payCache.UpdateHuntSoulGift(resp.gift);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             if (onFinished != null)
             {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, true);
     }
@@ -432,9 +436,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.giftID = id;
         HttpRequest<GetHuoDongGiftReq, GetHuoDongGiftResp>("GetPayDayGift", req, (resp) =>
         {
+            if (isTotalGift)
+                payCache.UpdatePayDayTotalGift(resp.gift);
+            else
+                payCache.UpdatePayDayGift(resp.gift);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             if (onFinished != null)
             {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, true);
     }
@@ -455,9 +464,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.giftID = id;
         HttpRequest<GetHuoDongGiftReq, GetHuoDongGiftResp>("GetDailyPayGift", req, (resp) =>
         {
+            payCache.UpdateDailyPayGift(resp.gift);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             if (onFinished != null)
             {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, true);
     }
@@ -494,9 +505,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.giftID = id;
         HttpRequest<GetHuoDongGiftReq, GetHuoDongGiftResp>("GetSpendGoldGift", req, (resp) =>
         {
+            payCache.UpdateSpendGoldGift(resp.gift);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             if (onFinished != null)
             {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError, true, true, true, true);
     }
@@ -571,6 +584,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         ServerAccept req = new ServerAccept();
         this.HttpRequest<ServerAccept, RewardCaiShenResp>("RewardCaiShen", req, (resp) =>
         {
+            payCache.UpdateCaiShenResp(resp.resp);
+            playerInfo.CopyFrom(resp.playerInfo);
             if (onFinished != null)
             {
                 onFinished(resp);
@@ -599,6 +614,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         ServerAccept req = new ServerAccept();
         this.HttpRequest<ServerAccept, RewardJuBaoPenResp>("RewardJuBaoPen", req, (resp) =>
         {
+            payCache.UpdateJuBaoPenResp(resp.resp);
+            playerInfo.CopyFrom(resp.playerInfo);
             if (onFinished != null)
             {
                 onFinished(resp);
@@ -627,6 +644,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.fight = fight;
         this.HttpRequest<GetFightRewardReq, GetFightRewardResp>("GetFightReward", req, (resp) =>
         {
+            payCache.fightRewardResp.allReceived = resp.allReceived;
+            payCache.UpdateFightRewardItem(resp.item);
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
             if (onFinished != null)
             {
                 onFinished(resp.status);

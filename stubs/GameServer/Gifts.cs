@@ -81,7 +81,7 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		if (req.code != "WELCOME" || !Reward(me, "code", 0, 100))
-			return Fill(new GiftCodeResp { status = 1, playerInfo = me.info });
+			return Fill(new GiftCodeResp { status = req.code != "WELCOME" ? (int)EGiftCodeStatus.NotExist : (int)EGiftCodeStatus.ReceivedSameType, playerInfo = me.info });
 		var resp = Fill(new GiftCodeResp { status = 0, playerInfo = me.info });
 		resp.items.Add(new RewardItem { itemName = "item_gold", count = 100 });
 		return resp;

@@ -40,6 +40,7 @@ public sealed partial class GameServer
 			me.info.silver -= cost;
 		else
 			me.info.gold -= cost;
+		me.info.todaySpendGold += silver ? 0 : cost;
 		return true;
 	}
 
@@ -52,7 +53,7 @@ public sealed partial class GameServer
 		if (Pay(me, req.isSilverLookFor, req.count))
 		{
 			resp.resp.type = LookForResp.Result_success;
-			Done(me, "huntsoul", req.count);
+			Recruited(me, req, resp);
 			for (int i = 0; i < req.count; i++)
 			{
 				string name = recruitPool[random.Next(recruitPool.Length)];
@@ -78,6 +79,7 @@ public sealed partial class GameServer
 			return resp;
 		resp.type = HuntSoulResp.Result_success;
 		resp.hasMoney = true;
+		Hunted(me, req, resp);
 		for (int i = 0; i < req.count; i++)
 		{
 			var soul = NewSoul(me, random.Next(1, 5), 1);

@@ -84,6 +84,7 @@ public sealed partial class GameServer
 				resp.vipLevelGiftResp.items.Add(Fill(new VIPLevelGiftItem { vipLevel = vip, status = 0, oriPrice = 100 * vip, nowPrice = 50 * vip,
 					rewardItems = { new RewardItem { itemName = "item_gold", count = 100 * vip } } }));
 		}
+		EventsSync(me, resp);
 		return resp;
 	}
 
@@ -101,6 +102,7 @@ public sealed partial class GameServer
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		resp.refreshTime = refreshSeconds;
+		EventTimes(resp);
 		return WithTasks(me, resp);
 	}
 

@@ -37,7 +37,8 @@ namespace UnityEngine
 
 		public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.destroyed).ToList();
 
-		// An active object by name, or by path from a root ("/a/b") or from any active object ("a/b").
+		// An active object by name, or by path from a root ("/a/b") or from any active object ("a/b"); in a
+		// path, "name#N" is the N-th child of that name (a list's later items, for the player and tests).
 		public static GameObject Find(string nameOrPath)
 		{
 			if (string.IsNullOrEmpty(nameOrPath)) return null;
@@ -48,10 +49,24 @@ namespace UnityEngine
 			{
 				if (i < 0) { if (t.name == path) return t.gameObject; continue; }
 				if (t.name != path.Substring(0, i) || (nameOrPath[0] == '/' && t.parent != null)) continue;
-				var hit = t.Find(path.Substring(i + 1));
+				var hit = Walk(t, path.Substring(i + 1));
 				if (hit != null && hit.gameObject.activeInHierarchy) return hit.gameObject;
 			}
 			return null;
+		}
+
+		static Transform Walk(Transform t, string path)
+		{
+			foreach (var part in path.Split('/'))
+			{
+				int hash = part.LastIndexOf('#');
+				if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out int n))
+					t = t.Find(part);
+				else
+					t = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == part.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
+				if (t == null) return null;
+			}
+			return t;
 		}
 
 		public static void RunFrame()

@@ -6,11 +6,11 @@ using Xunit;
 public class EventsTests : PlayTest
 {
 	const string task = "root/ui_win_dailyTask/window/dailyTaskList/grid/ui_win_dailyTask_content/";
+	const string tab = "root/ui_win_jiangli/window/jiangLiList/grid/ui_item_jiangli#";
+	const string panels = "root/ui_win_jiangli/window/panels/";
 
-	[Fact]
-	public void ARecruitFinishesTheDailyRecruitTaskWhoseSilverIsClaimed()
+	static void RecruitWithGold()
 	{
-		LoginToMain();
 		Click("root/ui_win_main/window/bottomList/HuntSoul");
 		Click("ui_win_huntsoul/window/lookfor");
 		WaitFor("ui_win_huntsoul/window/par19/wuJiangName");
@@ -18,6 +18,48 @@ public class EventsTests : PlayTest
 		Click("ui_win_huntsoul/window/background");
 		Frames(30);
 		Click("ui_win_huntsoul/window/CloseBtn");
+	}
+
+	[Fact]
+	public void AGoldRecruitReachesTheRecruitGiftsFirstStepWhoseGoldIsClaimed()
+	{
+		const string steps = panels + "ui_win_lookforgift/window/huoDongGiftList/grid/ui_item_huodonggift";
+		LoginToMain();
+		RecruitWithGold();
+		Click("root/ui_win_main/window/topRightList/Jiangli");
+		Click(tab + "9/onDetailClick");
+		Assert.Equal("Recruit with gold 1/1 times", Text(steps + "/lbTitle"));
+		Click(steps + "#2/btnGet");
+		Click(steps + "/btnGet");
+		Until(() => Text("topwindow/panel/gold") == "20");
+
+		Assert.Equal("20", Text("topwindow/panel/gold"));
+		Assert.Equal("ui_com_lingjiang2", WaitFor(steps + "/spGetBtn").GetComponent<UISprite>().spriteName);
+		Assert.Equal("Recruit with gold 1/5 times", Text(steps + "#2/lbTitle"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void AGiftCodeGivesItsGoldOnceAndIsThenRefused()
+	{
+		LoginToMain();
+		Click("root/ui_win_main/window/topRightList/Jiangli");
+		Click(tab + "6/onDetailClick");
+		Type(panels + "ui_win_giftcode/window/input", "WELCOME");
+		Click(panels + "ui_win_giftcode/window/giftCodeBtn");
+		Until(() => Text("topwindow/panel/gold") == "200");
+		Click(panels + "ui_win_giftcode/window/giftCodeBtn");
+
+		Assert.Equal("This code has been used.", Text("floatView/window/content"));
+		Assert.Equal(200, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void ARecruitFinishesTheDailyRecruitTaskWhoseSilverIsClaimed()
+	{
+		LoginToMain();
+		RecruitWithGold();
 		Until(() => HttpWrapper.instance.HasTask());
 
 		Click("root/ui_win_main/window/bottomRightList/DailyTask");
