@@ -80,14 +80,16 @@ public sealed partial class GameServer
 		for (int vip = 0; vip <= maxVipLevel; vip++)
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
 		ShopAndGiftsSync(me, resp);
+		EventsSync(me, resp);
 		return resp;
 	}
 
 	// Seconds between the client's time syncs (loadTime).
 	const int refreshSeconds = 5;
 
+	// Answered with today's tasks (DailyTasks.cs).
 	[Cmd("loadTime")]
-	LoadTimeResp LoadTime(ServerAccept req)
+	ObjPackage<LoadTimeResp> LoadTime(ServerAccept req)
 	{
 		var resp = Fill(new LoadTimeResp());
 		Player me = Me;
@@ -97,7 +99,8 @@ public sealed partial class GameServer
 		resp.serverTime = Now;
 		resp.refreshTime = refreshSeconds;
 		resp.freePowerTimes.AddRange(FreePowerOf(me).times);
-		return resp;
+		EventTimes(resp);
+		return WithTasks(me, resp);
 	}
 
 	[Cmd("syncSysInfo")]

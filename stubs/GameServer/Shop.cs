@@ -1,5 +1,5 @@
 // Stand-in for the game's server: formation, store, buying silver and stamina (counted a day on the player's clock by
-// VIP level), free stamina, the bag items' use, task and sign rewards.
+// VIP level), free stamina, the bag items' use and sign rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -145,18 +145,6 @@ public sealed partial class GameServer
 		me.info.power += offer.num;
 		me.powerBuys++;
 		return new BuyPowerResp { resp = PowerOffer(me, true), playerInfo = me.info };
-	}
-
-	[Cmd("clickReward")]
-	DailyTaskResp TaskReward(ServerAccept req)
-	{
-		Player me = Me;
-		if (string.IsNullOrEmpty(req.accStr) || !me.rewarded.Add(req.accStr))
-			return Rejected<DailyTaskResp>("AlreadyRewarded");
-		int level = me.info.Level;
-		me.info.silver += 1000;
-		AddExp(me, 50);
-		return Fill(new DailyTaskResp { success = true, levelup = me.info.Level > level, playerInfo = me.info });
 	}
 
 	[Cmd("GetTotalSignReward")]
