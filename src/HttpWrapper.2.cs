@@ -1337,7 +1337,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 if (onFinished != null)
                 {
-                    onFinished(pvpInfo);
+                    onFinished(this.pvpCache.UpdatePvpInfo(pvpInfo));
                 }
             }, onError, true, true, true, false);
 	}

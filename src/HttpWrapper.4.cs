@@ -661,6 +661,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<ChangeFormationReq, Formation>("PVPChangeFormation", new ChangeFormationReq() {
             wuJiangs = wuJiangs
         }, resp=> {
+            pvpCache.UpdateFormation(resp);
             if(onFinished != null) {
                 onFinished();
             }

@@ -435,6 +435,11 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 				camp.ForEach(s => LocalUtils.Utils.SetActive(s.gameObject, true));
 			}
 			MsgCenterT<int>.instance.Broadcast(ConstantMessages.START_PVE, request);
+			// A fight between players has no start dialog: it begins as soon as it shows.
+			if (IsPvp)
+			{
+				DoStartBattle();
+			}
 		};
 		MsgCenterT<int>.instance.Broadcast((int)MessageType.BATTLE_RELOADLVLSWITCH, new object[] { heroes[Soldier.CampType.A].ToArray(), show });
 	}

@@ -5,7 +5,7 @@
 /// </summary>
 public static class WindowPrefabNameHelper
 {
-	public const string BATTLE_END = "ui_win_battleend";
+	public const string BATTLE_END = "ui_win_pvpbattleend";
 	public const string PVP_BATTLE_END = "ui_win_pvpbattleend";
 	public const string HUBAO_BATTLE_END = "ui_win_hubaobattleend";
 	public const string TONGTIAN_BATTLE_END = "ui_win_tongtianbattleend";

@@ -59,8 +59,11 @@ public sealed partial class GameServer
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
+		resp.pvpInfo = PvpInfo(me);
+		resp.rewards.AddRange(LadderRewards());
 		for (int vip = 0; vip <= 15; vip++)
 		{
+			resp.sysInfo.buyCountList.Add(BuyCounts(vip));
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
 			if (vip > 0)
 				resp.vipLevelGiftResp.items.Add(Fill(new VIPLevelGiftItem { vipLevel = vip, status = 0, oriPrice = 100 * vip, nowPrice = 50 * vip,
