@@ -7,7 +7,7 @@ using ProtoTest;
 
 public sealed partial class GameServer
 {
-	const int ladderSize = 20, pvpCount = 5, pvpBuyMoney = 20, pvpResetCDMoney = 10, pvpCooldown = 10 * 60 * 1000;
+	const int ladderSize = 20, pvpCount = 3, pvpBuyMoney = 20, pvpResetCDMoney = 10, pvpCooldown = 10 * 60 * 1000;
 
 	readonly Dictionary<string, List<Player>> ladders = new Dictionary<string, List<Player>>();
 
@@ -135,7 +135,7 @@ public sealed partial class GameServer
 	// What each VIP level may buy: ladder and WangZhe fights.
 	static BuyCount BuyCounts(int vip)
 	{
-		return new BuyCount { vip = vip, pvpCount = 2 + vip, wangZheCount = 2 + vip };
+		return new BuyCount { vip = vip, pvpCount = 1 + vip, wangZheCount = 1 + vip };
 	}
 
 	Player Opponent(string id)
@@ -179,7 +179,7 @@ public sealed partial class GameServer
 		return PvpLevel(LevelBehaviour.Mode.PVP, me.pvpRecords.Count + 1, me, req.wuJiangs, opp, Defence(opp));
 	}
 
-	// A won fight against a player ranked above swaps the two; a new best rank brings a mail with gold.
+	// A won fight against a player ranked above swaps the two (and revenges its defences lost to that opponent); a new best rank brings a mail with gold.
 	[Cmd("PVPBattleEnd")]
 	PVPBattleEndResp PvpBattleEnd(PVPBattleEndReq req)
 	{
@@ -206,6 +206,9 @@ public sealed partial class GameServer
 			resp.rankMail.attachements.Add(new Attachement { ItemId = "item_gold", ItemNum = resp.rewardGold });
 			me.mails.Add(resp.rankMail);
 		}
+		if (req.isWin)
+			foreach (FightRecord lost in me.pvpRecords.Where(r => !r.myChanllenge && !r.win && r.oppInfo.playerID == opp.info.playerId))
+				lost.revenged = true;
 		string time = DateTime.Now.ToString("MM-dd HH:mm");
 		me.pvpRecords.Insert(0, new FightRecord { id = me.pvpRecords.Count + 1, time = time, rankChange = oldRank - resp.newRank, win = req.isWin,
 			myChanllenge = true, oppInfo = BaseInfoOf(opp), hurtRecords = { req.hurtRecord } });
