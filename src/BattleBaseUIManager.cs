@@ -302,7 +302,7 @@ public class BattleBaseUIManager : UIManager
             {
                 if (!NPC_.isBoss)
                 {
-                    SingletonBehaviour<HudTitleManager>.instance.CreateHudTitle(battleCamera, NPC_.gameObject, "ui_item_hudblood", new object[] { NPC_.tag, NPC_.maxHealth, NPC_.currentHealth }, NPC_.heroCameraHeight + 0.3f, typeof(HudBloodTitle));
+                    SingletonBehaviour<HudTitleManager>.instance.CreateHudTitle(battleCamera, NPC_.gameObject, "ui_item_hudblood", new object[] { NPC_.maxHealth, (int)NPC_.campType, NPC_.currentHealth }, NPC_.heroCameraHeight + 0.3f, typeof(HudBloodTitle));
                 }
             }
         }

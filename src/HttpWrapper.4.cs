@@ -618,6 +618,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<ServerAccept, WangZheResetCDResp>("WangZheResetCD", new ServerAccept(), resp=> {
             if(resp.success) {
                 wangZheCache.wangZheInfo.info.nextFightTime = 0;
+                playerInfo.CopyFrom(resp.playerInfo);
             }
             if(onFinished != null) {
                 onFinished(resp.success);
@@ -651,6 +652,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void WangZheBattleEnd(string oppId, int winCount, int loseCount, List<HurtRecord> hurtRecords, Action<WangZheBattleEndResp> onFinished, Action onError) {
         HttpRequest<WangZheBattleEndReq, WangZheBattleEndResp>("WangZheBattleEnd", new WangZheBattleEndReq() { oppId = oppId, winCount = winCount, loseCount = loseCount, hurtRecords = hurtRecords }, resp=> {
+            wangZheCache.UpdateInfo(resp.wangZheInfo);
             if(onFinished != null) {
                 onFinished(resp);
             }

@@ -412,10 +412,25 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	}
 
 	/// <summary>
-	/// Builds the level: the mode, seed and road from info, then both camps' soldiers in rows
-	/// at their ends of the road, announced to the battle screen and waiting for DoStartBattle.
+	/// Loads both armies' models into the battle group, then builds the level: the mode, seed
+	/// and road from info, then both camps' soldiers in rows at their ends of the road, announced
+	/// to the battle screen and waiting for DoStartBattle.
 	/// </summary>
 	public void StartSeqLevel(LevelInfo info, bool first)
+	{
+		List<string> assets = new List<string>();
+		foreach (WarriorData w in info.playerWarrior)
+		{
+			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
+		}
+		foreach (WarriorData w in info.enemyWarrior)
+		{
+			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
+		}
+		SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, "battle", null, () => BuildLevel(info), assets.ToArray());
+	}
+
+	private void BuildLevel(LevelInfo info)
 	{
 		ClearLevel();
 		mode = (Mode)info.mode;
@@ -445,20 +460,11 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	}
 
 	/// <summary>
-	/// Loads both armies' models into the battle group, then builds the level.
+	/// Builds a level that starts a fight (not one of a sequence).
 	/// </summary>
 	public void StartLocalLevel(LevelInfo info)
 	{
-		List<string> assets = new List<string>();
-		foreach (WarriorData w in info.playerWarrior)
-		{
-			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
-		}
-		foreach (WarriorData w in info.enemyWarrior)
-		{
-			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
-		}
-		SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, "battle", null, () => StartSeqLevel(info, true), assets.ToArray());
+		StartSeqLevel(info, true);
 	}
 
 	private void Spawn(List<WarriorData> army, Soldier.CampType camp, float front)

@@ -238,3 +238,217 @@ public sealed partial class GameServer
 		return resp;
 	}
 }
+
+public sealed partial class GameServer
+{
+	const int wangZheCount = 3, wangZheBuyMoney = 20, wangZheResetCDMoney = 10, wangZheCooldown = 10 * 60 * 1000;
+
+	readonly Dictionary<string, List<Player>> wangZheLadders = new Dictionary<string, List<Player>>();
+
+	sealed partial class Player
+	{
+		public int wzLeave = wangZheCount, wzBuys;
+		public long wzNextFight;
+		public List<Formation> wzFormations;
+		public readonly List<FightRecord> wzRecords = new List<FightRecord>();
+	}
+
+	// The zone's WangZhe ranking: its robots at first; a player enters it by beating someone on it.
+	List<Player> WangZheLadder()
+	{
+		List<Player> ladder;
+		if (!wangZheLadders.TryGetValue(Zone, out ladder))
+			wangZheLadders[Zone] = ladder = Rivals(ladderSize).Where(p => p.robot).ToList();
+		return ladder;
+	}
+
+	int WangZheRankOf(Player p)
+	{
+		return WangZheLadder().IndexOf(p) + 1;
+	}
+
+	// A player's three teams, named 1 to 3: empty until set; a robot fields one of its generals in each.
+	static List<Formation> WangZheFormations(Player p)
+	{
+		if (p.wzFormations == null)
+		{
+			p.wzFormations = new List<Formation>();
+			for (int i = 0; i < 3; i++)
+			{
+				var f = new Formation { name = (i + 1).ToString() };
+				if (p.robot)
+					f.wuJiangs.Add(p.formation.wuJiangs[i]);
+				p.wzFormations.Add(f);
+			}
+		}
+		return p.wzFormations;
+	}
+
+	// Three teams of the player's own generals, none in two of them.
+	static void SetWangZheFormations(Player me, List<Formation> formations)
+	{
+		var names = formations.SelectMany(f => f.wuJiangs).Where(n => !string.IsNullOrEmpty(n)).ToList();
+		if (formations.Count != 3 || names.Distinct().Count() != names.Count || names.Any(n => !me.wuJiangs.Any(w => w.name == n && w.isWuJiang)))
+			Reject("WangZheFormation");
+		me.wzFormations = formations.Select(f => new Formation { name = f.name, wuJiangs = f.wuJiangs.Where(n => !string.IsNullOrEmpty(n)).ToList() }).ToList();
+	}
+
+	static List<WuJiangBase> Rated(Player p)
+	{
+		foreach (WuJiangBase wj in p.wuJiangs)
+			wj.fight = Attr(wj, wj.star).fight;
+		return p.wuJiangs;
+	}
+
+	WangZheInfo WangZheInfoOf(Player me)
+	{
+		return new WangZheInfo { leaveCount = me.wzLeave, totalCount = wangZheCount, rank = WangZheRankOf(me), buyCount = me.wzBuys, buyMoney = wangZheBuyMoney,
+			nextFightTime = Math.Max(0, me.wzNextFight - Now), resetCDMoney = wangZheResetCDMoney };
+	}
+
+	WangZhePB WangZhePb(Player me)
+	{
+		var pb = new WangZhePB { info = WangZheInfoOf(me) };
+		pb.formations.AddRange(WangZheFormations(me));
+		pb.records.AddRange(LadderRewards());
+		return pb;
+	}
+
+	WangZheOpp WangZheOppOf(Player p)
+	{
+		var opp = new WangZheOpp { playerId = p.info.playerId, nickName = p.info.nickName, rank = WangZheRankOf(p), level = p.info.Level,
+			headTexture = p.info.headTexture ?? "", vipLevel = p.info.VipLevel, armyName = "" };
+		opp.formations.AddRange(WangZheFormations(p));
+		opp.wuJiangs.AddRange(Rated(p));
+		return opp;
+	}
+
+	[Cmd("LoadWangZheRank")]
+	WangZheRank LoadWangZheRank(ServerAccept req)
+	{
+		return new WangZheRank { rank = WangZheRankOf(Me) };
+	}
+
+	[Cmd("WangZheChangeFormation")]
+	WangZheChangeFormationResp WangZheChangeFormation(WangZheChangeFormationReq req)
+	{
+		SetWangZheFormations(Me, req.formations);
+		return new WangZheChangeFormationResp { success = true };
+	}
+
+	// Three opponents: the players just above, or the lowest ranked while unranked.
+	[Cmd("SelectWangZheOpp")]
+	SelectWangZheOppResp SelectWangZheOpp(WangZheSelectOppReq req)
+	{
+		Player me = Me;
+		if (req.changeFormation)
+			SetWangZheFormations(me, req.formations);
+		List<Player> ladder = WangZheLadder();
+		int mine = WangZheRankOf(me) - 1, first = Math.Max(0, (mine < 0 ? ladder.Count : mine) - 3);
+		var resp = new SelectWangZheOppResp();
+		resp.opps.AddRange(ladder.Skip(first).Where(p => p != me).Take(3).Select(WangZheOppOf));
+		return resp;
+	}
+
+	void CheckWangZheFight(Player me)
+	{
+		if (me.wzLeave <= 0)
+			Reject("wangzheleavecountnotenough");
+		if (me.wzNextFight > Now)
+			Reject("WangZheCD");
+	}
+
+	// The three fights: each of the player's teams against the opponent's team of the same name.
+	[Cmd("WangZheBattle")]
+	WangZheBattleResp WangZheBattle(WangZheBattleReq req)
+	{
+		Player me = Me;
+		CheckWangZheFight(me);
+		if (req.changeFormation)
+			SetWangZheFormations(me, req.formations);
+		Player opp = Opponent(req.oppId);
+		List<Formation> mine = WangZheFormations(me).OrderBy(f => f.name).ToList(), theirs = WangZheFormations(opp).OrderBy(f => f.name).ToList();
+		if (mine.Any(f => f.wuJiangs.Count == 0))
+			Reject("unBatlleEnough");
+		var resp = new WangZheBattleResp { levelInfos = new List<LevelInfo>() };
+		for (int i = 0; i < 3; i++)
+			resp.levelInfos.Add(PvpLevel(LevelBehaviour.Mode.PVP, me.wzRecords.Count * 3 + i + 1, me, mine[i].wuJiangs, opp, theirs[i].wuJiangs));
+		return resp;
+	}
+
+	// Two fights won take the opponent's place: a swap, or for the unranked a place pushing the rest down.
+	[Cmd("WangZheBattleEnd")]
+	WangZheBattleEndResp WangZheBattleEnd(WangZheBattleEndReq req)
+	{
+		Player me = Me;
+		CheckWangZheFight(me);
+		Player opp = Opponent(req.oppId);
+		List<Player> ladder = WangZheLadder();
+		int oldRank = WangZheRankOf(me), oppRank = WangZheRankOf(opp);
+		bool win = req.winCount > req.loseCount;
+		me.wzLeave--;
+		me.wzNextFight = Now + wangZheCooldown;
+		if (win && oppRank > 0 && (oldRank == 0 || oppRank < oldRank))
+		{
+			if (oldRank == 0)
+				ladder.Insert(oppRank - 1, me);
+			else
+			{
+				ladder[oppRank - 1] = me;
+				ladder[oldRank - 1] = opp;
+			}
+			foreach (FightRecord lost in me.wzRecords.Where(r => !r.myChanllenge && !r.win && r.oppInfo.playerID == opp.info.playerId))
+				lost.revenged = true;
+		}
+		int change = oldRank == 0 ? 0 : oldRank - WangZheRankOf(me);
+		string time = DateTime.Now.ToString("MM-dd HH:mm");
+		me.wzRecords.Insert(0, new FightRecord { id = me.wzRecords.Count + 1, time = time, rankChange = change, win = win, myChanllenge = true,
+			oppInfo = BaseInfoOf(opp), hurtRecords = req.hurtRecords });
+		opp.wzRecords.Insert(0, new FightRecord { id = opp.wzRecords.Count + 1, time = time, rankChange = change, win = !win,
+			oppInfo = BaseInfoOf(me), hurtRecords = req.hurtRecords });
+		return new WangZheBattleEndResp { isWin = win, wangZheInfo = WangZheInfoOf(me) };
+	}
+
+	[Cmd("BuyWangZheCount")]
+	BuyWangZheResp BuyWangZheCount(ServerAccept req)
+	{
+		Player me = Me;
+		if (me.wzLeave > 0 || me.wzBuys >= BuyCounts(me.info.VipLevel).wangZheCount || me.info.gold < wangZheBuyMoney)
+			return Rejected<BuyWangZheResp>("NoCount");
+		me.info.gold -= wangZheBuyMoney;
+		me.wzBuys++;
+		me.wzLeave = wangZheCount;
+		return new BuyWangZheResp { success = true, wangZheInfo = WangZheInfoOf(me), playerInfo = me.info };
+	}
+
+	[Cmd("WangZheResetCD")]
+	WangZheResetCDResp WangZheResetCD(ServerAccept req)
+	{
+		Player me = Me;
+		if (me.wzNextFight <= Now || me.info.gold < wangZheResetCDMoney)
+			return Rejected<WangZheResetCDResp>("NoCD");
+		me.info.gold -= wangZheResetCDMoney;
+		me.wzNextFight = 0;
+		return new WangZheResetCDResp { success = true, wangZheInfo = WangZheInfoOf(me), playerInfo = me.info };
+	}
+
+	[Cmd("WangZheRankPlayerDetail")]
+	WangZheRankPlayerInfo WangZheRankPlayerDetail(RankPlayerDetailReq req)
+	{
+		Player p = Opponent(req.playerId);
+		var info = new WangZheRankPlayerInfo { playerId = p.info.playerId, nickName = p.info.nickName, rank = WangZheRankOf(p),
+			headTexture = p.info.headTexture ?? "", level = p.info.Level };
+		info.formations.AddRange(WangZheFormations(p));
+		info.wuJiangs.AddRange(Rated(p));
+		info.val = info.formations.SelectMany(f => f.wuJiangs).Sum(n => p.wuJiangs.Where(w => w.name == n).Sum(w => w.fight));
+		return info;
+	}
+
+	[Cmd("InitWangZheFightRecord")]
+	PVPFightRecordResp WangZheFightRecord(PVPLadderReq req)
+	{
+		var resp = new PVPFightRecordResp();
+		resp.records.AddRange(Me.wzRecords.Take(req.count));
+		return resp;
+	}
+}

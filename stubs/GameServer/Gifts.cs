@@ -1,6 +1,7 @@
 // Stand-in for the game's server: login, level, online, VIP and first-pay gifts, the month card, goal
-// tasks, gift codes, the level ladder, friends' details and stamina gifts.
+// tasks, gift codes, the rankings, friends' details and stamina gifts.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 public sealed partial class GameServer
@@ -87,14 +88,28 @@ public sealed partial class GameServer
 		return resp;
 	}
 
+	// The rankings: the arena ladder, the WangZhe ranking, the formation's fight, else the level (players and robots).
 	[Cmd("LoadLadder")]
 	RankResp Ladder(RankReq req)
 	{
 		Player me = Me;
-		var ranked = ZonePlayers.OrderByDescending(p => p.info.Level).ThenByDescending(p => p.info.Exp).ToList();
-		var resp = Fill(new RankResp { myRank = ranked.IndexOf(me) + 1, myVal = me.info.Level });
-		for (int i = 0; i < ranked.Count && i < (req.count > 0 ? req.count : 50); i++)
-			resp.infos.Add(new RankPlayerInfo { playerBaseInfo = BaseInfoOf(ranked[i]), rank = i + 1, val = ranked[i].info.Level });
+		int count = req.count > 0 ? req.count : 50;
+		Func<Player, int> val = p => p.info.Level;
+		List<Player> ranked;
+		if (req.rankType == RankType.PVP)
+			ranked = Ladder(me);
+		else if (req.rankType == RankType.WangZhe)
+			ranked = WangZheLadder();
+		else if (req.rankType == RankType.Fight)
+		{
+			val = p => Rated(p).Where(w => p.formation.wuJiangs.Contains(w.name)).Sum(w => w.fight);
+			ranked = Rivals(count).OrderByDescending(val).ToList();
+		}
+		else
+			ranked = Rivals(count).OrderByDescending(p => p.info.Level).ThenByDescending(p => p.info.Exp).ToList();
+		var resp = Fill(new RankResp { myRank = ranked.Contains(me) ? ranked.IndexOf(me) + 1 : -1, myVal = val(me) });
+		for (int i = 0; i < ranked.Count && i < count; i++)
+			resp.infos.Add(new RankPlayerInfo { playerBaseInfo = BaseInfoOf(ranked[i]), rank = i + 1, val = val(ranked[i]) });
 		return resp;
 	}
 

@@ -61,6 +61,7 @@ public sealed partial class GameServer
 		resp.serverTime = Now;
 		resp.pvpInfo = PvpInfo(me);
 		resp.rewards.AddRange(LadderRewards());
+		resp.wangZheInfo = WangZhePb(me);
 		for (int vip = 0; vip <= 15; vip++)
 		{
 			resp.sysInfo.buyCountList.Add(BuyCounts(vip));
