@@ -100,11 +100,10 @@ public sealed class CrossPvpUIManager : UIManager {
 					assets.Add(lightmapFullName);
 				}
 			}
-            // The callback calls DoInitShow again once the assets are cached. This depends on the
-            // base class not repeating the request while the group is already loaded.
+            // Once the assets are cached, the base class finishes the show.
             SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, groupName, null, delegate {
 				loadValue();
-                DoInitShow(pars, onFinished);
+                base.DoInitShow(pars, onFinished);
 				// The background goes onto the layer drawn after the 3D UI, so it is not hidden
 				// behind the fighter models.
 				Utils.SetLayer(background, LayerManager.After3DUILayer);

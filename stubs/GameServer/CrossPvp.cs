@@ -1,0 +1,135 @@
+// Stand-in for the game's server: cross-server PVP (HuangCheng): the player's score and counts, three teams, the
+// best of the servers, an opponent drawn from the other server's players and robots, and the rank rewards.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+	const int crossCount = 5, crossBuyMoney = 20, crossResetCDMoney = 10, crossRecover = 7200, crossScore = 1000;
+
+	sealed partial class Player
+	{
+		public int crossScore = GameServer.crossScore, crossLeave = crossCount, crossBuys;
+		public long crossNextFight;
+		public List<Formation> crossFormations;
+	}
+
+	// A player's three cross-server teams: its formation's generals dealt out, one to a team, at first.
+	static List<Formation> CrossFormations(Player p)
+	{
+		if (p.crossFormations == null)
+		{
+			List<string> generals = p.formation.wuJiangs.Where(n => !string.IsNullOrEmpty(n)).ToList();
+			p.crossFormations = Enumerable.Range(0, 3).Select(i => new Formation { name = (i + 1).ToString(),
+				wuJiangs = generals.Count == 0 ? new List<string>() : new List<string> { generals[i % generals.Count] } }).ToList();
+		}
+		return p.crossFormations;
+	}
+
+	// The players and robots of a zone (the other server's when asked), as the request's zone would list them.
+	List<Player> RivalsOf(string zone, int count)
+	{
+		string asked = requestZone;
+		requestZone = zone;
+		try { return Rivals(count); }
+		finally { requestZone = asked; }
+	}
+
+	string OtherZone { get { return zoneNames.First(z => z != Zone); } }
+
+	CrossPvpInfo CrossInfo(Player me)
+	{
+		return new CrossPvpInfo { pvpInfo = new CrossPvpPlayerInfo { official = "", officialRank = "", score = me.crossScore }, leaveCount = me.crossLeave,
+			totalCount = crossCount, nextFightTime = (int)Math.Max(0, (me.crossNextFight - Now) / 1000), nextRecoverTime = me.crossLeave < crossCount ? crossRecover : 0,
+			canBuy = me.crossBuys < BuyCounts(me.info.VipLevel).pvpCount, buyMoney = crossBuyMoney, resetCDMoney = crossResetCDMoney };
+	}
+
+	[Cmd("initCrossPvp")]
+	InitCrossPvpInfo InitCrossPvp(ServerAccept req)
+	{
+		Player me = Me;
+		var resp = new InitCrossPvpInfo { crossPvpInfo = CrossInfo(me) };
+		resp.formations.AddRange(CrossFormations(me));
+		// The three best of both servers, shown by their first general.
+		IEnumerable<Player> best = RivalsOf(Zone, 3).Concat(RivalsOf(OtherZone, 3)).OrderByDescending(p => p.crossScore).ThenByDescending(p => p.info.Level);
+		resp.ranks.AddRange(best.Take(3).Select(p => new CrossRank { headTexture = p.wuJiangs.Select(w => w.name).FirstOrDefault(n => p.formation.wuJiangs.Contains(n)) ?? "" }));
+		return resp;
+	}
+
+	// An opponent of the other server near the player's score; status 1 when no fight is left, 2 during the cooldown.
+	[Cmd("selectCrossPvpOpp")]
+	SelectCrossPvpOppResp SelectCrossPvpOpp(ServerAccept req)
+	{
+		Player me = Me;
+		var resp = new SelectCrossPvpOppResp { msg = "", playerId = "", nickName = "", headTexture = "" };
+		if (me.crossLeave <= 0)
+			resp.status = 1;
+		else if (me.crossNextFight > Now)
+			resp.status = 2;
+		else
+		{
+			Player opp = RivalsOf(OtherZone, ladderSize).OrderBy(p => Math.Abs(p.crossScore - me.crossScore)).ThenBy(p => p.info.Level).First();
+			resp.playerId = opp.info.playerId;
+			resp.zoneNum = Array.IndexOf(zoneNames, OtherZone) + 1;
+			resp.nickName = opp.info.nickName;
+			resp.headTexture = opp.info.headTexture ?? "";
+			resp.formations.AddRange(CrossFormations(opp));
+			resp.wuJiangs.AddRange(Rated(opp));
+			resp.hideCount = 1;
+		}
+		return resp;
+	}
+
+	[Cmd("CrossPvpBuyCount")]
+	CrossPvpBuyResp CrossPvpBuyCount(ServerAccept req)
+	{
+		Player me = Me;
+		var resp = new CrossPvpBuyResp { msg = "", playerInfo = me.info };
+		if (me.crossLeave > 0)
+			resp.status = 1;
+		else if (!CrossInfo(me).canBuy || me.info.gold < crossBuyMoney)
+			resp.status = 2;
+		else
+		{
+			me.info.gold -= crossBuyMoney;
+			me.crossBuys++;
+			me.crossLeave = crossCount;
+		}
+		resp.crossPvpInfo = CrossInfo(me);
+		return resp;
+	}
+
+	[Cmd("CrossPvpResetCD")]
+	CrossPvpBuyResp CrossPvpResetCD(ServerAccept req)
+	{
+		Player me = Me;
+		var resp = new CrossPvpBuyResp { msg = "", playerInfo = me.info };
+		if (me.crossNextFight <= Now)
+			resp.status = 1;
+		else if (me.info.gold < crossResetCDMoney)
+			resp.status = 2;
+		else
+		{
+			me.info.gold -= crossResetCDMoney;
+			me.crossNextFight = 0;
+		}
+		resp.crossPvpInfo = CrossInfo(me);
+		return resp;
+	}
+
+	[Cmd("CheckCrossPvpReward")]
+	CrossPvpRewardResp CheckCrossPvpReward(ServerAccept req)
+	{
+		var resp = new CrossPvpRewardResp();
+		resp.crossPvpRewardItems.AddRange(LadderRewards());
+		return resp;
+	}
+
+	[Cmd("InitCrossPVPFightRecord")]
+	PVPFightRecordResp CrossPvpFightRecord(PVPLadderReq req)
+	{
+		LoggedIn();
+		return new PVPFightRecordResp();
+	}
+}
