@@ -7,6 +7,21 @@ public class ArenaTests : PlayTest
 {
 	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text, 60000);
 
+	// Clicks the button of the index-th item of a list's grid (the items share one name).
+	static void ClickItem(string grid, int index, string button)
+	{
+		EngineLoop.input.Enqueue(new InputEvent { kind = "click", target = WaitFor(grid).transform.GetChild(index).Find(button).gameObject });
+		EngineLoop.RunFrame();
+	}
+
+	static void OpenPvpTab(string tab)
+	{
+		LoginToMain();
+		Click("root/ui_win_main/window/bottomList/pvpLadder");
+		AwaitText("ui_win_pvp/window/rankList/grid/ui_item_pvpladderrank/playerName", "[f36243]Zhao[-]");
+		Click("ui_win_pvp/window/pvpbottom/bottomList/" + tab);
+	}
+
 	// Zhao joins the ladder below Li, sets a defence formation and beats Li, who has set none: they swap ranks.
 	[Fact]
 	public void AWonLadderFightSwapsTheRanks()
@@ -39,6 +54,70 @@ public class ArenaTests : PlayTest
 		Click("ui_win_pvp/window/FightRecord");
 		AwaitText("ui_win_fightrecord/window/recordList/grid/ui_item_fightrecord/playerName", "Li");
 		Assert.Equal("Attack:Won, rank changed", Text("ui_win_fightrecord/window/recordList/grid/ui_item_fightrecord/result"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// Two of the three WangZhe teams are set in the formation window; without the third no opponent is sought.
+	// The ranking lists the zone's robots, and a ranked player's teams open from it.
+	[Fact]
+	public void WangZheTeamsAreKeptAndTheRankingShowsAPlayersTeams()
+	{
+		OpenPvpTab("WangZhe");
+		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
+		for (int team = 0; team < 2; team++)
+		{
+			Click("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
+			Frames(30);
+			Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+			Frames(10);
+			Click("ui_win_pveformation/window/FightBtn");
+			Frames(30);
+		}
+		AwaitText("ui_win_wangzhe/window/baseWindow/par1/formationBtnLabel/wujiangName", "Sun Jian");
+		Assert.Equal("Zhang Fei", Text("ui_win_wangzhe/window/baseWindow/par0/formationBtnLabel/wujiangName"));
+		Click("ui_win_wangzhe/window/OppBtn");
+		AwaitText("floatView/window/content", "Put generals into all three teams first");
+		Assert.Null(EngineLoop.Find("ui_win_wangzheopp"));
+
+		Click("ui_win_wangzhe/window/RankBtn");
+		Until(() => EngineLoop.Find("ui_win_singlerank/window/rankList/grid/ui_item_singlerank") != null);
+		Frames(10);
+		Transform second = WaitFor("ui_win_singlerank/window/rankList/grid").transform.GetChild(1);
+		Assert.Equal("[e864fa]QianFeng[-]", second.Find("playerName").GetComponent<UILabel>().text);
+		ClickItem("ui_win_singlerank/window/rankList/grid", 1, "onDetailClick");
+		AwaitText("ui_win_wangzheoppformation/window/baseWindow/par0/formationBtnLabel/wujiangName", "Sun Jian");
+		Assert.Equal("QianFeng's teams", Text("ui_win_wangzheoppformation/window/title"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// The rankings list each kind with the zone's robots; a ranked player's generals open from a list.
+	[Fact]
+	public void TheRankingsListEachKindAndAPlayersGenerals()
+	{
+		LoginToMain();
+		Click("root/ui_win_main/window/bottomRightList/Rank");
+		AwaitText("ui_win_rank/window/myRank", "11");
+		Assert.Equal("Level", Text("ui_win_rank/window/rankBtnList/grid/ui_item_rankBtn/title"));
+		ClickItem("ui_win_rank/window/rankBtnList/grid", 2, "onDetailClick");
+		AwaitText("ui_win_rank/window/myRank", "1");
+		Assert.Equal("Zhao", Text("ui_win_rank/window/rankList/grid/ui_item_rankItem/playerName"));
+		ClickItem("ui_win_rank/window/rankList/grid", 1, "onDetailClick");
+
+		AwaitText("ui_win_playerdetail/window/par2/wuJiangName", "Sun Shangxiang");
+		Assert.Equal("Lv.20", Text("ui_win_playerdetail/window/par0/level"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// The HuangCheng screen shows the player's cross-server score and fights and the best three of both servers.
+	[Fact]
+	public void CrossServerPvpShowsTheScoreAndTheBestOfBothServers()
+	{
+		OpenPvpTab("HuangCheng");
+		AwaitText("ui_win_crosspvp/window/myScore", "1000");
+		Assert.Equal("[f3a843]5[-][c0e3ad]/5[-]", Text("ui_win_crosspvp/window/leaveCount"));
+		Assert.Equal("Zhang Fei", Text("ui_win_crosspvp/window/rank1/title"));
+		Click("ui_win_crosspvp/window/FightRecord");
+		WaitFor("ui_win_fightrecord/window/recordList/grid");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
