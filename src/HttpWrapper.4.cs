@@ -626,6 +626,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<ServerAccept, WangZheResetCDResp>("WangZheResetCD", new ServerAccept(), resp=> {
             if(resp.success) {
                 wangZheCache.wangZheInfo.info.nextFightTime = 0;
+                playerInfo.CopyFrom(resp.playerInfo);
             }
             if(onFinished != null) {
                 onFinished(resp.success);
@@ -659,6 +660,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void WangZheBattleEnd(string oppId, int winCount, int loseCount, List<HurtRecord> hurtRecords, Action<WangZheBattleEndResp> onFinished, Action onError) {
         HttpRequest<WangZheBattleEndReq, WangZheBattleEndResp>("WangZheBattleEnd", new WangZheBattleEndReq() { oppId = oppId, winCount = winCount, loseCount = loseCount, hurtRecords = hurtRecords }, resp=> {
+            wangZheCache.UpdateInfo(resp.wangZheInfo);
             if(onFinished != null) {
                 onFinished(resp);
             }
@@ -669,6 +671,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<ChangeFormationReq, Formation>("PVPChangeFormation", new ChangeFormationReq() {
             wuJiangs = wuJiangs
         }, resp=> {
+            pvpCache.UpdateFormation(resp);
             if(onFinished != null) {
                 onFinished();
             }

@@ -413,10 +413,25 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	}
 
 	/// <summary>
-	/// Builds the level: the mode, seed and road from info, then both camps' soldiers in rows
-	/// at their ends of the road, announced to the battle screen and waiting for DoStartBattle.
+	/// Loads both armies' models into the battle group, then builds the level: the mode, seed
+	/// and road from info, then both camps' soldiers in rows at their ends of the road, announced
+	/// to the battle screen and waiting for DoStartBattle.
 	/// </summary>
 	public void StartSeqLevel(LevelInfo info, bool first)
+	{
+		List<string> assets = new List<string>();
+		foreach (WarriorData w in info.playerWarrior)
+		{
+			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
+		}
+		foreach (WarriorData w in info.enemyWarrior)
+		{
+			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
+		}
+		SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, "battle", null, () => BuildLevel(info), assets.ToArray());
+	}
+
+	private void BuildLevel(LevelInfo info)
 	{
 		ClearLevel();
 		mode = (Mode)info.mode;
@@ -436,7 +451,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 				camp.ForEach(s => LocalUtils.Utils.SetActive(s.gameObject, true));
 			}
 			MsgCenterT<int>.instance.Broadcast(ConstantMessages.START_PVE, request);
-			// No PVP overlay starts the fight (battleUIManager does on START_PVE): the level starts it.
+			// A fight between players has no start dialog: it begins as soon as it shows.
 			if (IsPvp)
 			{
 				DoStartBattle();
@@ -446,20 +461,11 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	}
 
 	/// <summary>
-	/// Loads both armies' models into the battle group, then builds the level.
+	/// Builds a level that starts a fight (not one of a sequence).
 	/// </summary>
 	public void StartLocalLevel(LevelInfo info)
 	{
-		List<string> assets = new List<string>();
-		foreach (WarriorData w in info.playerWarrior)
-		{
-			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
-		}
-		foreach (WarriorData w in info.enemyWarrior)
-		{
-			ModelWrapper.PrepareResOfModel(w.warriorName, assets, false);
-		}
-		SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, "battle", null, () => StartSeqLevel(info, true), assets.ToArray());
+		StartSeqLevel(info, true);
 	}
 
 	private void Spawn(List<WarriorData> army, Soldier.CampType camp, float front)

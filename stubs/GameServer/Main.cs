@@ -75,10 +75,16 @@ public sealed partial class GameServer
 		resp.hengSaoInitPb = HengSaoOf(me);
 		resp.qunxiong = QunXiongOf(me);
 		resp.tongTianInitResp = TongTianOf(me);
+		resp.pvpInfo = PvpInfo(me);
+		resp.rewards.AddRange(LadderRewards());
+		resp.wangZheInfo = WangZhePb(me);
 		resp.refreshTime = refreshSeconds;
 		resp.sysInfo.maxVipLevel = maxVipLevel;
 		for (int vip = 0; vip <= maxVipLevel; vip++)
+		{
+			resp.sysInfo.buyCountList.Add(BuyCounts(vip));
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
+		}
 		ShopAndGiftsSync(me, resp);
 		EventsSync(me, resp);
 		return resp;
