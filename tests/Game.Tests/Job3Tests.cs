@@ -20,6 +20,7 @@ public class Job3Tests : PlayTest
 		Until(() => Text("root/ui_win_main/window/gold") == "150");
 
 		Assert.Equal("150", Text("root/ui_win_main/window/gold"));
+		Until(() => Text("topwindow/panel/gold") == "150");
 		Assert.Equal("150", Text("topwindow/panel/gold"));
 		Assert.Equal("Delete", Text("root/ui_win_maildetail/window/status"));
 
