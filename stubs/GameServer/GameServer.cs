@@ -72,8 +72,10 @@ public sealed partial class GameServer
 	static WuJiangBase NewGeneral(string name)
 	{
 		int.TryParse(TableValue("startAni", name, "weaponHandType"), out int hand);
-		return Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = TableValue("startAni", name, "weapon"),
+		var wj = Fill(new WuJiangBase { name = name, star = 1, level = 1, isWuJiang = true, weapon = TableValue("startAni", name, "weapon"),
 			assistWeapon = TableValue("startAni", name, "assistWeapon"), weaponHandType = hand });
+		wj.fight = Attr(wj, wj.star).fight;
+		return wj;
 	}
 
 	// Run on its own (the player starts it so): serves until its standard input closes.

@@ -53,7 +53,7 @@ public sealed partial class GameServer
 		resp.totalRewards.Add(new RewardItem { itemName = "item_gold", count = 200 });
 		resp.tasks.Add(GoalTask(me, "goal_formation", me.formation.wuJiangs.Count, 2));
 		resp.tasks.Add(GoalTask(me, "goal_level", me.info.Level, 5));
-		resp.tasks.Add(GoalTask(me, "goal_wujiang", me.wuJiangs.Count, 3));
+		resp.tasks.Add(GoalTask(me, "goal_wujiang", me.wuJiangs.Count(w => w.isWuJiang), 3));
 		resp.total = resp.tasks.Count(t => t.status == 3);
 		return resp;
 	}

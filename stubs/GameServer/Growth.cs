@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the generals' details and their growth (level up with exp potions).
+// Stand-in for the game's server: the generals' details and their growth (level up with exp potions), summoning.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,5 +148,39 @@ public sealed partial class GameServer
 		}
 		resp.wuJiang = Detail(me, wj);
 		return resp;
+	}
+
+	// The generals that the game lists for summoning (startShow in startAni): a player holds them unsummoned, gathering their
+	// soul stones, until summoned.
+	static readonly string[] summonable = { "wujiang_liubei", "wujiang_guanyu" };
+
+	static WuJiangBase Unsummoned(string name)
+	{
+		int.TryParse(TableValue("actor", name, "soulRescruit"), out int need);
+		int.TryParse(TableValue("actor", name, "initialstar"), out int star);
+		return Fill(new WuJiangBase { name = name, star = star, level = 1, soulRescruit = need });
+	}
+
+	// Enough soul stones make the general one of the player's; the rest of the stones stay with it.
+	[Cmd("SummonWuJiang")]
+	SummonResp SummonWuJiang(SummonReq req)
+	{
+		Player me = Me;
+		int at = me.wuJiangs.FindIndex(w => w.name == req.name && !w.isWuJiang);
+		if (at < 0 || me.wuJiangs[at].soulCount < me.wuJiangs[at].soulRescruit)
+			return new SummonResp { wuJiangBase = at < 0 ? OwnedWuJiang(me, req.name) : me.wuJiangs[at] };
+		WuJiangBase wj = NewGeneral(req.name);
+		wj.soulCount = me.wuJiangs[at].soulCount - me.wuJiangs[at].soulRescruit;
+		me.wuJiangs[at] = wj;
+		return new SummonResp { success = true, wuJiangBase = wj };
+	}
+
+	// The values of a general not yet summoned, at level 1 and its first star.
+	[Cmd("GetWuJiangAttrDetail")]
+	WuJiangAttrDetail GetWuJiangAttrDetail(ServerAccept req)
+	{
+		LoggedIn();
+		int.TryParse(TableValue("actor", req.accStr, "initialstar"), out int star);
+		return Attr(new WuJiangBase { level = 1 }, star);
 	}
 }

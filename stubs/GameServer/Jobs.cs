@@ -5,7 +5,7 @@ using System.Linq;
 
 public sealed partial class GameServer
 {
-	static readonly string[] recruitPool = { "wujiang_zhangfei", "wujiang_sunjian", "wujiang_sunshangxiang" };
+	static readonly string[] recruitPool = { "wujiang_liubei", "wujiang_zhangfei", "wujiang_sunjian", "wujiang_sunshangxiang", "wujiang_guanyu" };
 	readonly Random random = new Random(1);
 	readonly List<ChatDetail> chat = new List<ChatDetail>();
 	readonly List<Tuple<string, string, ChatDetail>> singleChat = new List<Tuple<string, string, ChatDetail>>();

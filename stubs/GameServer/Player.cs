@@ -50,6 +50,7 @@ public sealed partial class GameServer
 				wuJiangs.Add(NewGeneral(name));
 				formation.wuJiangs.Add(name);
 			}
+			wuJiangs.AddRange(summonable.Select(Unsummoned));
 			items.Add(new PackageItemInfo { itemId = "item_xiaohao_xiaolaba", itemType = 1, count = 5, price = 1 });
 		}
 	}
