@@ -768,6 +768,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     case Command.WUJIANG_BREAKUP_FRAG_NOT_ENOUGH:
                     case Command.SUC:
+                    wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                    wuJCache.UpdatePackageItem(resp.mat1);
+                    wuJCache.UpdatePackageItem(resp.mat2);
                     if (onFinished != null)
                     {
                         onFinished(resp.status);
@@ -796,6 +799,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
+                        wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                        playerInfo.CopyFrom(resp.playerInfo);
                         if (onFinished != null)
                         {
                             onFinished(resp.status);
@@ -819,6 +824,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipLevelupReq, EquipAutoLevelupRespExt>("AutoLevelupEquip", req,
             delegate(EquipAutoLevelupRespExt resp1)
             {
+                wuJCache.UpdateWuJiangDetail(resp1.wuJiang);
+                playerInfo.CopyFrom(resp1.playerInfo);
                 if (onFinished != null)
                 {
                     onFinished(resp1.resp);
@@ -838,6 +845,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipLevelupReq, EquipAutoLevelupRespExt>("AutoLevelupAllEquip", req,
             delegate(EquipAutoLevelupRespExt resp1)
             {
+                wuJCache.UpdateWuJiangDetail(resp1.wuJiang);
+                playerInfo.CopyFrom(resp1.playerInfo);
                 if (onFinished != null)
                 {
                     onFinished(resp1.resp);

@@ -11,8 +11,8 @@ public static class ModelWrapper
 	/// Hand nodes the weapons hang on. A model without them gets an empty node of that name, so
 	/// the main and the off-hand weapon still hang apart.
 	/// </summary>
-	public const string RightHand = "Bip01 R Hand";
-	public const string LeftHand = "Bip01 L Hand";
+	public const string RightHand = "PropR";
+	public const string LeftHand = "PropL";
 
 	private static readonly string[] partSuffixes = { "_all", "_head", "_body" };
 	private static readonly string[] partMatCols = { ResTableContainer.allMatFullName, ResTableContainer.headMatFullName, ResTableContainer.bodyMatFullName };

@@ -26,6 +26,14 @@ public sealed partial class GameServer
 		int grow = wj.level * star;
 		var a = new WuJiangAttrDetail { star = star, level = wj.level, life = 200 + 40 * grow, hurt = 30 + 6 * grow, normalDefense = 10 + 2 * grow,
 			magicDefense = 10 + 2 * grow, hitRate = 90, dodge = 5, crit = 5 };
+		for (int type = 0; type < 3; type++)
+		{
+			EquipAttrDetail e = EquipAttr(wj, type, EquipLevel(wj, type), EquipBreakLevel(wj, type));
+			a.life += e.life;
+			a.hurt += e.hurt;
+			a.normalDefense += e.normalDefense;
+			a.magicDefense += e.magicDefense;
+		}
 		a.fight = a.life / 4 + a.hurt * 2 + a.normalDefense + a.magicDefense;
 		return a;
 	}
@@ -56,6 +64,7 @@ public sealed partial class GameServer
 		d.autoSkill2NextAttr = d.autoSkill2.detail;
 		for (int k = 1; k <= maxKillLevel; k++)
 			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
+		FillEquips(d, wj);
 		d.killLevel = wj.killLevel;
 		d.killNum = wj.killNum;
 		wj.fight = d.detail.fight;

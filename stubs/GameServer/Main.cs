@@ -42,6 +42,8 @@ public sealed partial class GameServer
 		resp.yaoShuis.AddRange(yaoShuiKinds);
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
 		resp.sysInfo.maxKillLevel = maxKillLevel;
+		resp.sysInfo.maxEquipLevel = maxEquipLevel;
+		resp.sysInfo.maxEquipStar = maxEquipStar;
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
 		for (int i = 0; i < golds.Length; i++)
