@@ -700,6 +700,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     case Command.SUC:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
+					wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+					wuJCache.UpdatePackageItems(resp.items);
 					if (onFinished != null)
 					{
 						onFinished(resp.status);

@@ -105,6 +105,33 @@ public sealed partial class GameServer
 		return resp;
 	}
 
+	// Exp potions, the smallest first, until the general reaches its next level or they run out; status 1 when it rose.
+	[Cmd("WuJiangAutoLevelup")]
+	WuJiangAutoLevelupResp WuJiangAutoLevelup(WuJiangAutoLevelupReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.name);
+		var resp = new WuJiangAutoLevelupResp { status = (int)Command.WUJIANG_LEVELUP_ITEM_NOT_ENOUGH, items = new List<PackageItemInfo>() };
+		int before = wj.level;
+		me.wuJiangExp.TryGetValue(wj.name, out int exp);
+		foreach (YaoShuiItem kind in yaoShuiKinds.OrderBy(k => k.exp))
+		{
+			PackageItemInfo potion = me.items.FirstOrDefault(i => i.itemId == kind.name);
+			for (; potion != null && potion.count > 0 && wj.level == before && wj.level < maxWuJiangLevel; potion.count--)
+			{
+				exp += kind.exp;
+				while (exp >= NextLevelExp(wj.level) && wj.level < maxWuJiangLevel)
+					exp -= NextLevelExp(wj.level++);
+				resp.status = wj.level > before ? 1 : 0;
+			}
+			if (potion != null)
+				resp.items.Add(potion);
+		}
+		me.wuJiangExp[wj.name] = exp;
+		resp.wuJiang = Detail(me, wj);
+		return resp;
+	}
+
 	// No exclusive weapons are forged yet: the lists stay empty.
 	[Cmd("ExclusiveForge")]
 	ExclusiveForgeResp ExclusiveForge(ServerAccept req)
