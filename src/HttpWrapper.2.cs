@@ -726,6 +726,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // The whole response is passed on whatever its code is, so the caller must inspect
                 // the result itself.
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
                 if (onFinished != null)
                 {
                     onFinished(resp);
@@ -745,6 +746,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             delegate(UseWuJiangKillItemResp resp)
             {
                 // The code is forwarded unfiltered, so failure codes also reach onFinished.
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                wuJCache.UpdatePackageItem(resp.item);
                 if (onFinished != null)
                 {
                     onFinished(resp.status);

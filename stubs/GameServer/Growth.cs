@@ -26,6 +26,14 @@ public sealed partial class GameServer
 		int grow = wj.level * star;
 		var a = new WuJiangAttrDetail { star = star, level = wj.level, life = 200 + 40 * grow, hurt = 30 + 6 * grow, normalDefense = 10 + 2 * grow,
 			magicDefense = 10 + 2 * grow, hitRate = 90, dodge = 5, crit = 5 };
+		KillDetail kill = KillDetailOf(wj.killLevel);
+		a.life += kill.life;
+		a.hurt += kill.hurt;
+		a.normalDefense += kill.normalDefense;
+		a.magicDefense += kill.magicDefense;
+		a.hitRate += kill.hitRate;
+		a.dodge += kill.dodge;
+		a.crit += kill.crit;
 		for (int type = 0; type < 3; type++)
 		{
 			EquipAttrDetail e = EquipAttr(wj, type, EquipLevel(wj, type), EquipBreakLevel(wj, type));
@@ -36,6 +44,11 @@ public sealed partial class GameServer
 		}
 		a.fight = a.life / 4 + a.hurt * 2 + a.normalDefense + a.magicDefense;
 		return a;
+	}
+
+	static KillDetail KillDetailOf(int k)
+	{
+		return new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k };
 	}
 
 	// A general's three skills are named after it: skill_NAME_1 (active), _2 and _3 (automatic).
@@ -63,7 +76,7 @@ public sealed partial class GameServer
 		d.autoSkill1NextAttr = d.autoSkill1.detail;
 		d.autoSkill2NextAttr = d.autoSkill2.detail;
 		for (int k = 1; k <= maxKillLevel; k++)
-			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
+			d.killDetails.Add(KillDetailOf(k));
 		FillEquips(d, wj);
 		d.killLevel = wj.killLevel;
 		d.killNum = wj.killNum;
@@ -130,6 +143,43 @@ public sealed partial class GameServer
 		me.wuJiangExp[wj.name] = exp;
 		resp.wuJiang = Detail(me, wj);
 		return resp;
+	}
+
+	// The kill charms: each adds its exp to a general's kills.
+	static readonly YaoShuiItem[] killItemKinds = { new YaoShuiItem { id = 1, exp = 10, name = "item_xiaohao_zhanqian_1" },
+		new YaoShuiItem { id = 2, exp = 50, name = "item_xiaohao_zhanqian_2" }, new YaoShuiItem { id = 3, exp = 100, name = "item_xiaohao_zhanqian_3" } };
+
+	[Cmd("UseWuJiangKillItem")]
+	UseWuJiangKillItemResp UseWuJiangKillItem(UseWuJiangKillItemReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.wuJiangName);
+		YaoShuiItem kind = killItemKinds.FirstOrDefault(k => k.id == req.killItemID);
+		PackageItemInfo item = kind == null ? null : me.items.FirstOrDefault(i => i.itemId == kind.name);
+		var resp = new UseWuJiangKillItemResp { status = (int)Command.WUJIANG_LEVELUP_ITEM_NOT_ENOUGH };
+		if (item != null && item.count > 0)
+		{
+			item.count--;
+			wj.killNum += kind.exp;
+			resp.status = (int)Command.SUC;
+		}
+		resp.wuJiang = Detail(me, wj);
+		resp.item = item ?? Fill(new PackageItemInfo { itemId = kind?.name ?? "" });
+		return resp;
+	}
+
+	// The next kill rank, once the general has the kills it asks; the answer carries what the rank adds.
+	[Cmd("UpgradeWuJiangKillLevel")]
+	UpgradeWuJiangKillResp UpgradeWuJiangKillLevel(UpgradeWuJiangKillReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.name);
+		if (wj.killLevel >= maxKillLevel || wj.killNum < KillDetailOf(wj.killLevel + 1).killNum)
+			return new UpgradeWuJiangKillResp { wuJiang = Detail(me, wj) };
+		KillDetail before = KillDetailOf(wj.killLevel), after = KillDetailOf(++wj.killLevel);
+		return new UpgradeWuJiangKillResp { success = true, wuJiang = Detail(me, wj), life = after.life - before.life, hurt = after.hurt - before.hurt,
+			normalDefense = after.normalDefense - before.normalDefense, magicDefense = after.magicDefense - before.magicDefense,
+			hitRate = after.hitRate - before.hitRate, dodge = after.dodge - before.dodge, crit = after.crit - before.crit };
 	}
 
 	// No exclusive weapons are forged yet: the lists stay empty.

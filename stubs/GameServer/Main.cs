@@ -40,6 +40,7 @@ public sealed partial class GameServer
 		resp.packageItems.AddRange(me.items);
 		resp.fightSouls.AddRange(me.fightSouls);
 		resp.yaoShuis.AddRange(yaoShuiKinds);
+		resp.wuJiangKillItems.AddRange(killItemKinds);
 		resp.sysInfo.maxWuJiangLevel = maxWuJiangLevel;
 		resp.sysInfo.maxKillLevel = maxKillLevel;
 		resp.sysInfo.maxEquipLevel = maxEquipLevel;
