@@ -928,6 +928,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 return;
             }
+            playerInfo.CopyFrom(resp.playerInfo);
             if(onFinished != null)
             {
                 onFinished.Invoke(resp.success);

@@ -182,6 +182,18 @@ public sealed partial class GameServer
 			hitRate = after.hitRate - before.hitRate, dodge = after.dodge - before.dodge, crit = after.crit - before.crit };
 	}
 
+	// Skill points refilled for gold.
+	[Cmd("ResetSkillNum")]
+	ResetSkillNumResp ResetSkillNum(ServerAccept req)
+	{
+		Player me = Me;
+		if (me.info.gold < me.info.resetSkillNumMoney)
+			return new ResetSkillNumResp { playerInfo = me.info };
+		me.info.gold -= me.info.resetSkillNumMoney;
+		me.info.skillNum = me.info.maxSkillNum;
+		return new ResetSkillNumResp { success = true, playerInfo = me.info };
+	}
+
 	// No exclusive weapons are forged yet: the lists stay empty.
 	[Cmd("ExclusiveForge")]
 	ExclusiveForgeResp ExclusiveForge(ServerAccept req)

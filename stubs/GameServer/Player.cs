@@ -44,7 +44,7 @@ public sealed partial class GameServer
 		public Player(string playerId)
 		{
 			info = Fill(new PlayerInfo { playerId = playerId, nickName = "", Level = 1, NextExp = 100, gold = 100, silver = 10000,
-				power = 60, maxPower = 60, nextVipNeedMoney = 10, skillNum = maxSkillNum, maxSkillNum = maxSkillNum });
+				power = 60, maxPower = 60, nextVipNeedMoney = 10, skillNum = maxSkillNum, maxSkillNum = maxSkillNum, resetSkillNumMoney = 20 });
 			foreach (string name in new[] { "wujiang_zhangfei", "wujiang_sunjian" })
 			{
 				wuJiangs.Add(NewGeneral(name));
