@@ -840,6 +840,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<BookTechResearchReq, BookTechResearchResp>("BookTechResearch", req,
         (BookTechResearchResp val) =>
         {
+            wuJCache.UpdateWuJiangDetail(val.wuJiang);
+            playerInfo.CopyFrom(val.playerInfo);
             if (onFinished != null)
                 onFinished(val);
         }, onError);
@@ -857,6 +859,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<BookTechResearchTenReq, BookTechResearchTenResp>("BookTechResearchTen", req,
         (BookTechResearchTenResp val) =>
         {
+            wuJCache.UpdateWuJiangDetail(val.wuJiang);
+            playerInfo.CopyFrom(val.playerInfo);
             if (onFinished != null)
                 onFinished(val.results);
         }, onError);

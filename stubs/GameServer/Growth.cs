@@ -78,6 +78,7 @@ public sealed partial class GameServer
 		for (int k = 1; k <= maxKillLevel; k++)
 			d.killDetails.Add(KillDetailOf(k));
 		FillEquips(d, wj);
+		FillBookTechs(me, d, wj);
 		d.killLevel = wj.killLevel;
 		d.killNum = wj.killNum;
 		wj.fight = d.detail.fight;

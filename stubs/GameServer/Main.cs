@@ -45,6 +45,7 @@ public sealed partial class GameServer
 		resp.sysInfo.maxKillLevel = maxKillLevel;
 		resp.sysInfo.maxEquipLevel = maxEquipLevel;
 		resp.sysInfo.maxEquipStar = maxEquipStar;
+		resp.sysInfo.unlockBookTechLevel = 1;
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
 		for (int i = 0; i < golds.Length; i++)
@@ -65,6 +66,7 @@ public sealed partial class GameServer
 		for (int vip = 0; vip <= 15; vip++)
 		{
 			resp.sysInfo.vipLevelInfos.Add(new VIPLevelInfo { vip = vip, alwaysAttackCount = 3 + vip / 3, tongTianCount = 1 + vip / 5 });
+			resp.sysInfo.buyCountList.Add(new BuyCount { vip = vip, bookTechCount = bookTechCount });
 			if (vip > 0)
 				resp.vipLevelGiftResp.items.Add(Fill(new VIPLevelGiftItem { vipLevel = vip, status = 0, oriPrice = 100 * vip, nowPrice = 50 * vip,
 					rewardItems = { new RewardItem { itemName = "item_gold", count = 100 * vip } } }));
