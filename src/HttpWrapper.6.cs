@@ -1019,6 +1019,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<ServerAccept, ExclusiveForgeResp>("ExclusiveForge", req, 
         (ExclusiveForgeResp val) =>
         {
+            wuJCache.UpdateExclusiveForgeInfo(val);
             if(onFinished != null)
             {
                 onFinished(val);
@@ -1052,6 +1053,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<ForgeReq,ForgeResp>("Forge",req
             ,(ForgeResp val)=>
              {
+                    wuJCache.UpdatePackageItems(val.packageItemInfo);
+                    wuJCache.UpdateExclusiveWeapon(val.weapon);
                     if(onFinished != null)
                 {
                     onFinished(val.tips);
@@ -1066,6 +1069,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<FastForgeReq, FastForgeResp>("FastForge", req, 
             (FastForgeResp val)=>
             {
+                playerInfo.CopyFrom(val.playerInfo);
+                wuJCache.UpdateExclusiveWeapon(val.weapon);
+                wuJCache.UpdateWuJiangInfo(val.wuJ);
                 if(onFinished != null)
                 {
                     onFinished(val.tips);
@@ -1080,6 +1086,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<ForgeCompleteReq, ForgeCompleteResp>("ForgeComplete", req, 
         (ForgeCompleteResp val) =>
         {
+            wuJCache.UpdateExclusiveWeapon(val.weapon);
+            wuJCache.UpdateWuJiangInfo(val.wuJ);
             if(onFinished != null)
             {
                 onFinished(val.tips);

@@ -78,6 +78,9 @@ public sealed partial class GameServer
 		for (int k = 1; k <= maxKillLevel; k++)
 			d.killDetails.Add(KillDetailOf(k));
 		FillEquips(d, wj);
+		me.forgeLevels.TryGetValue(wj.name, out int forged);
+		d.detail.hurt += 15 * forged;
+		d.detail.life += 60 * forged;
 		FillBookTechs(me, d, wj);
 		d.killLevel = wj.killLevel;
 		d.killNum = wj.killNum;
@@ -193,14 +196,6 @@ public sealed partial class GameServer
 		me.info.gold -= me.info.resetSkillNumMoney;
 		me.info.skillNum = me.info.maxSkillNum;
 		return new ResetSkillNumResp { success = true, playerInfo = me.info };
-	}
-
-	// No exclusive weapons are forged yet: the lists stay empty.
-	[Cmd("ExclusiveForge")]
-	ExclusiveForgeResp ExclusiveForge(ServerAccept req)
-	{
-		Player me = Me;
-		return Fill(new ExclusiveForgeResp { limitNum = me.info.Level, maxForgeLevel = 10 });
 	}
 
 	// A star costs the general's soul stones; the star the client shows must be the current one.

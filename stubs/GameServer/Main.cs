@@ -46,6 +46,7 @@ public sealed partial class GameServer
 		resp.sysInfo.maxEquipLevel = maxEquipLevel;
 		resp.sysInfo.maxEquipStar = maxEquipStar;
 		resp.sysInfo.unlockBookTechLevel = 1;
+		resp.sysInfo.unlockExclusiveForgeLevel = 1;
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
 		for (int i = 0; i < golds.Length; i++)

@@ -54,6 +54,7 @@ public sealed partial class GameServer
 			items.Add(new PackageItemInfo { itemId = "item_xiaohao_xiaolaba", itemType = 1, count = 5, price = 1 });
 			items.Add(new PackageItemInfo { itemId = killItemKinds[0].name, itemType = 1, count = 2, price = 1 });
 			items.Add(new PackageItemInfo { itemId = "book_" + bookTechTypes[0], itemType = 1, count = 1, price = 1 });
+			items.AddRange(forgeOres.Select(ore => new PackageItemInfo { itemId = ore, itemType = 1, count = 1, price = 1 }));
 		}
 	}
 
