@@ -1108,6 +1108,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<WuJiangInheritReq, WuJiangInheritResp>("WuJiangInherit", req,
         (WuJiangInheritResp val) =>
         {
+            if (val.success)
+            {
+                wuJCache.UpdateWuJiangDetail(val.leftWuJiang);
+                wuJCache.UpdateWuJiangDetail(val.rightWuJiang);
+            }
             if(onFinished != null)
             {
                 onFinished(val.success);

@@ -120,4 +120,31 @@ public sealed partial class GameServer
 		resp.wuJ = wj;
 		return resp;
 	}
+
+	// The left general's level, exp, equipment and skills pass to the right one; the left starts over from level 1.
+	[Cmd("WuJiangInherit")]
+	WuJiangInheritResp WuJiangInherit(WuJiangInheritReq req)
+	{
+		Player me = Me;
+		WuJiangBase left = OwnedWuJiang(me, req.leftWuJiangName), right = OwnedWuJiang(me, req.rightWuJiangName);
+		var resp = new WuJiangInheritResp();
+		if (left != right && !me.forgeEnds.ContainsKey(left.name) && !me.forgeEnds.ContainsKey(right.name))
+		{
+			me.wuJiangExp.TryGetValue(left.name, out int exp);
+			me.wuJiangExp[right.name] = exp;
+			me.wuJiangExp[left.name] = 0;
+			var fresh = new WuJiangBase { level = 1, skill0Level = 1, skill1Level = 1, skill2Level = 1 };
+			foreach (string field in new[] { "level", "weaponLevel", "armLevel", "accLevel", "weaponBreakLevel", "armBreakLevel", "accBreakLevel",
+				"breakLevel", "skill0Level", "skill1Level", "skill2Level" })
+			{
+				var f = typeof(WuJiangBase).GetField(field);
+				f.SetValue(right, f.GetValue(left));
+				f.SetValue(left, f.GetValue(fresh));
+			}
+			resp.success = true;
+		}
+		resp.leftWuJiang = Detail(me, left);
+		resp.rightWuJiang = Detail(me, right);
+		return resp;
+	}
 }

@@ -47,6 +47,8 @@ public sealed partial class GameServer
 		resp.sysInfo.maxEquipStar = maxEquipStar;
 		resp.sysInfo.unlockBookTechLevel = 1;
 		resp.sysInfo.unlockExclusiveForgeLevel = 1;
+		resp.sysInfo.inheritItemId = "item_chuanchengling";
+		resp.sysInfo.wuJiangInheritCostArr.AddRange(Enumerable.Range(0, maxEquipStar + 1));
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
 		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
 		for (int i = 0; i < golds.Length; i++)
