@@ -1280,6 +1280,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.wuJiangs = wuJiangs;
         HttpRequest<ChangeFormationReq, Formation>("ChangeFormation", req, delegate(Formation resp)
             {
+                wuJCache.UpdateFormation(resp);
                 // 处理回调
                 if (onFinished != null)
                 {
