@@ -120,4 +120,132 @@ public class GeneralsTests : PlayTest
 		Assert.Equal(2, HttpWrapper.instance.GetWuJiang("wujiang_zhangfei").weaponLevel);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
+
+	[Fact]
+	public void StoreMaterialBreaksTheWeaponUpToItsNextTier()
+	{
+		const string weapon = "ui_win_wujiangdetail/ui_win_weaponupgrade/window/";
+		Click("root/ui_win_main/window/store");
+		Frames(60);
+		ClickItem("root/ui_win_store/window/storeItemList/grid", "Common material", "onDetailClick");
+		Click("root/ui_win_store/window/confirmBuyBtn");
+		Until(() => HttpWrapper.instance.GetPackageItemNum("item_tongyongcailiao1") == 1);
+		Click("root/ui_win_store/window/CloseBtn");
+		Frames(60);
+		OpenGenerals();
+		Click(detail + "Breakup");
+		Click(weapon + "onBreakUpClick");
+		Until(() => HttpWrapper.instance.GetWuJiang("wujiang_zhangfei").weaponBreakLevel == 1);
+		AwaitText(weapon + "before_hurt", "20");
+		Click(weapon + "onClothClick");
+		Click(weapon + "onBreakUpClick");
+
+		AwaitFloat("Not enough materials");
+		Assert.Equal(0, HttpWrapper.instance.GetPackageItemNum("item_tongyongcailiao1"));
+		Assert.Equal(8, HttpWrapper.instance.GetPackageItemNum("item_xiaohao_jingyan_1"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheOresForgeTheExclusiveWeaponAndGoldFinishesIt()
+	{
+		const string forge = "ui_win_ExclusiveForge/window/";
+		Click("ui_win_main/window/ExclusiveForge");
+		Click(forge + "ForgeBtn");
+		WaitFor(forge + "forgingWindow/FastForgeBtn");
+		Click(forge + "forgingWindow/FastForgeBtn");
+		Click("alertview/window/sure");
+		AwaitText(forge + "weaponList/grid/ui_item_ExclusiveForgeWeapon/weaponName", "[ff9c00]Spear[-][000000]+1[-]");
+		Click(forge + "ForgeBtn");
+
+		AwaitFloat("Not enough ores to forge");
+		Assert.Equal(90, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal(1, HttpWrapper.instance.GetExclusiveWeapon("wujiang_zhangfei").forgeLevel);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void OneGeneralsGrowthPassesToAnother()
+	{
+		const string inherit = "ui_win_WuJiangInherit/window/";
+		OpenGenerals();
+		Click(detail + "autoLevelUpBtn");
+		AwaitText(detail + "detail_level", "Lv.2");
+		Click(detail + "InheritBtn");
+		Click(inherit + "leftAddPanel/LeftAddBtn");
+		ClickItem(inherit + "scrollView/grid", "Zhang Fei", "onDetailClick");
+		AwaitText(inherit + "level_left", "LV.2");
+		Click(inherit + "rightAddPanel/RightAddBtn");
+		ClickItem(inherit + "scrollView/grid", "Sun Jian", "onDetailClick");
+		AwaitText(inherit + "name_right", "Sun Jian");
+		Click(inherit + "InheritBtn");
+		Click(inherit + "confirmPanel/ConfirmBtn");
+
+		AwaitText(inherit + "level_left", "LV.1");
+		Assert.Equal(1, HttpWrapper.instance.GetWuJiang("wujiang_zhangfei").level);
+		Assert.Equal(2, HttpWrapper.instance.GetWuJiang("wujiang_sunjian").level);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void AKillCharmsKillsRaiseTheKillRank()
+	{
+		OpenGenerals();
+		Click(detail + "KillBtn");
+		Click("ui_win_wujiangkill/window/item1/itemClick");
+		AwaitText("ui_win_wujiangkill/window/killNum", "10/10");
+		Frames(30);
+		Click("ui_win_wujiangkill/window/CloseBtn");
+		Frames(60);
+		Click(detail + "KillBtn");
+
+		AwaitText(detail + "killTitle", "[ffffff]Novice[-]");
+		Assert.Equal(1, HttpWrapper.instance.GetWuJiang("wujiang_zhangfei").killLevel);
+		Assert.Equal(1, HttpWrapper.instance.GetPackageItemNum("item_xiaohao_zhanqian_1"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void ABookOpensABookTechThatSilverResearches()
+	{
+		const string books = detail + "bookList/grid";
+		OpenGenerals();
+		Click(detail + "pages/book");
+		ClickItem(books, "Art of War", "onDetailClick");
+		Click("alertview/window/sure");
+		Until(() => HttpWrapper.instance.GetPackageItemNum("book_hurt") == 0);
+		Click(detail + "silverResearchBooktech");
+		AwaitText(detail + "bookExp", "20/100");
+		ClickItem(books, "Art of Endurance", "onDetailClick");
+
+		AwaitFloat("You need the book of Art of Endurance");
+		Assert.Equal(9000, HttpWrapper.instance.PlayerInfo.silver);
+		Assert.Equal("1/10", Text(detail + "bookResearchTimes"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void GoldRefillsTheSkillPointsOnceTheyRunOut()
+	{
+		const string skills = "ui_win_wujiangdetail/ui_win_skillupgrade/window/";
+		OpenGenerals();
+		Click(detail + "Skillup");
+		for (int level = 2; level <= 10; level++)
+		{
+			Click(skills + "onLevelUpClick");
+			AwaitText(skills + "activeSkillItem/level", level.ToString());
+			Frames(30);
+		}
+		Click(skills + "autoSkill1Item/onSkillClick");
+		Click(skills + "onLevelUpClick");
+		AwaitText(skills + "autoSkill1Item/level", "2");
+		Frames(30);
+		Click(skills + "onLevelUpClick");
+		Click("alertview/window/sure");
+
+		Until(() => HttpWrapper.instance.PlayerInfo.skillNum == 10);
+		Assert.Equal(80, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
 }
+
