@@ -702,6 +702,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     case Command.SUC:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
+					wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+					wuJCache.UpdatePackageItems(resp.items);
 					if (onFinished != null)
 					{
 						onFinished(resp.status);
@@ -726,6 +728,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 // The whole response is passed on whatever its code is, so the caller must inspect
                 // the result itself.
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
                 if (onFinished != null)
                 {
                     onFinished(resp);
@@ -745,6 +748,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             delegate(UseWuJiangKillItemResp resp)
             {
                 // The code is forwarded unfiltered, so failure codes also reach onFinished.
+                wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                wuJCache.UpdatePackageItem(resp.item);
                 if (onFinished != null)
                 {
                     onFinished(resp.status);
@@ -770,6 +775,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 {
                     case Command.WUJIANG_BREAKUP_FRAG_NOT_ENOUGH:
                     case Command.SUC:
+                    wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                    wuJCache.UpdatePackageItem(resp.mat1);
+                    wuJCache.UpdatePackageItem(resp.mat2);
                     if (onFinished != null)
                     {
                         onFinished(resp.status);
@@ -798,6 +806,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     case Command.WUJIANG_LEVELUP_SILVER_NOT_ENOUGH:
                     case Command.WUJIANG_LEVELUP_MAX_LEVEL:
                     case Command.SUC:
+                        wuJCache.UpdateWuJiangDetail(resp.wuJiang);
+                        playerInfo.CopyFrom(resp.playerInfo);
                         if (onFinished != null)
                         {
                             onFinished(resp.status);
@@ -821,6 +831,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipLevelupReq, EquipAutoLevelupRespExt>("AutoLevelupEquip", req,
             delegate(EquipAutoLevelupRespExt resp1)
             {
+                wuJCache.UpdateWuJiangDetail(resp1.wuJiang);
+                playerInfo.CopyFrom(resp1.playerInfo);
                 if (onFinished != null)
                 {
                     onFinished(resp1.resp);
@@ -840,6 +852,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<EquipLevelupReq, EquipAutoLevelupRespExt>("AutoLevelupAllEquip", req,
             delegate(EquipAutoLevelupRespExt resp1)
             {
+                wuJCache.UpdateWuJiangDetail(resp1.wuJiang);
+                playerInfo.CopyFrom(resp1.playerInfo);
                 if (onFinished != null)
                 {
                     onFinished(resp1.resp);
@@ -916,6 +930,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 return;
             }
+            playerInfo.CopyFrom(resp.playerInfo);
             if(onFinished != null)
             {
                 onFinished.Invoke(resp.success);
@@ -1271,6 +1286,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.wuJiangs = wuJiangs;
         HttpRequest<ChangeFormationReq, Formation>("ChangeFormation", req, delegate(Formation resp)
             {
+                wuJCache.UpdateFormation(resp);
                 // 处理回调
                 if (onFinished != null)
                 {

@@ -841,6 +841,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<BookTechResearchReq, BookTechResearchResp>("BookTechResearch", req,
         (BookTechResearchResp val) =>
         {
+            wuJCache.UpdateWuJiangDetail(val.wuJiang);
+            playerInfo.CopyFrom(val.playerInfo);
             if (onFinished != null)
                 onFinished(val);
         }, onError);
@@ -858,6 +860,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<BookTechResearchTenReq, BookTechResearchTenResp>("BookTechResearchTen", req,
         (BookTechResearchTenResp val) =>
         {
+            wuJCache.UpdateWuJiangDetail(val.wuJiang);
+            playerInfo.CopyFrom(val.playerInfo);
             if (onFinished != null)
                 onFinished(val.results);
         }, onError);
@@ -1016,6 +1020,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<ServerAccept, ExclusiveForgeResp>("ExclusiveForge", req, 
         (ExclusiveForgeResp val) =>
         {
+            wuJCache.UpdateExclusiveForgeInfo(val);
             if(onFinished != null)
             {
                 onFinished(val);
@@ -1049,6 +1054,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<ForgeReq,ForgeResp>("Forge",req
             ,(ForgeResp val)=>
              {
+                    wuJCache.UpdatePackageItems(val.packageItemInfo);
+                    wuJCache.UpdateExclusiveWeapon(val.weapon);
                     if(onFinished != null)
                 {
                     onFinished(val.tips);
@@ -1063,6 +1070,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<FastForgeReq, FastForgeResp>("FastForge", req, 
             (FastForgeResp val)=>
             {
+                playerInfo.CopyFrom(val.playerInfo);
+                wuJCache.UpdateExclusiveWeapon(val.weapon);
+                wuJCache.UpdateWuJiangInfo(val.wuJ);
                 if(onFinished != null)
                 {
                     onFinished(val.tips);
@@ -1077,6 +1087,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<ForgeCompleteReq, ForgeCompleteResp>("ForgeComplete", req, 
         (ForgeCompleteResp val) =>
         {
+            wuJCache.UpdateExclusiveWeapon(val.weapon);
+            wuJCache.UpdateWuJiangInfo(val.wuJ);
             if(onFinished != null)
             {
                 onFinished(val.tips);
@@ -1097,6 +1109,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<WuJiangInheritReq, WuJiangInheritResp>("WuJiangInherit", req,
         (WuJiangInheritResp val) =>
         {
+            if (val.success)
+            {
+                wuJCache.UpdateWuJiangDetail(val.leftWuJiang);
+                wuJCache.UpdateWuJiangDetail(val.rightWuJiang);
+            }
             if(onFinished != null)
             {
                 onFinished(val.success);

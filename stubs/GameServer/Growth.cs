@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the generals' details and their growth (level up with exp potions).
+// Stand-in for the game's server: the generals' details and their growth (level up with exp potions), summoning.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,8 +26,29 @@ public sealed partial class GameServer
 		int grow = wj.level * star;
 		var a = new WuJiangAttrDetail { star = star, level = wj.level, life = 200 + 40 * grow, hurt = 30 + 6 * grow, normalDefense = 10 + 2 * grow,
 			magicDefense = 10 + 2 * grow, hitRate = 90, dodge = 5, crit = 5 };
+		KillDetail kill = KillDetailOf(wj.killLevel);
+		a.life += kill.life;
+		a.hurt += kill.hurt;
+		a.normalDefense += kill.normalDefense;
+		a.magicDefense += kill.magicDefense;
+		a.hitRate += kill.hitRate;
+		a.dodge += kill.dodge;
+		a.crit += kill.crit;
+		for (int type = 0; type < 3; type++)
+		{
+			EquipAttrDetail e = EquipAttr(wj, type, EquipLevel(wj, type), EquipBreakLevel(wj, type));
+			a.life += e.life;
+			a.hurt += e.hurt;
+			a.normalDefense += e.normalDefense;
+			a.magicDefense += e.magicDefense;
+		}
 		a.fight = a.life / 4 + a.hurt * 2 + a.normalDefense + a.magicDefense;
 		return a;
+	}
+
+	static KillDetail KillDetailOf(int k)
+	{
+		return new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k };
 	}
 
 	// A general's three skills are named after it: skill_NAME_1 (active), _2 and _3 (automatic).
@@ -55,7 +76,12 @@ public sealed partial class GameServer
 		d.autoSkill1NextAttr = d.autoSkill1.detail;
 		d.autoSkill2NextAttr = d.autoSkill2.detail;
 		for (int k = 1; k <= maxKillLevel; k++)
-			d.killDetails.Add(new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k });
+			d.killDetails.Add(KillDetailOf(k));
+		FillEquips(d, wj);
+		me.forgeLevels.TryGetValue(wj.name, out int forged);
+		d.detail.hurt += 15 * forged;
+		d.detail.life += 60 * forged;
+		FillBookTechs(me, d, wj);
 		d.killLevel = wj.killLevel;
 		d.killNum = wj.killNum;
 		Ride(me, wj, d);
@@ -98,12 +124,80 @@ public sealed partial class GameServer
 		return resp;
 	}
 
-	// No exclusive weapons are forged yet: the lists stay empty.
-	[Cmd("ExclusiveForge")]
-	ExclusiveForgeResp ExclusiveForge(ServerAccept req)
+	// Exp potions, the smallest first, until the general reaches its next level or they run out; status 1 when it rose.
+	[Cmd("WuJiangAutoLevelup")]
+	WuJiangAutoLevelupResp WuJiangAutoLevelup(WuJiangAutoLevelupReq req)
 	{
 		Player me = Me;
-		return Fill(new ExclusiveForgeResp { limitNum = me.info.Level, maxForgeLevel = 10 });
+		WuJiangBase wj = OwnedWuJiang(me, req.name);
+		var resp = new WuJiangAutoLevelupResp { status = (int)Command.WUJIANG_LEVELUP_ITEM_NOT_ENOUGH, items = new List<PackageItemInfo>() };
+		int before = wj.level;
+		me.wuJiangExp.TryGetValue(wj.name, out int exp);
+		foreach (YaoShuiItem kind in yaoShuiKinds.OrderBy(k => k.exp))
+		{
+			PackageItemInfo potion = me.items.FirstOrDefault(i => i.itemId == kind.name);
+			for (; potion != null && potion.count > 0 && wj.level == before && wj.level < maxWuJiangLevel; potion.count--)
+			{
+				exp += kind.exp;
+				while (exp >= NextLevelExp(wj.level) && wj.level < maxWuJiangLevel)
+					exp -= NextLevelExp(wj.level++);
+				resp.status = wj.level > before ? 1 : 0;
+			}
+			if (potion != null)
+				resp.items.Add(potion);
+		}
+		me.wuJiangExp[wj.name] = exp;
+		resp.wuJiang = Detail(me, wj);
+		return resp;
+	}
+
+	// The kill charms: each adds its exp to a general's kills.
+	static readonly YaoShuiItem[] killItemKinds = { new YaoShuiItem { id = 1, exp = 10, name = "item_xiaohao_zhanqian_1" },
+		new YaoShuiItem { id = 2, exp = 50, name = "item_xiaohao_zhanqian_2" }, new YaoShuiItem { id = 3, exp = 100, name = "item_xiaohao_zhanqian_3" } };
+
+	[Cmd("UseWuJiangKillItem")]
+	UseWuJiangKillItemResp UseWuJiangKillItem(UseWuJiangKillItemReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.wuJiangName);
+		YaoShuiItem kind = killItemKinds.FirstOrDefault(k => k.id == req.killItemID);
+		PackageItemInfo item = kind == null ? null : me.items.FirstOrDefault(i => i.itemId == kind.name);
+		var resp = new UseWuJiangKillItemResp { status = (int)Command.WUJIANG_LEVELUP_ITEM_NOT_ENOUGH };
+		if (item != null && item.count > 0)
+		{
+			item.count--;
+			wj.killNum += kind.exp;
+			resp.status = (int)Command.SUC;
+		}
+		resp.wuJiang = Detail(me, wj);
+		resp.item = item ?? Fill(new PackageItemInfo { itemId = kind?.name ?? "" });
+		return resp;
+	}
+
+	// The next kill rank, once the general has the kills it asks; the answer carries what the rank adds.
+	[Cmd("UpgradeWuJiangKillLevel")]
+	UpgradeWuJiangKillResp UpgradeWuJiangKillLevel(UpgradeWuJiangKillReq req)
+	{
+		Player me = Me;
+		WuJiangBase wj = OwnedWuJiang(me, req.name);
+		if (wj.killLevel >= maxKillLevel || wj.killNum < KillDetailOf(wj.killLevel + 1).killNum)
+			return new UpgradeWuJiangKillResp { wuJiang = Detail(me, wj) };
+		KillDetail before = KillDetailOf(wj.killLevel), after = KillDetailOf(++wj.killLevel);
+		return new UpgradeWuJiangKillResp { success = true, wuJiang = Detail(me, wj), life = after.life - before.life, hurt = after.hurt - before.hurt,
+			normalDefense = after.normalDefense - before.normalDefense, magicDefense = after.magicDefense - before.magicDefense,
+			hitRate = after.hitRate - before.hitRate, dodge = after.dodge - before.dodge, crit = after.crit - before.crit };
+	}
+
+	// Skill points refilled for gold.
+	[Cmd("ResetSkillNum")]
+	ResetSkillNumResp ResetSkillNum(ServerAccept req)
+	{
+		Player me = Me;
+		if (me.info.gold < me.info.resetSkillNumMoney)
+			return new ResetSkillNumResp { playerInfo = me.info };
+		me.info.gold -= me.info.resetSkillNumMoney;
+		me.info.skillNum = me.info.maxSkillNum;
+		return new ResetSkillNumResp { success = true, playerInfo = me.info };
 	}
 
 	// A star costs the general's soul stones; the star the client shows must be the current one.
@@ -150,5 +244,39 @@ public sealed partial class GameServer
 		}
 		resp.wuJiang = Detail(me, wj);
 		return resp;
+	}
+
+	// The generals that the game lists for summoning (startShow in startAni): a player holds them unsummoned, gathering their
+	// soul stones, until summoned.
+	static readonly string[] summonable = { "wujiang_liubei", "wujiang_guanyu" };
+
+	static WuJiangBase Unsummoned(string name)
+	{
+		int.TryParse(TableValue("actor", name, "soulRescruit"), out int need);
+		int.TryParse(TableValue("actor", name, "initialstar"), out int star);
+		return Fill(new WuJiangBase { name = name, star = star, level = 1, soulRescruit = need });
+	}
+
+	// Enough soul stones make the general one of the player's; the rest of the stones stay with it.
+	[Cmd("SummonWuJiang")]
+	SummonResp SummonWuJiang(SummonReq req)
+	{
+		Player me = Me;
+		int at = me.wuJiangs.FindIndex(w => w.name == req.name && !w.isWuJiang);
+		if (at < 0 || me.wuJiangs[at].soulCount < me.wuJiangs[at].soulRescruit)
+			return new SummonResp { wuJiangBase = at < 0 ? OwnedWuJiang(me, req.name) : me.wuJiangs[at] };
+		WuJiangBase wj = NewGeneral(req.name);
+		wj.soulCount = me.wuJiangs[at].soulCount - me.wuJiangs[at].soulRescruit;
+		me.wuJiangs[at] = wj;
+		return new SummonResp { success = true, wuJiangBase = wj };
+	}
+
+	// The values of a general not yet summoned, at level 1 and its first star.
+	[Cmd("GetWuJiangAttrDetail")]
+	WuJiangAttrDetail GetWuJiangAttrDetail(ServerAccept req)
+	{
+		LoggedIn();
+		int.TryParse(TableValue("actor", req.accStr, "initialstar"), out int star);
+		return Attr(new WuJiangBase { level = 1 }, star);
 	}
 }

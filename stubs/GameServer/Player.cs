@@ -44,14 +44,18 @@ public sealed partial class GameServer
 		public Player(string playerId)
 		{
 			info = Fill(new PlayerInfo { playerId = playerId, nickName = "", Level = 1, NextExp = 100, gold = 100, silver = 10000,
-				power = 60, maxPower = 60, nextVipNeedMoney = 10, skillNum = maxSkillNum, maxSkillNum = maxSkillNum });
+				power = 60, maxPower = 60, nextVipNeedMoney = 10, skillNum = maxSkillNum, maxSkillNum = maxSkillNum, resetSkillNumMoney = 20 });
 			foreach (string name in new[] { "wujiang_zhangfei", "wujiang_sunjian" })
 			{
 				wuJiangs.Add(NewGeneral(name));
 				formation.wuJiangs.Add(name);
 			}
+			wuJiangs.AddRange(summonable.Select(Unsummoned));
 			items.Add(new PackageItemInfo { itemId = "item_xiaohao_xiaolaba", itemType = 1, count = 5, price = 1 });
 			fightSouls.Add(NewSoul(this, FightSoulType.FightSoulType_Exp, 1, 5));
+			items.Add(new PackageItemInfo { itemId = killItemKinds[0].name, itemType = 1, count = 2, price = 1 });
+			items.Add(new PackageItemInfo { itemId = "book_" + bookTechTypes[0], itemType = 1, count = 1, price = 1 });
+			items.AddRange(forgeOres.Select(ore => new PackageItemInfo { itemId = ore, itemType = 1, count = 1, price = 1 }));
 		}
 	}
 
