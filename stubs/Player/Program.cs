@@ -72,7 +72,7 @@ public static class Program
 	static bool Execute(string line, ref int waitFrames)
 	{
 		string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-		GameObject target = parts.Length > 1 ? Target(parts[1]) : null;
+		GameObject target = parts.Length > 1 ? EngineLoop.Find(parts[1]) : null;
 		switch (parts[0])
 		{
 			case "quit":
@@ -93,24 +93,6 @@ public static class Program
 				break;
 		}
 		return true;
-	}
-
-	static GameObject Target(string path)
-	{
-		int mark = path.IndexOf('#'), slash = path.LastIndexOf('/', Math.Max(mark, 0)), end = mark < 0 ? -1 : path.IndexOf('/', mark);
-		if (mark < 0 || slash < 0 || !int.TryParse(path.Substring(mark + 1, (end < 0 ? path.Length : end) - mark - 1), out int n))
-			return EngineLoop.Find(path);
-		GameObject parent = EngineLoop.Find(path.Substring(0, slash));
-		string name = path.Substring(slash + 1, mark - slash - 1);
-		Transform item = null;
-		for (int i = 0; parent != null && i < parent.transform.childCount && item == null; i++)
-		{
-			Transform child = parent.transform.GetChild(i);
-			if (child.name == name && child.gameObject.activeInHierarchy && n-- == 0)
-				item = child;
-		}
-		Transform hit = item == null || end < 0 ? item : item.Find(path.Substring(end + 1));
-		return hit != null && hit.gameObject.activeInHierarchy ? hit.gameObject : null;
 	}
 
 	static void PrintScreen()

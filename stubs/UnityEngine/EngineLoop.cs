@@ -38,7 +38,7 @@ namespace UnityEngine
 		public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.destroyed).ToList();
 
 		// An active object by name, or by path from a root ("/a/b") or from any active object ("a/b"); in a
-		// path, "name#N" is the N-th child of that name (a list's later items, for the player and tests).
+		// path, "name#N" is the N-th (from 0) active child of that name (a list's later items, for the player and tests).
 		public static GameObject Find(string nameOrPath)
 		{
 			if (string.IsNullOrEmpty(nameOrPath)) return null;
@@ -63,7 +63,7 @@ namespace UnityEngine
 				if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out int n))
 					t = t.Find(part);
 				else
-					t = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == part.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
+					t = Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.name == part.Substring(0, hash) && c.gameObject.activeInHierarchy).Skip(n).FirstOrDefault();
 				if (t == null) return null;
 			}
 			return t;

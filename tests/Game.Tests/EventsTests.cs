@@ -27,15 +27,15 @@ public class EventsTests : PlayTest
 		LoginToMain();
 		RecruitWithGold();
 		Click("root/ui_win_main/window/topRightList/Jiangli");
-		Click(tab + "9/onDetailClick");
+		Click(tab + "8/onDetailClick");
 		Assert.Equal("Recruit with gold 1/1 times", Text(steps + "/lbTitle"));
-		Click(steps + "#2/btnGet");
+		Click(steps + "#1/btnGet");
 		Click(steps + "/btnGet");
 		Until(() => Text("topwindow/panel/gold") == "20");
 
 		Assert.Equal("20", Text("topwindow/panel/gold"));
 		Assert.Equal("ui_com_lingjiang2", WaitFor(steps + "/spGetBtn").GetComponent<UISprite>().spriteName);
-		Assert.Equal("Recruit with gold 1/5 times", Text(steps + "#2/lbTitle"));
+		Assert.Equal("Recruit with gold 1/5 times", Text(steps + "#1/lbTitle"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
@@ -44,7 +44,7 @@ public class EventsTests : PlayTest
 	{
 		LoginToMain();
 		Click("root/ui_win_main/window/topRightList/Jiangli");
-		Click(tab + "6/onDetailClick");
+		Click(tab + "5/onDetailClick");
 		Type(panels + "ui_win_giftcode/window/input", "WELCOME");
 		Click(panels + "ui_win_giftcode/window/giftCodeBtn");
 		Until(() => Text("topwindow/panel/gold") == "200");
