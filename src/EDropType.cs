@@ -1,15 +1,15 @@
 
 /// <summary>
-/// Where an item drops (DropTableItem.type, set by the server).
+/// Where an item drops (DropTableItem.type, set by the server); the numbers are those dropGuideItem titles by.
 /// </summary>
 public enum EDropType
 {
-	pve,
-	liezhuan,
-	qunxiong,
-	hengsao,
-	jingjichang,
-	gcbz,
-	shangcheng,
-	vipbuycoin,
+	pve = 1,
+	liezhuan = 2,
+	jingjichang = 3,
+	gcbz = 4,
+	vipbuycoin = 5,
+	shangcheng = 6,
+	hengsao = 7,
+	qunxiong = 8,
 }

@@ -1070,6 +1070,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.duration = duration;
         HttpRequest<PVEBattleEndReq, PVEBattleResp>("PVEBattleEnd", req, delegate(PVEBattleResp resp)
             {
+                UpdatePVEInfo(resp);
                 // 处理回调
                 if (onFinished != null)
                 {
@@ -1089,12 +1090,33 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.count = count;
         HttpRequest<PVESaoDangReq, PVEBattleResp>("PVESaoDang", req, delegate(PVEBattleResp resp)
             {
+                UpdatePVEInfo(resp);
                 // 处理回调
                 if (onFinished != null)
                 {
                     onFinished.Invoke(resp.battleEndResp.resp);
                 }
             }, onError, true, true, true, false);
+    }
+
+    /// <summary>
+    /// The answer of a battle or a sweep goes to the caches: the player, the stage and its chapter, the frontier,
+    /// the generals (with their kills) and the bag.
+    /// </summary>
+    private void UpdatePVEInfo(PVEBattleResp resp)
+    {
+        pveCache.UpdateDaGuanDetailInfo(resp.currentDaGuan);
+        pveCache.UpdateXiaoGuan(resp.currentXiaoGuan);
+        if (resp.nextXiaoGuan != null)
+            pveCache.UpdateXiaoGuan(resp.nextXiaoGuan);
+        if (resp.newDaGuan != null)
+            pveCache.UpdateDaGuanDetail(resp.newDaGuan);
+        pveCache.currentDaGuanIndex = resp.currentDaGuanIndex;
+        pveCache.currentXiaoGuanIndex = resp.currentXiaoGuanIndex;
+        wuJCache.UpdateWuJiangDetails(resp.battleEndResp.wuJiangDetails);
+        AssetChange(resp.battleEndResp.playerInfo, resp.battleEndResp.infos, resp.battleEndResp.packageItems);
+        foreach (BattleEndWuJiang current in resp.battleEndResp.resp.wuJiangs)
+            wuJCache.UpdateWuJiangKillNum(current.name, current.killNum);
     }
 
     /// <summary>
@@ -1232,6 +1254,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.xiaoguanID = xiaoguanID;
         HttpRequest<BuyPVECountReq, BuyPVECountResp>("BuyPVECount", req, delegate(BuyPVECountResp resp)
             {
+                if (resp.success)
+                {
+                    playerInfo.CopyFrom(resp.playerInfo);
+                    pveCache.UpdateXiaoGuan(resp.xiaoGuan);
+                }
                 // 处理回调
                 if (onFinished != null)
                 {

@@ -516,6 +516,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			PlayerInfoOnBattleEnd p = new PlayerInfoOnBattleEnd();
 			p.name = s.name;
 			p.alive = Soldier.F(s);
+			p.killCnt = s.killCount;
 			end.playerInfo.Add(p);
 			if (p.alive)
 			{

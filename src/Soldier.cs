@@ -171,7 +171,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private int instanceId { get { return this.bgl; } set { this.bgl = value; } }
 
-	private int killCount;
+	public int killCount;
 
 	private int pendingHits;
 

@@ -52,10 +52,11 @@ public sealed partial class GameServer
 		resp.sysInfo.maxSkillLevel = maxSkillLevel;
 		int stage = CurrentStage(me);
 		resp.currentDaGuanID = stage / 100;
-		resp.currentXiaoGuanID = stage;
+		resp.currentXiaoGuanID = stage % 100;
 		for (int c = 1; c <= chapters; c++)
 			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
+		CampaignSync(me, resp);
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;

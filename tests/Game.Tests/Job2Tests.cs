@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -20,5 +21,16 @@ public class Job2Tests : PlayTest
 		Assert.Equal("+100", EngineLoop.Find("root/ui_win_battleend/window/goldAdd").GetComponent<UILabel>().text);
 		Assert.Equal("+20", EngineLoop.Find("root/ui_win_battleend/window/expAdd").GetComponent<UILabel>().text);
 		Assert.DoesNotContain(LevelBehaviour.instance.C(Soldier.CampType.B), Soldier.F);
+		// The generals' kills are those the battle counted: together, both enemies of stage 1-1.
+		Assert.Equal(2, WaitFor("root/ui_win_battleend/window/wujiangList/grid").GetComponentsInChildren<BattleEndPVEWujiangProp>().Sum(p => p.Value.killNum));
+
+		// Back on the campaign screen the won stage has its stars, the next stage is open, and the top window
+		// shows the silver won and the stamina spent.
+		Click("root/ui_win_battleend/window/Sure");
+		Await("root/ui_win_pve/window/currentStar", go => go.GetComponent<UILabel>().text == "3");
+		Assert.Equal("xiaoguan_icon", WaitFor("root/ui_win_pve/window/par6/icon").GetComponent<UISprite>().spriteName);
+		Await("topwindow/panel/silver", go => go.GetComponent<UILabel>().text == "10100");
+		Assert.Equal("54", Text("topwindow/panel/power"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
