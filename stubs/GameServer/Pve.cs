@@ -311,7 +311,7 @@ public sealed partial class GameServer
 		return info;
 	}
 
-	// The battle of a stage: one enemy more than the stage's number (at most five).
+	// The battle of a stage: two enemies, one more every fourth stage, stronger further on.
 	[Cmd("PVEBattle")]
 	LevelInfo StartBattle(StartPVEPB req)
 	{
@@ -320,6 +320,6 @@ public sealed partial class GameServer
 			Reject("XiaoGuanLocked");
 		if (me.info.power < stagePower)
 			Reject("NoPower");
-		return Battle(me, req.wuJiangs, (int)LevelBehaviour.Mode.PVE, req.xiaoguanID, Math.Min(5, req.xiaoguanID + 1), 200 * req.daguanID + 50 * req.xiaoguanID);
+		return Battle(me, req.wuJiangs, (int)LevelBehaviour.Mode.PVE, req.xiaoguanID, 2 + (req.xiaoguanID - 1) / 4, 150 * req.daguanID + 25 * req.xiaoguanID);
 	}
 }

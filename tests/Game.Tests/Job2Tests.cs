@@ -18,11 +18,11 @@ public class Job2Tests : PlayTest
 		Assert.Equal(2, LevelBehaviour.instance.C(Soldier.CampType.A).Count);
 		WaitFor("root/ui_win_battleend/window/Sure", 60000);
 
-		Assert.Equal("+100", EngineLoop.Find("root/ui_win_battleend/window/goldAdd").GetComponent<UILabel>().text);
-		Assert.Equal("+20", EngineLoop.Find("root/ui_win_battleend/window/expAdd").GetComponent<UILabel>().text);
+		Assert.Equal("+100", EngineLoop.Find("root/ui_win_battleend/window/par0/goldAdd").GetComponent<UILabel>().text);
+		Assert.Equal("+20", EngineLoop.Find("root/ui_win_battleend/window/par0/expAdd").GetComponent<UILabel>().text);
 		Assert.DoesNotContain(LevelBehaviour.instance.C(Soldier.CampType.B), Soldier.F);
 		// The generals' kills are those the battle counted: together, both enemies of stage 1-1.
-		Assert.Equal(2, WaitFor("root/ui_win_battleend/window/wujiangList/grid").GetComponentsInChildren<BattleEndPVEWujiangProp>().Sum(p => p.Value.killNum));
+		Assert.Equal(2, WaitFor("root/ui_win_battleend/window/par0/wujiangList/grid").GetComponentsInChildren<BattleEndPVEWujiangProp>().Sum(p => p.Value.killNum));
 
 		// Back on the campaign screen the won stage has its stars, the next stage is open, and the top window
 		// shows the silver won and the stamina spent.

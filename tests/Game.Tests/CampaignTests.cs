@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The campaign beyond its first battle, as the player drives it from the main screen: sweeping a three-star stage
+// with sweep tokens (bought when short) and buying its tries back, the chapter's star chest and the pass reward,
+// and the drop guide that leads from a general's soul stones to the stages that drop them.
+public class CampaignTests : PlayTest
+{
+	const string detail = "root/ui_win_pvexiaoguandetail/window/", sweep = "ui_win_saodang/window/";
+
+	public CampaignTests()
+	{
+		LoginToMain();
+		Click("root/ui_win_main/window/bottomList/Chuzheng");
+		Frames(60);
+	}
+
+	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
+
+	// Fights the stage in slot par of the campaign screen (par5 is stage 1) and returns to the campaign screen.
+	static void Win(string par)
+	{
+		Click("root/ui_win_pve/window/" + par + "/onClick");
+		Frames(60);
+		Click(detail + "TiaoZhan");
+		if (par == "par8")
+			Click("ui_win_ruledialog/panel/sureBtn");
+		WaitFor("root/ui_win_battleend/window/Sure", 60000);
+		Click("root/ui_win_battleend/window/Sure");
+		WaitFor("root/ui_win_pve/window/Box");
+		Frames(30);
+	}
+
+	[Fact]
+	public void AThreeStarStageIsSweptWithBoughtTokensAndItsTriesBoughtBack()
+	{
+		Win("par5");
+		Click("root/ui_win_pve/window/par5/onClick");
+		Frames(60);
+		Click(detail + "SaoDang");
+		AwaitText("alertview/window/normal/hint", "Not enough sweep tokens");
+		Click("alertview/window/cancel");
+		Frames(60);
+		for (int i = 0; i < 3; i++)
+			Click("ui_win_buysaodangling/window/Add");
+		Click("ui_win_buysaodangling/window/BuyBtn");
+		Click("alertview/window/sure");
+		Await("topwindow/panel/gold", go => go.GetComponent<UILabel>().text == "96");
+		Click("ui_win_buysaodangling/window/CloseBtn");
+		Frames(60);
+
+		Click(detail + "SaoDang");
+		Frames(60);
+		AwaitText(sweep + "saodanglingCount", "4");
+		Click(sweep + "SaoDang10");
+		AwaitText(sweep + "leaveCountLabel", "0/5");
+		Assert.Equal("0", Text(sweep + "saodanglingCount"));
+		Assert.Equal("+400", Text(sweep + "goAdd/moneyAdd"));
+		// The sweeps' exp raised the player a level, which refills the stamina they spent.
+		Assert.Equal(2, HttpWrapper.instance.PlayerInfo.Level);
+		Assert.Equal(60, HttpWrapper.instance.PlayerInfo.power);
+
+		Click(sweep + "Reset");
+		Click("alertview/window/sure");
+		AwaitText(sweep + "leaveCountLabel", "5/5");
+		Assert.Equal(76, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TenStarsOpenTheChapterChestAndFourStagesThePassReward()
+	{
+		foreach (string par in new[] { "par5", "par6", "par7", "par8" })
+			Win(par);
+		AwaitText("root/ui_win_pve/window/currentStar", "12");
+
+		Click("root/ui_win_pve/window/Box");
+		AwaitText("root/ui_win_pve/window/needStar", "/20");
+		Await("topwindow/panel/silver", go => go.GetComponent<UILabel>().text == (10000 + 100 + 200 + 300 + 400 + 1000).ToString());
+		Click("ui_win_receiveditemview/window/sureBtn");
+		Click("root/ui_win_pve/window/passRewardPanel/par31/clickWrapper");
+		Await("topwindow/panel/gold", go => go.GetComponent<UILabel>().text == "150");
+		Assert.Equal(1, HttpWrapper.instance.GetPackageItem("item_xiaohao_saodangling").count);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheDropGuideOfASoulStoneLeadsToTheStagesThatDropIt()
+	{
+		Win("par5");
+		Click("root/ui_win_pve/window/Home");
+		Frames(60);
+		Click("window/bottomList/WuJiang");
+		AwaitText("ui_win_wujiangdetail/window/detail_level", "Lv.1");
+		Click("ui_win_wujiangdetail/window/Starup");
+		Frames(60);
+		Click("ui_win_wujiangdetail/ui_win_starup/window/onAddClick");
+
+		AwaitText("ui_win_dropguide/window/detailWindow/xiaoguanTitle", "1-1");
+		Assert.Equal("Tries: 4/5", Text("ui_win_dropguide/window/detailWindow/leaveCount"));
+		Assert.True(WaitFor("ui_win_dropguide/window/mainWindow/dropGuideList/grid").transform.childCount >= 2);
+		Frames(60);
+		Click("ui_win_dropguide/window/detailWindow/TiaoZhan");
+		AwaitText(detail + "daguanName", "1-1");
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+}
