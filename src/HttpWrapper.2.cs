@@ -1130,6 +1130,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.count = count;
         HttpRequest<LieZhuanSaoDangReq, LieZhuanBattleResp>("LieZhuanSaoDang", req, delegate(LieZhuanBattleResp resp)
             {
+                // As after a biography battle, the stage, generals, bag and player come from the answer.
+                wuJCache.UpdateLieZhuanItem(resp.lieZhuan);
+                wuJCache.UpdateWuJiangDetails(resp.battleEndResp.wuJiangDetails);
+                AssetChange(resp.battleEndResp.playerInfo, resp.battleEndResp.infos, resp.battleEndResp.packageItems);
                 // 处理回调
                 if (onFinished != null)
                 {

@@ -234,7 +234,7 @@ public sealed class liezhuanxiaoguandetailUIManager : UIManager
                     {
                         ReturnBack(gameObject, () =>
                         {
-                            MsgCenterT<int>.instance.Broadcast((int)MsgType.PVELieZhuanBegin, this.formation.wuJiangs);
+                            MsgCenterT<int>.instance.Broadcast((int)MsgType.PVELieZhuanBegin, new object[] { this.formation.wuJiangs });
                         });
                     }
                     else if (SingletonBehaviour<BattleLoading>.instance != null)

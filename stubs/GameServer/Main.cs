@@ -57,6 +57,7 @@ public sealed partial class GameServer
 			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
 		CampaignSync(me, resp);
+		LieZhuanSync(me, resp);
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;

@@ -43,7 +43,7 @@ public sealed partial class GameServer
 		return (current / 100 - 1) * stagesPerChapter + current % 100 - 1;
 	}
 
-	static int Count(Dictionary<int, int> counts, int key)
+	static int Count<TKey>(Dictionary<TKey, int> counts, TKey key)
 	{
 		int n;
 		counts.TryGetValue(key, out n);
@@ -164,33 +164,16 @@ public sealed partial class GameServer
 		return Fight(me, stage, true, stage.star, req.count, new List<KillWuJiangItem>());
 	}
 
-	// A won fight (or sweep) costs stamina and tries, gives silver, exp to the player and the generals, the stage's
-	// drops and the kills of each general; a lost one changes nothing.
 	PVEBattleResp Fight(Player me, XiaoGuan before, bool win, int star, int count, List<KillWuJiangItem> kills)
 	{
 		int key = before.daguanID * 100 + before.id;
-		var end = Fill(new BattleEndResp { isWin = win, playerOldLevel = me.info.Level, oldPlayerExpRate = (float)me.info.Exp / me.info.NextExp,
-			needPower = stagePower, leaveCount = before.leaveCount - (win ? count : 0), count = count, star = star });
 		if (win)
 		{
-			me.info.power -= stagePower * count;
-			me.info.silver += before.silver * count;
 			me.stageFights[key] = Count(me.stageFights, key) + count;
-			AddExp(me, before.exp * count);
-			end.playerExpAdd = before.exp * count;
-			end.moneyAdd = before.silver * count;
 			if (star > before.star)
 				me.stars[key] = star;
-			Give(me, new RewardItem { itemName = StageDrop(before.id), count = count });
-			end.items.Add(new BattleDropItem { name = StageDrop(before.id), count = count });
-			end.wuJiangs.AddRange(BattleGenerals(me, before.exp * count, kills));
 		}
-		end.playerNewLevel = me.info.Level;
-		end.newPlayerExpRate = (float)me.info.Exp / me.info.NextExp;
-
-		var ext = Fill(new BattleEndRespExt { resp = end, playerInfo = me.info, formation = me.formation });
-		ext.infos.AddRange(me.wuJiangs);
-		ext.packageItems.AddRange(me.items);
+		var ext = BattleResult(me, win, star, count, stagePower, before.silver, before.exp, StageDrop(before.id), before.leaveCount, kills);
 		int current = CurrentStage(me);
 		var resp = new PVEBattleResp { battleEndResp = ext, currentDaGuan = Chapter(me, before.daguanID).info, currentXiaoGuan = Stage(me, before.daguanID, before.id),
 			currentDaGuanIndex = current / 100, currentXiaoGuanIndex = current % 100 };
@@ -199,6 +182,32 @@ public sealed partial class GameServer
 		if (current / 100 != before.daguanID && !before.pass && win)
 			resp.newDaGuan = Chapter(me, current / 100);
 		return resp;
+	}
+
+	// A won fight (or count sweeps) costs stamina and gives silver, exp to the player and the generals, one of the
+	// drop each time and the kills of each general; a lost one changes nothing.
+	BattleEndRespExt BattleResult(Player me, bool win, int star, int count, int power, int silver, int exp, string drop, int leaveCount,
+		List<KillWuJiangItem> kills)
+	{
+		var end = Fill(new BattleEndResp { isWin = win, playerOldLevel = me.info.Level, oldPlayerExpRate = (float)me.info.Exp / me.info.NextExp,
+			needPower = power, leaveCount = leaveCount - (win ? count : 0), count = count, star = star });
+		if (win)
+		{
+			me.info.power -= power * count;
+			me.info.silver += silver * count;
+			AddExp(me, exp * count);
+			end.playerExpAdd = exp * count;
+			end.moneyAdd = silver * count;
+			Give(me, new RewardItem { itemName = drop, count = count });
+			end.items.Add(new BattleDropItem { name = drop, count = count });
+			end.wuJiangs.AddRange(BattleGenerals(me, exp * count, kills));
+		}
+		end.playerNewLevel = me.info.Level;
+		end.newPlayerExpRate = (float)me.info.Exp / me.info.NextExp;
+		var ext = Fill(new BattleEndRespExt { resp = end, playerInfo = me.info, formation = me.formation });
+		ext.infos.AddRange(me.wuJiangs);
+		ext.packageItems.AddRange(me.items);
+		return ext;
 	}
 
 	// The generals that fought: each gains the exp (levelling up as with potions) and its kills of the battle.

@@ -4,7 +4,7 @@ using Xunit;
 
 // The campaign beyond its first battle, as the player drives it from the main screen: sweeping a three-star stage
 // with sweep tokens (bought when short) and buying its tries back, the chapter's star chest and the pass reward,
-// and the drop guide that leads from a general's soul stones to the stages that drop them.
+// the drop guide that leads from a general's soul stones to the stages that drop them, and the biographies.
 public class CampaignTests : PlayTest
 {
 	const string detail = "root/ui_win_pvexiaoguandetail/window/", sweep = "ui_win_saodang/window/";
@@ -17,6 +17,30 @@ public class CampaignTests : PlayTest
 	}
 
 	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
+
+	// The part of the row-th item of a list.
+	static GameObject Row(string grid, int row, string part) => WaitFor(grid).transform.GetChild(row).Find(part).gameObject;
+
+	static void ClickRow(string grid, int row, string part)
+	{
+		EngineLoop.input.Enqueue(new InputEvent { kind = "click", target = Row(grid, row, part) });
+		Frames(60);
+	}
+
+	// Buys sweep tokens where the game offers them when there are too few: count of them at 1 gold each.
+	static void BuyTokens(int count)
+	{
+		AwaitText("alertview/window/normal/hint", "Not enough sweep tokens");
+		Click("alertview/window/cancel");
+		Frames(60);
+		for (int i = 1; i < count; i++)
+			Click("ui_win_buysaodangling/window/Add");
+		Click("ui_win_buysaodangling/window/BuyBtn");
+		Click("alertview/window/sure");
+		Frames(60);
+		Click("ui_win_buysaodangling/window/CloseBtn");
+		Frames(60);
+	}
 
 	// Fights the stage in slot par of the campaign screen (par5 is stage 1) and returns to the campaign screen.
 	static void Win(string par)
@@ -39,16 +63,8 @@ public class CampaignTests : PlayTest
 		Click("root/ui_win_pve/window/par5/onClick");
 		Frames(60);
 		Click(detail + "SaoDang");
-		AwaitText("alertview/window/normal/hint", "Not enough sweep tokens");
-		Click("alertview/window/cancel");
-		Frames(60);
-		for (int i = 0; i < 3; i++)
-			Click("ui_win_buysaodangling/window/Add");
-		Click("ui_win_buysaodangling/window/BuyBtn");
-		Click("alertview/window/sure");
-		Await("topwindow/panel/gold", go => go.GetComponent<UILabel>().text == "96");
-		Click("ui_win_buysaodangling/window/CloseBtn");
-		Frames(60);
+		BuyTokens(4);
+		Assert.Equal(96, HttpWrapper.instance.PlayerInfo.gold);
 
 		Click(detail + "SaoDang");
 		Frames(60);
@@ -103,6 +119,35 @@ public class CampaignTests : PlayTest
 		Frames(60);
 		Click("ui_win_dropguide/window/detailWindow/TiaoZhan");
 		AwaitText(detail + "daguanName", "1-1");
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void ABiographyStageIsFoughtSweptAndItsTriesBoughtBack()
+	{
+		const string rows = "ui_win_liezhuan/window/xiaoGuanList/grid";
+		Click("root/ui_win_pve/window/LieZhuan");
+		Frames(60);
+		ClickRow(rows, 1, "tiaozhanBtn");
+		AwaitText("floatView/window/content", "Clear the stage before first");
+		ClickRow(rows, 0, "tiaozhanBtn");
+		Click("ui_win_liezhuanxiaoguandetail/window/TiaoZhan");
+		WaitFor("root/ui_win_battleend/window/Sure", 60000);
+		Assert.Equal("+200", Text("root/ui_win_battleend/window/par0/goldAdd"));
+		Click("root/ui_win_battleend/window/Sure");
+		Await(rows, go => Row(rows, 0, "countRoot/leaveCount").GetComponent<UILabel>().text == "2");
+		Assert.True(Row(rows, 1, "countRoot").activeSelf);
+
+		ClickRow(rows, 0, "saodangBtn");
+		BuyTokens(2);
+		ClickRow(rows, 0, "saodangBtn");
+		Click(sweep + "SaoDang10");
+		AwaitText(sweep + "leaveCountLabel", "0/3");
+		Assert.Equal("+400", Text(sweep + "goAdd/moneyAdd"));
+		Click(sweep + "Reset");
+		Click("alertview/window/sure");
+		AwaitText(sweep + "leaveCountLabel", "3/3");
+		Assert.Equal(100 - 2 - 30, HttpWrapper.instance.PlayerInfo.gold);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
