@@ -67,6 +67,7 @@ public sealed class MainPBRespExt
     [ProtoMember(44, IsRequired = true)] public LoginGiftResp loginGiftResp;
     [ProtoMember(45, IsRequired = true)] public bool showGoalTask;
     [ProtoMember(46, IsRequired = true)] public bool showGiftCode;
+    [ProtoMember(47, IsRequired = true)] public InitExploreResp initExploreResp;
     /// <summary>
     /// Gaps at 69, 70 and 72 are numbers the server does not send here; adding a field on one of
     /// them must match the server's meaning.

@@ -401,6 +401,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.wuJCache.UpdatePackageItems(resp.packageItems);
         this.wuJCache.UpdateWuJiangDetails(resp.wuJiangDetails);
         this.wuJCache.UpdateLieZhuanItems(resp.lieZhuans);
+        this.exploreCache.UpdateInitExploreResp(resp.initExploreResp);
         this.wuJCache.updateLegionTechInfos(resp.legionInfos);
         this.pveCache.daGuans = resp.pveDaGuanIndex;
         this.pveCache.UpdateDaGuanDetails(resp.pveDaGuanDetails);

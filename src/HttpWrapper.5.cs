@@ -309,6 +309,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         this.HttpRequest<StartExploreReq, StartExploreResp>("StartExplore", req, (resp) =>
         {
+            exploreCache.UpdateExploreResp(resp.resp);
             if (onFinished != null)
             {
                 onFinished(true);
@@ -325,6 +326,12 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         this.HttpRequest<ServerAccept, ExploreRewardResp>("GetExploreReward", req, (resp) =>
         {
+            if (resp.success)
+            {
+                exploreCache.UpdateExploreResp(resp.resp);
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                wuJCache.UpdateWuJiangDetails(resp.wuJiangDetails);
+            }
             // onFinished is called without a null check, so it must be provided.
             onFinished(resp);
         }, onError, true, true, true, true);
@@ -339,6 +346,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
         this.HttpRequest<ServerAccept, ExploreVisitResp>("ExploreVisit", req, (resp) =>
         {
+            if (resp.success)
+            {
+                AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+                exploreCache.UpdateExploreResp(resp.resp);
+            }
             onFinished(resp);
         }, onError, true, true, true, true);
     }
@@ -649,7 +661,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         ChangeExploreLevelIdReq req = new ChangeExploreLevelIdReq();
         req.levelId = levelId;
 
-        this.HttpRequest<ChangeExploreLevelIdReq, ChangeExploreLevelIdResp>("ChangeExploreLevelId", req, onFinished, onError, true, true, true, true);
+        this.HttpRequest<ChangeExploreLevelIdReq, ChangeExploreLevelIdResp>("ChangeExploreLevelId", req, (resp) =>
+        {
+            exploreCache.UpdateInitExploreResp(resp);
+            onFinished(resp);
+        }, onError, true, true, true, true);
     }
 
     public void InitRoulette(Action<RouletteResp> onFinished, Action onError)

@@ -120,7 +120,7 @@ public sealed class playerlevelupunlockUIManager : UIManager
     /// An empty windowName column means the feature has nothing to open, so the button does
     /// nothing.
     /// </summary>
-    private void OnGotoClick ()
+    private void OnGotoClick (GameObject sender)
     {
         string windowName = ResTableFullNameWrapper.GetItem (PlayerLevelUpTbl.tblName,
                                                              unlockInfo.unlockId,

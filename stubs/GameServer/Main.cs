@@ -58,6 +58,7 @@ public sealed partial class GameServer
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
 		CampaignSync(me, resp);
 		LieZhuanSync(me, resp);
+		ExploreSync(me, resp);
 		resp.signInitResp = SignInit(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;

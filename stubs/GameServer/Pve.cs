@@ -218,20 +218,24 @@ public sealed partial class GameServer
 		{
 			var w = new BattleEndWuJiang { name = wj.name, oldLevel = wj.level, expAdd = exp, star = wj.star, breakLevel = wj.breakLevel, killLevel = wj.killLevel,
 				addNum = kills.Where(k => k.wuJiang == wj.name).Sum(k => k.killCount) };
-			int had;
-			me.wuJiangExp.TryGetValue(wj.name, out had);
-			w.oldExpRate = (float)had / NextLevelExp(wj.level);
-			had += exp;
-			while (had >= NextLevelExp(wj.level) && wj.level < maxWuJiangLevel)
-				had -= NextLevelExp(wj.level++);
-			me.wuJiangExp[wj.name] = had;
+			w.oldExpRate = (float)Count(me.wuJiangExp, wj.name) / NextLevelExp(wj.level);
+			GeneralExp(me, wj, exp);
 			w.newLevel = wj.level;
-			w.newExpRate = (float)had / NextLevelExp(wj.level);
+			w.newExpRate = (float)Count(me.wuJiangExp, wj.name) / NextLevelExp(wj.level);
 			wj.killNum += w.addNum;
 			w.killNum = wj.killNum;
 			list.Add(w);
 		}
 		return list;
+	}
+
+	// A general's exp, levelling it up as the exp potions do.
+	static void GeneralExp(Player me, WuJiangBase wj, int exp)
+	{
+		int had = Count(me.wuJiangExp, wj.name) + exp;
+		while (had >= NextLevelExp(wj.level) && wj.level < maxWuJiangLevel)
+			had -= NextLevelExp(wj.level++);
+		me.wuJiangExp[wj.name] = had;
 	}
 
 	[Cmd("BuyPVECount")]

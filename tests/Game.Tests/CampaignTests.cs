@@ -4,7 +4,8 @@ using Xunit;
 
 // The campaign beyond its first battle, as the player drives it from the main screen: sweeping a three-star stage
 // with sweep tokens (bought when short) and buying its tries back, the chapter's star chest and the pass reward,
-// the drop guide that leads from a general's soul stones to the stages that drop them, and the biographies.
+// the drop guide that leads from a general's soul stones to the stages that drop them, the biographies, and
+// exploring, which the player reaches from the unlock shown at level 2.
 public class CampaignTests : PlayTest
 {
 	const string detail = "root/ui_win_pvexiaoguandetail/window/", sweep = "ui_win_saodang/window/";
@@ -56,26 +57,35 @@ public class CampaignTests : PlayTest
 		Frames(30);
 	}
 
-	[Fact]
-	public void AThreeStarStageIsSweptWithBoughtTokensAndItsTriesBoughtBack()
+	// Wins stage 1-1, buys the four sweep tokens that sweeping its other tries asks for, and sweeps them: their exp
+	// raises the player to level 2.
+	static void SweepStageOne()
 	{
 		Win("par5");
 		Click("root/ui_win_pve/window/par5/onClick");
 		Frames(60);
 		Click(detail + "SaoDang");
 		BuyTokens(4);
-		Assert.Equal(96, HttpWrapper.instance.PlayerInfo.gold);
-
 		Click(detail + "SaoDang");
 		Frames(60);
-		AwaitText(sweep + "saodanglingCount", "4");
 		Click(sweep + "SaoDang10");
 		AwaitText(sweep + "leaveCountLabel", "0/5");
+	}
+
+	[Fact]
+	public void AThreeStarStageIsSweptWithBoughtTokensAndItsTriesBoughtBack()
+	{
+		SweepStageOne();
 		Assert.Equal("0", Text(sweep + "saodanglingCount"));
 		Assert.Equal("+400", Text(sweep + "goAdd/moneyAdd"));
-		// The sweeps' exp raised the player a level, which refills the stamina they spent.
+		Assert.Equal(96, HttpWrapper.instance.PlayerInfo.gold);
+		// The level the sweeps' exp gave refilled the stamina they spent, and its unlock is shown.
 		Assert.Equal(2, HttpWrapper.instance.PlayerInfo.Level);
 		Assert.Equal(60, HttpWrapper.instance.PlayerInfo.power);
+		AwaitText("ui_win_playerlevelupunlock/window/desc", "Explore unlocked");
+		Frames(60);
+		Click("ui_win_playerlevelupunlock/window/Stretch");
+		Frames(60);
 
 		Click(sweep + "Reset");
 		Click("alertview/window/sure");
@@ -148,6 +158,38 @@ public class CampaignTests : PlayTest
 		Click("alertview/window/sure");
 		AwaitText(sweep + "leaveCountLabel", "3/3");
 		Assert.Equal(100 - 2 - 30, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void GeneralsSentExploringBringBackRewardsAndAVisitBringsMore()
+	{
+		const string explore = "ui_win_explore/window/", formation = "ui_win_exploreformation/window/";
+		SweepStageOne();
+		WaitFor("ui_win_playerlevelupunlock/window/Goto");
+		Frames(60);
+		Click("ui_win_playerlevelupunlock/window/Goto");
+		Click("ui_win_ruledialog/panel/sureBtn");
+		Click(explore + "ExploreBtn");
+		Frames(60);
+		Click(formation + "FightBtn");
+		AwaitText("floatView/window/content", "Choose a general for every open slot");
+		ClickRow(formation + "list/grid", 0, "onDetailClick");
+		Click(formation + "FightBtn");
+		Frames(60);
+		Click("ui_win_exploregrade/window/grade1/onClick");
+		Await(explore + "addWuJiangObj/add1/icon", go => (go.GetComponent<UISprite>().spriteName ?? "").StartsWith("head_"));
+
+		Click(explore + "ExploreBtn");
+		AwaitText(explore + "ExploreBtn/exploreBtnLabel", "Explore");
+		Assert.Equal(10500 + 100, HttpWrapper.instance.PlayerInfo.silver);
+		Click("ui_win_explore/ui_win_receiveditemview/window/sureBtn");
+		Click(explore + "VisitBtn");
+		AwaitText(explore + "visitPanel/visit1/lbCount", "x500");
+		Assert.Equal(96, HttpWrapper.instance.PlayerInfo.gold);
+		Click(explore + "visitPanel/VisitAgainBtn");
+		Until(() => HttpWrapper.instance.PlayerInfo.gold == 76);
+		Assert.Equal(10600 + 2 * (500 + 1000 + 3000), HttpWrapper.instance.PlayerInfo.silver);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
