@@ -91,7 +91,9 @@ public sealed partial class GameServer
 		for (int i = 1; i <= storeItems.Length; i++)
 		{
 			int id = no * 100 + i;
-			resp.items.Add(new StoreItem { id = id, typeId = typeId, itemId = storeItems[i - 1], price = 10 * i, count = 1, disCount = 10, isBought = me.bought.Contains(id) });
+			// levelId -1: open from the start (the store locks an item until more stages are passed than its levelId).
+			resp.items.Add(new StoreItem { id = id, typeId = typeId, itemId = storeItems[i - 1], price = 10 * i, count = 1, disCount = 10, isBought = me.bought.Contains(id),
+				levelId = -1 });
 		}
 		return resp;
 	}
