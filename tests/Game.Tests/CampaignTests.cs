@@ -181,7 +181,7 @@ public class CampaignTests : PlayTest
 		Await(explore + "addWuJiangObj/add1/icon", go => (go.GetComponent<UISprite>().spriteName ?? "").StartsWith("head_"));
 
 		Click(explore + "ExploreBtn");
-		AwaitText(explore + "ExploreBtn/exploreBtnLabel", "Explore");
+		Until(() => HttpWrapper.instance.PlayerInfo.silver == 10500 + 100);
 		Assert.Equal(10500 + 100, HttpWrapper.instance.PlayerInfo.silver);
 		Click("ui_win_explore/ui_win_receiveditemview/window/sureBtn");
 		Click(explore + "VisitBtn");
