@@ -132,10 +132,11 @@ public sealed partial class GameServer
 		return tiers.Select(t => new RewardRecord { minRank = t[0], maxRank = t[1], gold = t[2] / 10, silver = t[2] * 100 });
 	}
 
-	// What each VIP level may buy: ladder and WangZhe fights, book tech researches.
+	// What each VIP level may buy: ladder and WangZhe fights, book tech researches, a stage's and a biography stage's tries.
 	static BuyCount BuyCounts(int vip)
 	{
-		return new BuyCount { vip = vip, pvpCount = 1 + vip, wangZheCount = 1 + vip, bookTechCount = bookTechCount };
+		return new BuyCount { vip = vip, pvpCount = 1 + vip, wangZheCount = 1 + vip, bookTechCount = bookTechCount, pveGuanQiaCount = 1 + vip,
+			liezhuanGuanQiaCount = 1 + vip };
 	}
 
 	Player Opponent(string id)

@@ -214,7 +214,7 @@ public class StartTests : PlayTest
 		Assert.Equal(1, HttpWrapper.instance.PlayerInfo.Level);
 		FightTheFirstStage(70);
 
-		AwaitText("ui_win_playerlevelupunlock/window/desc", "Recruiting unlocked");
+		AwaitText("ui_win_playerlevelupunlock/window/desc", "Explore unlocked");
 		Assert.Equal(2, HttpWrapper.instance.PlayerInfo.Level);
 		Assert.Equal(60, OfflineData.Instance.Power);
 		Assert.Equal(0, EngineLoop.exceptionCount);
