@@ -179,9 +179,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void LoadMoWangResp(Action<MoWangResp> onFinished, Action onError) {
         HttpRequest<MoWangReq, MoWangResp>("LoadMoWangResp", new MoWangReq() { playerId = playerInfo.playerId }, (resp)=> {
-            // The whole cached response is replaced, then observers are notified with the new
-            // object.
-            moWangCache.resp = resp;
+            // The answer is copied into the cached response, which the screens hold, then
+            // observers are notified with the answer.
+            moWangCache.UpdateMoWangResp(resp);
             ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, resp);
             if(onFinished != null) {
                 onFinished(resp);
@@ -203,6 +203,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void MoWangBuff(int buffType, Action<bool> onFinished, Action onError) {
         HttpRequest<MoWangBuffReq, MoWangBuffResp>("MoWangBuff", new MoWangBuffReq() { buffType = buffType }, (resp)=> {
+            playerInfo.CopyFrom(resp.playerInfo);
             // Only the three known buff types update the cache. Any other value changes nothing,
             // but observers are still notified and onFinished still gets true.
             switch(buffType) {

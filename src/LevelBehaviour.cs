@@ -527,6 +527,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			EnemyInfoOnBattleEnd e = new EnemyInfoOnBattleEnd();
 			e.name = s.name;
 			e.alive = Soldier.F(s);
+			e.bloodLoss = s.maxHealth - s.currentHealth;
 			e.isWujiang = heroes[Soldier.CampType.B].Contains(s);
 			end.enemyInfo.Add(e);
 		}

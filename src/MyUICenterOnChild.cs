@@ -72,10 +72,18 @@ public sealed class MyUICenterOnChild : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Springs target to the centre; a child newly centred counts as clicked (onClickCenter).
+	/// </summary>
 	public void CenterOn(Transform target)
 	{
 		Init();
+		bool changed = mCenteredObject != target.gameObject;
 		mCenteredObject = target.gameObject;
+		if (changed)
+		{
+			OnClickCenter(mCenteredObject);
+		}
 		if (mScrollView == null)
 		{
 			return;

@@ -240,8 +240,6 @@ public sealed class battleUIManager : BattleBaseUIManager
 		base.BattleEnd (obj);
 		BattleEndInfo info = (BattleEndInfo)obj;
 
-		// The type checks below are not exclusive: an always-attack, demon-king, immortal or sweep
-		// battle still falls through to the generic ui_win_battleend window in the final else.
 		hurtRecords.Add (GetHurtRecord (info));
 
 		if (info.info is AlwaysAttackBattleReq)
@@ -252,8 +250,7 @@ public sealed class battleUIManager : BattleBaseUIManager
 			ShowWindow (this.gameObject, "ui_win_xianrenbattleend", new object[]{ info,hurtRecords });
         else if (info.info is StartHengSaoReq)
             ShowWindow(this.gameObject, "ui_win_hengsaobattleend", new object[] { info });
-        
-        if (info.info is GuoGuanBattleReq)
+        else if (info.info is GuoGuanBattleReq)
         {
             // The guoguan window opens only when the async info callback returns, using the
             // current level as the table key.

@@ -57,6 +57,7 @@ public sealed partial class GameServer
 			resp.pveDaGuanIndex.Add(ChapterIndex(me, c));
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
 		resp.signInitResp = SignInit(me);
+		resp.mowang = MoWang(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)

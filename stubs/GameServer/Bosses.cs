@@ -1,0 +1,151 @@
+// Stand-in for the game's server: the bosses. MoWang, the demon king, is one boss of the zone whose health every
+// player's damage takes down; XianRen is six stages of a boss fought by level; the limit boss is a boss of the zone
+// for a limited time. Each is fought a few times a day (counts go down), inside its daily windows, with the damage
+// ranked.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+public sealed partial class GameServer
+{
+	const int moWangCount = 3, buffMoney = 60, buffLower = 5, buffHigher = 20;
+	const long moWangHealth = 1000000;
+	readonly Dictionary<string, long> moWangLeft = new Dictionary<string, long>();
+
+	sealed partial class Player
+	{
+		public int moWangUsed;
+		public int moWangHurt;
+		public double moWangAttack, moWangLife;
+		public Formation moWangFormation;
+	}
+
+	// A boss's daily windows (hours from midnight, local time): the one open now or the next, in milliseconds from now.
+	static void Window(int[][] hours, out int open, out long start, out long end)
+	{
+		TimeSpan now = DateTime.Now.TimeOfDay;
+		open = Array.FindIndex(hours, h => now.TotalHours >= h[0] && now.TotalHours < h[1]);
+		int[] w = hours[open < 0 ? 0 : open];
+		start = Math.Max(0, (long)(TimeSpan.FromHours(w[0]) - now).TotalMilliseconds);
+		end = (long)(TimeSpan.FromHours(w[1]) - now).TotalMilliseconds;
+	}
+
+	static string Clock(int hour)
+	{
+		return hour.ToString("00") + ":00";
+	}
+
+	static Formation BossFormation(Player me, ref Formation formation)
+	{
+		if (formation == null)
+			formation = Fill(new Formation { wuJiangs = me.formation.wuJiangs.ToList() });
+		return formation;
+	}
+
+	static readonly int[][] moWangHours = { new[] { 0, 12 }, new[] { 12, 24 } };
+
+	MoWangResp MoWang(Player me)
+	{
+		int open;
+		long start, end;
+		Window(moWangHours, out open, out start, out end);
+		var resp = Fill(new MoWangResp { timesup = open >= 0, startTime = start, endTime = end, checkOutTime = end, isunlocked = true,
+			leaveCount = moWangCount - me.moWangUsed, totalCount = moWangCount, formation = BossFormation(me, ref me.moWangFormation),
+			attackLowerLimit = buffLower, attackHigherLimit = buffHigher, attackMoney = buffMoney, lifeLowerLimit = buffLower,
+			lifeHigherLimit = buffHigher, lifeMoney = buffMoney, buffValueAttack = me.moWangAttack, buffValueLife = me.moWangLife,
+			startTimeStr = Clock(moWangHours[0][0]), endTimeStr = Clock(moWangHours[0][1]),
+			secondStartTimeStr = Clock(moWangHours[1][0]), secondEndTimeStr = Clock(moWangHours[1][1]) });
+		resp.myRank = me.moWangHurt > 0 ? ZonePlayers.Count(p => p.moWangHurt > me.moWangHurt) + 1 : 0;
+		return resp;
+	}
+
+	long MoWangLeft
+	{
+		get
+		{
+			long left;
+			return moWangLeft.TryGetValue(Zone, out left) ? left : moWangHealth;
+		}
+	}
+
+	[Cmd("LoadMoWangResp")]
+	MoWangResp LoadMoWang(MoWangReq req)
+	{
+		return MoWang(Me);
+	}
+
+	// The fight: the chosen generals (their attack and health raised by the bought buffs) against the boss at the health left.
+	[Cmd("startMoWang")]
+	LevelInfo StartMoWang(StartMoWangReq req)
+	{
+		Player me = Me;
+		MoWangResp state = MoWang(me);
+		if (!state.timesup || state.leaveCount <= 0 || MoWangLeft <= 0)
+			Reject("MoWangClosed");
+		me.moWangFormation.wuJiangs = req.wuJiangs.ToList();
+		return BossLevel(me, req.wuJiangs, LevelBehaviour.Mode.PVE_WORLDBOSS, TableValue("boss", "1", "bossname"), MoWangLeft, me.moWangAttack, me.moWangLife);
+	}
+
+	LevelInfo BossLevel(Player me, List<string> wuJiangs, LevelBehaviour.Mode mode, string boss, long health, double attack, double life)
+	{
+		var info = new LevelInfo { mode = (int)mode, randomSeed = Environment.TickCount };
+		info.map.roadLength = 10;
+		foreach (var w in me.wuJiangs.Where(w => wuJiangs.Contains(w.name)))
+		{
+			WarriorData unit = Warrior(w.name, true, (long)((1000 * w.level + 500 * w.star) * (1 + life / 100)));
+			unit.fightData.reqAttack = (int)(100 * w.level * (1 + attack / 100));
+			info.playerWarrior.Add(unit);
+		}
+		WarriorData enemy = Warrior(boss, false, health);
+		enemy.specialDataFlag = 64;
+		info.enemyWarrior.Add(enemy);
+		return info;
+	}
+
+	// The damage done: the boss loses it, the player's count goes down and the damage adds to the player's total.
+	[Cmd("MoWangBattleEnd")]
+	MoWangBattleEndResp MoWangBattleEnd(MoWangBattleEndReq req)
+	{
+		Player me = Me;
+		if (MoWang(me).leaveCount <= 0)
+			return Rejected<MoWangBattleEndResp>("NoCount");
+		int hurt = (int)Math.Min(Math.Max(0, req.hurt), MoWangLeft);
+		moWangLeft[Zone] = MoWangLeft - hurt;
+		me.moWangUsed++;
+		me.moWangHurt += hurt;
+		me.moWangAttack = me.moWangLife = 0;
+		return new MoWangBattleEndResp { success = true, totalHurt = me.moWangHurt, moWangResp = MoWang(me) };
+	}
+
+	// A buff for the next fight, bought with gold: attack (1) or health (2), a value between the limits.
+	[Cmd("MoWangBuff")]
+	MoWangBuffResp MoWangBuff(MoWangBuffReq req)
+	{
+		Player me = Me;
+		if (me.info.gold < buffMoney || (req.buffType != AppConst.BUFF_MO_HURT && req.buffType != AppConst.BUFF_MO_HP))
+			return Fill(new MoWangBuffResp { success = false, moWangResp = MoWang(me), playerInfo = me.info });
+		me.info.gold -= buffMoney;
+		double value = random.Next(buffLower * 10, buffHigher * 10 + 1) / 10.0;
+		if (req.buffType == AppConst.BUFF_MO_HURT)
+			me.moWangAttack = value;
+		else
+			me.moWangLife = value;
+		return new MoWangBuffResp { success = true, moWangResp = MoWang(me), playerInfo = me.info };
+	}
+
+	[Cmd("GetMoWangRank")]
+	SingleRankResp MoWangRank(SingleRankReq req)
+	{
+		return HurtRank(req.count, p => p.moWangHurt);
+	}
+
+	// The zone's players who have hurt the boss, most damage first.
+	SingleRankResp HurtRank(int count, Func<Player, int> hurt)
+	{
+		var resp = new SingleRankResp();
+		var ranked = ZonePlayers.Where(p => hurt(p) > 0).OrderByDescending(hurt).Take(count > 0 ? count : 30).ToList();
+		for (int i = 0; i < ranked.Count; i++)
+			resp.players.Add(new RankPlayerInfo { playerBaseInfo = BaseInfoOf(ranked[i]), rank = i + 1, val = hurt(ranked[i]) });
+		return resp;
+	}
+}
