@@ -41,8 +41,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<XianRenReq, XianRenResp>("LoadXianRenResp", req, (resp) =>
         {
             // The cache is filled before the callback, so GetXianRenResp and XianRenFormation see
-            // the new data inside onFinished.
-            xianRenCache.resp = resp;
+            // the new data inside onFinished; it is copied into the cached object the screens hold.
+            xianRenCache.UpdateXianRenResp(resp);
             if (onFinished != null)
             {
                 onFinished(resp);
@@ -57,6 +57,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.hurt = hurt;
         this.HttpRequest<XianRenBattleEndReq, XianRenBattleEndResp>("XianRenBattleEnd", req, (resp) =>
         {
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+            xianRenCache.UpdateXianRenResp(resp.xianRenResp);
             if (onFinished != null)
             {
                 onFinished(resp);
@@ -81,6 +83,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.levelId = levelId;
         this.HttpRequest<XianRenSaoDangReq, XianRenBattleEndResp>("XianRenSaoDang", req, (resp) =>
         {
+            AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
+            xianRenCache.UpdateXianRenResp(resp.xianRenResp);
             if (onFinished != null)
             {
                 onFinished(resp);

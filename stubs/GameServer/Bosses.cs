@@ -108,7 +108,7 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		if (MoWang(me).leaveCount <= 0)
-			return Rejected<MoWangBattleEndResp>("NoCount");
+			return new MoWangBattleEndResp { success = false, totalHurt = me.moWangHurt, moWangResp = MoWang(me) };
 		int hurt = (int)Math.Min(Math.Max(0, req.hurt), MoWangLeft);
 		moWangLeft[Zone] = MoWangLeft - hurt;
 		me.moWangUsed++;
@@ -147,5 +147,122 @@ public sealed partial class GameServer
 		for (int i = 0; i < ranked.Count; i++)
 			resp.players.Add(new RankPlayerInfo { playerBaseInfo = BaseInfoOf(ranked[i]), rank = i + 1, val = hurt(ranked[i]) });
 		return resp;
+	}
+
+	const int xianRenCount = 5, xianRenStages = 6;
+	static readonly int[][] xianRenHours = { new[] { 0, 24 } };
+	static readonly string[] xianRenDrops = { "item_xiaohao_jingyan_3", "item_tongyongcailiao1" };
+
+	sealed partial class Player
+	{
+		public int xianRenUsed, xianRenPassed, xianRenHurt, xianRenStage;
+		public Formation xianRenFormation;
+	}
+
+	// A stage's boss: stronger and paying more the further the stage; each stage opens when the one before is won and the
+	// player's level reaches five a stage.
+	static long XianRenHealth(int stage)
+	{
+		return 800 + 800 * stage;
+	}
+
+	XianRenResp XianRen(Player me)
+	{
+		int open;
+		long start, end;
+		Window(xianRenHours, out open, out start, out end);
+		var resp = Fill(new XianRenResp { timesup = open >= 0, startTime = start, endTime = end, checkOutTime = end, isunlocked = true,
+			leaveCount = xianRenCount - me.xianRenUsed, totalCount = xianRenCount, formation = BossFormation(me, ref me.xianRenFormation),
+			startTimeStr = Clock(xianRenHours[0][0]), endTimeStr = Clock(xianRenHours[0][1]), unlockLevelId = me.xianRenPassed,
+			currentLevelId = Math.Min(me.xianRenPassed, xianRenStages - 1) });
+		resp.myRank = me.xianRenHurt > 0 ? ZonePlayers.Count(p => p.xianRenHurt > me.xianRenHurt) + 1 : 0;
+		for (int i = 0; i < xianRenStages; i++)
+			resp.xiaoguans.Add(new XianRenXiaoGuan { xiaoguanId = i, isLocked = i > me.xianRenPassed, unlockLevel = 5 * i, dropItems = xianRenDrops.ToList() });
+		return resp;
+	}
+
+	[Cmd("LoadXianRenResp")]
+	XianRenResp LoadXianRen(XianRenReq req)
+	{
+		return XianRen(Me);
+	}
+
+	[Cmd("startXianRen")]
+	LevelInfo StartXianRen(StartXianRenReq req)
+	{
+		Player me = Me;
+		XianRenResp state = XianRen(me);
+		if (!state.timesup || state.leaveCount <= 0 || req.levelId < 0 || req.levelId > me.xianRenPassed || req.levelId >= xianRenStages)
+			Reject("XianRenClosed");
+		me.xianRenFormation.wuJiangs = req.wuJiangs.ToList();
+		me.xianRenStage = req.levelId;
+		LevelInfo info = BossLevel(me, req.wuJiangs, LevelBehaviour.Mode.PVE, TableValue("boss", "0", "bossname"), XianRenHealth(req.levelId), 0, 0);
+		info.enemyWarrior[0].specialDataFlag = 0;
+		return info;
+	}
+
+	// The fight's end: a win clears the stage (the next one opens) and counts the boss's health as damage.
+	[Cmd("XianRenBattleEnd")]
+	XianRenBattleEndResp XianRenBattleEnd(XianRenBattleEndReq req)
+	{
+		Player me = Me;
+		if (XianRen(me).leaveCount <= 0)
+			return XianRenRefused(me);
+		int stage = me.xianRenStage;
+		int hurt = req.isWin ? (int)XianRenHealth(stage) : (int)Math.Min(Math.Max(0, req.hurt), XianRenHealth(stage));
+		if (req.isWin)
+			me.xianRenPassed = Math.Max(me.xianRenPassed, stage + 1);
+		me.xianRenHurt += hurt;
+		return XianRenReward(me, stage, req.isWin);
+	}
+
+	// A cleared stage swept: its reward without the fight.
+	[Cmd("XianRenSaoDang")]
+	XianRenBattleEndResp XianRenSaoDang(XianRenSaoDangReq req)
+	{
+		Player me = Me;
+		if (XianRen(me).leaveCount <= 0 || req.levelId < 0 || req.levelId >= me.xianRenPassed)
+			return XianRenRefused(me);
+		return XianRenReward(me, req.levelId, true);
+	}
+
+	// A refusal that leaves the player and the screens as they are.
+	XianRenBattleEndResp XianRenRefused(Player me)
+	{
+		return new XianRenBattleEndResp { success = false, totalHurt = me.xianRenHurt, xianRenResp = XianRen(me), playerInfo = me.info };
+	}
+
+	XianRenBattleEndResp XianRenReward(Player me, int stage, bool win)
+	{
+		me.xianRenUsed++;
+		var resp = new XianRenBattleEndResp { success = true, totalHurt = me.xianRenHurt };
+		if (win)
+		{
+			resp.addSilver = 500 * (stage + 1);
+			me.info.silver += resp.addSilver;
+			foreach (string drop in xianRenDrops)
+			{
+				AddItem(me, drop, stage + 1);
+				resp.items.Add(new BattleDropItem { name = drop, count = stage + 1 });
+			}
+		}
+		resp.xianRenResp = XianRen(me);
+		resp.playerInfo = me.info;
+		resp.packageItems.AddRange(me.items);
+		return resp;
+	}
+
+	[Cmd("GetXianRenRank")]
+	SingleRankResp XianRenRank(SingleRankReq req)
+	{
+		return HurtRank(req.count, p => p.xianRenHurt);
+	}
+
+	static void AddItem(Player me, string itemId, int count)
+	{
+		PackageItemInfo item = me.items.FirstOrDefault(i => i.itemId == itemId);
+		if (item == null)
+			me.items.Add(item = new PackageItemInfo { itemId = itemId, itemType = 1 });
+		item.count += count;
 	}
 }

@@ -58,6 +58,7 @@ public sealed partial class GameServer
 		resp.pveDaGuanDetails.Add(Chapter(me, stage / 100));
 		resp.signInitResp = SignInit(me);
 		resp.mowang = MoWang(me);
+		resp.xianren = XianRen(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)

@@ -2,6 +2,7 @@
 // it is there, as a child process), opens the first scene (one GameObject holding InitManager), runs frames
 // at real time, 30 a second, and reads commands from stdin, one a line:
 //   click NAME-OR-PATH   type PATH TEXT   screen   wait FRAMES   quit
+// A path ending in #N names the N-th of the objects of that name under one parent (a list's second item: ITEM#2).
 // "screen" prints the active UI objects as the stand-in renderer: labels, sprites, inputs and buttons.
 // Commands run between frames and clicks land in the next frame, so "wait" before looking at the result.
 // The engine's log goes to stderr; screen output and command replies to stdout. --no-server skips the server.
@@ -71,7 +72,7 @@ public static class Program
 	static bool Execute(string line, ref int waitFrames)
 	{
 		string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-		GameObject target = parts.Length > 1 ? EngineLoop.Find(parts[1]) : null;
+		GameObject target = parts.Length > 1 ? Find(parts[1]) : null;
 		switch (parts[0])
 		{
 			case "quit":
@@ -92,6 +93,18 @@ public static class Program
 				break;
 		}
 		return true;
+	}
+
+	// NAME-OR-PATH, or NAME-OR-PATH#N: the N-th (from 1) of the active objects of that name beside the first
+	// one found, such as the second card of a list.
+	static GameObject Find(string path)
+	{
+		int hash = path.LastIndexOf('#');
+		GameObject first = EngineLoop.Find(hash < 0 ? path : path.Substring(0, hash));
+		if (hash < 0 || first == null || first.transform.parent == null || !int.TryParse(path.Substring(hash + 1), out int n)) return first;
+		Transform parent = first.transform.parent;
+		var same = Enumerable.Range(0, parent.childCount).Select(parent.GetChild).Where(t => t.name == first.name && t.gameObject.activeInHierarchy).ToList();
+		return n >= 1 && n <= same.Count ? same[n - 1].gameObject : null;
 	}
 
 	static void PrintScreen()

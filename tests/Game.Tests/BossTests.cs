@@ -14,7 +14,7 @@ public class BossTests : PlayTest
 	{
 		LoginToMain();
 		Click("root/ui_win_main/window/mowang");
-		Click("root/ui_win_mowang/ui_win_ruledialog/window/sure");
+		Click("ui_win_ruledialog/window/sure");
 		Click("root/ui_win_mowang/window/Attack");
 		Click("alertview/window/sure");
 		Await("root/ui_win_mowang/window/currentAttack", o => !Shows("Now +0% attack")(o));
@@ -41,5 +41,48 @@ public class BossTests : PlayTest
 		Click("root/ui_win_mowang/window/Rank");
 		Await("root/ui_win_singlerank/window/rankList/grid/ui_item_singlerank/valLabel", o => o.GetComponent<UILabel>().text.EndsWith("Damage: " + hurt + "[-]"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheImmortalsFirstStageIsWonThenSwept()
+	{
+		LoginToMain();
+		Click("root/ui_win_main/window/mowang");
+		Click("ui_win_ruledialog/window/sure");
+		ClickSecond("root/ui_win_mowang/window/scroll/Grid");
+		Click("ui_win_ruledialog/window/sure");
+		Click("root/ui_win_mowang/window/Fight");
+		Click("root/ui_win_xianren/window/xiaoguan0/click");
+		Await("root/ui_win_xianrenxiaoguandetail/window/title", Shows("Immortal I"));
+		Frames(30);
+		Click("root/ui_win_xianrenxiaoguandetail/window/SaoDang");
+		Await("floatView/window/content", Shows("Win this stage before you sweep it"));
+		Click("root/ui_win_xianrenxiaoguandetail/window/TiaoZhan");
+		WaitFor("root/ui_win_battle");
+		WaitFor("root/ui_win_xianrenbattleend/window/Sure", 60000);
+		Await("root/ui_win_xianrenbattleend/window/silver", Shows("500"));
+		Assert.Equal("800", Text("root/ui_win_xianrenbattleend/window/hurt"));
+		Assert.Equal(1, HttpWrapper.instance.GetXianRenResp().unlockLevelId);
+
+		Click("root/ui_win_xianrenbattleend/window/Sure");
+		Await("root/ui_win_mowang/window/titleLabel", Shows("Demon King"), 30000);
+		ClickSecond("root/ui_win_mowang/window/scroll/Grid");
+		Click("root/ui_win_mowang/window/Fight");
+		Click("root/ui_win_xianren/window/xiaoguan0/click");
+		Await("root/ui_win_xianrenxiaoguandetail/window/leaveCount", Shows("Fights left: 4/5"));
+		Frames(30);
+		Click("root/ui_win_xianrenxiaoguandetail/window/SaoDang");
+		Await("root/ui_win_xianrenxiaoguandetail/window/leaveCount", Shows("Fights left: 3/5"));
+		Assert.Equal("x500", Text("ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/lbCount"));
+		Assert.Equal(11000, HttpWrapper.instance.PlayerInfo.silver);
+		Assert.Equal(2, HttpWrapper.instance.GetPackageItem("item_xiaohao_jingyan_3").count);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// The second item of a list (a player taps the card beside the first).
+	static void ClickSecond(string list)
+	{
+		EngineLoop.input.Enqueue(new InputEvent { kind = "click", target = WaitFor(list).transform.GetChild(1).gameObject });
+		Frames(30);
 	}
 }
