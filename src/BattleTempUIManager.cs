@@ -35,7 +35,7 @@ public sealed class BattleTempUIManager : UIManager
         if (req is int) {
             TransTo(SingletonBehaviour<UIController>.instance.uiManager.gameObject, "ui_win_battle", new object[]{ ws, ext1 }, true, () 
                 => { action(); SingletonBehaviour<BattleLoading>.instance.Hide(); });
-        } else if (req is StartLegionBossReq) {
+        } else if (req is StartLegionBossReq || req is StartLimitBossReq) {
             TransTo(SingletonBehaviour<UIController>.instance.uiManager.gameObject, "ui_win_limitbossbattle", new object[]{ ws, ext1 }, true,
                 () =>
                 {

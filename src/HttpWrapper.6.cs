@@ -761,6 +761,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		this.HttpRequest<ServerAccept, LimitBossResp>("LoadLimitBossResp", req, 
 		(LimitBossResp val) =>
 		{
+			this.limitBossResp.CopyFrom(val);
 			if (onFinished != null)
 				onFinished(val);
 		}, onError, true, true, true, false);
@@ -773,6 +774,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 		this.HttpRequest<LimitBossBattleEndReq, LimitBossBattleEndResp>("LimitBossBattleEnd", req, 
 		(LimitBossBattleEndResp val) =>
 		{
+			AssetChange(val.playerInfo, val.infos, val.packageItems);
+			this.limitBossResp.CopyFrom(val.limitBossResp);
 			if (onFinished != null)
 				onFinished(val);
 		}, onError);

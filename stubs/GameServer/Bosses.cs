@@ -9,8 +9,8 @@ using System.Linq;
 public sealed partial class GameServer
 {
 	const int moWangCount = 3, buffMoney = 60, buffLower = 5, buffHigher = 20;
-	const long moWangHealth = 1000000;
-	readonly Dictionary<string, long> moWangLeft = new Dictionary<string, long>();
+	const long bossHealth = 1000000;
+	readonly Dictionary<string, long> bossLeft = new Dictionary<string, long>();
 
 	sealed partial class Player
 	{
@@ -59,13 +59,19 @@ public sealed partial class GameServer
 		return resp;
 	}
 
-	long MoWangLeft
+	// The health a boss of the zone has left: its full health until hurt.
+	long BossLeft(string boss)
 	{
-		get
-		{
-			long left;
-			return moWangLeft.TryGetValue(Zone, out left) ? left : moWangHealth;
-		}
+		long left;
+		return bossLeft.TryGetValue(Zone + "/" + boss, out left) ? left : bossHealth;
+	}
+
+	// Takes the damage from the boss (no more than it has left); the damage taken.
+	int HurtBoss(string boss, int hurt)
+	{
+		long taken = Math.Min(Math.Max(0, hurt), BossLeft(boss));
+		bossLeft[Zone + "/" + boss] = BossLeft(boss) - taken;
+		return (int)taken;
 	}
 
 	[Cmd("LoadMoWangResp")]
@@ -80,10 +86,11 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		MoWangResp state = MoWang(me);
-		if (!state.timesup || state.leaveCount <= 0 || MoWangLeft <= 0)
+		string boss = TableValue("boss", "1", "bossname");
+		if (!state.timesup || state.leaveCount <= 0 || BossLeft(boss) <= 0)
 			Reject("MoWangClosed");
 		me.moWangFormation.wuJiangs = req.wuJiangs.ToList();
-		return BossLevel(me, req.wuJiangs, LevelBehaviour.Mode.PVE_WORLDBOSS, TableValue("boss", "1", "bossname"), MoWangLeft, me.moWangAttack, me.moWangLife);
+		return BossLevel(me, req.wuJiangs, LevelBehaviour.Mode.PVE_WORLDBOSS, boss, BossLeft(boss), me.moWangAttack, me.moWangLife);
 	}
 
 	LevelInfo BossLevel(Player me, List<string> wuJiangs, LevelBehaviour.Mode mode, string boss, long health, double attack, double life)
@@ -109,10 +116,8 @@ public sealed partial class GameServer
 		Player me = Me;
 		if (MoWang(me).leaveCount <= 0)
 			return new MoWangBattleEndResp { success = false, totalHurt = me.moWangHurt, moWangResp = MoWang(me) };
-		int hurt = (int)Math.Min(Math.Max(0, req.hurt), MoWangLeft);
-		moWangLeft[Zone] = MoWangLeft - hurt;
 		me.moWangUsed++;
-		me.moWangHurt += hurt;
+		me.moWangHurt += HurtBoss(TableValue("boss", "1", "bossname"), req.hurt);
 		me.moWangAttack = me.moWangLife = 0;
 		return new MoWangBattleEndResp { success = true, totalHurt = me.moWangHurt, moWangResp = MoWang(me) };
 	}
@@ -264,5 +269,75 @@ public sealed partial class GameServer
 		if (item == null)
 			me.items.Add(item = new PackageItemInfo { itemId = itemId, itemType = 1 });
 		item.count += count;
+	}
+
+	const int limitBossCount = 3;
+	const string limitBoss = "guanyu";
+	static readonly int[][] limitBossHours = { new[] { 0, 12 }, new[] { 12, 24 } };
+
+	sealed partial class Player
+	{
+		public int limitBossUsed, limitBossHurt;
+		public Formation limitBossFormation;
+	}
+
+	// The limit boss of the day: its windows (milliseconds from now to their start and end), up to ten generals a fight.
+	LimitBossResp LimitBoss(Player me)
+	{
+		var resp = Fill(new LimitBossResp { startTime = 0, endTime = (long)(TimeSpan.FromDays(1) - DateTime.Now.TimeOfDay).TotalMilliseconds,
+			bossName = limitBoss, leaveCount = limitBossCount - me.limitBossUsed, totalCount = limitBossCount,
+			formation = BossFormation(me, ref me.limitBossFormation), startTimeStr = Clock(0), endTimeStr = Clock(24), maxWuJiangCount = 10 });
+		resp.myRank = me.limitBossHurt > 0 ? ZonePlayers.Count(p => p.limitBossHurt > me.limitBossHurt) + 1 : 0;
+		TimeSpan now = DateTime.Now.TimeOfDay;
+		for (int i = 0; i < limitBossHours.Length; i++)
+			resp.times.Add(new LimitBossTime { id = i, startTime = (long)(TimeSpan.FromHours(limitBossHours[i][0]) - now).TotalMilliseconds,
+				endTime = (long)(TimeSpan.FromHours(limitBossHours[i][1]) - now).TotalMilliseconds,
+				startTimeStr = Clock(limitBossHours[i][0]), endTimeStr = Clock(limitBossHours[i][1]) });
+		return resp;
+	}
+
+	[Cmd("LoadLimitBossResp")]
+	LimitBossResp LoadLimitBoss(ServerAccept req)
+	{
+		return LimitBoss(Me);
+	}
+
+	[Cmd("startLimitBoss")]
+	LevelInfo StartLimitBoss(StartLimitBossReq req)
+	{
+		Player me = Me;
+		LimitBossResp state = LimitBoss(me);
+		if (!state.TimesUp || state.leaveCount <= 0 || BossLeft(limitBoss) <= 0)
+			Reject("LimitBossClosed");
+		me.limitBossFormation.wuJiangs = req.wuJiangs.ToList();
+		return BossLevel(me, req.wuJiangs, LevelBehaviour.Mode.PVE_LIMIT_WORLDBOSS, limitBoss, BossLeft(limitBoss), 0, 0);
+	}
+
+	// The damage done: the boss loses it, the count goes down, and a tenth of it comes back as silver with an exp pill.
+	[Cmd("LimitBossBattleEnd")]
+	LimitBossBattleEndResp LimitBossBattleEnd(LimitBossBattleEndReq req)
+	{
+		Player me = Me;
+		var resp = new LimitBossBattleEndResp { success = LimitBoss(me).leaveCount > 0, playerInfo = me.info };
+		if (resp.success)
+		{
+			int hurt = HurtBoss(limitBoss, req.hurt);
+			me.limitBossUsed++;
+			me.limitBossHurt += hurt;
+			me.info.silver += hurt / 10;
+			AddItem(me, "item_xiaohao_jingyan_3", 1);
+			resp.rewardItems.Add(new RewardItem { itemName = "money_silver", count = hurt / 10 });
+			resp.rewardItems.Add(new RewardItem { itemName = "item_xiaohao_jingyan_3", count = 1 });
+			resp.packageItems.AddRange(me.items);
+		}
+		resp.totalHurt = me.limitBossHurt;
+		resp.limitBossResp = LimitBoss(me);
+		return resp;
+	}
+
+	[Cmd("GetLimitBossRank")]
+	SingleRankResp LimitBossRank(SingleRankReq req)
+	{
+		return HurtRank(req.count, p => p.limitBossHurt);
 	}
 }

@@ -59,6 +59,7 @@ public sealed partial class GameServer
 		resp.signInitResp = SignInit(me);
 		resp.mowang = MoWang(me);
 		resp.xianren = XianRen(me);
+		resp.limitBossResp = LimitBoss(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)

@@ -79,6 +79,38 @@ public class BossTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	[Fact]
+	public void TheLimitBossIsFoughtByAFormationOfUpToTenAndRanksTheDamage()
+	{
+		LoginToMain();
+		Click("root/ui_win_main/window/LimitBoss");
+		Await("root/ui_win_limitboss/window/leaveCount", Shows("3"));
+		Click("root/ui_win_limitboss/window/Fight");
+		Await("root/ui_win_limitbossformation/window/par2/title", Shows("Sun Jian"));
+		Frames(30);
+		Click("root/ui_win_limitbossformation/window/par2/onClick");
+		Click("root/ui_win_limitbossformation/window/par1/onClick");
+		Await("root/ui_win_limitbossformation/window/par1/title", Shows(" "));
+		Click("root/ui_win_limitbossformation/window/FightBtn");
+		Await("floatView/window/content", Shows("Choose at least one general"));
+		Click("root/ui_win_limitbossformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+		Await("root/ui_win_limitbossformation/window/par1/title", o => o.GetComponent<UILabel>().text.Trim() != "");
+		Click("root/ui_win_limitbossformation/window/FightBtn");
+		WaitFor("root/ui_win_limitbossbattle");
+		Assert.Equal(LevelBehaviour.Mode.PVE_LIMIT_WORLDBOSS, LevelBehaviour.instance.mode);
+		Assert.Single(LevelBehaviour.instance.C(Soldier.CampType.A));
+		WaitFor("root/ui_win_limitbossbattleend/window/Sure", 60000);
+		Frames(120);
+		string hurt = Text("root/ui_win_limitbossbattleend/window/hurt");
+		Assert.Equal("x" + int.Parse(hurt) / 10, Text("root/ui_win_limitbossbattleend/window/itemList/grid/ui_item_explorereward/count"));
+
+		Click("root/ui_win_limitbossbattleend/window/Sure");
+		Await("root/ui_win_limitboss/window/leaveCount", Shows("2"), 30000);
+		Click("root/ui_win_limitboss/window/Rank");
+		Await("root/ui_win_singlerank/window/rankList/grid/ui_item_singlerank/valLabel", o => o.GetComponent<UILabel>().text.EndsWith("Damage: " + hurt + "[-]"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
 	// The second item of a list (a player taps the card beside the first).
 	static void ClickSecond(string list)
 	{
