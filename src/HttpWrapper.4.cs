@@ -432,6 +432,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             if(resp.success) {
                 // The slot is updated only when the server reports success.
                 huBaoCache.UpdateHuBaoItem(resp.item);
+                playerInfo.CopyFrom(resp.playerInfo);
+                wuJCache.UpdatePackageItem(resp.packageItem);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -443,6 +445,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<HuBaoSearchReq, HuBaoSearchResp>("HuBaoSearch", new HuBaoSearchReq() {
             playerId = playerId
         }, resp=> {
+            huBaoCache.resp.searchMoney = resp.searchMoney;
+            playerInfo.CopyFrom(resp.playerInfo);
             if(onFinished != null) {
                 onFinished(resp);
             }
@@ -453,6 +457,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<HuBaoBattleEndReq, HuBaoBattleEndResp>("HuBaoBattleEnd", new HuBaoBattleEndReq() {
             playerId = playerId, isWin = isWin
         }, resp=> {
+            playerInfo.CopyFrom(resp.playerInfo);
+            wuJCache.UpdatePackageItems(resp.items);
+            huBaoCache.UpdateHuBaoResp(resp.resp);
             if(onFinished != null) {
                 onFinished(resp);
             }

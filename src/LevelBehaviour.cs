@@ -413,7 +413,8 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 
 	/// <summary>
 	/// Builds the level: the mode, seed and road from info, then both camps' soldiers in rows
-	/// at their ends of the road, announced to the battle screen and waiting for DoStartBattle.
+	/// at their ends of the road, announced to the battle screen and waiting for DoStartBattle (a PVP
+	/// level starts at once).
 	/// </summary>
 	public void StartSeqLevel(LevelInfo info, bool first)
 	{
@@ -435,6 +436,11 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 				camp.ForEach(s => LocalUtils.Utils.SetActive(s.gameObject, true));
 			}
 			MsgCenterT<int>.instance.Broadcast(ConstantMessages.START_PVE, request);
+			// The PVP battle screen listens for no start: the fight begins once the level shows.
+			if (IsPvp)
+			{
+				DoStartBattle();
+			}
 		};
 		MsgCenterT<int>.instance.Broadcast((int)MessageType.BATTLE_RELOADLVLSWITCH, new object[] { heroes[Soldier.CampType.A].ToArray(), show });
 	}

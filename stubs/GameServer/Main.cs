@@ -60,6 +60,7 @@ public sealed partial class GameServer
 		resp.mowang = MoWang(me);
 		resp.xianren = XianRen(me);
 		resp.limitBossResp = LimitBoss(me);
+		resp.initHuBaoResp = InitHuBao(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		for (int vip = 0; vip <= 15; vip++)

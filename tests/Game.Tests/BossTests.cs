@@ -111,6 +111,110 @@ public class BossTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	[Fact]
+	public void AnEscortIsSentAndItsConvoyClaimedOnceItsTimeIsUp()
+	{
+		LoginToMain();
+		OpenHuBao();
+		Click("root/ui_win_hubao/window/item3/onClick");
+		Assert.Equal("VIP 6", Text("root/ui_win_hubao/window/item3/vipLevel"));
+		Click("root/ui_win_hubao/window/vipObj/VipClose");
+		Click("root/ui_win_hubao/window/item0/onClick");
+		Click("root/ui_win_hubaodetail/window/husong0/leftObj/leftClick");
+		Click("root/ui_win_hubaodetail/window/husong0/leftObj/leftClick");
+		Await("root/ui_win_hubaodetail/window/husong0/itemName", Shows("Small silver convoy"));
+		Frames(30);
+		Click("root/ui_win_hubaodetail/window/Sure");
+		Guard();
+		Await("root/ui_win_hubao/window/item0/icon", o => o.GetComponent<UISprite>().spriteName == "ui_com_hubao0_0");
+		Assert.Equal(1, HttpWrapper.instance.GetHuBaoResp().items[0].status);
+
+		System.Threading.Thread.Sleep(2000);
+		Click("root/ui_win_hubao/window/CloseBtn");
+		OpenHuBao(false);
+		Await("root/ui_win_hubao/window/item0/time", Shows("Arrived"));
+		Click("root/ui_win_hubao/window/item0/onClick");
+		Await("topwindow/panel/silver", Shows("11000"));
+		Assert.Equal("x1000", WaitFor("ui_win_receiveditemview/window/itemList/grid").transform.GetChild(1).Find("lbCount").GetComponent<UILabel>().text);
+		Assert.Equal(0, HttpWrapper.instance.GetHuBaoResp().items[0].status);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void ARobbedConvoyLosesAFifthAndItsOwnerSeesWhoRobbedIt()
+	{
+		LoginToMain("guan@mail.com", "Guan");
+		OpenHuBao();
+		Click("root/ui_win_hubao/window/item0/onClick");
+		Await("root/ui_win_hubaodetail/window/husong0/itemName", Shows("Great silver convoy"));
+		Frames(30);
+		Click("root/ui_win_hubaodetail/window/Sure");
+		Guard();
+		Await("root/ui_win_hubao/window/item0/icon", o => o.GetComponent<UISprite>().spriteName == "ui_com_hubao0_2");
+
+		Boot();
+		LoginToMain();
+		OpenHuBao();
+		Click("root/ui_win_hubao/window/Search");
+		Await("root/ui_win_hubaosearch/window/title", Shows("Guan's silver convoy"));
+		Assert.Equal("600", Text("root/ui_win_hubaosearch/window/canRobVal"));
+		Frames(30);
+		Click("root/ui_win_hubaosearch/window/Rob");
+		Await("root/ui_win_pveformation/window/par2/title", Shows("Sun Jian"));
+		Frames(30);
+		Click("root/ui_win_pveformation/window/FightBtn");
+		WaitFor("root/ui_win_pvpbattle");
+		WaitFor("root/ui_win_hubaobattleend/window/Sure", 60000);
+		Await("root/ui_win_hubaobattleend/window/val", Shows("x600"));
+		Assert.Equal("x2", Text("root/ui_win_hubaobattleend/window/gold"));
+		Assert.Equal(10100, HttpWrapper.instance.PlayerInfo.silver);
+		Assert.Equal(4, HttpWrapper.instance.GetHuBaoResp().robPower);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+
+		Boot();
+		LoginAgain("guan@mail.com");
+		OpenHuBao();
+		Click("root/ui_win_hubao/window/RobRecord");
+		Await("root/ui_win_hubaorobrecord/window/recordList/grid/ui_item_hubaorobrecord/nickName", Shows("Zhao"));
+		Assert.Equal("600", Text("root/ui_win_hubaorobrecord/window/recordList/grid/ui_item_hubaorobrecord/loseObj/val"));
+		Assert.EndsWith("robbed your Great silver convoy", Text("root/ui_win_hubaorobrecord/window/recordList/grid/ui_item_hubaorobrecord/desp"));
+		Assert.Equal(2400, HttpWrapper.instance.GetHuBaoResp().items[0].val);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// From the main screen through the demon king's screen to the escort tab; their rule dialogs show the first time.
+	static void OpenHuBao(bool first = true)
+	{
+		Click("root/ui_win_main/window/mowang");
+		if (first)
+			Click("ui_win_ruledialog/window/sure");
+		Click("root/ui_win_mowang/window/huodongbottom/bottomList/HuBao");
+		if (first)
+			Click("ui_win_ruledialog/window/sure");
+	}
+
+	// One general guards the convoy.
+	static void Guard()
+	{
+		WaitFor("root/ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+		Frames(30);
+		Click("root/ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+		Await("root/ui_win_pveformation/window/par1/title", o => o.GetComponent<UILabel>().text.Trim() != "");
+		Click("root/ui_win_pveformation/window/FightBtn");
+	}
+
+	static void LoginAgain(string account)
+	{
+		Click("LoginGame");
+		Click("NewLogin");
+		Type("ui_win_start/hgLogin/login/account", account);
+		Type("ui_win_start/hgLogin/login/password", "secret1");
+		Click("ui_win_start/hgLogin/login/NewLoginGame");
+		Click("ui_win_start/zone/gotoGame");
+		WaitFor("root/ui_win_main/window/Mail");
+		Frames(60);
+	}
+
 	// The second item of a list (a player taps the card beside the first).
 	static void ClickSecond(string list)
 	{
