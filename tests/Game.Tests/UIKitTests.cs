@@ -11,7 +11,7 @@ public class UIKitTests
 	}
 
 	[Fact]
-	public void ClickedListItemSpringsToThePanelCentreAndAClickOnTheCentredOneIsReported()
+	public void ClickedListItemSpringsToThePanelCentreAndIsReportedAsAreClicksOnTheCentredOne()
 	{
 		EngineLoop.Reset();
 		new GameObject("UICamera").AddComponent<UICamera>();
@@ -37,10 +37,10 @@ public class UIKitTests
 
 		Click(items[2]);
 		Assert.Equal(0f, items[2].transform.position.x, 2);
-		Assert.Empty(centred);
+		Assert.Equal(new[] { items[2] }, centred);
 
 		Click(items[2]);
-		Assert.Equal(new[] { items[2] }, centred);
+		Assert.Equal(new[] { items[2], items[2] }, centred);
 	}
 
 	[Fact]
