@@ -180,9 +180,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void LoadMoWangResp(Action<MoWangResp> onFinished, Action onError) {
         HttpRequest<MoWangReq, MoWangResp>("LoadMoWangResp", new MoWangReq() { playerId = playerInfo.playerId }, (resp)=> {
-            // The whole cached response is replaced, then observers are notified with the new
-            // object.
-            moWangCache.resp = resp;
+            // The answer is copied into the cached response, which the screens hold, then
+            // observers are notified with the answer.
+            moWangCache.UpdateMoWangResp(resp);
             ObserverManager.Instance.Post(ObserverManager.MOWANG_RESP_CHANGED, resp);
             if(onFinished != null) {
                 onFinished(resp);
@@ -204,6 +204,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
     public void MoWangBuff(int buffType, Action<bool> onFinished, Action onError) {
         HttpRequest<MoWangBuffReq, MoWangBuffResp>("MoWangBuff", new MoWangBuffReq() { buffType = buffType }, (resp)=> {
+            playerInfo.CopyFrom(resp.playerInfo);
             // Only the three known buff types update the cache. Any other value changes nothing,
             // but observers are still notified and onFinished still gets true.
             switch(buffType) {
@@ -434,6 +435,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             if(resp.success) {
                 // The slot is updated only when the server reports success.
                 huBaoCache.UpdateHuBaoItem(resp.item);
+                playerInfo.CopyFrom(resp.playerInfo);
+                wuJCache.UpdatePackageItem(resp.packageItem);
             }
             if(onFinished != null) {
                 onFinished(resp);
@@ -445,6 +448,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<HuBaoSearchReq, HuBaoSearchResp>("HuBaoSearch", new HuBaoSearchReq() {
             playerId = playerId
         }, resp=> {
+            huBaoCache.resp.searchMoney = resp.searchMoney;
+            playerInfo.CopyFrom(resp.playerInfo);
             if(onFinished != null) {
                 onFinished(resp);
             }
@@ -455,6 +460,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         HttpRequest<HuBaoBattleEndReq, HuBaoBattleEndResp>("HuBaoBattleEnd", new HuBaoBattleEndReq() {
             playerId = playerId, isWin = isWin
         }, resp=> {
+            playerInfo.CopyFrom(resp.playerInfo);
+            wuJCache.UpdatePackageItems(resp.items);
+            huBaoCache.UpdateHuBaoResp(resp.resp);
             if(onFinished != null) {
                 onFinished(resp);
             }

@@ -414,7 +414,8 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 	/// <summary>
 	/// Loads both armies' models into the battle group, then builds the level: the mode, seed
 	/// and road from info, then both camps' soldiers in rows at their ends of the road, announced
-	/// to the battle screen and waiting for DoStartBattle.
+	/// to the battle screen and waiting for DoStartBattle (a PVP
+	/// level starts at once).
 	/// </summary>
 	public void StartSeqLevel(LevelInfo info, bool first)
 	{

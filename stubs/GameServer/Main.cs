@@ -79,6 +79,10 @@ public sealed partial class GameServer
 		LieZhuanSync(me, resp);
 		ExploreSync(me, resp);
 		resp.signInitResp = SignInit(me);
+		resp.mowang = MoWang(me);
+		resp.xianren = XianRen(me);
+		resp.limitBossResp = LimitBoss(me);
+		resp.initHuBaoResp = InitHuBao(me);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
 		AlwaysAttackSync(me, resp);
