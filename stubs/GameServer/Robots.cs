@@ -9,6 +9,7 @@ using System.Linq;
 public sealed partial class GameServer
 {
 	readonly Dictionary<string, List<Player>> zoneRobots = new Dictionary<string, List<Player>>();
+	static readonly string[] robotGenerals = { "wujiang_zhangfei", "wujiang_sunjian", "wujiang_sunshangxiang" };
 	int robotSerial;
 
 	// The zone's real players (nicknamed) first, then as many robots as make up count.
@@ -47,7 +48,7 @@ public sealed partial class GameServer
 		robot.formation.wuJiangs.Clear();
 		for (int i = 0; i < 3; i++)
 		{
-			WuJiangBase wj = NewGeneral(recruitPool[(n + i) % recruitPool.Length]);
+			WuJiangBase wj = NewGeneral(robotGenerals[(n + i) % robotGenerals.Length]);
 			wj.level = robot.info.Level;
 			wj.fight = Attr(wj, wj.star).fight;
 			robot.wuJiangs.Add(wj);

@@ -203,18 +203,6 @@ public class BossTests : PlayTest
 		Click("root/ui_win_pveformation/window/FightBtn");
 	}
 
-	static void LoginAgain(string account)
-	{
-		Click("LoginGame");
-		Click("NewLogin");
-		Type("ui_win_start/hgLogin/login/account", account);
-		Type("ui_win_start/hgLogin/login/password", "secret1");
-		Click("ui_win_start/hgLogin/login/NewLoginGame");
-		Click("ui_win_start/zone/gotoGame");
-		WaitFor("root/ui_win_main/window/Mail");
-		Frames(60);
-	}
-
 	// The second item of a list (a player taps the card beside the first).
 	static void ClickSecond(string list)
 	{

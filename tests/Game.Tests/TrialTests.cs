@@ -51,10 +51,11 @@ public class TrialTests : PlayTest
 		Assert.Equal("Win the stage with three stars to sweep it", Text("floatView/window/content"));
 		Step("root/ui_win_qunxiongxiaoguandetail/window/TiaoZhan");
 		WaitFor("root/ui_win_battle");
-		Await("root/ui_win_battleend/window/itemList/grid/ui_win_battleend_itemContent", null, 60000);
-		Assert.Equal("+100", Text("root/ui_win_battleend/window/expAdd"));
+		Await("root/ui_win_battleend/window/par0/itemList/grid/ui_win_battleend_itemContent", null, 60000);
+		Assert.Equal("+100", Text("root/ui_win_battleend/window/par0/expAdd"));
 
 		Step("root/ui_win_battleend/window/Sure");
+		Step("ui_win_playerlevelupunlock/window/Stretch");
 		Step("root/ui_win_qunxiong/window/DaGuan0");
 		Step("root/ui_win_qunxiongxiaoguan/window/xiaoguan0/onClick");
 		Step("root/ui_win_qunxiongxiaoguandetail/window/SaoDang");
