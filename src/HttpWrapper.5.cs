@@ -625,9 +625,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         ServerAccept req = new ServerAccept();
         this.HttpRequest<ServerAccept, JuBaoPenResp>("RefreshJuBaoPen", req, (resp) =>
         {
+            payCache.UpdateJuBaoPenResp(resp);
             if (onFinished != null)
             {
-                onFinished(resp);
+                onFinished(payCache.juBaoPenResp);
             }
         }, onError, true, true, true, true);
     }
@@ -718,6 +719,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         ServerAccept req = new ServerAccept();
 
         HttpRequest<ServerAccept, RouletteRefreshResp>("RefreshRoulette", req, (r) => {
+            playerInfo.CopyFrom(r.playerInfo);
+            rouletteCache.UpdateRouletteResp(r.resp);
+            r.resp = rouletteCache.resp;
             if (onFinished != null)
             {
                 onFinished(r);
@@ -730,14 +734,23 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         StartRouletteReq req = new StartRouletteReq();
         req.isOne = isOne;
 
-        HttpRequest<StartRouletteReq, StartRouletteResp>("StartRoulette", req, onFinished, onError);
+        HttpRequest<StartRouletteReq, StartRouletteResp>("StartRoulette", req, (r) => {
+            AssetChange(r.playerInfo, r.infos, r.packageItems);
+            rouletteCache.UpdateRouletteResp(r.resp);
+            r.resp = rouletteCache.resp;
+            onFinished(r);
+        }, onError);
     }
 
     public void RewardRoulette(int rouletteCount, Action<RewardRouletteResp> onFinished, Action onError)
     {
         RewardRouletteReq req = new RewardRouletteReq();
         req.rouletteCount = rouletteCount;
-        HttpRequest<RewardRouletteReq, RewardRouletteResp>("RewardRoulette", req, onFinished, onError);
+        HttpRequest<RewardRouletteReq, RewardRouletteResp>("RewardRoulette", req, (r) => {
+            AssetChange(r.playerInfo, r.infos, r.packageItems);
+            rouletteCache.UpdateRewardItem(r.item);
+            onFinished(r);
+        }, onError);
     }
 
     public void CheckRankReward(int rankRewardType, System.Action<CheckRewardResp> onFinished)
@@ -840,14 +853,23 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         StartLimitWuJiangReq req = new StartLimitWuJiangReq();
         req.isOne = isOne;
 
-        HttpRequest<StartLimitWuJiangReq, StartLimitWuJiangResp>("StartLimitWuJiang", req, onFinished, onError, true, true);
+        HttpRequest<StartLimitWuJiangReq, StartLimitWuJiangResp>("StartLimitWuJiang", req, (r) => {
+            AssetChange(r.playerInfo, r.infos, r.packageItems);
+            limitWuJiangCache.UpdateLimitWuJiangResp(r.resp);
+            r.resp = limitWuJiangCache.resp;
+            onFinished(r);
+        }, onError, true, true);
     }
 
     public void RewardLimitWuJiang(int limitWuJiangCount, Action<RewardLimitWuJiangResp> onFinished, Action onError)
     {
         RewardLimitWuJiangReq req = new RewardLimitWuJiangReq();
         req.limitWuJiangCount = limitWuJiangCount;
-        HttpRequest<RewardLimitWuJiangReq, RewardLimitWuJiangResp>("RewardLimitWuJiang", req, onFinished, onError, true, true);
+        HttpRequest<RewardLimitWuJiangReq, RewardLimitWuJiangResp>("RewardLimitWuJiang", req, (r) => {
+            AssetChange(r.playerInfo, r.infos, r.packageItems);
+            limitWuJiangCache.UpdateRewardItem(r.item);
+            onFinished(r);
+        }, onError, true, true);
     }
 
     public void BlockPlayer(string playerId, Action<BlockPlayerResp> onFinished, Action onError)

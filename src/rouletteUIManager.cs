@@ -420,8 +420,7 @@ public sealed class rouletteUIManager : UIManager
             {
                 if (resp.success)
                 {
-                    // Reloads from the cached myResp, because the claim response is not stored, so
-                    // the view shows the values from before the claim.
+                    // Reloads from the cached myResp, whose claimed reward the wrapper has updated.
                     LoadValue();
 
                     MsgCenterT<int>.instance.Broadcast((int)MsgIDEnum.rouletteListUpdate);

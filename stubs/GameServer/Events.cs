@@ -85,6 +85,7 @@ public sealed partial class GameServer
 		resp.caiShenResp = CaiShen(me);
 		resp.fightRewardResp = FightRewards(me);
 		resp.showGiftCode = true;
+		MiniGamesSync(resp);
 	}
 
 	// The time sync's event times (Main.cs).
@@ -162,7 +163,7 @@ public sealed partial class GameServer
 	// The zone's other players' draws that the CaiShen and JuBaoPen panels list, and the player's own once drawn.
 	List<(string name, int put, int got)> Draws(Player me, string ev)
 	{
-		var draws = Rivals(2).Select((p, i) => (p.info.nickName, 50, 60 + 20 * i)).ToList();
+		var draws = Rivals(3).Where(p => p != me).Take(2).Select((p, i) => (p.info.nickName, 50, 60 + 20 * i)).ToList();
 		if (me.rewarded.Contains(ev))
 			draws.Insert(0, (me.info.nickName, 50, me.drawn[ev]));
 		return draws;

@@ -9,7 +9,7 @@ public class EventsTests : PlayTest
 	const string tab = "root/ui_win_jiangli/window/jiangLiList/grid/ui_item_jiangli#";
 	const string panels = "root/ui_win_jiangli/window/panels/";
 
-	static void RecruitWithGold()
+	internal static void RecruitWithGold()
 	{
 		Click("root/ui_win_main/window/bottomList/HuntSoul");
 		Click("ui_win_huntsoul/window/lookfor");
@@ -70,6 +70,53 @@ public class EventsTests : PlayTest
 		Assert.Equal("12000", Text("topwindow/panel/silver"));
 		Assert.Equal("Campaign", Text(task + "title"));
 		Assert.Equal("Tries left: 0/3", Text(task + "time"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void GoldPutInTheJuBaoPenDrawsBackOnceAndASecondDrawIsRefused()
+	{
+		const string pen = "ui_win_jubaopen/window/";
+		LoginToMain();
+		Click("root/ui_win_main/window/topRightListbelow/JuBaoPen");
+		AwaitWindow<jubaopenUIManager>();
+		Await(pen + "needGold", o => o.GetComponent<UILabel>().text == "50");
+		Click(pen + "lingquBtn");
+		int drawn = int.Parse(Text("ui_win_jubaopen/ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/lbCount").Substring(1));
+		Click("ui_win_jubaopen/ui_win_receiveditemview/window/sureBtn");
+		Click(pen + "lingquBtn");
+
+		Assert.Equal("You have drawn already.", Text("floatView/window/content"));
+		Assert.Equal(50 + drawn, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal("Zhao put in 50 gold and drew " + drawn, Text(pen + "reward0"));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheMainScreensEventWindowsShowTheirStepsAndAGoldRecruitsSpendStepIsClaimed()
+	{
+		const string steps = "ui_win_dailyconsumejl/window/ui_win_spendgold/window/huoDongGiftList/grid/ui_item_huodonggift";
+		LoginToMain();
+		RecruitWithGold();
+		Click("root/ui_win_main/window/DailyConsumeBtn");
+		AwaitWindow<dailyconsumejlUIManager>();
+		Assert.Equal("Spend 100/100 gold today", Text(steps + "/lbTitle"));
+		Click(steps + "#1/btnGet");
+		Click(steps + "/btnGet");
+		Until(() => HttpWrapper.instance.PlayerInfo.gold == 20);
+		Assert.Equal("ui_com_lingjiang2", WaitFor(steps + "/spGetBtn").GetComponent<UISprite>().spriteName);
+		Assert.Equal("Spend 100/500 gold today", Text(steps + "#1/lbTitle"));
+		Click("ui_win_dailyconsumejl/window/CloseBtn");
+		AwaitWindow<mainUIManager>();
+		Click("root/ui_win_main/window/topRightListbelow/dailypayBtn");
+		AwaitWindow<dailypayjlUIManager>();
+		Assert.Equal("Top up 0/6 gold today", Text("ui_win_dailypayjl/window/ui_win_dailypay/window/huoDongGiftList/grid/ui_item_huodonggift/lbTitle"));
+		Click("ui_win_dailypayjl/window/CloseBtn");
+		AwaitWindow<mainUIManager>();
+		Click("root/ui_win_main/window/topRightListbelow/PaygiftBtn");
+		AwaitWindow<paygiftjlUIManager>();
+
+		Assert.Equal("Top up 0/10 gold", Text("ui_win_paygiftjl/window/ui_win_paygiftlater/window/huoDongGiftList/grid/ui_item_huodonggift/lbTitle"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
