@@ -326,11 +326,11 @@ public sealed partial class GameServer
 	SignResp SignToday(SignReq req)
 	{
 		Player me = Me;
-		if (me.signedDay == DateTime.UtcNow.Date)
+		if (me.signedDay == PlayerNow.Date)
 			return Rejected<SignResp>("AlreadySigned");
 		if (req.day != me.signCount + 1)
 			return Rejected<SignResp>("NotSignDay");
-		me.signedDay = DateTime.UtcNow.Date;
+		me.signedDay = PlayerNow.Date;
 		me.signCount++;
 		RewardItem reward = SignRewardOf(req.day);
 		var resp = new SignResp { success = true, signStatus = 2, monthSignTotal = me.signCount, playerInfo = me.info,
@@ -350,11 +350,11 @@ public sealed partial class GameServer
 		return day % 7 == 0 ? new RewardItem { itemName = "soul_wujiang_zhangfei", count = 5 } : new RewardItem { itemName = "money_silver", count = 1000 };
 	}
 
-	// The month's sign-in rewards: signed days 2, the day that can be signed today 1, later days 0.
+	// The month's sign-in rewards: signed days 2, the day that can be signed today (on the player's clock) 1, later days 0.
 	SignInitResp SignInit(Player me)
 	{
-		var resp = Fill(new SignInitResp { monthSignTotal = me.signCount, month = DateTime.UtcNow.Month });
-		bool canSign = me.signedDay != DateTime.UtcNow.Date;
+		var resp = Fill(new SignInitResp { monthSignTotal = me.signCount, month = PlayerNow.Month });
+		bool canSign = me.signedDay != PlayerNow.Date;
 		for (int day = 1; day <= 30; day++)
 			resp.signRewards.Add(new SignReward { day = day, signStatus = day <= me.signCount ? 2 : day == me.signCount + 1 && canSign ? 1 : 0,
 				rewardItem = SignRewardOf(day) });

@@ -156,7 +156,7 @@ public sealed partial class GameServer
 		if (me.signCount < 7 || !me.rewarded.Add("totalSign"))
 			return Rejected<GetTotalSignRewardResp>("NoSignReward");
 		me.info.gold += 50;
-		return Fill(new GetTotalSignRewardResp { success = true, playerInfo = me.info });
+		return Fill(new GetTotalSignRewardResp { success = true, playerInfo = me.info, totalSignReward = SignInit(me).totalSignReward });
 	}
 
 	// Free stamina at noon (12 to 14 o'clock: eating melons, type 1) and in the evening (18 to 20: sleeping, type 2),

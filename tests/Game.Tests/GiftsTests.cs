@@ -195,4 +195,40 @@ public class GiftsTests : PlayTest
 		Assert.True(gifts.items.Find(i => i.level == 1).received);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
+	[Fact]
+	public void SevenDaysSignedOnThePlayersClockEarnTheTotalReward()
+	{
+		const string sign = "root/ui_win_sign/window/";
+		LoginToMain();
+		for (int day = 1; day <= 7; day++)
+		{
+			if (day > 1)
+			{
+				// The next day on the player's clock, and the next start of the game.
+				server.TimeShift += TimeSpan.FromDays(1);
+				Boot(true);
+				Click("LoginGame");
+				CloseNotice();
+				Click("ui_win_start/zone/gotoGame");
+				WaitFor("root/ui_win_main/window/Mail");
+			}
+			Click("root/ui_win_main/window/topRightList/login");
+			Frames(30);
+			Click(sign + "signRewardScrollList/grid/ui_item_signReward#" + (day - 1) + "/onDetailClick");
+			Until(() => Text(sign + "signTotal") == day.ToString());
+			if (day == 1)
+			{
+				Click(sign + "TotalSignBtn");
+				Frames(30);
+				Assert.Equal("[ff5a00]1[-][c0e3ad]/7[-]", Text(sign + "totalRewardCount"));
+				Assert.Equal("100", Text("topwindow/panel/gold"));
+			}
+		}
+		Click(sign + "TotalSignBtn");
+		Until(() => Text("topwindow/panel/gold") == "150");
+
+		Assert.Equal("150", Text("topwindow/panel/gold"));
+		Assert.Equal(5, HttpWrapper.instance.GetWuJiang("wujiang_zhangfei").soulCount);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
 }
