@@ -29,15 +29,6 @@ public sealed partial class GameServer
 
 	const int warTeamSize = 5;
 
-	// A test's own call, as SetOrderPaid: the account's players own these generals too. A war team needs five
-	// generals, more than a new player holds or can recruit from the game's data.
-	public void GiveGenerals(string account, params string[] names)
-	{
-		lock (commands)
-			foreach (Player p in accounts[account].players.Values)
-				p.wuJiangs.AddRange(names.Where(n => !p.wuJiangs.Any(w => w.name == n)).Select(NewGeneral));
-	}
-
 	// A team's generals as the war shows them, always five (the empty places count as dead).
 	static WarTeam NewTeam(Player owner, int pos, string name, IEnumerable<string> generals)
 	{

@@ -187,9 +187,41 @@ public class LegionTests : PlayTest
 	{
 		const string war = "root/ui_win_legionWar/window/";
 		LoginToMain("guan@mail.com", "Guan");
-		server.GiveGenerals("guan@mail.com", "wujiang_sunshangxiang", "liubei", "guanyu");
-		Boot();
-		LoginAgain("guan@mail.com");
+		// Five generals, as a new player gets them: silver bought with gold (a goal's gold keeps enough for the legion)
+		// pays ten recruits, which bring Sun Shangxiang and the soul stones that summon Liu Bei and Guan Yu.
+		Click("root/ui_win_main/window/bottomRightList/GoalTask");
+		Click("root/ui_win_goaltask/window/goalTaskList/grid/ui_item_goaltask/onBtnClick");
+		Until(() => Text("topwindow/panel/gold") == "150");
+		Click("root/ui_win_goaltask/window/closebtn");
+		Frames(30);
+		Click("topwindow/panel/addSilver");
+		Frames(30);
+		Click("root/ui_win_buysilver/window/BuyTenBtn");
+		Until(() => Text("topwindow/panel/silver") == "110000");
+		Click("root/ui_win_buysilver/window/CloseBtn");
+		Frames(30);
+		Click("root/ui_win_main/window/bottomList/HuntSoul");
+		Frames(30);
+		Click("root/ui_win_huntsoul/window/silverlookforten");
+		Until(() => { Click("root/ui_win_huntsoul/window/background"); Frames(5); return EngineLoop.Find("root/ui_win_huntsoul/window/CloseBtn") != null; });
+		Click("root/ui_win_huntsoul/window/CloseBtn");
+		Click("root/ui_win_main/window/ZhaoXiang");
+		Await("root/ui_win_summon/window/soulCount", go => go.GetComponent<UILabel>().text == "20/10");
+		Click("root/ui_win_summon/window/SummonBtn");
+		WaitFor("ui_win_destinyunlock/window/item/destinyName");
+		Frames(30);
+		Click("shadow/window/background");
+		Frames(30);
+		Click("root/ui_win_summon/window/Background");
+		// Summoned, Liu Bei goes down the list, and Guan Yu heads it.
+		Click("root/ui_win_summon/window/wuJiangList/grid/ui_item_summonwujiang#0/onDetailClick");
+		Await("root/ui_win_summon/window/wuJiangName", go => go.GetComponent<UILabel>().text == "Guan Yu");
+		Click("root/ui_win_summon/window/SummonBtn");
+		Until(() => HttpWrapper.instance.GetAllWuJiangs().Count == 5);
+		Frames(30);
+		Click("root/ui_win_summon/window/Background");
+		Click("root/ui_win_summon/window/CloseBtn");
+		AwaitWindow<mainUIManager>();
 		CreateLegion("Tigers");
 		Click(legion + "LegionPVP");
 		Frames(30);
