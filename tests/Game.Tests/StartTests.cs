@@ -164,8 +164,18 @@ public class StartTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// The next start of the game, up to the main screen of the same player.
+	void StartAgain()
+	{
+		Boot(true);
+		Click("LoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+		AwaitWindow<mainUIManager>();
+	}
+
 	[Fact]
-	public void TheGuideLeadsToTheFirstStageAndResumesThereOnTheNextStart()
+	public void TheGuideSkipsTheCampaignLeftHalfwayAndResumesTheRecruitOnTheNextStart()
 	{
 		const string hint = "guide/window/hint/label";
 		server.NewGuide = true;
@@ -174,20 +184,23 @@ public class StartTests : PlayTest
 		Click("guide/window/parent/Chuzheng(Clone)");
 		AwaitText(hint, "Tap the first stage to fight.");
 
-		Boot(true);
-		Click("LoginGame");
-		CloseNotice();
-		Click("ui_win_start/zone/gotoGame");
-		AwaitWindow<mainUIManager>();
+		// The campaign guide may be skipped: left halfway, it ends, and the recruit guide leads on.
+		StartAgain();
+		AwaitText(hint, "Gather generals: tap Recruit.");
+		Click("guide/window/parent/HuntSoul(Clone)");
+		AwaitText(hint, "Recruit a general with gold.");
+
+		// The recruit guide may not: it resumes where the player stopped.
+		StartAgain();
 		Frames(30);
 		Assert.Null(EngineLoop.Find("guide/window"));
-		Click("ui_win_main/window/bottomList/Chuzheng");
-		AwaitText(hint, "Tap the first stage to fight.");
-		Click("guide/window/parent/onClick(Clone)");
+		Click("ui_win_main/window/bottomList/HuntSoul");
+		AwaitText(hint, "Recruit a general with gold.");
+		Click("guide/window/parent/lookfor(Clone)");
 
-		WaitFor("ui_win_pvexiaoguandetail");
-		Until(() => HttpWrapper.instance.PlayerInfo.guideCompleted);
+		Until(() => HttpWrapper.instance.PlayerInfo.guideCompleted && HttpWrapper.instance.PlayerInfo.gold == 0);
 		Assert.True(HttpWrapper.instance.PlayerInfo.guideCompleted);
+		Assert.Equal(0, HttpWrapper.instance.PlayerInfo.gold);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
