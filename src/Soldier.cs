@@ -69,7 +69,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	private float attackRange;
 
-	private float alertRange;
+	private float alertRange { get { return this.ben; } set { this.ben = value; } }
 
 	private FightMode fightMode { get { return this.beo; } set { this.beo = value; } }
 

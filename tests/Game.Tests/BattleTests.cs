@@ -104,4 +104,44 @@ public class BattleTests
         Assert.All(end.enemyInfo, e => Assert.False(e.alive));
         Assert.Contains(level.C(Soldier.CampType.A), s => s.Health < 5000);
     }
+
+    // The recruit pool's generals (Liu Bei's sword, Guan Yu's and Sun Jian's blade, Zhang Fei's spear, Sun Shangxiang's
+    // bow) meet in a tower floor's fight: whatever the engine's random draws, one side falls and the fight ends.
+    [Fact]
+    public void FightsOfTheRecruitedGeneralsEndWhateverTheRandomDraws()
+    {
+        EngineLoop.Reset();
+        var main = new GameObject("Main").AddComponent<InitManager>();
+        EngineLoop.RunFrame();
+        main.afterUpdate(false, false);
+        for (int i = 0; i < 10; i++) EngineLoop.RunFrame();
+        WarriorData General(string name, long hp)
+        {
+            var w = new WarriorData { warriorName = name, isWujiang = true, ayl = 0.5f, ayn = 3f, ayo = 30f, ayp = 1.5f };
+            w.fightData.hp = hp;
+            w.fightData.reqHit = 100;
+            w.fightData.reqNoCrit = 850;
+            return w;
+        }
+        BattleEndInfo end = null;
+        MsgCenterT<int>.instance.Subscribe((int)MessageType.EVENT_BATTLE_END, o => end = (BattleEndInfo)o);
+        MsgCenterT<int>.instance.Subscribe((int)MessageType.BATTLE_RELOADLVLSWITCH, o => ((System.Action)((object[])o)[1])());
+
+        for (int seed = 0; seed < 5; seed++)
+        {
+            var info = new LevelInfo { mode = (int)LevelBehaviour.Mode.PVP_TONGTIAN, randomSeed = seed };
+            info.map.roadLength = 10;
+            info.playerWarrior.Add(General("wujiang_liubei", 1500));
+            info.playerWarrior.Add(General("wujiang_guanyu", 1500));
+            foreach (var name in new[] { "wujiang_zhangfei", "wujiang_sunjian", "wujiang_sunshangxiang" })
+                info.enemyWarrior.Add(General(name, 300));
+            end = null;
+            Random.seed = seed;
+            LevelBehaviour.instance.StartSeqLevel(info, true);
+            for (int i = 0; i < 30 * 60 && end == null; i++) EngineLoop.RunFrame();
+
+            Assert.True(end != null, "the fight of seed " + seed + " did not end");
+        }
+        Assert.Equal(0, EngineLoop.exceptionCount);
+    }
 }
