@@ -43,7 +43,7 @@ public sealed partial class GameServer
 		return floors;
 	}
 
-	// A general the battle has its job's actions for (the game's tables have no bow yet).
+	// A general the battle has its job's actions for (its job's state table names them).
 	static bool CanField(string wuJiang)
 	{
 		return TableValue(TableValue("actor", wuJiang, "job") + "_state", "actionFullName", "idle") != "";
