@@ -16,7 +16,6 @@ public class ArenaTests : PlayTest
 
 	static void OpenPvpTab(string tab)
 	{
-		LoginToMain();
 		Click("root/ui_win_main/window/bottomList/pvpLadder");
 		AwaitText("ui_win_pvp/window/rankList/grid/ui_item_pvpladderrank/playerName", "[f36243]Zhao[-]");
 		Click("ui_win_pvp/window/pvpbottom/bottomList/" + tab);
@@ -62,6 +61,7 @@ public class ArenaTests : PlayTest
 	[Fact]
 	public void WangZheTeamsAreKeptAndTheRankingShowsAPlayersTeams()
 	{
+		LoginToMain();
 		OpenPvpTab("WangZhe");
 		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
 		for (int team = 0; team < 2; team++)
@@ -108,10 +108,46 @@ public class ArenaTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// A new player recruits and summons Liu Bei for a third team and beats the WangZhe opponent it is offered, best of
+	// three fights: it takes that rank, a fight is spent and the cooldown runs, which the gold spent on recruiting cannot skip.
+	[Fact]
+	public void AWangZheFightFromANewPlayerTakesARankAndStartsTheCooldown()
+	{
+		LoginToMain();
+		GeneralsTests.RecruitAndSummonLiuBei();
+		OpenPvpTab("WangZhe");
+		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
+		for (int team = 0; team < 3; team++)
+		{
+			Click("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
+			Frames(30);
+			Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+			Frames(10);
+			Click("ui_win_pveformation/window/FightBtn");
+			Frames(30);
+		}
+		AwaitText("ui_win_wangzhe/window/baseWindow/par2/formationBtnLabel/wujiangName", "Liu Bei");
+		Click("ui_win_wangzhe/window/OppBtn");
+		AwaitText("ui_win_wangzheopp/window/par2/rank", "19");
+		AwaitWindow<wangzheoppUIManager>();
+		Click("ui_win_wangzheopp/window/FightBtn");
+		WaitFor("root/ui_win_pvpbattle", 30000);
+
+		AwaitText("ui_win_pvpbattleend/window/wujiangList/grid/ui_win_battleend_wujiangContent#2/lbName", "Liu Bei");
+		Click("ui_win_pvpbattleend/window/Sure");
+		AwaitText("ui_win_wangzhe/window/rank", "19");
+		Assert.Equal(2, HttpWrapper.instance.GetWangZheInfo().info.leaveCount);
+		Assert.Matches("^(10:00|09:[0-5][0-9])$", Text("ui_win_wangzhe/window/coolDownCDRoot/cooldownTimeLabel"));
+		Click("ui_win_wangzhe/window/OppBtn");
+		AwaitText("alertview/window/normal/hint", "Skipping the cooldown costs 10 gold: not enough gold");
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
 	// The HuangCheng screen shows the player's cross-server score and fights and the best three of both servers.
 	[Fact]
 	public void CrossServerPvpShowsTheScoreAndTheBestOfBothServers()
 	{
+		LoginToMain();
 		OpenPvpTab("HuangCheng");
 		AwaitText("ui_win_crosspvp/window/myScore", "1000");
 		Assert.Equal("[f3a843]5[-][c0e3ad]/5[-]", Text("ui_win_crosspvp/window/leaveCount"));

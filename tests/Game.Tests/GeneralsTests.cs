@@ -35,7 +35,7 @@ public class GeneralsTests : PlayTest
 	}
 
 	// A gold and a silver recruit bring Zhang Fei's and then Liu Bei's soul stones; Liu Bei's are enough to summon him.
-	static void RecruitAndSummonLiuBei()
+	internal static void RecruitAndSummonLiuBei()
 	{
 		Click("window/bottomList/HuntSoul");
 		Click("ui_win_huntsoul/window/lookfor");
