@@ -1418,6 +1418,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     public void InitCrossPVPFightRecord(int count, Action<PVPFightRecordResp> onFinished, Action onError)
     {
         var req = new PVPLadderReq();
+        req.count = count;
 
         HttpRequest<PVPLadderReq, PVPFightRecordResp>("InitCrossPVPFightRecord", req, onFinished, onError);
     }

@@ -624,9 +624,13 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 		ClearLevel();
 	}
 
+	/// <summary>
+	/// The result shows: the level is cleared and the battle loading screen, if one covers it, hidden.
+	/// </summary>
 	public void OnResultSceneLoaded()
 	{
 		ClearLevel();
+		SysDelegate.hideBattleLoading();
 	}
 
 	/// <summary>
