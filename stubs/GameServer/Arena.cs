@@ -285,13 +285,18 @@ public sealed partial class GameServer
 		return p.wzFormations;
 	}
 
-	// Three teams of the player's own generals, none in two of them.
-	static void SetWangZheFormations(Player me, List<Formation> formations)
+	// Three teams of the player's own generals, none in two of them, in the order of their names.
+	static List<Formation> Teams(Player me, List<Formation> formations, string refusal)
 	{
 		var names = formations.SelectMany(f => f.wuJiangs).Where(n => !string.IsNullOrEmpty(n)).ToList();
 		if (formations.Count != 3 || names.Distinct().Count() != names.Count || names.Any(n => !me.wuJiangs.Any(w => w.name == n && w.isWuJiang)))
-			Reject("WangZheFormation");
-		me.wzFormations = formations.Select(f => new Formation { name = f.name, wuJiangs = f.wuJiangs.Where(n => !string.IsNullOrEmpty(n)).ToList() }).ToList();
+			Reject(refusal);
+		return formations.OrderBy(f => f.name).Select(f => new Formation { name = f.name, wuJiangs = f.wuJiangs.Where(n => !string.IsNullOrEmpty(n)).ToList() }).ToList();
+	}
+
+	static void SetWangZheFormations(Player me, List<Formation> formations)
+	{
+		me.wzFormations = Teams(me, formations, "WangZheFormation");
 	}
 
 	static List<WuJiangBase> Rated(Player p)

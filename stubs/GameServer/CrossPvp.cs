@@ -30,16 +30,28 @@ public sealed partial class GameServer
 		}
 	}
 
-	// A player's three cross-server teams: its formation's generals dealt out, one to a team, at first.
+	// A player's three cross-server teams: its formation's first three generals, one to a team, at first; a team
+	// without one stays empty until set.
 	static List<Formation> CrossFormations(Player p)
 	{
 		if (p.crossFormations == null)
 		{
 			List<string> generals = p.formation.wuJiangs.Where(n => !string.IsNullOrEmpty(n)).ToList();
-			p.crossFormations = Enumerable.Range(0, 3).Select(i => new Formation { name = (i + 1).ToString(),
-				wuJiangs = generals.Count == 0 ? new List<string>() : new List<string> { generals[i % generals.Count] } }).ToList();
+			p.crossFormations = Enumerable.Range(0, 3).Select(i => new Formation { name = (i + 1).ToString(), wuJiangs = generals.Skip(i).Take(1).ToList() }).ToList();
 		}
 		return p.crossFormations;
+	}
+
+	// The teams set in the teams window; a team left empty cannot fight.
+	[Cmd("CrossPvpChangeFormation")]
+	CrossPvpInfo CrossPvpChangeFormation(WangZheChangeFormationReq req)
+	{
+		Player me = Me;
+		List<Formation> teams = Teams(me, req.formations, "CrossPvpFormation");
+		if (teams.Any(f => f.wuJiangs.Count == 0))
+			Reject("CrossPvpFormation");
+		me.crossFormations = teams;
+		return CrossInfo(me);
 	}
 
 	// The players and robots of a zone (the other server's when asked), as the request's zone would list them.
@@ -73,7 +85,7 @@ public sealed partial class GameServer
 		return resp;
 	}
 
-	// An opponent of the other server near the player's score; status 1 when no fight is left, 2 during the cooldown.
+	// An opponent of the other server with three teams, near the player's score; status 1 when no fight is left, 2 during the cooldown.
 	[Cmd("selectCrossPvpOpp")]
 	SelectCrossPvpOppResp SelectCrossPvpOpp(ServerAccept req)
 	{
@@ -86,7 +98,7 @@ public sealed partial class GameServer
 			resp.status = 2;
 		else
 		{
-			Player opp = me.crossOpp = RivalsOf(OtherZone, ladderSize).OrderBy(p => Math.Abs(p.crossScore - me.crossScore)).ThenBy(p => p.info.Level).First();
+			Player opp = me.crossOpp = RivalsOf(OtherZone, ladderSize).Where(p => CrossFormations(p).All(f => f.wuJiangs.Count > 0)).OrderBy(p => Math.Abs(p.crossScore - me.crossScore)).ThenBy(p => p.info.Level).First();
 			resp.playerId = opp.info.playerId;
 			resp.zoneNum = Array.IndexOf(zoneNames, OtherZone) + 1;
 			resp.nickName = opp.info.nickName;

@@ -143,28 +143,36 @@ public class ArenaTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
-	// The HuangCheng screen shows the player's score and fights and the best three of both servers. A fight against the
-	// other server's player sets team against team, the loser's next team against the winner's generals still standing;
-	// the score moves, a fight is spent and the cooldown runs, which the gold spent on recruiting cannot skip. The fight
-	// shows in the record, and the rewards by rank with the player's title.
+	// The HuangCheng screen shows the player's score and fights and the best three of both servers. A new player's two
+	// generals fill two of the three teams; with Liu Bei summoned into the third, a fight against the other server's player
+	// sets team against team, the loser's next team against the winner's generals still standing; the score moves, a
+	// fight is spent and the cooldown runs, which the gold spent on recruiting cannot skip. The fight shows in the record,
+	// the best in the ranking, and the rewards by rank with the player's title.
 	[Fact]
 	public void ACrossServerFightMovesTheScoreAndStartsTheCooldown()
 	{
 		LoginToMain();
-		Click("window/bottomList/HuntSoul");
-		Click("ui_win_huntsoul/window/lookfor");
-		AwaitText("ui_win_huntsoul/window/par19/wuJiangName", "Zhang Fei soul");
-		Frames(60);
-		Click("ui_win_huntsoul/window/background");
-		Frames(30);
-		Click("ui_win_huntsoul/window/CloseBtn");
+		GeneralsTests.RecruitAndSummonLiuBei();
 		OpenPvpTab("HuangCheng");
 		AwaitText("ui_win_crosspvp/window/myScore", "1000");
 		Assert.Equal("[f3a843]5[-][c0e3ad]/5[-]", Text("ui_win_crosspvp/window/leaveCount"));
-		Assert.Equal("Zhang Fei", Text("ui_win_crosspvp/window/rank1/title"));
+		Click("ui_win_crosspvp/window/Fight");
+		AwaitText("alertview/window/normal/hint", "Put generals into all three teams first");
+		Click("alertview/window/sure");
+		Click("ui_win_crosspvp/window/FormationBtn");
+		AwaitWindow<CrossPvpFormationUIManager>();
+		Click("ui_win_CrossPvpFormation/window/baseWindow/par2/onClick");
+		Frames(30);
+		Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+		Frames(10);
+		Click("ui_win_pveformation/window/FightBtn");
+		AwaitText("ui_win_CrossPvpFormation/window/baseWindow/par2/formationBtnLabel/wujiangName", "Liu Bei");
+		AwaitWindow<CrossPvpFormationUIManager>();
+		Click("ui_win_CrossPvpFormation/window/SureBtn");
+		AwaitWindow<CrossPvpUIManager>();
 		Click("ui_win_crosspvp/window/Fight");
 		AwaitText("ui_win_CrossPvpOpp/window/oppName", "1.ZhouMing's teams");
-		Assert.Equal("Sun Shangxiang", Text("ui_win_CrossPvpOpp/window/oppWindow/par1/wuJiang0/wujiangName"));
+		Assert.Equal("Liu Bei", Text("ui_win_CrossPvpOpp/window/myWindow/par2/wuJiang0/wujiangName"));
 		Assert.Equal("???", Text("ui_win_CrossPvpOpp/window/oppWindow/par2/fight"));
 		AwaitWindow<CrossPvpOppUIManager>();
 		Click("ui_win_CrossPvpOpp/window/FightBtn");
@@ -175,19 +183,22 @@ public class ArenaTests : PlayTest
 		AwaitText("ui_win_crosspvp/window/myScore", "1020");
 		Assert.Equal("[f3a843]4[-][c0e3ad]/5[-]", Text("ui_win_crosspvp/window/leaveCount"));
 		Assert.StartsWith("Cooldown 00:09:", Text("ui_win_crosspvp/window/cdTime"));
+		Click("ui_win_crosspvp/window/ResetCD");
+		AwaitText("alertview/window/normal/hint", "Not enough gold. Top up now?");
+		Click("alertview/window/cancel");
 		Click("ui_win_crosspvp/window/FightRecord");
 		AwaitText("ui_win_fightrecord/window/recordList/grid/ui_item_fightrecord/playerName", "ZhouMing");
 		AwaitWindow<fightrecordUIManager>();
 		Click("ui_win_fightrecord/window/Close");
 		AwaitWindow<CrossPvpUIManager>();
+		Click("ui_win_crosspvp/window/Rank");
+		AwaitText("ui_win_CrossPvpRank/window/rank1/title", "Zhang Fei");
+		AwaitWindow<CrossPvpRankUIManager>();
+		Click("ui_win_CrossPvpRank/window/CloseBtn");
+		AwaitWindow<CrossPvpUIManager>();
 		Click("ui_win_crosspvp/window/Reward");
 		AwaitText("ui_win_CrossPvpRankReward/window/official", "No title yet");
 		WaitFor("ui_win_CrossPvpRankReward/window/rewardList/grid/ui_item_rankreward#1");
-		AwaitWindow<CrossPvpRankRewardUIManager>();
-		Click("ui_win_CrossPvpRankReward/window/CloseBtn");
-		AwaitWindow<CrossPvpUIManager>();
-		Click("ui_win_crosspvp/window/ResetCD");
-		AwaitText("alertview/window/normal/hint", "Not enough gold. Top up now?");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
