@@ -108,10 +108,11 @@ public class ArenaTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
-	// A new player recruits and summons Liu Bei for a third team and beats the WangZhe opponent it is offered, best of
-	// three fights: it takes that rank, a fight is spent and the cooldown runs, which the gold spent on recruiting cannot skip.
+	// A new player recruits and summons Liu Bei for a third team and fights the WangZhe opponent it is offered, best of
+	// three fights, whose level-one robot fields the same generals and wins: the player stays unranked, a fight is spent
+	// and the cooldown runs, which the gold spent on recruiting cannot skip.
 	[Fact]
-	public void AWangZheFightFromANewPlayerTakesARankAndStartsTheCooldown()
+	public void AWangZheFightLostByANewPlayerLeavesItUnrankedAndStartsTheCooldown()
 	{
 		LoginToMain();
 		GeneralsTests.RecruitAndSummonLiuBei();
@@ -133,9 +134,11 @@ public class ArenaTests : PlayTest
 		Click("ui_win_wangzheopp/window/FightBtn");
 		WaitFor("root/ui_win_pvpbattle", 30000);
 
-		AwaitText("ui_win_pvpbattleend/window/wujiangList/grid/ui_win_battleend_wujiangContent#2/lbName", "Liu Bei");
+		WaitFor("ui_win_pvpbattleend/window/loseWindow", 60000);
+		AwaitWindow<pvpbattleendUIManager>();
 		Click("ui_win_pvpbattleend/window/Sure");
-		AwaitText("ui_win_wangzhe/window/rank", "19");
+		WaitFor("ui_win_wangzhe/window/unRank");
+		Assert.Null(EngineLoop.Find("ui_win_wangzhe/window/rank"));
 		Assert.Equal(2, HttpWrapper.instance.GetWangZheInfo().info.leaveCount);
 		Assert.Matches("^(10:00|09:[0-5][0-9])$", Text("ui_win_wangzhe/window/coolDownCDRoot/cooldownTimeLabel"));
 		Click("ui_win_wangzhe/window/OppBtn");
@@ -145,9 +148,10 @@ public class ArenaTests : PlayTest
 
 	// The HuangCheng screen shows the player's score and fights and the best three of both servers. A new player's two
 	// generals fill two of the three teams; with Liu Bei summoned into the third, a fight against the other server's player
-	// sets team against team, the loser's next team against the winner's generals still standing; the score moves, a
-	// fight is spent and the cooldown runs, which the gold spent on recruiting cannot skip. The fight shows in the record,
-	// the best in the ranking, and the rewards by rank with the player's title.
+	// sets team against team, the loser's next team against the winner's generals still standing; the score moves to the
+	// winner, the other server's level-one robot with the same generals; a fight is spent and the cooldown runs, which
+	// the gold spent on recruiting cannot skip. The fight shows in the record, the best in the ranking, and the rewards
+	// by rank with the player's title.
 	[Fact]
 	public void ACrossServerFightMovesTheScoreAndStartsTheCooldown()
 	{
@@ -180,7 +184,7 @@ public class ArenaTests : PlayTest
 
 		AwaitText("ui_win_pvpbattleend/window/scoreChange", "20");
 		Click("ui_win_pvpbattleend/window/Sure");
-		AwaitText("ui_win_crosspvp/window/myScore", "1020");
+		AwaitText("ui_win_crosspvp/window/myScore", "980");
 		Assert.Equal("[f3a843]4[-][c0e3ad]/5[-]", Text("ui_win_crosspvp/window/leaveCount"));
 		Assert.StartsWith("Cooldown 00:09:", Text("ui_win_crosspvp/window/cdTime"));
 		Click("ui_win_crosspvp/window/ResetCD");
