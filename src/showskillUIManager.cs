@@ -237,7 +237,7 @@ public sealed class showskillUIManager : UIManager {
         battleCamera,
         soldier.gameObject,
         "ui_item_hudblood",
-        new object[] { soldier.hp, soldier.maxHP, soldier.maxHP },
+        new object[] { soldier.maxHP, (int)soldier.campType, soldier.hp },
         soldier.height + 0.3f, typeof(HudBloodTitle));
         }
  

@@ -78,6 +78,23 @@ public class GeneralsTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// The detail's show-skill button plays the general's skill show, a level of its own from the tables, which the
+	// close button ends, back on the detail.
+	[Fact]
+	public void TheShowSkillWindowPlaysTheGeneralsLevelUntilClosed()
+	{
+		OpenGenerals();
+		Click(detail + "ShowSkillBtn");
+		AwaitWindow<showskillUIManager>();
+		Assert.Equal("Zhang Fei skill 1", Text("ui_win_showskill/window/activeSkillName"));
+		Assert.Equal(LevelBehaviour.Mode.PVE_SHOWSKILL, LevelBehaviour.instance.mode);
+		Assert.Contains(LevelBehaviour.instance.C(Soldier.CampType.A), s => s.name == "wujiang_zhangfei");
+		Click("ui_win_showskill/window/CloseBtn");
+		AwaitText(detail + "detail_level", "Lv.1");
+		Assert.Empty(LevelBehaviour.instance.C(Soldier.CampType.A));
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
 	[Fact]
 	public void TheFormationsTwoGeneralsFightTheCampaignBattle()
 	{
