@@ -15,6 +15,10 @@ public class BossTests : PlayTest
 		LoginToMain();
 		Click("root/ui_win_main/window/mowang");
 		Click("ui_win_ruledialog/window/sureBtn");
+		Click("root/ui_win_mowang/window/Rule");
+		Await("ui_win_mowang/ui_win_rule/window/title", Shows("Demon King"));
+		Click("ui_win_mowang/ui_win_rule/window/CloseBtn");
+		Assert.Null(EngineLoop.Find("ui_win_mowang/ui_win_rule"));
 		Click("root/ui_win_mowang/window/Attack");
 		Click("alertview/window/sure");
 		Await("root/ui_win_mowang/window/currentAttack", o => !Shows("Now +0% attack")(o));
