@@ -51,6 +51,13 @@ public sealed class ChatInfo{
 	//禁言剩余时间
 	[ProtoMember(6, IsRequired = true)]
 	public int silenceHour;
+
+	/// <summary>
+	/// As MainChatInfo's, detailList is non-null even when the reply carries no messages.
+	/// </summary>
+	public ChatInfo () {
+		detailList = new List<ChatDetail> ();
+	}
 }
 
 [ProtoContract]

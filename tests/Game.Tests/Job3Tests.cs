@@ -40,11 +40,16 @@ public class Job3Tests : PlayTest
 
 		Click("root/ui_win_main/window/Liaotian");
 		Frames(60);
+		Click("root/ui_win_chat/window/ChangeLogo");
+		Frames(60);
+		Click("ui_win_choosehead/window/headsGrid/ui_win_chat_head#1/onClick");
+		AwaitWindow<chatUIManager>();
 		Type("root/ui_win_chat/window/input", "Hello all");
 		Click("root/ui_win_chat/window/Speak");
 
 		Assert.Equal("Hello all", Text("root/ui_win_chat/window/chatArea/grid/ui_win_chat_detail/content"));
 		Assert.Equal("Zhao", Text("root/ui_win_chat/window/chatArea/grid/ui_win_chat_detail/sender"));
+		Assert.Equal("head_sunjian", WaitFor("root/ui_win_chat/window/chatArea/grid/ui_win_chat_detail/logo").GetComponent<UISprite>().spriteName);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
