@@ -21,6 +21,16 @@ public class ArenaTests : PlayTest
 		Click("ui_win_pvp/window/pvpbottom/bottomList/" + tab);
 	}
 
+	// Opens the formation window by the opener and puts in the first general of its list.
+	static void PutFirstGeneral(string opener)
+	{
+		Click(opener);
+		Frames(30);
+		Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+		Frames(10);
+		Click("ui_win_pveformation/window/FightBtn");
+	}
+
 	// Zhao joins the ladder below Li, sets a defence formation and beats Li, who has set none: they swap ranks.
 	[Fact]
 	public void AWonLadderFightSwapsTheRanks()
@@ -30,11 +40,7 @@ public class ArenaTests : PlayTest
 		LoginToMain();
 		Click("root/ui_win_main/window/bottomList/pvpLadder");
 		AwaitText("ui_win_pvp/window/rank", "2");
-		Click("ui_win_pvp/window/ChangeFormation");
-		Frames(30);
-		Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
-		Frames(10);
-		Click("ui_win_pveformation/window/FightBtn");
+		PutFirstGeneral("ui_win_pvp/window/ChangeFormation");
 		Until(() => HttpWrapper.instance.PVPBattleFormation.wuJiangs.Count == 1);
 		Frames(30);
 		Click("ui_win_pvp/window/Opponent");
@@ -66,11 +72,7 @@ public class ArenaTests : PlayTest
 		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
 		for (int team = 0; team < 2; team++)
 		{
-			Click("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
-			Frames(30);
-			Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
-			Frames(10);
-			Click("ui_win_pveformation/window/FightBtn");
+			PutFirstGeneral("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
 			Frames(30);
 		}
 		AwaitText("ui_win_wangzhe/window/baseWindow/par1/formationBtnLabel/wujiangName", "Sun Jian");
@@ -120,11 +122,7 @@ public class ArenaTests : PlayTest
 		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
 		for (int team = 0; team < 3; team++)
 		{
-			Click("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
-			Frames(30);
-			Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
-			Frames(10);
-			Click("ui_win_pveformation/window/FightBtn");
+			PutFirstGeneral("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
 			Frames(30);
 		}
 		AwaitText("ui_win_wangzhe/window/baseWindow/par2/formationBtnLabel/wujiangName", "Liu Bei");
@@ -165,11 +163,7 @@ public class ArenaTests : PlayTest
 		Click("alertview/window/sure");
 		Click("ui_win_crosspvp/window/FormationBtn");
 		AwaitWindow<CrossPvpFormationUIManager>();
-		Click("ui_win_CrossPvpFormation/window/baseWindow/par2/onClick");
-		Frames(30);
-		Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
-		Frames(10);
-		Click("ui_win_pveformation/window/FightBtn");
+		PutFirstGeneral("ui_win_CrossPvpFormation/window/baseWindow/par2/onClick");
 		AwaitText("ui_win_CrossPvpFormation/window/baseWindow/par2/formationBtnLabel/wujiangName", "Liu Bei");
 		AwaitWindow<CrossPvpFormationUIManager>();
 		Click("ui_win_CrossPvpFormation/window/SureBtn");
