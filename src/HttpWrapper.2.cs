@@ -277,9 +277,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             req.plat = GenSDKHelper.instance.Platform;
             req.udid = GenSDKHelper.instance.Udid;
 
-            // The response arrives as MainPBRespExt; its resp is the MainPBResponse handed on.
-            HttpRequest<MainPBReq, MainPBRespExt>("syncMainInfo",
-                req, delegate(MainPBRespExt resp1)
+            // The response arrives as MainPBRespExt; its resp is the MainPBResponse handed on. It
+            // comes packed with the daily tasks that DoRequest puts in the task cache.
+            StartCoroutine(DoRequest<MainPBReq, MainPBRespExt>(true, "syncMainInfo",
+                req, true, true, true, delegate(MainPBRespExt resp1)
                 {
                     var resp = resp1;
                     
@@ -376,7 +377,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 					{
                         GuideStepCheck.instance.ShowGuideUI();
                     }
-                }, onError);
+                }, onError));
         }
         else
         {

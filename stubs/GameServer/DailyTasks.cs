@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the daily tasks of the DailyTask table. What the player did today counts
-// towards them; the time sync carries the list (in the ObjPackage form the client's DoRequest reads), and a
-// finished task's reward is claimed once.
+// towards them; the main and time syncs carry the list (in the ObjPackage form the client's DoRequest reads), and
+// a finished task's reward is claimed once.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -40,8 +40,9 @@ public sealed partial class GameServer
 		return me.guides;
 	}
 
+	// Answered with today's tasks too (DailyTasks.cs).
 	[Cmd("syncMainInfo")]
-	MainPBRespExt SyncMainInfo(MainPBReq req)
+	ObjPackage<MainPBRespExt> SyncMainInfo(MainPBReq req)
 	{
 		Player me = Me;
 		var resp = Fill(new MainPBRespExt { lookForInit = LookForPrices(), huntSoulInitResp = HuntSoulPrices() });
@@ -101,7 +102,7 @@ public sealed partial class GameServer
 		}
 		ShopAndGiftsSync(me, resp);
 		EventsSync(me, resp);
-		return resp;
+		return WithTasks(me, resp);
 	}
 
 	// Seconds between the client's time syncs (loadTime).

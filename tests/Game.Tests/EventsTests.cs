@@ -55,14 +55,24 @@ public class EventsTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// Opened at once after the login, the list holds today's tasks; the recruit task's go-to opens the recruit
+	// window over it, and closing that comes back to the list.
 	[Fact]
 	public void ARecruitFinishesTheDailyRecruitTaskWhoseSilverIsClaimed()
 	{
+		const string recruitTask = "root/ui_win_dailyTask/window/dailyTaskList/grid/ui_win_dailyTask_content#1/";
 		LoginToMain();
-		RecruitWithGold();
-		Until(() => HttpWrapper.instance.HasTask());
-
 		Click("root/ui_win_main/window/bottomRightList/DailyTask");
+		AwaitWindow<dailyTaskUIManager>();
+		Assert.Equal("Recruit", Text(recruitTask + "title"));
+		Click(recruitTask + "onBtnClick");
+		Click("ui_win_huntsoul/window/lookfor");
+		WaitFor("ui_win_huntsoul/window/par19/wuJiangName");
+		Frames(60);
+		Click("ui_win_huntsoul/window/background");
+		Until(() => HttpWrapper.instance.HasTask());
+		Click("ui_win_huntsoul/window/CloseBtn");
+
 		Assert.Equal("Recruit", Text(task + "title"));
 		Click(task + "onDetailClick");
 		Until(() => Text("topwindow/panel/silver") == "12000");
