@@ -758,6 +758,16 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         return rewardWuJiangInit;
     }
 
+    public void InitRewardWuJiang(Action onFinished, Action onError) {
+        HttpRequest<ServerAccept, RewardWuJiangInitResp>("InitRewardWuJiang", new ServerAccept() {
+        }, (resp)=> {
+            rewardWuJiangInit.CopyFrom(resp);
+            if(onFinished != null) {
+                onFinished();
+            }
+        }, onError);
+    }
+
     public void RewardWuJiang(Action<bool> onFinished, Action onError) {
         HttpRequest<ServerAccept, RewardWuJiangResp>("RewardWuJiang", new ServerAccept() {
         }, (resp)=> {
@@ -766,7 +776,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             // reload.
             rewardWuJiangInit.rewardWuJiangStatus = resp.rewardWuJiangStatus;
             if(onFinished != null) {
-                onFinished(true);
+                onFinished(resp.success);
             }
         }, onError);
     }

@@ -286,23 +286,26 @@ public sealed class rewardwujiangUIManager : UIManager
     }
 
     /// <summary>
-    /// Reads the cached init state synchronously; hidden result panels are reset before values load
-    /// so reopening starts clean.
+    /// Asks the server for the init state and reads it from the cache; hidden result panels are
+    /// reset before values load so reopening starts clean.
     /// </summary>
     protected override void DoInitShow(object[] pars, Action onFinished)
     {            
-        myResp = SingletonBehaviour<HttpWrapper>.instance.GetRewardWuJiangInit();
-        var assets = new List<string>();
-        SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, groupName, null, () =>
+        SingletonBehaviour<HttpWrapper>.instance.InitRewardWuJiang(() =>
         {
-            result.SetActive(false);    
-            goContinue.SetActive(false);
-            goContinueHint.SetActive(false);
-            stretch.SetActive(false);
-            LoadValue();
+            myResp = SingletonBehaviour<HttpWrapper>.instance.GetRewardWuJiangInit();
+            var assets = new List<string>();
+            SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, groupName, null, () =>
+            {
+                result.SetActive(false);    
+                goContinue.SetActive(false);
+                goContinueHint.SetActive(false);
+                stretch.SetActive(false);
+                LoadValue();
 
-            onFinished();
-        }, assets.ToArray());
+                onFinished();
+            }, assets.ToArray());
+        }, null);
     }
 
     public override void AfterReloadValue()

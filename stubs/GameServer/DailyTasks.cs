@@ -15,7 +15,7 @@ public sealed partial class GameServer
 	}
 
 	// Each task: the count it asks for, and its gold and silver.
-	static readonly (string id, int need, int gold, int silver)[] dailyTasks = { ("completeguanka", 3, 20, 0), ("huntsoul", 1, 0, 2000) };
+	static readonly (string id, int need, int gold, int silver)[] dailyTasks = { ("completeguanka", 3, 20, 0), ("huntsoul", 1, 0, 2000), ("rewardwujiang", 1, 0, 1000) };
 
 	// Today's counts, emptied when a new day begins.
 	static Dictionary<string, int> TasksToday(Player me)

@@ -78,6 +78,33 @@ public class GeneralsTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// The reward general, reached by its daily task's go-to: today's soul stones are taken once (a second claim at
+	// once is refused, and the button then says so), and they show on the summon screen.
+	[Fact]
+	public void TheRewardGeneralsSoulStonesAreTakenOnceADayFromItsDailyTask()
+	{
+		const string reward = "ui_win_rewardwujiang/window/";
+		Click("window/bottomRightList/DailyTask");
+		AwaitWindow<dailyTaskUIManager>();
+		Click("ui_win_dailyTask/window/dailyTaskList/grid/ui_win_dailyTask_content#2/onBtnClick");
+		AwaitText(reward + "wuJiangName", "Guan Yu");
+		Assert.Equal("Valid for 7 of 7 days: Guan Yu gives 5 soul stones a day. The god of war.", Text(reward + "tip"));
+		Assert.Equal("Green Dragon Slash", Text(reward + "skill0/lbName"));
+		Assert.Null(EngineLoop.Find(reward + "star1"));
+		WaitFor(reward + "star0");
+		Click(reward + "RewardBtn");
+		Click(reward + "RewardBtn");
+		AwaitText(reward + "result/count", "x5");
+		Click(reward + "goContinue/Background");
+
+		AwaitText(reward + "RewardBtn/label", "Taken");
+		Click(reward + "CloseBtn");
+		Click("ui_win_main/window/ZhaoXiang");
+		AwaitText("ui_win_summon/window/soulCount", "5/10");
+		Assert.Equal(5, HttpWrapper.instance.GetWuJiang("wujiang_guanyu").soulCount);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
 	// The detail's show-skill button plays the general's skill show, a level of its own from the tables, which the
 	// close button ends, back on the detail.
 	[Fact]
