@@ -67,7 +67,7 @@ public class TrialTests : PlayTest
 	}
 
 	[Fact]
-	public void AnAlwaysAttackRunWinsItsFirstStageWithTheGeneralsChosen()
+	public void AnAlwaysAttackRunWinsItsFirstStageWithTheGeneralsChosenAndLosesTheNextWounded()
 	{
 		OpenTrials();
 		Step(bottom + "LiLian");
@@ -81,6 +81,15 @@ public class TrialTests : PlayTest
 
 		Assert.Equal(1, HttpWrapper.instance.AlwaysAttackInfo.currentDaGuan);
 		Assert.Equal(1, HttpWrapper.instance.AlwaysAttackInfo.todayCount);
+		Step("root/ui_win_alwaysattackbattleend/window/winSure/Sure");
+		Step("root/ui_win_alwaysattack/window/Fight");
+		Step("root/ui_win_alwaysAttackformation/window/FightBtn");
+		WaitFor("root/ui_win_battle");
+		Await("root/ui_win_alwaysattackbattleend/window/loseWindow/goLevelUp/label", o => o.GetComponent<UILabel>().text == "100%", 60000);
+
+		Step("root/ui_win_alwaysattackbattleend/window/loseSure/Sure");
+		WaitFor("root/ui_win_alwaysattack/window/Fight");
+		Assert.Equal(1, HttpWrapper.instance.AlwaysAttackInfo.currentDaGuan);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
