@@ -734,7 +734,7 @@ public sealed partial class HttpWrapper
             FormationResp<AlwaysAttackWuJiangEx> formationResp = new FormationResp<AlwaysAttackWuJiangEx>();
 
             AlwaysAttackInfo info = alwaysAttackCache.alwaysAttackInfo;
-            List<WuJiangBase> wjs = wuJCache.FindWuJiangs(wj => true);            
+            List<WuJiangBase> wjs = wuJCache.FindWuJiangs(wj => wj.isWuJiang);            
             for (int i = 0; i < wjs.Count; i++)
             {
                 AlwaysAttackWuJiangEx wj = new AlwaysAttackWuJiangEx();

@@ -109,7 +109,7 @@ public sealed partial class GameServer
 			else
 				climb.passed = end.isGameOver = true;
 		}
-		else if (me.wuJiangs.All(w => climb.isDead(w.name)))
+		else if (me.wuJiangs.Where(w => w.isWuJiang).All(w => climb.isDead(w.name)))
 			end.isGameOver = true;
 		climb.isGameOver = end.isGameOver;
 		climb.formation.wuJiangs.RemoveAll(w => climb.isDead(w));

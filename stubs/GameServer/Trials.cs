@@ -25,7 +25,7 @@ public sealed partial class GameServer
 	{
 		var info = new LevelInfo { mode = (int)mode, randomSeed = wuJiangs.Count + me.info.Level };
 		info.map.roadLength = 10;
-		foreach (var w in me.wuJiangs.Where(w => wuJiangs.Contains(w.name)))
+		foreach (var w in me.wuJiangs.Where(w => w.isWuJiang && wuJiangs.Contains(w.name)))
 		{
 			long hp = 1000 * w.level + 500 * w.star - (wounds == null ? 0 : wounds(w.name));
 			if (hp > 0)
@@ -357,7 +357,7 @@ public sealed partial class GameServer
 			else
 				run.passed = end.isGameOver = true;
 		}
-		else if (me.wuJiangs.All(w => me.wounds.ContainsKey(w.name) && me.wounds[w.name].isDead))
+		else if (me.wuJiangs.Where(w => w.isWuJiang).All(w => me.wounds.ContainsKey(w.name) && me.wounds[w.name].isDead))
 			end.isGameOver = true;
 		if (end.isGameOver)
 		{
