@@ -127,9 +127,8 @@ public sealed partial class GameServer
 			AddItem(me, item, 1);
 			end.items.Add(new BattleDropItem { name = item, count = 1 });
 		}
-		end.wuJiangs.AddRange(ResultWuJiangs(me, me.formation.wuJiangs));
-		foreach (var w in end.wuJiangs)
-			w.killNum = req.killItems.Where(k => k.wuJiang == w.name).Sum(k => k.killCount);
+		me.fighters = req.killItems.Select(k => k.wuJiang).ToList();
+		end.wuJiangs.AddRange(BattleGenerals(me, 0, req.killItems));
 		HengSaoDaGuanAll all = HengSaoChapter(me, req.daguanID);
 		var resp = new HengSaoBattleEndResp { playerInfo = me.info, daGuanInfo = all.info, xiaoGuanInfo = xiaoGuan, battleEnd = end };
 		resp.packageItems.AddRange(me.items);
@@ -212,7 +211,8 @@ public sealed partial class GameServer
 		QunXiongStage(me, req.daguanID, req.xiaoguanID, 1);
 		// Three stars when every general sent comes back, two when at least half do.
 		int sent = Math.Max(1, req.killItems.Count), star = req.activePlayerCount >= sent ? 3 : req.activePlayerCount * 2 >= sent ? 2 : 1;
-		return QunXiongResult(me, req.daguanID, req.xiaoguanID, req.isWin, req.isWin ? star : 0, 1);
+		me.fighters = req.killItems.Select(k => k.wuJiang).ToList();
+		return QunXiongResult(me, req.daguanID, req.xiaoguanID, req.isWin, req.isWin ? star : 0, 1, req.killItems);
 	}
 
 	// Sweeps of a stage won with three stars: each takes a try, its stamina and a sweep token.
@@ -230,11 +230,12 @@ public sealed partial class GameServer
 		if (tokens == null || tokens.count < count)
 			Reject("NoSaoDangLing");
 		tokens.count -= count;
-		return QunXiongResult(me, req.daguanID, req.xiaoguanID, true, star, count);
+		me.fighters = me.formation.wuJiangs.ToList();
+		return QunXiongResult(me, req.daguanID, req.xiaoguanID, true, star, count, new List<KillWuJiangItem>());
 	}
 
 	// A won fight (or count sweeps) of a stage: its stamina, a try, silver, experience and its drops.
-	static QunXiongBattleEndResp QunXiongResult(Player me, int chapter, int stage, bool win, int star, int count)
+	QunXiongBattleEndResp QunXiongResult(Player me, int chapter, int stage, bool win, int star, int count, List<KillWuJiangItem> kills)
 	{
 		QunXiongXiaoGuanInfo before = QunXiongChapter(me, chapter).xiaoguans.First(x => x.id == stage);
 		var end = Fill(new BattleEndResp { isWin = win, star = star, count = count, needPower = qunXiongPower, playerOldLevel = me.info.Level,
@@ -254,7 +255,7 @@ public sealed partial class GameServer
 				AddItem(me, item, count);
 				end.items.Add(new BattleDropItem { name = item, count = count });
 			}
-			end.wuJiangs.AddRange(ResultWuJiangs(me, me.formation.wuJiangs));
+			end.wuJiangs.AddRange(BattleGenerals(me, 0, kills));
 		}
 		end.playerNewLevel = me.info.Level;
 		end.newPlayerExpRate = (float)me.info.Exp / me.info.NextExp;
