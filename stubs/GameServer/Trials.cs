@@ -215,7 +215,8 @@ public sealed partial class GameServer
 		return QunXiongResult(me, req.daguanID, req.xiaoguanID, req.isWin, req.isWin ? star : 0, 1, req.killItems);
 	}
 
-	// Sweeps of a stage won with three stars: each takes a try, its stamina and a sweep token.
+	// Sweeps of a stage won with three stars: each takes a try, its stamina and a sweep token; too few tokens sweep
+	// nothing (none swept, the player as it is).
 	[Cmd("QunXiongSaoDang")]
 	QunXiongBattleEndResp QunXiongSaoDang(QunXiongSaoDangReq req)
 	{
@@ -228,7 +229,7 @@ public sealed partial class GameServer
 		QunXiongStage(me, req.daguanID, req.xiaoguanID, Math.Max(1, count));
 		PackageItemInfo tokens = me.items.FirstOrDefault(i => i.itemId == "item_xiaohao_saodangling");
 		if (tokens == null || tokens.count < count)
-			Reject("NoSaoDangLing");
+			return QunXiongResult(me, req.daguanID, req.xiaoguanID, false, star, 0, new List<KillWuJiangItem>());
 		tokens.count -= count;
 		me.fighters = me.formation.wuJiangs.ToList();
 		return QunXiongResult(me, req.daguanID, req.xiaoguanID, true, star, count, new List<KillWuJiangItem>());
