@@ -22,9 +22,13 @@ public sealed class ObjectCacheRec
 		get { return Time.realtimeSinceStartup - LastTime > TimeOutSec; }
 	}
 
+	/// <summary>
+	/// An asset cached with no group (null, as CacheAssets without a group passes) is held in that
+	/// group, which no screen clears, so ClearGroup of another group keeps it.
+	/// </summary>
 	public void addGroupName(string groupName)
 	{
-		if (!string.IsNullOrEmpty(groupName) && !groupNames.Contains(groupName))
+		if (!groupNames.Contains(groupName))
 		{
 			groupNames.Add(groupName);
 		}

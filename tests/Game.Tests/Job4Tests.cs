@@ -25,9 +25,25 @@ public class Job4Tests : PlayTest
 		Click("root/ui_win_package/window/confirmSell");
 		string silver = (10000 + price).ToString();
 		Until(() => Text("topwindow/panel/silver") == silver);
+		int rows = ShownRows();
+		Click("root/ui_win_package/window/pages/xiaohaopin");
+		Click("root/ui_win_package/window/pages/all");
+		Frames(30);
 
 		Assert.Equal(silver, Text("topwindow/panel/silver"));
+		Assert.Equal(rows, ShownRows());
 		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	// The rows that the bag's list shows.
+	static int ShownRows()
+	{
+		Transform grid = WaitFor("root/ui_win_package/window/packageContentList/grid").transform;
+		int shown = 0;
+		for (int i = 0; i < grid.childCount; i++)
+			if (grid.GetChild(i).gameObject.activeSelf)
+				shown++;
+		return shown;
 	}
 
 	[Fact]
