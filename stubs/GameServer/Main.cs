@@ -15,7 +15,7 @@ public sealed partial class GameServer
 	const string notice = "Welcome, my lord. Zones 1 and 2 are open.";
 	const string activity = "Sign in every day for gold and items.";
 	static readonly string[] sysNotices = { "Zone 2 is open to new players.", "Win campaign stages to raise your level." };
-	static readonly CenterNoticeItem[] centerNotices = { new CenterNoticeItem { content = "The arena opens at level 10.", seconds = 3 },
+	static readonly CenterNoticeItem[] centerNotices = { new CenterNoticeItem { content = "The arena is open: challenge the players above you.", seconds = 3 },
 		new CenterNoticeItem { content = "Recruit generals in the tavern.", seconds = 3 } };
 
 	[Cmd("CheckGuide")]

@@ -54,7 +54,7 @@ public class ArenaTests : PlayTest
 		Assert.Equal("2", Text("ui_win_pvpbattleend/window/highest"));
 		Assert.Equal("x5", Text("ui_win_pvpbattleend/window/gold"));
 		Click("ui_win_pvpbattleend/window/Sure");
-		AwaitText("ui_win_pvp/window/leaveCount", "Tries left: 2/3");
+		AwaitText("ui_win_pvp/window/leaveCount", "[f6c73d]2[-]/3");
 		Assert.Equal("1", Text("ui_win_pvp/window/rank"));
 		Click("ui_win_pvp/window/FightRecord");
 		AwaitText("ui_win_fightrecord/window/recordList/grid/ui_item_fightrecord/playerName", "Li");

@@ -41,7 +41,7 @@ public class BossTests : PlayTest
 		Assert.Equal(2, HttpWrapper.instance.GetMoWangResp().leaveCount);
 
 		Click("root/ui_win_mowangbattleend/window/Sure");
-		Await("root/ui_win_mowang/window/leaveCount", Shows("Tries left: 2/3"), 30000);
+		Await("root/ui_win_mowang/window/leaveCount", Shows("[f6c73d]2[-]/3"), 30000);
 		Click("root/ui_win_mowang/window/Rank");
 		Await("root/ui_win_singlerank/window/rankList/grid/ui_item_singlerank/valLabel", o => o.GetComponent<UILabel>().text.EndsWith("Damage: " + hurt + "[-]"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
@@ -73,10 +73,10 @@ public class BossTests : PlayTest
 		ClickSecond("root/ui_win_mowang/window/scroll/Grid");
 		Click("root/ui_win_mowang/window/Fight");
 		Click("root/ui_win_xianren/window/xiaoguan0/click");
-		Await("root/ui_win_xianrenxiaoguandetail/window/leaveCount", Shows("Tries left: 4/5"));
+		Await("root/ui_win_xianrenxiaoguandetail/window/leaveCount", Shows("[f6c73d]4[-]/5"));
 		Frames(30);
 		Click("root/ui_win_xianrenxiaoguandetail/window/SaoDang");
-		Await("root/ui_win_xianrenxiaoguandetail/window/leaveCount", Shows("Tries left: 3/5"));
+		Await("root/ui_win_xianrenxiaoguandetail/window/leaveCount", Shows("[f6c73d]3[-]/5"));
 		Assert.Equal("x500", Text("ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/lbCount"));
 		Assert.Equal(11000, HttpWrapper.instance.PlayerInfo.silver);
 		Assert.Equal(2, HttpWrapper.instance.GetPackageItem("item_xiaohao_jingyan_3").count);

@@ -79,7 +79,7 @@ public class EventsTests : PlayTest
 
 		Assert.Equal("12000", Text("topwindow/panel/silver"));
 		Assert.Equal("Campaign", Text(task + "title"));
-		Assert.Equal("Tries left: 0/3", Text(task + "time"));
+		Assert.Equal("[f6c73d]0[-]/3", Text(task + "time"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 

@@ -102,7 +102,7 @@ public class StartTests : PlayTest
 		Click("ui_win_start/zone/gotoGame");
 
 		AwaitText("sysnoticeview/window/notice", "Zone 2 is open to new players.");
-		AwaitText("centerview/window/content", "The arena opens at level 10.");
+		AwaitText("centerview/window/content", "The arena is open: challenge the players above you.");
 		AwaitText("centerview/window/content", "Recruit generals in the tavern.");
 		long synced = HttpWrapper.instance.ServerTime;
 		Until(() => HttpWrapper.instance.ServerTime > synced);

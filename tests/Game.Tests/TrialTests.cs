@@ -34,7 +34,7 @@ public class TrialTests : PlayTest
 		Step("root/ui_win_hengsaobattleend/window/Sure");
 		Step("root/ui_win_hengsao/window/ChangBan");
 		Step("root/ui_win_hengsaoxiaoguan/window/xiaoguan0/onClick");
-		Assert.Equal("Tries left: 0/1", Text("root/ui_win_hengsaoxiaoguandetail/window/leaveCount"));
+		Assert.Equal("[f6c73d]0[-]/1", Text("root/ui_win_hengsaoxiaoguandetail/window/leaveCount"));
 		Step("root/ui_win_hengsaoxiaoguandetail/window/TiaoZhan");
 		Assert.Equal("No tries left today", Text("floatView/window/content"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
@@ -99,7 +99,7 @@ public class TrialTests : PlayTest
 		OpenTrials();
 		int souls = HttpWrapper.instance.FightSoulCount();
 		Step(bottom + "TongTian");
-		Assert.Equal("Tries left: 1/1", Text("root/ui_win_tongtian/window/leaveCount"));
+		Assert.Equal("[f6c73d]1[-]/1", Text("root/ui_win_tongtian/window/leaveCount"));
 		Step("root/ui_win_tongtian/window/Fight");
 		Step("root/ui_win_tongtiandetail/window/TiaoZhan");
 		WaitFor("root/ui_win_pvpbattle");
