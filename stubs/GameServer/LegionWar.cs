@@ -41,7 +41,8 @@ public sealed partial class GameServer
 		return team;
 	}
 
-	// The enemy: another registered legion of the zone without one, else three of the zone's robots, one team a lane.
+	// The enemy: another registered legion of the zone without one, else three of the zone's robots, one team a lane
+	// (all five of the robot's generals, as the war's screens show five places).
 	LegionRec Enemy(LegionRec legion)
 	{
 		if (legion.enemy != null)
@@ -57,7 +58,7 @@ public sealed partial class GameServer
 		for (int i = 0; i < robots.Count; i++)
 		{
 			robotLegion.members.Add(robots[i].info.playerId);
-			robotLegion.warTeams.Add(NewTeam(robots[i], i + 1, "team1", robots[i].formation.wuJiangs));
+			robotLegion.warTeams.Add(NewTeam(robots[i], i + 1, "team1", robots[i].wuJiangs.Select(w => w.name)));
 		}
 		return legion.enemy = robotLegion;
 	}

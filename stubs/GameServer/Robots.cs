@@ -46,13 +46,16 @@ public sealed partial class GameServer
 		robot.info.Level = Math.Max(1, 20 - 2 * n);
 		robot.wuJiangs.Clear();
 		robot.formation.wuJiangs.Clear();
-		for (int i = 0; i < 3; i++)
+		// It owns all the recruitable generals and fields three of them.
+		string[] fielded = Enumerable.Range(0, 3).Select(i => robotGenerals[(n + i) % robotGenerals.Length]).ToArray();
+		foreach (string name in fielded.Concat(recruitPool.Except(fielded)))
 		{
-			WuJiangBase wj = NewGeneral(robotGenerals[(n + i) % robotGenerals.Length]);
+			WuJiangBase wj = NewGeneral(name);
 			wj.level = robot.info.Level;
 			wj.fight = Attr(wj, wj.star).fight;
 			robot.wuJiangs.Add(wj);
-			robot.formation.wuJiangs.Add(wj.name);
+			if (fielded.Contains(name))
+				robot.formation.wuJiangs.Add(wj.name);
 		}
 		return robot;
 	}
