@@ -59,6 +59,9 @@ public sealed partial class GameServer
 		resp.sysInfo.maxEquipStar = maxEquipStar;
 		resp.sysInfo.unlockBookTechLevel = 1;
 		resp.sysInfo.unlockExclusiveForgeLevel = 1;
+		// Biographies open as the playerCourse table's row says: at level 1, once stage 1-1 is won (level id 1).
+		resp.sysInfo.unlockLiezhuanLevel = 1;
+		resp.sysInfo.unlockLiezhuanLevelId = 1;
 		resp.sysInfo.inheritItemId = "item_chuanchengling";
 		resp.sysInfo.wuJiangInheritCostArr.AddRange(Enumerable.Range(0, maxEquipStar + 1));
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
