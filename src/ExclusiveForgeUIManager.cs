@@ -976,6 +976,7 @@ public sealed class ExclusiveForgeUIManager : UIManager
             SingletonBehaviour<HttpWrapper>.instance.SendFastForgeReq(_currentWeapon.wuJiangName, delegate(string tips)
             {
                 SingletonBehaviour<FloatView>.instance.Show(Localization.instance.Get(tips), 2f, 0.5f);
+                SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                 LoadExclusiveWeaponListInfo();
             });
         }

@@ -718,6 +718,7 @@ public sealed class exploreUIManager : UIManager
                     SortRewardList(resp.rewardItems);
                     ReceivedItemView.ShowReceivedItemView(gameObject, viewObj, resp.rewardItems, namelist, o => viewObj = o, true);
                     LoadValue();
+                    SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
                 }
             }, null);
         }
@@ -777,6 +778,7 @@ public sealed class exploreUIManager : UIManager
                     visitRewardItemProps[rewardIndex].gameObject.SetActive(false);
                 }
                 StartCoroutine(ShowReward());
+                SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
 
                 // Hero drops the player already owns are listed in a float message. New ones are
                 // passed on to unlock their destinies.

@@ -423,6 +423,8 @@ public sealed class rouletteUIManager : UIManager
                     // Reloads from the cached myResp, whose claimed reward the wrapper has updated.
                     LoadValue();
 
+                    SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
+
                     MsgCenterT<int>.instance.Broadcast((int)MsgIDEnum.rouletteListUpdate);
 
                     //显示将领
