@@ -926,6 +926,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         req.accStr = PlayerInfo.playerId;
         HttpRequest<ServerAccept, RewardGuoGuanResp>("RewardGuoGuan", req, (r) =>
         {
+            AssetChange(r.playerInfo, null, r.items);
             if (onFinished != null)
             {
                 onFinished(r);
