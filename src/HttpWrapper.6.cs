@@ -799,6 +799,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<LegionBossBattleEndReq, LegionBossBattleEndResp>("LegionBossBattleEnd", req,
         (LegionBossBattleEndResp val) =>
         {
+            playerInfo.CopyFrom(val.playerInfo);
             if (onFinished != null)
                 onFinished(val);
         }, onError);
@@ -813,6 +814,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<LegionResearchReq, LegionResearchResp>("LegionResearch", req, 
         (LegionResearchResp val) =>
         {
+            playerInfo.CopyFrom(val.playerInfo);
             if (onFinished != null)
                 onFinished(val);
         }, onError);
@@ -830,6 +832,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         this.HttpRequest<LegionResearchtenReq, ListLegionResearchResp>("LegionResearchten", req, 
         (ListLegionResearchResp val) =>
         {
+            playerInfo.CopyFrom(val.playerInfo);
             if (onFinished != null)
                 onFinished(val);
         }, onError);

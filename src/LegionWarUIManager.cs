@@ -431,6 +431,7 @@ internal sealed class legionWarUIManager : UIManager
               myLegionWarInfo.registered = true;
               ButtonHelper.SetButtonEnabledOrange(mutilBtnObj,
                 !selfInfo.memberType.Equals("Soldier") && !myLegionWarInfo.registered,true);
+              RefreshValue();
             }
           }, null);
       }

@@ -407,6 +407,8 @@ public sealed class legionUIManager : UIManager {
 			// patched.
 			if (resp.member != null) {
 				this.members.Add(resp.member);
+				this.legionInfo.member++;
+				BindLegionInfo();
 				this.memberList.UpdateList(this.members);
 				this.memberList.Reposition();
 				this.memberList.ShowRedPacket();
@@ -648,6 +650,9 @@ public sealed class legionUIManager : UIManager {
 	}
 
 	private void OnCloseClick (GameObject sender) {
+		if (this.updateAction != null) {
+			this.updateAction();
+		}
 		ReturnBack(this.gameObject);
 	}
 

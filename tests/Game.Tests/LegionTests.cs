@@ -60,6 +60,11 @@ public class LegionTests : PlayTest
 		Frames(30);
 		Assert.Equal("Zhao", Text(legion + "memberScrollView/grid/ui_item_legionmember/nickName"));
 		Assert.Equal("Chief", Text(legion + "memberScrollView/grid/ui_item_legionmember/job"));
+		// The founding's 50 gold reaches the player with the next time sync, and the main screen on closing the legion.
+		Until(() => HttpWrapper.instance.PlayerInfo.gold == 50);
+		Click(legion + "Close");
+		Until(() => Text("root/ui_win_main/window/gold") == "50");
+		Assert.Equal("50", Text("root/ui_win_main/window/gold"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
@@ -227,6 +232,7 @@ public class LegionTests : PlayTest
 		Frames(30);
 		Click(war + "mutilFunctionBtn");
 		Assert.Equal("The legion is registered for the war", Text("floatView/window/content"));
+		Frames(30);
 		Click(war + "CloseBtn");
 		Frames(30);
 		Click(legion + "LegionPVP");
