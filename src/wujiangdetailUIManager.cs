@@ -1852,6 +1852,7 @@ public sealed class wujiangdetailUIManager : UIManager
             if(currentWuJiangSummon!=null && currentWuJiangSummon.isWuJiang)
             {
                 btnWindow.SetActive(true);
+                LoadDetail(initResp.detail);
             }
         }
         else if (index == 2)//缘分
