@@ -966,7 +966,7 @@ public sealed class WuJiangInheritUIManager : UIManager
 
             // Clamping to exactly 1 makes the last frame draw the final values and lets the end
             // test below match.
-            if (years > 1f)
+            if (years > 1f - 1e-05f)
             {
                 years = 1f;
             }
