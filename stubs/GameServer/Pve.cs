@@ -184,7 +184,8 @@ public sealed partial class GameServer
 	}
 
 	// A won fight (or count sweeps) costs stamina and gives silver, exp to the player and the generals, one of the
-	// drop each time and the kills of each general; a lost one changes nothing.
+	// drop each time and the kills of each general (their details with the fight of their new level); a lost one
+	// changes nothing.
 	BattleEndRespExt BattleResult(Player me, bool win, int star, int count, int power, int silver, int exp, string drop, int leaveCount,
 		List<KillWuJiangItem> kills)
 	{
@@ -204,6 +205,8 @@ public sealed partial class GameServer
 		end.playerNewLevel = me.info.Level;
 		end.newPlayerExpRate = (float)me.info.Exp / me.info.NextExp;
 		var ext = Fill(new BattleEndRespExt { resp = end, playerInfo = me.info, formation = me.formation });
+		if (win)
+			ext.wuJiangDetails.AddRange(me.wuJiangs.Where(w => me.fighters.Contains(w.name)).Select(w => Detail(me, w)));
 		ext.infos.AddRange(me.wuJiangs);
 		ext.packageItems.AddRange(me.items);
 		return ext;

@@ -230,6 +230,9 @@ public class StartTests : PlayTest
 		AwaitText("ui_win_playerlevelupunlock/window/desc", "Explore unlocked");
 		Assert.Equal(2, HttpWrapper.instance.PlayerInfo.Level);
 		Assert.Equal(60, OfflineData.Instance.Power);
+		// The generals levelled up with the player: their details and the main screen's fight follow.
+		Assert.Equal(2, HttpWrapper.instance.GetWuJiangDetail("wujiang_zhangfei").detail.level);
+		Assert.Equal(382, HttpWrapper.instance.TopFight);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
