@@ -40,17 +40,17 @@ public sealed partial class GameServer
 		return p.robot ? p.formation.wuJiangs : p.pvpFormation;
 	}
 
-	static PlayerWuJiangInfo WuJiangInfo(WuJiangBase wj)
+	static PlayerWuJiangInfo WuJiangInfo(Player p, WuJiangBase wj)
 	{
 		return new PlayerWuJiangInfo { wuJiangName = wj.name, weaponHandType = wj.weaponHandType, weaponModelName = wj.weapon ?? "",
-			weaponAssistName = wj.assistWeapon ?? "", star = wj.star, level = wj.level, breakLevel = wj.breakLevel, fight = Attr(wj, wj.star).fight };
+			weaponAssistName = wj.assistWeapon ?? "", star = wj.star, level = wj.level, breakLevel = wj.breakLevel, fight = ShownFight(p, wj.name, Attr(wj, wj.star).fight) };
 	}
 
 	// A player as a ranked list shows it, with the generals of the given formation and their fight.
 	PlayerBaseInfo RankedInfo(Player p, IEnumerable<string> generals)
 	{
 		PlayerBaseInfo info = BaseInfoOf(p);
-		info.wuJiangs.AddRange(p.wuJiangs.Where(w => generals.Contains(w.name)).Select(WuJiangInfo));
+		info.wuJiangs.AddRange(p.wuJiangs.Where(w => generals.Contains(w.name)).Select(w => WuJiangInfo(p, w)));
 		info.fight = info.wuJiangs.Sum(w => w.fight);
 		return info;
 	}

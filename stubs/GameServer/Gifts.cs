@@ -244,7 +244,7 @@ public sealed partial class GameServer
 			ranked = WangZheLadder();
 		else if (req.rankType == RankType.Fight)
 		{
-			val = p => Rated(p).Where(w => p.formation.wuJiangs.Contains(w.name)).Sum(w => w.fight);
+			val = p => Rated(p).Where(w => p.formation.wuJiangs.Contains(w.name)).Sum(w => ShownFight(p, w.name, w.fight));
 			ranked = Rivals(count).OrderByDescending(val).ToList();
 		}
 		else

@@ -46,6 +46,24 @@ public sealed partial class GameServer
 		return a;
 	}
 
+	// The game's destinies: the generals of each and the fight percent it adds once a player has them all.
+	static List<KeyValuePair<List<string>, int>> destinies;
+
+	// A general's fight as the game shows it (DestinyHelper.getFight): raised by the destinies of its that the player has.
+	static int ShownFight(Player p, string name, int fight)
+	{
+		if (destinies == null)
+		{
+			var rows = new List<KeyValuePair<List<string>, int>>();
+			for (int id = 1; TableValue("destiny", id.ToString(), "id") != ""; id++)
+				rows.Add(new KeyValuePair<List<string>, int>(Enumerable.Range(1, 5).Select(i => TableValue("destiny", id.ToString(), "wujiang" + i)).Where(n => n != "").ToList(),
+					int.Parse(TableValue("destiny", id.ToString(), "fight"))));
+			destinies = rows;
+		}
+		float ratio = destinies.Where(d => d.Key.Contains(name) && d.Key.All(n => p.wuJiangs.Any(w => w.name == n && w.isWuJiang))).Sum(d => d.Value);
+		return (int)Math.Round(fight * (100 + ratio) / 100);
+	}
+
 	static KillDetail KillDetailOf(int k)
 	{
 		return new KillDetail { level = k, killNum = 10 * k, life = 20 * k, hurt = 4 * k, normalDefense = 2 * k, magicDefense = 2 * k, hitRate = k, dodge = k, crit = k };

@@ -92,14 +92,18 @@ public class ArenaTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
-	// The rankings list each kind with the zone's robots; a ranked player's generals open from a list.
+	// The rankings list each kind with the zone's robots, the player's fight as the main screen shows it; a ranked
+	// player's generals open from a list.
 	[Fact]
 	public void TheRankingsListEachKindAndAPlayersGenerals()
 	{
 		LoginToMain();
+		string fight = Text("root/ui_win_main/window/fight");
 		Click("root/ui_win_main/window/bottomRightList/Rank");
 		AwaitText("ui_win_rank/window/myRank", "11");
 		Assert.Equal("Level", Text("ui_win_rank/window/rankBtnList/grid/ui_item_rankBtn/title"));
+		ClickItem("ui_win_rank/window/rankBtnList/grid", 1, "onDetailClick");
+		AwaitText("ui_win_rank/window/myVal", fight);
 		ClickItem("ui_win_rank/window/rankBtnList/grid", 2, "onDetailClick");
 		AwaitText("ui_win_rank/window/myRank", "1");
 		Assert.Equal("Zhao", Text("ui_win_rank/window/rankList/grid/ui_item_rankItem/playerName"));
