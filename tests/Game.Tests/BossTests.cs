@@ -77,7 +77,7 @@ public class BossTests : PlayTest
 		Frames(30);
 		Click("root/ui_win_xianrenxiaoguandetail/window/SaoDang");
 		Await("root/ui_win_xianrenxiaoguandetail/window/leaveCount", Shows("Tries left: 3/5"));
-		Assert.Equal("x500", Text("ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/lbCount"));
+		Assert.Equal("x500", Text("ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/itemObj/lbCount"));
 		Assert.Equal(11000, HttpWrapper.instance.PlayerInfo.silver);
 		Assert.Equal(2, HttpWrapper.instance.GetPackageItem("item_xiaohao_jingyan_3").count);
 		Assert.Equal(0, EngineLoop.exceptionCount);
@@ -139,7 +139,7 @@ public class BossTests : PlayTest
 		Await("root/ui_win_hubao/window/item0/time", Shows("Arrived"));
 		Click("root/ui_win_hubao/window/item0/onClick");
 		Await("topwindow/panel/silver", Shows("11000"));
-		Assert.Equal("x1000", WaitFor("ui_win_receiveditemview/window/itemList/grid").transform.GetChild(1).Find("lbCount").GetComponent<UILabel>().text);
+		Assert.Equal("x1000", WaitFor("ui_win_receiveditemview/window/itemList/grid").transform.GetChild(1).Find("itemObj/lbCount").GetComponent<UILabel>().text);
 		Assert.Equal(0, HttpWrapper.instance.GetHuBaoResp().items[0].status);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}

@@ -82,7 +82,7 @@ public class EventsTests : PlayTest
 		AwaitWindow<jubaopenUIManager>();
 		Await(pen + "needGold", o => o.GetComponent<UILabel>().text == "50");
 		Click(pen + "lingquBtn");
-		int drawn = int.Parse(Text("ui_win_jubaopen/ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/lbCount").Substring(1));
+		int drawn = int.Parse(Text("ui_win_jubaopen/ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/itemObj/lbCount").Substring(1));
 		Click("ui_win_jubaopen/ui_win_receiveditemview/window/sureBtn");
 		Click(pen + "lingquBtn");
 

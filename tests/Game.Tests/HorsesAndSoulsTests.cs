@@ -62,7 +62,7 @@ public class HorsesAndSoulsTests : PlayTest
 		Click("packagebottom/bottomList/Horse");
 		AwaitText("ui_win_horsepackage/window/title", "Dilu");
 		Click("ui_win_horsepackage/window/decompose");
-		AwaitText("ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/lbName", "Hay");
+		AwaitText("ui_win_receiveditemview/window/itemList/grid/ui_item_receiveditem/itemObj/lbName", "Hay");
 		Click("ui_win_horsepackage/window/pages/horseSoul");
 		AwaitText("ui_win_horsepackage/window/title", "Red Hare");
 		Click("ui_win_horsepackage/window/compound");
