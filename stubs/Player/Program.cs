@@ -3,6 +3,7 @@
 // at real time, 30 a second, and reads commands from stdin, one a line:
 //   click NAME-OR-PATH   type PATH TEXT   screen   wait FRAMES   quit
 // A path segment NAME#N names the N-th (from 0) active one of like-named siblings, such as the items of a list.
+// "quit" saves the prefs, as Unity does.
 // "screen" prints the active UI objects as the stand-in renderer: labels, sprites, inputs and buttons.
 // Commands run between frames and clicks land in the next frame, so "wait" before looking at the result.
 // The engine's log goes to stderr; screen output and command replies to stdout. --no-server skips the server.
@@ -76,6 +77,7 @@ public static class Program
 		switch (parts[0])
 		{
 			case "quit":
+				Application.Quit();
 				return false;
 			case "screen":
 				PrintScreen();

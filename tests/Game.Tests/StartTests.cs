@@ -69,7 +69,7 @@ public class StartTests : PlayTest
 	}
 
 	[Fact]
-	public void TheNextStartLogsInByItselfToTheSamePlayer()
+	public void TheNextStartLogsInByItselfToTheSamePlayerUntilItLogsOut()
 	{
 		LoginToMain(null, "Zhao");
 		string id = HttpWrapper.instance.PlayerInfo.playerId;
@@ -81,6 +81,13 @@ public class StartTests : PlayTest
 
 		AwaitText("ui_win_main/window/nickName", "Zhao");
 		Assert.Equal(id, HttpWrapper.instance.PlayerInfo.playerId);
+
+		// Logged out, the player quits (Unity saves the prefs): the next start asks for a login.
+		Logout();
+		Application.Quit();
+		Boot(true);
+		Click("LoginGame");
+		WaitFor("ui_win_start/firstLogin/NewLogin");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
