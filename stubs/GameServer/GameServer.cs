@@ -78,10 +78,11 @@ public sealed partial class GameServer
 		return wj;
 	}
 
-	// Run on its own (the player starts it so): serves until its standard input closes.
+	// Run on its own (the player starts it so): serves until its standard input closes, keeping its players in
+	// players.json beside it.
 	public static void Main(string[] args)
 	{
-		var server = new GameServer();
+		var server = new GameServer { PlayersFile = Path.Combine(AppContext.BaseDirectory, "players.json") };
 		server.Start(args.Length > 0 ? int.Parse(args[0]) : ConfigPort());
 		Console.WriteLine("GameServer listening on " + server.BaseUrl);
 		Console.In.ReadToEnd();
@@ -95,6 +96,7 @@ public sealed partial class GameServer
 
 	public void Start(int port)
 	{
+		LoadPlayers();
 		Port = port;
 		listener = new HttpListener();
 		listener.Prefixes.Add(BaseUrl);
@@ -117,7 +119,10 @@ public sealed partial class GameServer
 			try { ctx = await l.GetContextAsync(); }
 			catch (Exception) { return; }
 			lock (commands)
+			{
 				Answer(ctx);
+				SavePlayers();
+			}
 		}
 	}
 

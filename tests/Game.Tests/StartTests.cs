@@ -92,6 +92,27 @@ public class StartTests : PlayTest
 	}
 
 	[Fact]
+	public void TheServerKeepsItsPlayersForTheNextStart()
+	{
+		server.PlayersFile = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
+		LoginToMain(null, "Zhao");
+		string id = HttpWrapper.instance.PlayerInfo.playerId;
+		server.Stop();
+
+		var next = new GameServer { PlayersFile = server.PlayersFile };
+		next.Start(server.Port);
+		Boot(true);
+		Click("LoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+
+		AwaitText("ui_win_main/window/nickName", "Zhao");
+		Assert.Equal(id, HttpWrapper.instance.PlayerInfo.playerId);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+		next.Stop();
+	}
+
+	[Fact]
 	public void NoticesShowAfterEachLoginAndOverTheMainScreenWhileItsTimeKeepsSyncing()
 	{
 		const string content = "ui_win_notice/window/content";
