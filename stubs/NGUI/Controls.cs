@@ -2,7 +2,8 @@
 // UISlider, UIToggle) and UICamera, which delivers the input queued in UnityEngine.EngineLoop.input:
 // the first enabled UICamera takes every queued event in its Update. A "click" on an active object whose
 // collider (if it has one) is enabled sends it OnPress(true), OnPress(false) and OnClick as NGUI does
-// (SendMessage to all its components); a "type" sets the object's UIInput.value (firing onChange) and submits it.
+// (SendMessage to all its components); a "type" sets the object's UIInput.value (firing onChange) and submits it;
+// a "drag" by delta goes to the scroll view that holds the object, as its UIDragScrollView hands a finger's drag on.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -172,6 +173,11 @@ public class UICamera : MonoBehaviour
 			if (input == null) return;
 			input.value = e.text;
 			input.Submit();
+		}
+		else if (e.kind == "drag")
+		{
+			UIScrollView sv = NGUITools.FindInParents<UIScrollView>(go);
+			if (sv != null) sv.Drag(e.delta);
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the NGUI UI kit: panels and layout (UIPanel, UIScrollView, UIDragScrollView, SpringPanel,
 // UIWidgetContainer, UIGrid). A panel's clip region is kept in its local space as NGUI keeps it
 // (baseClipRegion centre/size moved by clipOffset); scrolling moves the panel and shifts clipOffset back,
-// then calls the scroll view's onMove.
+// then calls the scroll view's onMove. A drag moves the scroll view a step a frame, as a finger does.
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -137,6 +137,7 @@ public class UIScrollView : MonoBehaviour
 	public OnDragNotification onDrag;
 	public OnDragNotification onMove;
 	UIPanel mPanel;
+	Vector2 mDragLeft;
 
 	public UIPanel panel { get { if (mPanel == null) mPanel = GetComponent<UIPanel>(); return mPanel; } }
 	bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
@@ -173,6 +174,23 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	public void UpdateScrollbars(bool recalculateBounds) { }
+
+	// A finger's drag by delta (UICamera hands it on): the view follows the finger along its movement, at most
+	// 20 pixels a frame (onDrag, then onMove, each frame), and springs back within its bounds when let go.
+	public void Drag(Vector2 delta)
+	{
+		mDragLeft = new Vector2(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f);
+	}
+
+	void Update()
+	{
+		if (mDragLeft == Vector2.zero) return;
+		Vector2 step = Vector2.ClampMagnitude(mDragLeft, 20f);
+		mDragLeft -= step;
+		if (onDrag != null) onDrag();
+		MoveRelative(step);
+		if (mDragLeft == Vector2.zero) RestrictWithinBounds(false);
+	}
 
 	public bool RestrictWithinBounds(bool instant)
 	{

@@ -1,9 +1,10 @@
 // Stand-in for the Unity player: starts the game-server stand-in (GameServer.dll beside this program, when
 // it is there, as a child process), opens the first scene (one GameObject holding InitManager), runs frames
 // at real time, 30 a second, and reads commands from stdin, one a line:
-//   click NAME-OR-PATH   type PATH TEXT   screen   wait FRAMES   quit
+//   click NAME-OR-PATH   type PATH TEXT   drag PATH X Y   screen   wait FRAMES   quit
 // A path segment NAME#N names the N-th (from 0) active one of like-named siblings, such as the items of a list.
-// "quit" saves the prefs, as Unity does.
+// "drag" drags the scroll view that holds PATH by X, Y pixels as a finger does, 20 a frame (Y up: a positive Y
+// brings a vertical list's later rows into view), then lets go. "quit" saves the prefs, as Unity does.
 // "screen" prints the active UI objects as the stand-in renderer: labels, sprites, inputs and buttons.
 // Commands run between frames and clicks land in the next frame, so "wait" before looking at the result.
 // The engine's log goes to stderr; screen output and command replies to stdout. --no-server skips the server.
@@ -90,8 +91,15 @@ public static class Program
 				if (target == null) Console.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
 				else EngineLoop.input.Enqueue(new InputEvent { kind = parts[0], target = target, text = parts.Length > 2 ? parts[2] : "" });
 				break;
+			case "drag":
+				string[] by = (parts.Length > 2 ? parts[2] : "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				if (target == null) Console.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
+				else if (by.Length == 2 && float.TryParse(by[0], out float x) && float.TryParse(by[1], out float y))
+					EngineLoop.input.Enqueue(new InputEvent { kind = "drag", target = target, delta = new Vector2(x, y) });
+				else Console.WriteLine("drag PATH X Y");
+				break;
 			default:
-				Console.WriteLine("commands: click NAME-OR-PATH | type PATH TEXT | screen | wait FRAMES | quit");
+				Console.WriteLine("commands: click NAME-OR-PATH | type PATH TEXT | drag PATH X Y | screen | wait FRAMES | quit");
 				break;
 		}
 		return true;

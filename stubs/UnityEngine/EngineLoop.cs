@@ -10,6 +10,7 @@ namespace UnityEngine
 		public string kind;
 		public GameObject target;
 		public string text;
+		public Vector2 delta;
 	}
 
 	public static class EngineLoop
