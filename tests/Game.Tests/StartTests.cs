@@ -69,7 +69,7 @@ public class StartTests : PlayTest
 	}
 
 	[Fact]
-	public void TheNextStartLogsInByItselfToTheSamePlayer()
+	public void TheNextStartLogsInByItselfToTheSamePlayerUntilItLogsOut()
 	{
 		LoginToMain(null, "Zhao");
 		string id = HttpWrapper.instance.PlayerInfo.playerId;
@@ -81,7 +81,35 @@ public class StartTests : PlayTest
 
 		AwaitText("ui_win_main/window/nickName", "Zhao");
 		Assert.Equal(id, HttpWrapper.instance.PlayerInfo.playerId);
+
+		// Logged out, the player quits (Unity saves the prefs): the next start asks for a login.
+		Logout();
+		Application.Quit();
+		Boot(true);
+		Click("LoginGame");
+		WaitFor("ui_win_start/firstLogin/NewLogin");
 		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheServerKeepsItsPlayersForTheNextStart()
+	{
+		server.PlayersFile = Path.Combine(Path.GetTempPath(), "players-" + Guid.NewGuid().ToString("N") + ".json");
+		LoginToMain(null, "Zhao");
+		string id = HttpWrapper.instance.PlayerInfo.playerId;
+		server.Stop();
+
+		var next = new GameServer { PlayersFile = server.PlayersFile };
+		next.Start(server.Port);
+		Boot(true);
+		Click("LoginGame");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+
+		AwaitText("ui_win_main/window/nickName", "Zhao");
+		Assert.Equal(id, HttpWrapper.instance.PlayerInfo.playerId);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+		next.Stop();
 	}
 
 	[Fact]
