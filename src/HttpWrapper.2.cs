@@ -353,9 +353,14 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
                     // The flag is set only after every cache has been filled, so a failed request
                     // leaves the next call to retry the full sync. The time sync then runs every
-                    // refreshTime seconds until Clear stops it by name.
+                    // refreshTime seconds until Clear stops it by name, and the per-second
+                    // countdowns run from these values: one loop of each, restarted by name on
+                    // each full sync.
                     isInited = true;
+                    StopCoroutine("RefreshTime");
                     StartCoroutine("RefreshTime");
+                    StopCoroutine("DoUpdate");
+                    StartCoroutine("DoUpdate");
                     
                     // The response's playerInfo is cleared after caching, so callbacks from the
                     // full sync receive null. LoadMain puts the cached playerInfo back in, and the

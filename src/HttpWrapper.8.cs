@@ -877,9 +877,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 				// Move startTime by whole seconds, not to now, so fractional time is never lost.
 				// ServerTime and dayTime advance by the same amount to stay in step with it.
 				this.startTime += elapsedSecond;
-				// When refreshTime drops below zero while inited, the block below reloads the main
-				// data.
-				this.refreshTime -= elapsedSecond * 1000;
+				// refreshTime is in seconds, the time sync's period (RefreshTime waits it), so like
+				// the skill counter it subtracts elapsedSecond unscaled. When it drops below zero
+				// while inited, no time sync came in time and the block below reloads the main data.
+				this.refreshTime -= elapsedSecond;
 			}
 			if (this.refreshTime < 0L && this.isInited)
 			{
