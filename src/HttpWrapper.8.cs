@@ -752,6 +752,15 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 						}
 					}
 				}
+				// The explore's time left and its next free visit count down as the escort's do.
+				if (this.exploreCache.resp.resp.leaveTime > 0L)
+				{
+					this.exploreCache.resp.resp.leaveTime -= elapsedSecond * 1000;
+				}
+				if (this.exploreCache.resp.resp.nextFreeTime > 0L)
+				{
+					this.exploreCache.resp.resp.nextFreeTime -= elapsedSecond * 1000;
+				}
 				if (this.playerInfo.power < this.playerInfo.maxPower)
 				{
 					// At most one power point is gained per tick. A long gap only subtracts time,
