@@ -188,6 +188,27 @@ public sealed partial class GameServer
 			hitRate = after.hitRate - before.hitRate, dodge = after.dodge - before.dodge, crit = after.crit - before.crit };
 	}
 
+	static readonly TimeSpan skillNumTime = TimeSpan.FromMinutes(5);
+
+	sealed partial class Player
+	{
+		public DateTime skillNumAt = DateTime.UtcNow;
+	}
+
+	// A skill point comes back one every recovery time since it was last spent; skillNumRecoverTime tells the seconds to the
+	// next one (the whole recovery time while full).
+	static void RecoverSkillNum(Player me)
+	{
+		while (me.info.skillNum < me.info.maxSkillNum && DateTime.UtcNow - me.skillNumAt >= skillNumTime)
+		{
+			me.info.skillNum++;
+			me.skillNumAt += skillNumTime;
+		}
+		if (me.info.skillNum >= me.info.maxSkillNum)
+			me.skillNumAt = DateTime.UtcNow;
+		me.info.skillNumRecoverTime = (int)Math.Ceiling((me.skillNumAt + skillNumTime - DateTime.UtcNow).TotalSeconds);
+	}
+
 	// Skill points refilled for gold.
 	[Cmd("ResetSkillNum")]
 	ResetSkillNumResp ResetSkillNum(ServerAccept req)
@@ -197,6 +218,7 @@ public sealed partial class GameServer
 			return new ResetSkillNumResp { playerInfo = me.info };
 		me.info.gold -= me.info.resetSkillNumMoney;
 		me.info.skillNum = me.info.maxSkillNum;
+		RecoverSkillNum(me);
 		return new ResetSkillNumResp { success = true, playerInfo = me.info };
 	}
 
@@ -229,6 +251,7 @@ public sealed partial class GameServer
 		WuJiangBase wj = OwnedWuJiang(me, req.owner);
 		int level = req.type == 1 ? wj.skill0Level : req.type == 2 ? wj.skill1Level : wj.skill2Level;
 		Skill skill = SkillOf(wj, req.type - 1, level);
+		RecoverSkillNum(me);
 		var resp = new SkillLevelupResp { status = (int)Command.SUC, playerInfo = me.info };
 		if (skill.detail.level >= maxSkillLevel)
 			resp.status = (int)Command.WUJIANG_LEVELUP_MAX_LEVEL;

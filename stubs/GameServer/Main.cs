@@ -44,6 +44,7 @@ public sealed partial class GameServer
 	MainPBRespExt SyncMainInfo(MainPBReq req)
 	{
 		Player me = Me;
+		RecoverSkillNum(me);
 		var resp = Fill(new MainPBRespExt { lookForInit = LookForPrices(), huntSoulInitResp = HuntSoulPrices() });
 		resp.resp.playerInfo = me.info;
 		resp.resp.formation = me.formation;
@@ -113,6 +114,7 @@ public sealed partial class GameServer
 	{
 		var resp = Fill(new LoadTimeResp());
 		Player me = Me;
+		RecoverSkillNum(me);
 		resp.playerInfo = me.info;
 		resp.hasMail = me.mails.Any(m => m.status == PlayerMailDetail.Status_New);
 		resp.mails = MailsOf(me);
