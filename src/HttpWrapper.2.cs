@@ -33,17 +33,16 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                     Debug.Log("resp.freePowerInfo.timesup: false");
                 }
                 // Only one free timer is restarted per call. Silver recruits move the silver
-                // timer, and every other type moves the normal timer. The next free time is server
-                // time plus cooldown: for example, 1,000,000 ms plus a 300,000 ms cooldown gives
-                // 1,300,000.
+                // timer, and every other type moves the normal timer. The next free time is the
+                // time left, the cooldown itself (300,000 ms shows 00:05:00), as the syncs give it.
                 if (isSilverLookFor)
                 {
-                    lookForInit.nextSilverFreeTime = TimeUtils.ServerTimeMillis() + resp.silverCoolDown;
+                    lookForInit.nextSilverFreeTime = resp.silverCoolDown;
                     Debug.Log("resp.silverCoolDown: " + resp.silverCoolDown);
                 }
                 else
                 {
-                    lookForInit.nextFreeTime = TimeUtils.ServerTimeMillis() + resp.coolDown;
+                    lookForInit.nextFreeTime = resp.coolDown;
                     Debug.Log("lookForInit.nextFreeTime: " + lookForInit.nextFreeTime);
                 }
                 // Resources are reported to the SDK only when the value is positive, so zero or
@@ -93,11 +92,11 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
                 // silver timer, and every other type restarts the normal free timer.
                 if (isSilverHuntSoul)
                 {
-                    lookForInit.nextSilverFreeTime = TimeUtils.ServerTimeMillis() + resp.silverCoolDown;
+                    lookForInit.nextSilverFreeTime = resp.silverCoolDown;
                 }
                 else
                 {
-                    lookForInit.nextFreeTime = TimeUtils.ServerTimeMillis() + resp.coolDown;
+                    lookForInit.nextFreeTime = resp.coolDown;
                 }
                 if (resp.silver > 0)
                 {

@@ -25,6 +25,23 @@ public sealed partial class GameServer
 		return new LookForInitResp { money = 100, tenMoney = 900, silverMoney = 10000, silverTenMoney = 90000 };
 	}
 
+	sealed partial class Player
+	{
+		public DateTime freeDrawAt;
+	}
+
+	// The prices, and the day's free gold draw: whether it is there and the milliseconds left to it (once drawn, the next
+	// day's; a new player's first comes on its second day).
+	LookForInitResp LookForInit(Player me)
+	{
+		if (me.freeDrawAt == default(DateTime))
+			me.freeDrawAt = PlayerNow.Date.AddDays(1);
+		LookForInitResp init = LookForPrices();
+		init.nextFreeTime = Math.Max(0, (long)(me.freeDrawAt - PlayerNow).TotalMilliseconds);
+		init.isFree = init.nextFreeTime == 0;
+		return init;
+	}
+
 	static HuntSoulInitResp HuntSoulPrices()
 	{
 		return new HuntSoulInitResp { money = 100, tenMoney = 900, silverMoney = 10000, silverTenMoney = 90000 };
@@ -48,10 +65,13 @@ public sealed partial class GameServer
 	LookForRespExt LookFor(LookForReq req)
 	{
 		Player me = Me;
-		var resp = Fill(new LookForRespExt { initResp = LookForPrices() });
+		var resp = Fill(new LookForRespExt());
 		resp.resp.type = LookForResp.Result_noMoney;
-		if (Pay(me, req.isSilverLookFor, req.count))
+		bool free = !req.isSilverLookFor && req.count == 1 && LookForInit(me).isFree;
+		if (free || Pay(me, req.isSilverLookFor, req.count))
 		{
+			if (free)
+				me.freeDrawAt = PlayerNow.Date.AddDays(1);
 			resp.resp.type = LookForResp.Result_success;
 			Recruited(me, req, resp);
 			for (int i = 0; i < req.count; i++)
@@ -65,6 +85,8 @@ public sealed partial class GameServer
 				resp.resp.wuJiangs.Add(Fill(new LookForRespItem { name = owned == null ? name : "soul_" + name, count = owned == null ? 1 : 10, star = 1, isNew = owned == null }));
 			}
 		}
+		resp.initResp = LookForInit(me);
+		resp.resp.coolDown = resp.initResp.nextFreeTime;
 		resp.infos.AddRange(me.wuJiangs);
 		resp.playerInfo = me.info;
 		return resp;
@@ -74,7 +96,8 @@ public sealed partial class GameServer
 	HuntSoulResp HuntSoul(HuntSoulReq req)
 	{
 		Player me = Me;
-		var resp = Fill(new HuntSoulResp { type = HuntSoulResp.Result_noMoney, playerInfo = me.info, resp = HuntSoulPrices() });
+		// coolDown is the time to the next free draw, which the client keeps as the recruit's.
+		var resp = Fill(new HuntSoulResp { type = HuntSoulResp.Result_noMoney, playerInfo = me.info, resp = HuntSoulPrices(), coolDown = LookForInit(me).nextFreeTime });
 		if (!Pay(me, req.isSilverHuntSoul, req.count))
 			return resp;
 		resp.type = HuntSoulResp.Result_success;

@@ -45,7 +45,7 @@ public sealed partial class GameServer
 	{
 		Player me = Me;
 		RecoverSkillNum(me);
-		var resp = Fill(new MainPBRespExt { lookForInit = LookForPrices(), huntSoulInitResp = HuntSoulPrices() });
+		var resp = Fill(new MainPBRespExt { lookForInit = LookForInit(me), huntSoulInitResp = HuntSoulPrices() });
 		resp.resp.playerInfo = me.info;
 		resp.resp.formation = me.formation;
 		resp.wuJiangs.AddRange(me.wuJiangs);
@@ -116,6 +116,7 @@ public sealed partial class GameServer
 		Player me = Me;
 		RecoverSkillNum(me);
 		resp.playerInfo = me.info;
+		resp.nextFreeTime = LookForInit(me).nextFreeTime;
 		resp.hasMail = me.mails.Any(m => m.status == PlayerMailDetail.Status_New);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;

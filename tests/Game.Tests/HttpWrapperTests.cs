@@ -98,7 +98,7 @@ public class HttpWrapperTests : IDisposable
 
         Assert.NotNull(got);
         Assert.Equal(new[] { "DoLookFor" }, commands.ToArray());
-        Assert.Equal(1300000, Timers().nextSilverFreeTime);
+        Assert.Equal(300000, Timers().nextSilverFreeTime);
         Assert.Equal(normalBefore, Timers().nextFreeTime);
     }
 
