@@ -162,11 +162,18 @@ public sealed partial class GameServer
 		return info;
 	}
 
+	// The client counts a cooldown down by whole seconds of its own clock, so it may let a fight go up to a second before
+	// the cooldown's end.
+	static bool CoolingDown(long nextFight)
+	{
+		return nextFight - Now > 1000;
+	}
+
 	void CheckPvpFight(Player me)
 	{
 		if (me.pvpLeave <= 0)
 			Reject("pvpleavecountnotenough");
-		if (me.pvpNextFight > Now)
+		if (CoolingDown(me.pvpNextFight))
 			Reject("PVPCD");
 	}
 
@@ -242,7 +249,10 @@ public sealed partial class GameServer
 
 public sealed partial class GameServer
 {
-	const int wangZheCount = 3, wangZheBuyMoney = 20, wangZheResetCDMoney = 10, wangZheCooldown = 10 * 60 * 1000;
+	const int wangZheCount = 3, wangZheBuyMoney = 20, wangZheResetCDMoney = 10;
+
+	// The cooldown after a WangZhe fight, in milliseconds; a test may shorten it.
+	public long WangZheCooldown = 10 * 60 * 1000;
 
 	readonly Dictionary<string, List<Player>> wangZheLadders = new Dictionary<string, List<Player>>();
 
@@ -360,7 +370,7 @@ public sealed partial class GameServer
 	{
 		if (me.wzLeave <= 0)
 			Reject("wangzheleavecountnotenough");
-		if (me.wzNextFight > Now)
+		if (CoolingDown(me.wzNextFight))
 			Reject("WangZheCD");
 	}
 
@@ -393,7 +403,7 @@ public sealed partial class GameServer
 		int oldRank = WangZheRankOf(me), oppRank = WangZheRankOf(opp);
 		bool win = req.winCount > req.loseCount;
 		me.wzLeave--;
-		me.wzNextFight = Now + wangZheCooldown;
+		me.wzNextFight = Now + WangZheCooldown;
 		if (win && oppRank > 0 && (oldRank == 0 || oppRank < oldRank))
 		{
 			if (oldRank == 0)

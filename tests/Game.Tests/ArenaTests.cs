@@ -112,10 +112,12 @@ public class ArenaTests : PlayTest
 
 	// A new player recruits and summons Liu Bei for a third team and fights the WangZhe opponent it is offered, best of
 	// three fights, whose level-one robot fields the same generals and wins: the player stays unranked, a fight is spent
-	// and the cooldown runs, which the gold spent on recruiting cannot skip.
+	// and the cooldown runs (shortened to 20 s), which the gold spent on recruiting cannot skip; once the client's
+	// countdown ends, the next fight starts without paying.
 	[Fact]
 	public void AWangZheFightLostByANewPlayerLeavesItUnrankedAndStartsTheCooldown()
 	{
+		server.WangZheCooldown = 20000;
 		LoginToMain();
 		GeneralsTests.RecruitAndSummonLiuBei();
 		OpenPvpTab("WangZhe");
@@ -138,9 +140,20 @@ public class ArenaTests : PlayTest
 		WaitFor("ui_win_wangzhe/window/unRank");
 		Assert.Null(EngineLoop.Find("ui_win_wangzhe/window/rank"));
 		Assert.Equal(2, HttpWrapper.instance.GetWangZheInfo().info.leaveCount);
-		Assert.Matches("^(10:00|09:[0-5][0-9])$", Text("ui_win_wangzhe/window/coolDownCDRoot/cooldownTimeLabel"));
+		Assert.Matches("^00:(20|1[0-9])$", Text("ui_win_wangzhe/window/coolDownCDRoot/cooldownTimeLabel"));
 		Click("ui_win_wangzhe/window/OppBtn");
 		AwaitText("alertview/window/normal/hint", "Skipping the cooldown costs 10 gold: not enough gold");
+		Click("alertview/window/cancel");
+		int gold = HttpWrapper.instance.PlayerInfo.gold;
+
+		AwaitText("ui_win_wangzhe/window/leaveCountRoot/leaveCount", "[3df39e]2[-][c3e6b0]/3[-]");
+		Assert.Null(EngineLoop.Find("ui_win_wangzhe/window/coolDownCDRoot"));
+		Click("ui_win_wangzhe/window/OppBtn");
+		AwaitText("ui_win_wangzheopp/window/par2/rank", "19");
+		AwaitWindow<wangzheoppUIManager>();
+		Click("ui_win_wangzheopp/window/FightBtn");
+		WaitFor("root/ui_win_pvpbattle", 30000);
+		Assert.Equal(gold, HttpWrapper.instance.PlayerInfo.gold);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
