@@ -45,7 +45,8 @@ public sealed partial class GameServer
 	ObjPackage<MainPBRespExt> SyncMainInfo(MainPBReq req)
 	{
 		Player me = Me;
-		var resp = Fill(new MainPBRespExt { lookForInit = LookForPrices(), huntSoulInitResp = HuntSoulPrices() });
+		RecoverSkillNum(me);
+		var resp = Fill(new MainPBRespExt { lookForInit = LookForInit(me), huntSoulInitResp = HuntSoulPrices() });
 		resp.resp.playerInfo = me.info;
 		resp.resp.formation = me.formation;
 		resp.wuJiangs.AddRange(me.wuJiangs);
@@ -117,7 +118,9 @@ public sealed partial class GameServer
 	{
 		var resp = Fill(new LoadTimeResp());
 		Player me = Me;
+		RecoverSkillNum(me);
 		resp.playerInfo = me.info;
+		resp.nextFreeTime = LookForInit(me).nextFreeTime;
 		resp.hasMail = me.mails.Any(m => m.status == PlayerMailDetail.Status_New);
 		resp.mails = MailsOf(me);
 		resp.serverTime = Now;
