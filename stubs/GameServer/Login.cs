@@ -7,6 +7,8 @@ public sealed partial class GameServer
 {
 	// Whether the connect answer offers the new-player guide: the GAMESERVER_GUIDE setting (1), or a test's own call.
 	public bool NewGuide = Environment.GetEnvironmentVariable("GAMESERVER_GUIDE") == "1";
+	// Whether it offers the prologue, where a new player picks a first general before the nickname: GAMESERVER_PROLOGUE (1), or a test's own call.
+	public bool Prologue = Environment.GetEnvironmentVariable("GAMESERVER_PROLOGUE") == "1";
 
 	[Cmd("firstConnect")]
 	LoginResponse FirstConnect(LoginRequest req)
@@ -15,6 +17,7 @@ public sealed partial class GameServer
 		resp.config.notice = notice;
 		resp.config.activity = activity;
 		resp.config.hasNewGuide = NewGuide;
+		resp.config.hasPrologue = Prologue;
 		return resp;
 	}
 

@@ -5,7 +5,8 @@ using UnityEngine;
 using Xunit;
 
 // The start and account jobs, as the player drives them: guest login and binding it, the login of the next
-// start, the update package, the new-player guide, level-up, the notices, the time sync of the main screen.
+// start, the update package, the new-player guide, the prologue's first general, level-up, the notices, the time
+// sync of the main screen.
 public class StartTests : PlayTest
 {
 	static void AwaitText(string path, string text) => Await(path, go => go.GetComponent<UILabel>().text == text);
@@ -229,6 +230,28 @@ public class StartTests : PlayTest
 		Until(() => HttpWrapper.instance.PlayerInfo.guideCompleted && HttpWrapper.instance.PlayerInfo.gold == 0);
 		Assert.True(HttpWrapper.instance.PlayerInfo.guideCompleted);
 		Assert.Equal(0, HttpWrapper.instance.PlayerInfo.gold);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
+	[Fact]
+	public void TheProloguesFirstGeneralAndSuggestedNicknameReachTheMainScreen()
+	{
+		const string pick = "ui_win_choosefirstwujiang/window/";
+		server.Prologue = true;
+		Click("LoginGame");
+		Click("AnonNewLogin");
+		CloseNotice();
+		Click("ui_win_start/zone/gotoGame");
+		AwaitText(pick + "wujiang1/name", "Liu Bei");
+		AwaitWindow<ChooseFirstWujiang>();
+		WaitFor(pick + "wujiang2/choose");
+		Click(pick + "wujiang1");
+		Click(pick + "ConfirmNickName");
+
+		AwaitWindow<mainUIManager>();
+		Assert.Matches("^(Zhao|Qian|Sun|Li|Zhou|Wu)(Yun|Feng|Long|Hu|Jian|Ming)$", Text("ui_win_main/window/nickName"));
+		Assert.True(HttpWrapper.instance.GetWuJiang("wujiang_liubei").isWuJiang);
+		Assert.Null(HttpWrapper.instance.GetWuJiang("wujiang_sunshangxiang"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
