@@ -52,11 +52,16 @@ public class LegionTests : PlayTest
 		Click("root/ui_win_createLegion/window/createlegion");
 		Assert.Equal("The legion name is too short", Text("alertview/window/normal/hint"));
 		Click("alertview/window/sure");
+		Click("root/ui_win_createLegion/window/changeflag");
+		AwaitWindow<ChooseLegionFlagUIManager>();
+		Click("root/ui_win_ChooseLegionFlag/window/flagList/grid/ui_item_chooseFlag#1/onDetailClick");
+		Await("root/ui_win_createLegion/window/icon", o => o.GetComponent<UISprite>().spriteName == "ui_skill_zhangfei0");
 		Type("root/ui_win_createLegion/window/nameInput", "Tigers");
 		Click("root/ui_win_createLegion/window/createlegion");
 		Click("alertview/window/sure");
 
 		Assert.Equal("Tigers", Text(legion + "legionName"));
+		Assert.Equal("ui_skill_zhangfei0", WaitFor(legion + "icon").GetComponent<UISprite>().spriteName);
 		Frames(30);
 		Assert.Equal("Zhao", Text(legion + "memberScrollView/grid/ui_item_legionmember/nickName"));
 		Assert.Equal("Chief", Text(legion + "memberScrollView/grid/ui_item_legionmember/job"));
