@@ -22,13 +22,10 @@ public sealed class legiondecUIManager : UIManager
         ShowWindowAni = true;
     }
 
-    /// <summary>
-    /// The counter shows a fixed 30 while the submit check accepts up to 60.
-    /// </summary>
     void OnInputChange()
     {
         string msg = decInput.value;
-        countLabel.text = msg.Length + "/" + 30;
+        countLabel.text = msg.Length + "/" + 60;
     }
 
     protected override string groupName
@@ -47,7 +44,7 @@ public sealed class legiondecUIManager : UIManager
     /// </summary>
     protected override void DoInitShow(object[] pars, Action onFinished)
     {
-        countLabel.text = "0/30";
+        countLabel.text = "0/60";
         legionInfo.CopyFrom((LegionInfo)pars[0]);
         doUpdate = (Action<LegionInfo>)pars[1];
         base.DoInitShow(pars, onFinished);
