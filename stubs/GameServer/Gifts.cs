@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the player's clock and day, login, level, online, VIP and first-pay gifts, the
 // month and lifetime cards and their gifts, the growth fund and the day's gift pack (nothing is paid here, so
-// cards and fund stay unbought), goal tasks, gift codes, the rankings, friends' details and stamina gifts.
+// cards and fund stay unbought), goal tasks, gift codes, the rankings, friends' details, sparring and stamina gifts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -266,7 +266,17 @@ public sealed partial class GameServer
 		Player p = Find(req.playerId);
 		if (p == null)
 			Reject("NoPlayer");
-		return BaseInfoOf(p);
+		return RankedInfo(p, p.formation.wuJiangs);
+	}
+
+	// Sparring with a player of the zone: the formations of both fight (a PVP level), nothing is at stake.
+	[Cmd("FriendBattle")]
+	LevelInfo FriendBattle(SingleReq req)
+	{
+		Player me = Me, opp = Find(req.playerId);
+		if (opp == null)
+			Reject("NoPlayer");
+		return PvpLevel(LevelBehaviour.Mode.PVP, 1, me, me.formation.wuJiangs, opp, opp.formation.wuJiangs);
 	}
 
 	// Stamina between friends: SingleReward/RewardAll send one to friends, SingleGain/GainAll take those sent.

@@ -83,6 +83,16 @@ public class Job3Tests : PlayTest
 
 		Assert.Equal("Zhao", Text("root/ui_win_friend/window/friendObjs/grid/ui_item_friend/title"));
 		Assert.Equal("1/50", Text("root/ui_win_friend/window/friendCount"));
+
+		// A friend's sparring window shows the friend's fight and generals, and its fight runs to its end.
+		Click("root/ui_win_friend/window/friendObjs/grid/ui_item_friend/onBattleClick");
+		Frames(30);
+		Assert.Equal("328", Text("root/ui_win_friendbattle/window/oppFight"));
+		Assert.Equal("Zhang Fei", Text("root/ui_win_friendbattle/window/opp0/wujiangName"));
+		Click("root/ui_win_friendbattle/window/Battle");
+		WaitFor("root/ui_win_pvpbattleend/window/Sure", 60000);
+		Click("root/ui_win_pvpbattleend/window/Sure");
+		WaitFor("root/ui_win_friend/window/friendCount");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
