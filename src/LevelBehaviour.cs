@@ -530,6 +530,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			p.alive = Soldier.F(s);
 			p.bloodLoss = (int)(s.maxBlood - s.currentBlood);
 			p.killCnt = s.killCount;
+			p.totalDam = s.totalDam;
 			end.playerInfo.Add(p);
 			if (p.alive)
 			{
@@ -543,6 +544,7 @@ public sealed class LevelBehaviour : SingletonBehaviour<LevelBehaviour>
 			e.alive = Soldier.F(s);
 			e.bloodLoss = s.maxBlood - s.currentBlood;
 			e.bloodLossThisRound = (int)e.bloodLoss;
+			e.totalDam = s.totalDam;
 			e.isWujiang = heroes[Soldier.CampType.B].Contains(s);
 			end.enemyInfo.Add(e);
 		}

@@ -173,6 +173,8 @@ public sealed partial class Soldier : AnimationBehaviour
 
 	public int killCount;
 
+	public float totalDam;
+
 	private int pendingHits;
 
 	private static int nextInstanceId;
@@ -652,6 +654,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		this.hasEntered = false;
 		MsgCenterT<int>.instance.Subscribe(135, this.OnExclusiveSound);
 		this.killCount = 0;
+		this.totalDam = 0f;
 		this.lifeTime = 0f;
 	}
 
@@ -1165,6 +1168,11 @@ public sealed partial class Soldier : AnimationBehaviour
 			float factor = damLamda.C(attacker.fightData.UsePhysicalAttack ? Soldier.DamType.A : Soldier.DamType.B);
 			num = Mathf.RoundToInt(damage * factor);
 			this.fightData.awc -= (long)num;
+			Soldier dealer = attacker.bfo ? attacker.summoner : attacker;
+			if (dealer != null)
+			{
+				dealer.totalDam += num;
+			}
 			if (this.fightData.awc <= 0L)
 			{
 				if (Soldier.F(attacker))

@@ -103,6 +103,7 @@ public class BattleTests
         Assert.Equal(2, end.alivePlayerCnt);
         Assert.All(end.enemyInfo, e => Assert.False(e.alive));
         Assert.Contains(level.C(Soldier.CampType.A), s => s.Health < 5000);
+        Assert.True(end.playerInfo.Sum(p => p.totalDam) >= 600);
     }
 
     // The recruit pool's generals (Liu Bei's sword, Guan Yu's and Sun Jian's blade, Zhang Fei's spear, Sun Shangxiang's
