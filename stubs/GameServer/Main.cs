@@ -85,6 +85,7 @@ public sealed partial class GameServer
 		ExploreSync(me, resp);
 		resp.signInitResp = SignInit(me);
 		resp.mowang = MoWang(me);
+		resp.mowangRewards.AddRange(LadderRewards());
 		resp.xianren = XianRen(me);
 		resp.limitBossResp = LimitBoss(me);
 		resp.initHuBaoResp = InitHuBao(me);

@@ -19,6 +19,11 @@ public class BossTests : PlayTest
 		Await("ui_win_mowang/ui_win_rule/window/title", Shows("Demon King"));
 		Click("ui_win_mowang/ui_win_rule/window/CloseBtn");
 		Assert.Null(EngineLoop.Find("ui_win_mowang/ui_win_rule"));
+		Click("root/ui_win_mowang/window/Reward");
+		AwaitWindow<rankrewardUIManager>();
+		Await("ui_win_rankreward/window/rewardList/grid/ui_item_rankreward#3/rankTitle", Shows("Ranks 4-10"));
+		Click("shadow/window/background");
+		AwaitWindow<mowangUIManager>();
 		Click("root/ui_win_mowang/window/Attack");
 		Click("alertview/window/sure");
 		Await("root/ui_win_mowang/window/currentAttack", o => !Shows("Now +0% attack")(o));
