@@ -75,6 +75,7 @@ public sealed partial class HttpWrapper
             // The chosen head is taken from the request, and the chat list is replaced, not
             // merged, with the reply.
             chatCache.currentHead = req.wuJiangId;
+            playerInfo.headTexture = resp.headTex;
             chatCache.list.Clear();
             chatCache.list.AddRange(resp.detailList);
 
