@@ -583,6 +583,7 @@ public sealed class eatwatermelonUIManager : UIManager
 
         fx.Play();
         xinFx.Play();
+        SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
         yield return null;
     }
 
