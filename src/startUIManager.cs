@@ -461,6 +461,11 @@ public sealed class startUIManager : UIManager
 
         SingletonBehaviour<HttpWrapper>.instance.HttpRequest<UserLoginRequest, UserLoginResponse>("newUserLogin", req, delegate (UserLoginResponse resp)
         {
+            if (!resp.success)
+            {
+                ShowWarning(l10n.Get("warning"), l10n.Get("LoginFail"), l10n.Get("sure"), null, false);
+                return;
+            }
             LocalPlayerData.SetString("Account", Encode(req.usr));
             LocalPlayerData.SaveToDisk();
             if (SingletonBehaviour<GenSDKHelper>.instance.selfNotice())
@@ -528,6 +533,11 @@ public sealed class startUIManager : UIManager
 
         SingletonBehaviour<HttpWrapper>.instance.HttpRequest<RegisterRequest, UserLoginResponse>("newRegister", req, delegate (UserLoginResponse resp)
         {
+            if (!resp.success)
+            {
+                ShowWarning(l10n.Get("warning"), l10n.Get("duplicatedMail"), l10n.Get("sure"), null, false);
+                return;
+            }
             Localization l10n2 = Localization.instance;
             ShowWarning(l10n2.Get("Hint"), l10n2.Get("RegSuccess"), l10n2.Get("sure"), delegate {
                 LocalPlayerData.SetString("Account", Encode(req.account));

@@ -124,7 +124,7 @@ public sealed partial class GameServer
 	{
 		current = acc;
 		currentZone = null;
-		var resp = new UserLoginResponse { playerId = acc.PlayerId, ip = "127.0.0.1" };
+		var resp = new UserLoginResponse { playerId = acc.PlayerId, ip = "127.0.0.1", success = true };
 		for (int i = 0; i < zoneNames.Length; i++)
 			resp.zones.Add(new ZoneStatus { name = zoneNames[i], chName = "Zone " + (i + 1), status = ZoneStatus.ZoneStatus_Good, zoneId = i + 1 });
 		return resp;

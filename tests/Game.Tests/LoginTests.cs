@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // The login job in-process, as the player drives it: register (an empty account is refused first),
-// choose the zone, set a nickname, reach the main screen with the server stand-in's values, and log out.
+// choose the zone, set a nickname, reach the main screen with the server stand-in's values, and log out;
+// a taken account name and a wrong password are then refused at the login.
 public class LoginTests : PlayTest
 {
 	static new string Text(string path) => Await(path, go => go.GetComponent<UILabel>().text != "").GetComponent<UILabel>().text;
@@ -39,5 +40,25 @@ public class LoginTests : PlayTest
 		Click("ui_win_mainplayerinfo/window/QuitBtn");
 		WaitFor("ui_win_start/u9login/LoginGame");
 		Assert.Null(EngineLoop.Find("ui_win_main"));
+
+		// The taken account name and a wrong password are refused: the player stays at the login, free to type again.
+		HttpBehaviour.instance.F = server.BaseUrl + "game/";
+		Click("LoginGame");
+		Click("NewLogin");
+		Type(form + "account", "hero@mail.com");
+		Type(form + "password", "other22");
+		Type(form + "rePassword", "other22");
+		Click(form + "NewRegBtn");
+		Assert.Equal("This account name is taken.", Text("alertview/window/normal/hint"));
+		Click("alertview/window/sure");
+		Type("ui_win_start/hgLogin/login/account", "hero@mail.com");
+		Type("ui_win_start/hgLogin/login/password", "secret9");
+		Click("ui_win_start/hgLogin/login/NewLoginGame");
+		Assert.Equal("The account or password is wrong.", Text("alertview/window/normal/hint"));
+		Click("alertview/window/sure");
+		Type("ui_win_start/hgLogin/login/password", "secret1");
+		Click("ui_win_start/hgLogin/login/NewLoginGame");
+		CloseNotice();
+		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
