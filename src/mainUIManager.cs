@@ -1885,7 +1885,7 @@ public sealed class mainUIManager : BaseUIManager
 
     void UpdatePlayer()
     {
-        UpdatePlayerInfo(resp.playerInfo);
+        UpdatePlayerInfo(SingletonBehaviour<HttpWrapper>.instance.PlayerInfo);
         SingletonBehaviour<TopWindowContent>.instance.UpdateValueWithOutOther();
         LoadHint();
     }
