@@ -291,6 +291,8 @@ public sealed class legionUIManager : UIManager {
 	private void DoDeleteMember (LegionMember member) {
 		this.members.Remove(member);
 		this.memberList.Remove(member);
+		this.legionInfo.member--;
+		BindLegionInfo();
 	}
 
 	private void DoUpdateDuty (string duty) {
