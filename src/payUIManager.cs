@@ -489,12 +489,12 @@ public sealed class payUIManager : UIManager
         Localization local = Localization.instance;
         if (isVipRight)
         {
-            title.text = local.Get("VipRightTitle");
+            title.text = local.Get("PayTitle");
             hint.SetActive(hasVipReward());
         }
         else
         {
-            title.text = local.Get("PayTitle");
+            title.text = local.Get("VipRightTitle");
             hint.SetActive(false);
         }
         PlayerInfo pInfo = HttpWrapper.instance.PlayerInfo;
