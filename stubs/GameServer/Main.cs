@@ -40,6 +40,9 @@ public sealed partial class GameServer
 		return me.guides;
 	}
 
+	// Whether the main sync has the main screen open the event window: the GAMESERVER_HUODONG setting (1), or a test's own call.
+	public bool MainHuoDong = Environment.GetEnvironmentVariable("GAMESERVER_HUODONG") == "1";
+
 	// Answered with today's tasks too (DailyTasks.cs).
 	[Cmd("syncMainInfo")]
 	ObjPackage<MainPBRespExt> SyncMainInfo(MainPBReq req)
@@ -98,6 +101,7 @@ public sealed partial class GameServer
 		resp.rewards.AddRange(LadderRewards());
 		resp.wangZheInfo = WangZhePb(me);
 		resp.refreshTime = refreshSeconds;
+		resp.showMainHuoDong = MainHuoDong;
 		resp.sysInfo.maxVipLevel = maxVipLevel;
 		for (int vip = 0; vip <= maxVipLevel; vip++)
 		{
