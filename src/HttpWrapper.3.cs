@@ -509,7 +509,7 @@ public sealed partial class HttpWrapper
                     }
                     else
                     {               
-                        onFinished(resp);
+                        DoCheckOrderResp(resp, () => onFinished(resp));
                     }
                 }, null);
             }

@@ -328,6 +328,10 @@ public sealed partial class GameServer
 		sync.monthCard = MonthCardOf(me);
 		sync.lifeTimeCardResp = LifeTimeCardOf(me);
 		sync.growthFundResps.Add(GrowthFundOf(me));
+		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
+		for (int i = 0; i < golds.Length; i++)
+			sync.gifts.Add(new GiftItem { id = i + 1, itemId = "pay_gold", price = golds[i] / 10f, giftType = (int)GiftType.GT_COMMON,
+				isCanBuy = true, isFirstPay = me.info.currentMoney == 0, count = golds[i], addCount = golds[i] / 10, firstAddCount = golds[i] });
 		sync.gifts.Add(new GiftItem { id = 7, itemId = "monthcard", price = 25, giftType = (int)GiftType.GT_MONTH_CARD, isCanBuy = MonthCardOf(me).remainDays <= 0, count = 300 });
 		sync.gifts.Add(new GiftItem { id = 8, itemId = "growthfund", price = 98, giftType = (int)GiftType.GT_GROWTH_FUND, isCanBuy = !me.growthFund, count = 980 });
 		sync.gifts.Add(new GiftItem { id = 9, itemId = "lifetimecard", price = 98, giftType = (int)GiftType.GT_LIFE_TIME_CARD, isCanBuy = !me.lifeTimeCard, count = 980 });
@@ -342,7 +346,7 @@ public sealed partial class GameServer
 
 	VIPGiftResp VipGiftOf(Player me)
 	{
-		var resp = new VIPGiftResp { received = me.rewarded.Contains(VipGiftKey) };
+		var resp = Fill(new VIPGiftResp { received = me.rewarded.Contains(VipGiftKey) });
 		if (me.info.VipLevel > 0)
 			resp.rewardItemList.AddRange(new[] { Gold(20 * me.info.VipLevel), Silver(10000 * me.info.VipLevel) });
 		return resp;

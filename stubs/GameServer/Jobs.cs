@@ -28,6 +28,7 @@ public sealed partial class GameServer
 	sealed partial class Player
 	{
 		public DateTime freeDrawAt;
+		public readonly Dictionary<string, int> orderPacks = new Dictionary<string, int>();
 	}
 
 	// The prices, and the day's free gold draw: whether it is there and the milliseconds left to it (once drawn, the next
@@ -392,9 +393,12 @@ public sealed partial class GameServer
 	{
 		string serial = "order" + (++orderSerial);
 		Me.orders[serial] = false;
+		Me.orderPacks[serial] = req.productId;
 		return new CreateOrderResp { created = true, serialNum = serial };
 	}
 
+	// A paid order of a listed pack credits its gold (with the first top-up's bonus, or a later one's extra) and its price
+	// towards the VIP levels; the answer carries the pay gifts, cards and top-up events as they then stand.
 	[Cmd("CheckOrder", "checkOrder")]
 	CheckOrderResp CheckOrder(CheckOrderReq req)
 	{
@@ -403,15 +407,34 @@ public sealed partial class GameServer
 		string paid = me.orders.Where(o => o.Value).Select(o => o.Key).FirstOrDefault();
 		if (paid != null)
 		{
+			var state = new MainPBRespExt();
+			PayState(me, state);
+			GiftItem pack = state.gifts.Find(g => g.id == me.orderPacks[paid]);
 			me.orders.Remove(paid);
-			me.info.gold += 60;
-			me.info.currentMoney += 6;
+			if (pack != null)
+			{
+				me.info.gold += pack.count + (pack.isFirstPay ? pack.firstAddCount : pack.addCount);
+				me.info.currentMoney += (int)pack.price;
+			}
 			while (me.info.currentMoney >= me.info.nextVipNeedMoney)
 			{
 				me.info.VipLevel++;
 				me.info.nextVipNeedMoney *= 10;
 			}
 			resp.success = true;
+			state = new MainPBRespExt();
+			PayState(me, state);
+			EventsSync(me, state);
+			resp.giftItems = state.gifts;
+			resp.firstPay = state.firstPayGift;
+			resp.monthCard = state.monthCard;
+			resp.lifeTimeCardResp = state.lifeTimeCardResp;
+			resp.vipGiftResp = state.vipGiftResp;
+			resp.vipLevelGiftResp = state.vipLevelGiftResp;
+			resp.growthFundResp = state.growthFundResps[0];
+			resp.payGiftResp = state.payGiftResp;
+			resp.payDayGiftResp = state.payDayGiftResp;
+			resp.dailyPayGiftResp = state.dailyPayGiftResp;
 		}
 		return resp;
 	}

@@ -69,10 +69,6 @@ public sealed partial class GameServer
 		resp.sysInfo.inheritItemId = "item_chuanchengling";
 		resp.sysInfo.wuJiangInheritCostArr.AddRange(Enumerable.Range(0, maxEquipStar + 1));
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
-		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
-		for (int i = 0; i < golds.Length; i++)
-			resp.gifts.Add(new GiftItem { id = i + 1, itemId = "pay_gold", price = golds[i] / 10f, giftType = (int)GiftType.GT_COMMON,
-				isCanBuy = true, isFirstPay = !me.orders.ContainsValue(true), count = golds[i], addCount = golds[i] / 10, firstAddCount = golds[i] });
 		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
 		resp.sysInfo.maxWuJiangStar = maxWuJiangStar;
 		resp.sysInfo.maxSkillLevel = maxSkillLevel;

@@ -63,8 +63,10 @@ public class Job4Tests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// The 30 pack's order (the test server's first, order1) stays unpaid until the test marks it paid; the next order's
+	// check credits it: 300 gold, as much again on the first top-up, and 30 towards VIP 1 (10).
 	[Fact]
-	public void ChoosingAGoldPackCreatesAnOrderThatCreditsNothing()
+	public void AGoldPackCreditsNothingUntilItsOrderIsPaidThenItsGoldAndAVipLevel()
 	{
 		LoginToMain();
 
@@ -73,10 +75,17 @@ public class Job4Tests : PlayTest
 		Assert.Equal("0/10", Text("root/ui_win_pay/window/lbMoney"));
 		Click("root/ui_win_pay/window/VipBtn");
 		Frames(30);
-		Click("root/ui_win_pay/window/payItemList/grid/ui_item_pay/onDetailClick");
+		Click("root/ui_win_pay/window/payItemList/grid/ui_item_pay#1/onDetailClick");
 		Frames(90);
-
 		Assert.Equal("100", Text("topwindow/panel/gold"));
+
+		server.SetOrderPaid("order1");
+		Click("root/ui_win_pay/window/payItemList/grid/ui_item_pay#1/onDetailClick");
+		Assert.Equal("VIP0", Text("root/ui_win_viplevelup/window/oldLevelText"));
+		Until(() => Text("topwindow/panel/gold") == "700");
+
+		Assert.Equal("700", Text("topwindow/panel/gold"));
+		Assert.Equal(1, HttpWrapper.instance.PlayerInfo.VipLevel);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
