@@ -510,7 +510,7 @@ public sealed partial class HttpWrapper
                     }
                     else
                     {               
-                        onFinished(resp);
+                        DoCheckOrderResp(resp, () => onFinished(resp));
                     }
                 }, null);
             }

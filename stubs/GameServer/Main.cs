@@ -40,6 +40,9 @@ public sealed partial class GameServer
 		return me.guides;
 	}
 
+	// Whether the main sync has the main screen open the event window: the GAMESERVER_HUODONG setting (1), or a test's own call.
+	public bool MainHuoDong = Environment.GetEnvironmentVariable("GAMESERVER_HUODONG") == "1";
+
 	// Answered with today's tasks too (DailyTasks.cs).
 	[Cmd("syncMainInfo")]
 	ObjPackage<MainPBRespExt> SyncMainInfo(MainPBReq req)
@@ -66,10 +69,6 @@ public sealed partial class GameServer
 		resp.sysInfo.inheritItemId = "item_chuanchengling";
 		resp.sysInfo.wuJiangInheritCostArr.AddRange(Enumerable.Range(0, maxEquipStar + 1));
 		resp.storeRefreshItems.AddRange(StoreRefreshTimes());
-		int[] golds = { 60, 300, 980, 1980, 3280, 6480 };
-		for (int i = 0; i < golds.Length; i++)
-			resp.gifts.Add(new GiftItem { id = i + 1, itemId = "pay_gold", price = golds[i] / 10f, giftType = (int)GiftType.GT_COMMON,
-				isCanBuy = true, isFirstPay = !me.orders.ContainsValue(true), count = golds[i], addCount = golds[i] / 10, firstAddCount = golds[i] });
 		resp.showGoalTask = GoalTasks(null).tasks.Any(t => t.status != 3);
 		resp.sysInfo.maxWuJiangStar = maxWuJiangStar;
 		resp.sysInfo.maxSkillLevel = maxSkillLevel;
@@ -99,6 +98,7 @@ public sealed partial class GameServer
 		resp.rewards.AddRange(LadderRewards());
 		resp.wangZheInfo = WangZhePb(me);
 		resp.refreshTime = refreshSeconds;
+		resp.showMainHuoDong = MainHuoDong;
 		resp.sysInfo.maxVipLevel = maxVipLevel;
 		for (int vip = 0; vip <= maxVipLevel; vip++)
 		{
