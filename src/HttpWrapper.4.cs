@@ -524,7 +524,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
         TongTianInfo info = tongTianCache.info;
         // Heroes below the configured "tongTianLevel" are excluded. 15 is used when the parameter
         // is absent.
-        List<WuJiangBase> wjs = wuJCache.FindWuJiangs(wj => { return wj.level >= AppConst.P("tongTianLevel", 15); });
+        List<WuJiangBase> wjs = wuJCache.FindWuJiangs(wj => { return wj.isWuJiang && wj.level >= AppConst.P("tongTianLevel", 15); });
         for(int i = 0; i < wjs.Count ; ++i) {
             TongTianWuJiangEx wjEx = new TongTianWuJiangEx();
             wjEx.wuJiang = wjs[i];
