@@ -40,6 +40,7 @@ public sealed partial class GameServer
 		public readonly List<PlayerMailDetail> mails = new List<PlayerMailDetail> { WelcomeMail() };
 		public GuideListPB guides;
 		public Formation formation = Fill(new Formation { name = "" });
+		public DateTime powerAt;
 
 		public Player(string playerId)
 		{
@@ -83,6 +84,20 @@ public sealed partial class GameServer
 		}
 	}
 
+	static readonly TimeSpan powerTime = TimeSpan.FromMilliseconds(HttpWrapper.reconvertime);
+
+	// Stamina comes back one every recovery time of the player's clock since it was last spent, up to its maximum.
+	void RecoverPower(Player me)
+	{
+		while (me.info.power < me.info.maxPower && PlayerNow - me.powerAt >= powerTime)
+		{
+			me.info.power++;
+			me.powerAt += powerTime;
+		}
+		if (me.info.power >= me.info.maxPower)
+			me.powerAt = PlayerNow;
+	}
+
 	Account LoggedIn()
 	{
 		if (current == null)
@@ -92,7 +107,7 @@ public sealed partial class GameServer
 
 	string Zone { get { return requestZone ?? currentZone ?? ""; } }
 
-	// The player of the logged-in account in the zone the request went to (or the chosen zone).
+	// The player of the logged-in account in the zone the request went to (or the chosen zone), its stamina come back.
 	Player Me
 	{
 		get
@@ -100,6 +115,7 @@ public sealed partial class GameServer
 			Player p;
 			if (!LoggedIn().players.TryGetValue(Zone, out p))
 				Reject("NoRole");
+			RecoverPower(p);
 			return p;
 		}
 	}

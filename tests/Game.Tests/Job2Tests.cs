@@ -31,6 +31,10 @@ public class Job2Tests : PlayTest
 		Assert.Equal("xiaoguan_icon", WaitFor("root/ui_win_pve/window/par6/icon").GetComponent<UISprite>().spriteName);
 		Await("topwindow/panel/silver", go => go.GetComponent<UILabel>().text == "10100");
 		Assert.Equal("54", Text("topwindow/panel/power"));
+		// Six minutes on the server's clock give a point back, which the time sync brings.
+		server.TimeShift += TimeSpan.FromMilliseconds(HttpWrapper.reconvertime);
+		Until(() => HttpWrapper.instance.PlayerInfo.power == 55);
+		Assert.Equal(55, HttpWrapper.instance.PlayerInfo.power);
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }
