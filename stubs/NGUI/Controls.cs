@@ -1,7 +1,7 @@
 // Stand-in for the NGUI UI kit: event delegates, controls (UIButton, UIButtonScale, UIInput, UIProgressBar,
 // UISlider, UIToggle) and UICamera, which delivers the input queued in UnityEngine.EngineLoop.input:
 // the first enabled UICamera takes every queued event in its Update. A "click" on an active object whose
-// collider (if it has one) is enabled sends it OnPress(true), OnPress(false) and OnClick as NGUI does
+// collider is enabled (UICamera raycasts colliders) sends it OnPress(true), OnPress(false) and OnClick as NGUI does
 // (SendMessage to all its components); a "type" sets the object's UIInput.value (firing onChange) and submits it;
 // a "drag" by delta goes to the scroll view that holds the object, as its UIDragScrollView hands a finger's drag on.
 using System.Collections.Generic;
@@ -162,7 +162,7 @@ public class UICamera : MonoBehaviour
 		if (e.kind == "click")
 		{
 			Collider col = go.GetComponent<Collider>();
-			if (col != null && !col.enabled) return;
+			if (col == null || !col.enabled) return;
 			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);

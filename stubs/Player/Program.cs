@@ -3,6 +3,7 @@
 // at real time, 30 a second, and reads commands from stdin, one a line:
 //   click NAME-OR-PATH   type PATH TEXT   drag PATH X Y   screen   wait FRAMES   quit
 // A path segment NAME#N names the N-th (from 0) active one of like-named siblings, such as the items of a list.
+// A "click" reaches only an object whose collider is there and enabled; else it says why it took none.
 // "drag" drags the scroll view that holds PATH by X, Y pixels as a finger does, 20 a frame (Y up: a positive Y
 // brings a vertical list's later rows into view), then lets go. "quit" saves the prefs, as Unity does.
 // "screen" prints the active UI objects as the stand-in renderer: labels, sprites, inputs and buttons.
@@ -89,6 +90,8 @@ public static class Program
 			case "click":
 			case "type":
 				if (target == null) Console.WriteLine("no active object " + (parts.Length > 1 ? parts[1] : ""));
+				else if (parts[0] == "click" && target.GetComponent<Collider>() == null) Console.WriteLine(parts[1] + " has no collider: it takes no click");
+				else if (parts[0] == "click" && !target.GetComponent<Collider>().enabled) Console.WriteLine(parts[1] + " is disabled (its collider is off): the click is refused");
 				else EngineLoop.input.Enqueue(new InputEvent { kind = parts[0], target = target, text = parts.Length > 2 ? parts[2] : "" });
 				break;
 			case "drag":

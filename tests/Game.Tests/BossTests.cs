@@ -59,8 +59,7 @@ public class BossTests : PlayTest
 		Click("root/ui_win_xianren/window/xiaoguan0/click");
 		Await("root/ui_win_xianrenxiaoguandetail/window/title", Shows("Immortal I"));
 		Frames(30);
-		Click("root/ui_win_xianrenxiaoguandetail/window/SaoDang");
-		Await("floatView/window/content", Shows("Win this stage before you sweep it"));
+		AwaitDisabled("root/ui_win_xianrenxiaoguandetail/window/SaoDang");
 		Click("root/ui_win_xianrenxiaoguandetail/window/TiaoZhan");
 		WaitFor("root/ui_win_battle");
 		WaitFor("root/ui_win_xianrenbattleend/window/Sure", 60000);

@@ -138,8 +138,7 @@ public class CampaignTests : PlayTest
 		const string rows = "ui_win_liezhuan/window/xiaoGuanList/grid";
 		Click("root/ui_win_pve/window/LieZhuan");
 		Frames(60);
-		ClickRow(rows, 1, "tiaozhanBtn");
-		AwaitText("floatView/window/content", "Clear the stage before first");
+		AwaitDisabled(rows + "/ui_item_liezhuanxiaoguan#1/tiaozhanBtn");
 		ClickRow(rows, 0, "tiaozhanBtn");
 		Click("ui_win_liezhuanxiaoguandetail/window/TiaoZhan");
 		WaitFor("root/ui_win_battleend/window/Sure", 60000);

@@ -82,9 +82,8 @@ public class GiftsTests : PlayTest
 		Assert.Equal("Buys left today: 10/10", Text("root/ui_win_buysilver/window/lbTips"));
 		Click("root/ui_win_buysilver/window/BuyBtn");
 		Until(() => Text("root/ui_win_buysilver/window/lbTips") == "Buys left today: 9/10" && Text("topwindow/panel/silver") == "20000");
-		Click("root/ui_win_buysilver/window/BuyTenBtn");
 
-		Assert.Equal("No silver buys left today. Raise your VIP level for more?", Text("alertview/window/normal/hint"));
+		AwaitDisabled("root/ui_win_buysilver/window/BuyTenBtn");
 		Assert.Equal("20000", Text("topwindow/panel/silver"));
 		Assert.Equal("90", Text("topwindow/panel/gold"));
 		Assert.Equal(0, EngineLoop.exceptionCount);
@@ -218,8 +217,7 @@ public class GiftsTests : PlayTest
 			Until(() => Text(sign + "signTotal") == day.ToString());
 			if (day == 1)
 			{
-				Click(sign + "TotalSignBtn");
-				Frames(30);
+				AwaitDisabled(sign + "TotalSignBtn");
 				Assert.Equal("[ff5a00]1[-][c0e3ad]/7[-]", Text(sign + "totalRewardCount"));
 				Assert.Equal("100", Text("topwindow/panel/gold"));
 			}

@@ -132,8 +132,7 @@ public class LegionTests : PlayTest
 		Assert.Equal("10", Text("root/ui_win_main/window/gold"));
 		Click("root/ui_win_legionpacket/window/SureBtn");
 		Frames(30);
-		Click(legion + "DonateBtn");
-		Assert.Equal("You donated today already", Text("alertview/window/normal/hint"));
+		AwaitDisabled(legion + "DonateBtn");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
@@ -182,8 +181,7 @@ public class LegionTests : PlayTest
 		Assert.Equal("3000", Text("root/ui_win_legionbossbattleend/window/par0/hurt"));
 		Assert.Equal("You slew the legion boss!", Text("root/ui_win_legionbossbattleend/window/par0/killObj/kill"));
 		Click("root/ui_win_legionbossbattleend/window/Sure");
-		Click("root/ui_win_legionboss/window/activeObj/activebtn");
-		Assert.Equal("The legion boss is still resting", Text("alertview/window/normal/hint"));
+		AwaitDisabled("root/ui_win_legionboss/window/activeObj/activebtn");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
@@ -268,8 +266,7 @@ public class LegionTests : PlayTest
 		Click("root/ui_win_legionwarbattleend/window/Sure");
 		Frames(30);
 		Click("root/ui_win_legionwarselect/window/map/up0/onDetailClick");
-		Click("root/ui_win_legionwarselect/window/battleWindow/TiaoZhan");
-		Assert.Equal("Every general of this team has fallen", Text("floatView/window/content"));
+		AwaitDisabled("root/ui_win_legionwarselect/window/battleWindow/TiaoZhan");
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 }

@@ -101,6 +101,12 @@ public abstract class PlayTest : IDisposable
 		return WaitFor(path).GetComponent<UILabel>().text;
 	}
 
+	// Waits until the game has disabled the button at path: its collider is off, so NGUI gives it no click.
+	protected static void AwaitDisabled(string path)
+	{
+		Await(path, go => !go.GetComponent<Collider>().enabled);
+	}
+
 	// Closes the notice window that a login opens, back to the start screen's zone panel.
 	protected static void CloseNotice()
 	{

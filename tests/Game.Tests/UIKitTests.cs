@@ -49,6 +49,7 @@ public class UIKitTests
 		EngineLoop.Reset();
 		new GameObject("UICamera").AddComponent<UICamera>();
 		GameObject button = new GameObject("Start");
+		button.AddComponent<BoxCollider>();
 		button.AddComponent<UIEvent>();
 		var calls = new List<string>();
 		SysDelegate.OnClick = (go, eventName) => calls.Add(eventName);
