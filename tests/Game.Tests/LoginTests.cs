@@ -36,13 +36,10 @@ public class LoginTests : PlayTest
 		Assert.Equal("100", Text("ui_win_main/window/gold"));
 		Assert.NotEqual("0", Text("ui_win_main/window/fight"));
 
-		Click("ui_win_main/window/nickname");
-		Click("ui_win_mainplayerinfo/window/QuitBtn");
-		WaitFor("ui_win_start/u9login/LoginGame");
+		Logout();
 		Assert.Null(EngineLoop.Find("ui_win_main"));
 
 		// The taken account name and a wrong password are refused: the player stays at the login, free to type again.
-		HttpBehaviour.instance.F = server.BaseUrl + "game/";
 		Click("LoginGame");
 		Click("NewLogin");
 		Type(form + "account", "hero@mail.com");

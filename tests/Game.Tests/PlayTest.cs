@@ -140,6 +140,18 @@ public abstract class PlayTest : IDisposable
 	}
 
 	// Logs in to an existing account (password secret1) and enters its zone, up to the main screen.
+	// Logs out to the start screen, which then talks to this test's server again (logging out resets it to the config's).
+	protected void Logout()
+	{
+		AwaitWindow<mainUIManager>();
+		Click("ui_win_main/window/nickname");
+		AwaitWindow<mainplayerinfoUIManager>();
+		Click("ui_win_mainplayerinfo/window/QuitBtn");
+		WaitFor("ui_win_start/u9login/LoginGame");
+		AwaitWindow<startUIManager>();
+		HttpBehaviour.instance.F = server.BaseUrl + "game/";
+	}
+
 	protected static void LoginAgain(string account)
 	{
 		Click("LoginGame");

@@ -19,18 +19,6 @@ public class StartTests : PlayTest
 		WaitFor("root/ui_win_main/window/Mail");
 	}
 
-	// Logs out to the start screen, which then talks to this test's server again (logging out resets it to the config's).
-	void Logout()
-	{
-		AwaitWindow<mainUIManager>();
-		Click("ui_win_main/window/nickname");
-		AwaitWindow<mainplayerinfoUIManager>();
-		Click("ui_win_mainplayerinfo/window/QuitBtn");
-		WaitFor("ui_win_start/u9login/LoginGame");
-		AwaitWindow<startUIManager>();
-		HttpBehaviour.instance.F = server.BaseUrl + "game/";
-	}
-
 	[Fact]
 	public void AGuestBindsAFreeAccountThatThenLogsInToTheSamePlayer()
 	{
