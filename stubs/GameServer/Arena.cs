@@ -420,7 +420,7 @@ public sealed partial class GameServer
 		string time = DateTime.Now.ToString("MM-dd HH:mm");
 		me.wzRecords.Insert(0, new FightRecord { id = me.wzRecords.Count + 1, time = time, rankChange = change, win = win, myChanllenge = true,
 			oppInfo = BaseInfoOf(opp), hurtRecords = req.hurtRecords });
-		opp.wzRecords.Insert(0, new FightRecord { id = opp.wzRecords.Count + 1, time = time, rankChange = change, win = !win,
+		opp.wzRecords.Insert(0, new FightRecord { id = opp.wzRecords.Count + 1, time = time, rankChange = WangZheRankOf(opp) - oppRank, win = !win,
 			oppInfo = BaseInfoOf(me), hurtRecords = req.hurtRecords });
 		return new WangZheBattleEndResp { isWin = win, wangZheInfo = WangZheInfoOf(me) };
 	}

@@ -161,6 +161,104 @@ public class ArenaTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// Gives the named general that many exp pills.
+	static void FeedPills(string general, int pills)
+	{
+		const string detail = "ui_win_wujiangdetail/window/";
+		Click("root/ui_win_main/window/bottomList/WuJiang");
+		WaitFor(detail + "wuJiangList/grid/ui_item_wujiangdetailwujiang");
+		GeneralsTests.ClickItem(detail + "wuJiangList/grid", general, "onDetailClick");
+		Click(detail + "Levelup");
+		for (int i = 0; i < pills; i++)
+		{
+			Frames(20);
+			Click(detail + "yaoshuiList/grid/ui_item_exp/onDetailClick");
+		}
+		Frames(30);
+		Click(detail + "CloseBtn");
+		WaitFor("root/ui_win_main/window/Mail");
+	}
+
+	// Sets the three WangZhe teams (the third general of the list first) and beats the offered opponent of index opp,
+	// taking the rank.
+	static void WinWangZheFight(int opp, string rank)
+	{
+		OpenPvpTab("WangZhe");
+		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
+		for (int team = 0; team < 3; team++)
+		{
+			Click("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
+			Frames(30);
+			ClickItem("ui_win_pveformation/window/list/grid", team == 0 ? 2 : 0, "onDetailClick");
+			Frames(10);
+			Click("ui_win_pveformation/window/FightBtn");
+			Frames(30);
+		}
+		Click("ui_win_wangzhe/window/OppBtn");
+		AwaitWindow<wangzheoppUIManager>();
+		Click("ui_win_wangzheopp/window/par" + opp + "/onClickWrapper");
+		Click("ui_win_wangzheopp/window/FightBtn");
+		WaitFor("ui_win_pvpbattleend/window/Sure", 90000);
+		AwaitWindow<pvpbattleendUIManager>();
+		Click("ui_win_pvpbattleend/window/Sure");
+		AwaitText("ui_win_wangzhe/window/rank", rank);
+		AwaitWindow<wangzheUIManager>();
+		Click("ui_win_wangzhe/window/CloseBtn");
+	}
+
+	// Zhao takes a robot's WangZhe place and loses it to Guan; his lost defence shows the drop, and its revenge opens
+	// the versus window with Guan's teams (only the first shown at Guan's rank) and his own, whose fight is played out.
+	[Fact]
+	public void ARevengeFromALostWangZheDefenceFightsTheAttacker()
+	{
+		server.WangZheCooldown = 0;
+		LoginToMain("zhao@mail.com");
+		GeneralsTests.RecruitAndSummonLiuBei();
+		FeedPills("Zhang Fei", 2);
+		FeedPills("Sun Jian", 2);
+		WinWangZheFight(1, "18");
+		Logout();
+		LoginToMain("guan@mail.com", "Guan");
+		Click("root/ui_win_main/window/bottomList/HuntSoul");
+		foreach (string draw in new[] { "lookfor", "silverlookfor" })
+		{
+			Click("ui_win_huntsoul/window/" + draw);
+			Frames(90);
+			Click("ui_win_huntsoul/window/background");
+			Frames(30);
+		}
+		Click("ui_win_huntsoul/window/CloseBtn");
+		FeedPills("Zhang Fei", 6);
+		FeedPills("Sun Shangxiang", 2);
+		FeedPills("Sun Jian", 2);
+		WinWangZheFight(0, "18");
+		Logout();
+		LoginAgain("zhao@mail.com");
+
+		OpenPvpTab("WangZhe");
+		Click("ui_win_wangzhe/window/FightRecordBtn");
+		AwaitText("ui_win_fightrecord/window/recordList/grid/ui_item_fightrecord/result", "Defence:Lost, rank changed");
+		Assert.Equal("1", Text("ui_win_fightrecord/window/recordList/grid/ui_item_fightrecord/changeValue"));
+		AwaitWindow<fightrecordUIManager>();
+		ClickItem("ui_win_fightrecord/window/recordList/grid", 0, "onDetailClick");
+		AwaitWindow<wangzhehostilityUIManager>();
+		Click("ui_win_wangzhehostility/window/TiaoZhan");
+		AwaitText("ui_win_wangzhevs/window/oppName", "Guan's teams");
+		AwaitWindow<wangzhevsUIManager>();
+		Assert.Equal("???", Text("ui_win_wangzhevs/window/oppWindow/par1/fight"));
+		Assert.Null(EngineLoop.Find("ui_win_wangzhevs/window/oppWindow/par0/onClick"));
+		Assert.Equal("Liu Bei", Text("ui_win_wangzhevs/window/myWindow/par0/formationBtnLabel/wujiangName"));
+		Click("ui_win_wangzhevs/window/CloseBtn");
+		AwaitWindow<wangzhehostilityUIManager>();
+		Click("ui_win_wangzhehostility/window/TiaoZhan");
+		AwaitWindow<wangzhevsUIManager>();
+		Click("ui_win_wangzhevs/window/FightBtn");
+		WaitFor("root/ui_win_pvpbattle", 30000);
+		WaitFor("ui_win_pvpbattleend/window/Sure", 90000);
+		Assert.Equal(2, HttpWrapper.instance.GetWangZheInfo().info.leaveCount);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
 	// The HuangCheng screen shows the player's score and fights and the best three of both servers. A new player's two
 	// generals fill two of the three teams; with Liu Bei summoned into the third, a fight against the other server's player
 	// sets team against team, the loser's next team against the winner's generals still standing; the score moves to the

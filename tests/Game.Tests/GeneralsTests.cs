@@ -20,7 +20,7 @@ public class GeneralsTests : PlayTest
 	static void AwaitFloat(string text) => AwaitText("floatView/window/content", text);
 
 	// Clicks the button of the list item whose labels show text (a list's items share one name).
-	static void ClickItem(string grid, string text, string button)
+	internal static void ClickItem(string grid, string text, string button)
 	{
 		Transform item = WaitFor(grid).transform.Cast<Transform>()
 			.First(t => t.gameObject.GetComponentsInChildren<UILabel>().Any(l => l.text == text));
