@@ -1082,7 +1082,7 @@ public sealed partial class HttpWrapper
                 {
                     if (resp.playerInfo != null)
                     {
-                        playerInfo.CopyFrom(resp.playerInfo);
+                        AssetChange(resp.playerInfo, resp.infos, resp.packageItems);
                     }
 
                     if (resp.info != null)
@@ -1092,6 +1092,8 @@ public sealed partial class HttpWrapper
                         alwaysAttackCache.UpdateAlwaysAttackInfo(resp.info);
                     }
 
+                    foreach (var wuJiang in resp.wuJiangs)
+                        wuJCache.UpdateWuJiangKillNum(wuJiang.name, wuJiang.killNum);
 
                     if (onFinished != null)
                     {
