@@ -139,7 +139,6 @@ public abstract class PlayTest : IDisposable
 		Frames(60);
 	}
 
-	// Logs in to an existing account (password secret1) and enters its zone, up to the main screen.
 	// Logs out to the start screen, which then talks to this test's server again (logging out resets it to the config's).
 	protected void Logout()
 	{
@@ -152,6 +151,7 @@ public abstract class PlayTest : IDisposable
 		HttpBehaviour.instance.F = server.BaseUrl + "game/";
 	}
 
+	// Logs in to an existing account (password secret1) and enters its zone, up to the main screen.
 	protected static void LoginAgain(string account)
 	{
 		Click("LoginGame");
