@@ -21,12 +21,12 @@ public class ArenaTests : PlayTest
 		Click("ui_win_pvp/window/pvpbottom/bottomList/" + tab);
 	}
 
-	// Opens the formation window by the opener and puts in the first general of its list.
-	static void PutFirstGeneral(string opener)
+	// Opens the formation window by the opener and puts in the general of its list at index item (the first unless given).
+	static void PutGeneral(string opener, int item = 0)
 	{
 		Click(opener);
 		Frames(30);
-		Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang/onDetailClick");
+		Click("ui_win_pveformation/window/list/grid/ui_item_formationwujiang#" + item + "/onDetailClick");
 		Frames(10);
 		Click("ui_win_pveformation/window/FightBtn");
 	}
@@ -40,7 +40,7 @@ public class ArenaTests : PlayTest
 		LoginToMain();
 		Click("root/ui_win_main/window/bottomList/pvpLadder");
 		AwaitText("ui_win_pvp/window/rank", "2");
-		PutFirstGeneral("ui_win_pvp/window/ChangeFormation");
+		PutGeneral("ui_win_pvp/window/ChangeFormation");
 		Until(() => HttpWrapper.instance.PVPBattleFormation.wuJiangs.Count == 1);
 		Frames(30);
 		Click("ui_win_pvp/window/Opponent");
@@ -72,7 +72,7 @@ public class ArenaTests : PlayTest
 		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
 		for (int team = 0; team < 2; team++)
 		{
-			PutFirstGeneral("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
+			PutGeneral("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
 			Frames(30);
 		}
 		AwaitText("ui_win_wangzhe/window/baseWindow/par1/formationBtnLabel/wujiangName", "Sun Jian");
@@ -128,7 +128,7 @@ public class ArenaTests : PlayTest
 		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
 		for (int team = 0; team < 3; team++)
 		{
-			PutFirstGeneral("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
+			PutGeneral("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
 			Frames(30);
 		}
 		AwaitText("ui_win_wangzhe/window/baseWindow/par2/formationBtnLabel/wujiangName", "Liu Bei");
@@ -187,11 +187,7 @@ public class ArenaTests : PlayTest
 		Click("ui_win_wangzhe/ui_win_ruledialog/window/sureBtn");
 		for (int team = 0; team < 3; team++)
 		{
-			Click("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick");
-			Frames(30);
-			ClickItem("ui_win_pveformation/window/list/grid", team == 0 ? 2 : 0, "onDetailClick");
-			Frames(10);
-			Click("ui_win_pveformation/window/FightBtn");
+			PutGeneral("ui_win_wangzhe/window/baseWindow/par" + team + "/onClick", team == 0 ? 2 : 0);
 			Frames(30);
 		}
 		Click("ui_win_wangzhe/window/OppBtn");
@@ -278,7 +274,7 @@ public class ArenaTests : PlayTest
 		Click("alertview/window/sure");
 		Click("ui_win_crosspvp/window/FormationBtn");
 		AwaitWindow<CrossPvpFormationUIManager>();
-		PutFirstGeneral("ui_win_CrossPvpFormation/window/baseWindow/par2/onClick");
+		PutGeneral("ui_win_CrossPvpFormation/window/baseWindow/par2/onClick");
 		AwaitText("ui_win_CrossPvpFormation/window/baseWindow/par2/formationBtnLabel/wujiangName", "Liu Bei");
 		AwaitWindow<CrossPvpFormationUIManager>();
 		Click("ui_win_CrossPvpFormation/window/SureBtn");
