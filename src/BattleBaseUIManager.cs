@@ -139,17 +139,16 @@ public class BattleBaseUIManager : UIManager
             // indexes it.
             if (wuJiangs.Length > fightWuJiangs.Count)
             {
-                // The split path fills the first five slots from index 0 rather than from
-                // fightWuJiangs.Count, so it adds a full set of portraits on top of any existing
-                // ones.
+                // The split path fills the first five slots and then the second column, each
+                // starting after the portraits already present.
                 if (wuJiangParent1 != null && wuJiangs.Length - fightWuJiangs.Count > 5)
                 {
-                    for (int i = 0; i < 5; i++)
+                    for (int i = fightWuJiangs.Count; i < 5; i++)
                     {
                         InitWuJiangs(cache, wuJiangParent, wuJiangs[i].name);
                     }
 
-                    for (int i = 5; i < wuJiangs.Length; i++)
+                    for (int i = fightWuJiangs.Count; i < wuJiangs.Length; i++)
                     {
                         InitWuJiangs(cache, wuJiangParent1, wuJiangs[i].name);
                     }
@@ -158,7 +157,7 @@ public class BattleBaseUIManager : UIManager
                 {
                     for (int i = fightWuJiangs.Count; i < wuJiangs.Length; i++)
                     {
-                        InitWuJiangs(cache, wuJiangParent, wuJiangs[i].name);
+                        InitWuJiangs(cache, wuJiangParent1 != null && i >= 5 ? wuJiangParent1 : wuJiangParent, wuJiangs[i].name);
                     }
                 }
             }
