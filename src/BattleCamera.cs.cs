@@ -1799,7 +1799,7 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
                     float angle = Mathf.LerpAngle(0, info.Pan, t);
                     Quaternion rot = Quaternion.Euler(0, angle, 0);
                     transform.position = info.Pos + rot * offset;
-                    transform.rotation = info.ResetRot * Quaternion.Euler(0, angle, 0);
+                    transform.rotation = rot * info.ResetRot;
                 },
                 false,
                 null));
