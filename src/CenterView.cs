@@ -62,10 +62,12 @@ public sealed class CenterView : SingletonBehaviour<CenterView> {
 			if(resp == null || resp.noticeList == null) {
 				return;
 			}
-			// Each fetch replaces the whole queue and starts a new showNotice chain, even while an
-			// earlier chain is still running.
+			// Each fetch replaces the whole queue, stops any earlier showNotice chain and starts a
+			// new one.
+			StopCoroutine("showNotice");
+			window.gameObject.SetActive (false);
 			noticeList = resp.noticeList;
-			StartCoroutine(showNotice());
+			StartCoroutine("showNotice");
 		}, null, true, true, false, false);
 	}
 	
@@ -109,7 +111,7 @@ public sealed class CenterView : SingletonBehaviour<CenterView> {
 		// Pops the shown notice and chains to the next one until the queue is empty.
 		noticeList.RemoveAt(0);
 		if(noticeList.Count > 0) {
-			StartCoroutine (showNotice ());
+			StartCoroutine ("showNotice");
 		}
 
 	}
