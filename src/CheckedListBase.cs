@@ -91,8 +91,8 @@ public class CheckedListBase<T> : ListBase<T>
     /// </summary>
     protected override void BeforeRemove(T val)
     {
-        // checkedValue is dereferenced here, so a null reference-type selection will throw.
-        if(checkedValue.Equals(val))
+        // A null reference-type selection means nothing is checked, so there is nothing to move.
+        if(checkedValue != null && checkedValue.Equals(val))
         {
             int index = 0;
             for(int i = 0; i < dataValues.Length; i++)
@@ -103,8 +103,8 @@ public class CheckedListBase<T> : ListBase<T>
                     break;
                 }
             }
-            // For example, removing index 4 of 5 selects index 3. Removing the only entry leaves
-            // index 0, which is the value being removed.
+            // For example, removing index 4 of 5 selects index 3. Removing the only entry clears
+            // the selection.
             if(index >= dataValues.Length - 1)
             {
                 if(index > 0)
@@ -113,7 +113,7 @@ public class CheckedListBase<T> : ListBase<T>
                 }
                 else
                 {
-                    index = 0;
+                    index = dataValues.Length;
                 }
             }
             else
