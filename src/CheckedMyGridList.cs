@@ -67,12 +67,13 @@ public sealed class CheckedMyGridList<T> : MonoBehaviour
 
     public void UpdateList(List<T> vals)
     {
-        // The old children are destroyed, but the items list is never cleared, so it keeps their
-        // references across calls.
+        // The old children are destroyed and the items list is cleared, so it holds only the
+        // items built by this call.
         for(int i = grid.transform.childCount - 1; i >= 0; i--)
         {
             UnityEngine.Object.Destroy(grid.transform.GetChild(i).gameObject);
         }
+        items.Clear();
 
         dataValues = vals.ToArray();
 
