@@ -136,7 +136,7 @@ public sealed class DownloadManager: SingletonBehaviour<DownloadManager> {
 					string directoryPath = Path.GetDirectoryName(outputPath);
 					CheckDirectory(directoryPath);
 					if(!zipEntry.IsDirectory) {
-						if(!File.Exists(outputPath)) {
+						{
 							byte[] buffer = new byte[4096];
 							Stream zipStream = file.GetInputStream(zipEntry);
 							using(FileStream outputStream = File.Create(outputPath)) {
@@ -220,6 +220,8 @@ public sealed class DownloadManager: SingletonBehaviour<DownloadManager> {
 				}, (string error) => {
 					isFinished = true;
 				});
+			} else {
+				isFinished = true;
 			}
 			while(!isFinished) {
 				yield return null;
@@ -264,6 +266,7 @@ public sealed class DownloadManager: SingletonBehaviour<DownloadManager> {
 			return false;
 		}
 		string[] backFiles = Directory.GetFiles(stepBackPath);
+		Directory.CreateDirectory(stepDownPath);
 		foreach(string backFile in backFiles) {
 			string nameWithoutPath = CheckFileName(backFile);
 			if(nameWithoutPath.EndsWith(SingletonScriptable<PathManager>.instance.codeFile)) {
