@@ -122,6 +122,8 @@ public sealed class ExclusiveForgeUIManager : UIManager
 
     private GameObject _ruleObj;
 
+    private Coroutine _forgeCutdownCoroutine;
+
     protected override string groupName
     {
         get { return "ExclusiveForge"; }
@@ -347,14 +349,22 @@ public sealed class ExclusiveForgeUIManager : UIManager
             ShowForgingWindow(true);
             LoadForgingWindowInfo(weapon);
             LoadForgeMaterialWindowInfo(weapon);
-            StartCoroutine(ShowForgeCutdownTime());
+            if (_forgeCutdownCoroutine != null)
+            {
+                StopCoroutine(_forgeCutdownCoroutine);
+            }
+
+            _forgeCutdownCoroutine = StartCoroutine(ShowForgeCutdownTime());
         }
         else
         {
             ShowForgingWindow(false);
-            // StopCoroutine with a fresh enumerator does not match the instance started above, so
-            // any running countdown keeps going.
-            StopCoroutine(ShowForgeCutdownTime());
+            // The countdown started above is stopped through its stored handle.
+            if (_forgeCutdownCoroutine != null)
+            {
+                StopCoroutine(_forgeCutdownCoroutine);
+                _forgeCutdownCoroutine = null;
+            }
         }
 
         if (weapon.weaponState == 2)
