@@ -154,6 +154,7 @@ public sealed class FXManager : SingletonBehaviour<FXManager>{
 			}
 			
 			// handleFinish is skipped if the object was destroyed while running.
+			activeFx.Remove(fx);
 			if(fx != null) {
 				if (handleFinish != null)
 					handleFinish ();
@@ -208,6 +209,7 @@ public sealed class FXManager : SingletonBehaviour<FXManager>{
 				yield return null;
 			}
 
+			activeFx.Remove(fx);
 			if(fx != null) {
 				if (handleFinish != null)
 					handleFinish ();
