@@ -41,10 +41,20 @@ public sealed class GoalTaskItem
         needCount = sou.needCount;
         currentCount = sou.currentCount;
         status = sou.status;
-        // Both rewards are copied into the existing objects, so this throws if either side lacks
-        // one of these optional fields.
-        reward.CopyFrom(sou.reward);
-        limitReward.CopyFrom(sou.limitReward);
+        // Each reward is copied only when the source carries it, into the existing object or a
+        // new one; an absent optional field keeps the reward already held.
+        if (sou.reward != null)
+        {
+            if (reward == null)
+                reward = new RewardItem();
+            reward.CopyFrom(sou.reward);
+        }
+        if (sou.limitReward != null)
+        {
+            if (limitReward == null)
+                limitReward = new RewardItem();
+            limitReward.CopyFrom(sou.limitReward);
+        }
         val = sou.val;
     }
 }
