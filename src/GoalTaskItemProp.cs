@@ -80,6 +80,7 @@ public sealed class GoalTaskItemProp : ListItemBase<GoalTaskItem>
             val = item.needCount.ToString();
         }
         title.text = string.Format(Localization.instance.Get ("goaltype_" + item.taskType), val);
+        btnIcon.gameObject.SetActive(true);
         // Both day branches enable claiming with the same icon.
         if (item.status == 1 || item.status == 2)
         {
@@ -114,8 +115,7 @@ public sealed class GoalTaskItemProp : ListItemBase<GoalTaskItem>
             }
             else
             {
-                // This hides the icon and nothing here turns it back on, so a reused item keeps it
-                // hidden.
+                // This hides the icon; it is shown again at the start of each bind.
                 btnIcon.gameObject.SetActive(false);
                 count.text = string.Format("[ffffff]{0}/{1}[-]", item.currentCount, item.needCount); 
             }
