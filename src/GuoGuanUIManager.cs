@@ -158,6 +158,7 @@ public sealed class GuoGuanUIManager : UIManager
                     // refreshes afterwards in either case.
                     if (resp.status == 0)
                     {
+                        info.todayRewarded = true;
                         ReceivedItemView.ShowReceivedItemView(this.gameObject, rewardObj, resp.drops, allWuJiangNames, delegate(GameObject o)
                         {
                             rewardObj = o;
