@@ -74,7 +74,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     {
         m_httpManager.Send(ServiceRequestAction.SERVER_GET_TXCHAT_DATA, new ChatReq(headUrl, 0, 0), (ChatInfo resp) => {
             playerInfo.headTexture = resp.headTex;
-            onFinished(resp);
+            if (onFinished != null)
+            {
+                onFinished(resp);
+            }
         });
     }
 
