@@ -77,7 +77,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     }
     public void SwapFightSoul(int soulId, System.Action<bool> onFinished = null)
     {
-        // This checks every type from 1 to 7 and calls EquipFightSoul for each type whose one-star
+        // This checks every type from 1 to 7 and calls EquipFightSoulOne for each type whose one-star
         // souls include soulId. If the id appears under several types, several requests go out and
         // onFinished can fire more than once. If it appears under none, onFinished is never
         // called.
@@ -91,7 +91,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
 
             if (maxSoul != null)
             {
-                EquipFightSoul(new List<int>{i}, onFinished);
+                EquipFightSoulOne(i, soulId, onFinished);
             }            
         }
     }
