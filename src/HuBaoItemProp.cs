@@ -82,6 +82,7 @@ public sealed class HuBaoItemProp : MonoBehaviour
 
         // Effects from a previous binding are stopped first; each branch below starts only the one
         // it needs.
+        StopCoroutine("ShowTime");
         uiFx.Stop();
 		addFx.Stop();
 		// Locking depends on the player's current VIP level, so the same item can switch state
