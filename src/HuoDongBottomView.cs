@@ -374,7 +374,7 @@ public sealed class HuoDongBottomView : MonoBehaviour
         var sysInfo = SingletonBehaviour<HttpWrapper>.instance.SysInfo;
         if (SingletonBehaviour<HttpWrapper>.instance.PlayerInfo.Level < sysInfo.unlockXianRenLevel)
         {
-            SingletonBehaviour<FloatView>.instance.Show(string.Format(Localization.instance.Get("xianrenClick"), sysInfo.unlockMoWangLevel), 2f, 0.5f);
+            SingletonBehaviour<FloatView>.instance.Show(string.Format(Localization.instance.Get("xianrenClick"), sysInfo.unlockXianRenLevel), 2f, 0.5f);
             return;
         }
 
