@@ -399,6 +399,11 @@ public sealed class InitScene
 
             GameObject httpWrapperNode = new GameObject("httpWrapper");
             httpWrapperNode.AddComponent<HttpWrapper>();
+
+            if (SingletonBehaviour<GenSDKHelper>.instance.is3rdPay)
+            {
+                SingletonBehaviour<GenSDKHelper>.instance.onPaybackAction = SingletonBehaviour<HttpWrapper>.instance.onPayBack;
+            }
         }
 
         GameObject levelUpGo = new GameObject("levelup");
