@@ -30,7 +30,7 @@ public sealed class LegionBossTbl
 	public static Vector3 getSize(string id)
 	{
 		// Throws if the size cell is missing or not a number; one value scales all three axes.
-		float num = float.Parse(ResTableFullNameWrapper.GetItem("legionboss", id, "size"));
+		float num = float.Parse(ResTableFullNameWrapper.GetItem("legionboss", id, "size"), System.Globalization.CultureInfo.InvariantCulture);
 		return new Vector3(num, num, num);
 	}
 }

@@ -100,7 +100,7 @@ public sealed class LimitBossTbl
     /// </summary>
     public static Vector3 getSize(string bossName)
     {
-        float size = float.Parse(ResTableFullNameWrapper.GetItem(tblName, bossName, "size"));
+        float size = float.Parse(ResTableFullNameWrapper.GetItem(tblName, bossName, "size"), System.Globalization.CultureInfo.InvariantCulture);
 
         return new Vector3(size, size, size);
     }

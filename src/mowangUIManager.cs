@@ -434,8 +434,8 @@ public sealed class mowangUIManager : UIManager
         string weapon = tbl.Get(currentId.ToString(), "weapon");
         string assistWeapon = tbl.Get(currentId.ToString(), "assistWeapon");
         string bossname = tbl.Get(currentId.ToString(), "bossname");
-        float positionz = float.Parse(tbl.Get(currentId.ToString(), "positionz"));
-        float scale = float.Parse(tbl.Get(currentId.ToString(), "scale"));
+        float positionz = float.Parse(tbl.Get(currentId.ToString(), "positionz"), System.Globalization.CultureInfo.InvariantCulture);
+        float scale = float.Parse(tbl.Get(currentId.ToString(), "scale"), System.Globalization.CultureInfo.InvariantCulture);
         int weapontype = int.Parse(tbl.Get(currentId.ToString(), "weapontype"));
         SingletonBehaviour<UI3DHelper>.instance.Load3DAniModel(bossname, weapontype, weapon, assistWeapon, "stand",
                                                                new Vector3(0, 0, positionz),
