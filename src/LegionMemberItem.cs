@@ -61,6 +61,7 @@ public sealed class LegionMemberItem : ListItemBase<LegionMember>
         packetNum.text = val.packets.Count.ToString();
         // StartCoroutine by name needs the object active in the hierarchy; an inactive row only
         // stops the bounce, and ShowRedPacket can start it later.
+        StopCoroutine("ShowPacket");
         if (gameObject.activeInHierarchy && val.packets.Count > 0)
             StartCoroutine("ShowPacket");
         else
@@ -80,6 +81,7 @@ public sealed class LegionMemberItem : ListItemBase<LegionMember>
 	/// </summary>
 	public void  ShowRedPacket()
 	{
+        StopCoroutine("ShowPacket");
         if (Value.packets.Count > 0)
             StartCoroutine("ShowPacket");
         else
@@ -118,6 +120,7 @@ public sealed class LegionMemberItem : ListItemBase<LegionMember>
                 packetIcon.transform.localPosition = new Vector3(0, d2);
                 yield return null;
             }
+            yield return null;
         }
         yield return null;
     }
