@@ -141,7 +141,8 @@ public sealed class LegionWarRoundProp : MonoBehaviour
 
 	private void BindStartValue(LegionWarSchedule schedule, InitLegionWarResp info, Action OnNextPhase)
 	{
-		// Each call starts another countdown coroutine without stopping earlier ones.
+		// Each call stops earlier countdown coroutines before starting a new one.
+		StopAllCoroutines();
 		StartCoroutine(RefreshTime(info, OnNextPhase));
 		var localization = Localization.instance;
 		notStartObj.SetActive(false);
