@@ -323,7 +323,8 @@ internal sealed class legionWarUIManager : UIManager
     while (this != null && gameObject != null && myLegionWarInfo.schedule.leaveRegisterTime > 0)
     {
       var ts = TimeSpan.FromMilliseconds(myLegionWarInfo.schedule.leaveRegisterTime);
-      mutilFuncitonLbl.text = Convert.ToDateTime(ts.ToString()).ToString("HH:mm:ss");
+      mutilFuncitonLbl.text = string.Format("{0}:{1}:{2}", Mathf.FloorToInt((float) ts.TotalHours).ToString("D2"),
+        ts.Minutes.ToString("D2"), ts.Seconds.ToString("D2"));
       ButtonHelper.SetButtonEnabledOrange(mutilBtnObj, false);
       yield return new WaitForSeconds(1f);
     }
