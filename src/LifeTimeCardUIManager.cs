@@ -135,9 +135,9 @@ public sealed class LifeTimeCardUIManager : JiangLiUIBase<LifeTimeCardUIManager>
     {
         if (myResp.isbuy)
         {
-            // Gold before and after is read from this separate HttpWrapper, not from the shared
-            // instance that makes the request.
-            var wrapper = new HttpWrapper();
+            // Gold before and after is read from the shared HttpWrapper instance that makes the
+            // request.
+            var wrapper = SingletonBehaviour<HttpWrapper>.instance;
 
             // 运营统计
             var beforeGold = wrapper.PlayerInfo.gold;
