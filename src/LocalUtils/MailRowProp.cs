@@ -70,6 +70,7 @@ namespace LocalUtils
             else
             {
                 statusIcon.SetActive(false);
+                deleteIcon.SetActive(false);
             }
         }
     }
