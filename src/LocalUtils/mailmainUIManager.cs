@@ -34,6 +34,8 @@ namespace LocalUtils
 
         private GameObject viewObj;
 
+        private EmailType currentMailType;
+
         protected override void InitOther()
         {
             ShowWindowAni = true;
@@ -76,6 +78,7 @@ namespace LocalUtils
 
         private void InitList(EmailType mailType)
         {
+            currentMailType = mailType;
             mailList.UpdateList(mails.FindAll(mail => { return mail.mailType == (int)mailType; }));
         }
 
@@ -108,7 +111,7 @@ namespace LocalUtils
             if (mail.status == PlayerMailDetail.Status_DontShow)
             {
                 mails.Remove(mail);
-                mailList.UpdateList(mails,0);
+                mailList.UpdateList(mails.FindAll(m => { return m.mailType == (int)currentMailType; }),0);
             }
             mailList.UpdateValue(mail);
             UpdateAllattachBtn();
@@ -250,7 +253,7 @@ namespace LocalUtils
                 {
                     //有元宝变化
                 }
-                mailList.UpdateList(mails);
+                InitList(currentMailType);
                 onUpdate();
                 LoadHint();
                 UpdateAllattachBtn();
@@ -335,7 +338,7 @@ namespace LocalUtils
                     }
                 }
                 UpdateAlldeleteBtn();
-                mailList.UpdateList(mails,0);
+                mailList.UpdateList(mails.FindAll(m => { return m.mailType == (int)currentMailType; }),0);
             }, null);
         }
 
