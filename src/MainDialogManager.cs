@@ -108,9 +108,9 @@ public sealed class MainDialogManager : SingletonScriptable<MainDialogManager>
 			{
 				int index = Random.Range(0, list.Count);
 				result = list[index];
-				// The length check stops the loop from spinning forever on a one-line list. The
+				// The all-equal check stops the loop from spinning forever when no other text exists. The
 				// repeat check compares text, so two rows with the same content count as a repeat.
-				if (lastContent == null || !LocalUtils.Utils.IsStrEqual(result.content, lastContent.content) || list.Count <= 1)
+				if (lastContent == null || !LocalUtils.Utils.IsStrEqual(result.content, lastContent.content) || list.TrueForAll(c => LocalUtils.Utils.IsStrEqual(c.content, lastContent.content)))
 				{
 					break;
 				}
