@@ -237,9 +237,9 @@ public sealed class MyUIGrid : UIWidgetContainer
             var panelCenter = CalcPanelCenter();
             if (centerObject != null)
             {
-                // dis is measured in world units, while size is the collider's local size plus
-                // space.
-                dis = centerObject.transform.position.x - panelCenter.x;
+                // dis is converted from world units into the grid's local units, matching size,
+                // which is the collider's local size plus space.
+                dis = (centerObject.transform.position.x - panelCenter.x) / myTrans.lossyScale.x;
                 size = centerObject.GetComponent<BoxCollider>().size.x + space;
             }
             int cnt = myTrans.childCount;
@@ -287,7 +287,7 @@ public sealed class MyUIGrid : UIWidgetContainer
             var panelCenter = CalcPanelCenter();
             if (centerObject != null)
             {
-                dis = centerObject.transform.position.y - panelCenter.y;
+                dis = (centerObject.transform.position.y - panelCenter.y) / myTrans.lossyScale.y;
                 size = centerObject.GetComponent<BoxCollider>().size.y + space;
             }
             for (int j = 0, cnt = myTrans.childCount; j < cnt; j++)
