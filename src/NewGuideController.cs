@@ -529,7 +529,7 @@ public sealed class NewGuideController : SingletonBehaviour<NewGuideController> 
 
             LocalUtils.Utils.SetActive(shadow, true);
 
-            if(!string.IsNullOrEmpty(currentGuideItem.sound)) {
+            if(currentGuideItem != null && !string.IsNullOrEmpty(currentGuideItem.sound)) {
                 ObjectCache cache = SingletonBehaviour<ObjectCache>.instance;
                 cache.CacheAssets(false, soundGroup, null, delegate {
                     SingletonBehaviour<AudioManager>.instance.PlayUI(currentGuideItem.sound);
@@ -537,7 +537,7 @@ public sealed class NewGuideController : SingletonBehaviour<NewGuideController> 
             }
 
 
-            // The sound block before this line reads currentGuideItem without this check.
+            // The sound block before this line also checks currentGuideItem.
             if(currentGuideItem != null) {
                 hintLabel.text = currentGuideItem.hint;
                 hintLabel.OnReshow();
@@ -624,9 +624,8 @@ public sealed class NewGuideController : SingletonBehaviour<NewGuideController> 
                 if(!breakup) {
                     int findIndex = -1;
                     for(int i = 0; i < currentGuideSteps.Count; i++) {
-                        // This tests the step's item, not the target, so once the item is finished
-                        // no target matches.
-                        if(currentGuideItem.finished)
+                        // Finished targets are skipped so the remaining targets can match.
+                        if(currentGuideSteps[i].finished)
                             continue;
                         if(Invoke(currentGuideSteps[i].clickObj, currentGuideItem.hintCond)) {
                             findIndex = i;
@@ -655,7 +654,7 @@ public sealed class NewGuideController : SingletonBehaviour<NewGuideController> 
             if(hasFinished >= 0)
                 Hint(currentGuideSteps[hasFinished]);
         } else
-            StartCoroutine(checkCondHint());
+            StartCoroutine("checkCondHint");
     }
 
     private GameObject CheckGameObj(string eventName) {
@@ -667,6 +666,7 @@ public sealed class NewGuideController : SingletonBehaviour<NewGuideController> 
     }
 
     private void doRefresh(bool isChangeWindow) {
+        StopCoroutine("checkCondHint");
         currentGuideItem = checkItem(winName, isChangeWindow);
         currentGuideSteps.Clear();
 
