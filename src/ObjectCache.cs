@@ -38,6 +38,10 @@ public sealed class ObjectCache : SingletonBehaviour<ObjectCache>
 				// record and still report completion.
 				if (this.assets.ContainsKey(assetName))
 				{
+					ObjectCacheRec existingRec = this.assets[assetName];
+					existingRec.addGroupName(groupName);
+					existingRec.isPermanent = (existingRec.isPermanent || isPermanent);
+					existingRec.LastTime = Time.realtimeSinceStartup;
 					onfinished();
 					return;
 				}
