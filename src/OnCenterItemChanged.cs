@@ -79,7 +79,10 @@ public sealed class OnCenterItemChanged : MonoBehaviour
 				this.DoEnterCenter(this.mCenterItem);
 			}
 			this.grid.Reposition(this.mCenterItem, false);
-			this.centerChildScript.CenterOn(this.mCenterItem.transform);
+			if (this.mCenterItem != null)
+			{
+				this.centerChildScript.CenterOn(this.mCenterItem.transform);
+			}
 		}
     }
 
