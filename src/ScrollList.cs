@@ -199,6 +199,7 @@ public class ScrollList<T> : MonoBehaviour
             // In multi-column grids the window must start on a line boundary. Example: startIndex
             // 7 with maxPerLine 3 becomes 6.
             startIndex = startIndex / grid.maxPerLine * grid.maxPerLine;
+            startShow = startShow / grid.maxPerLine * grid.maxPerLine;
             hideCount = startShow - startIndex;
         }
 
