@@ -245,10 +245,12 @@ public sealed class SelectListBase<T> : ScrollList<T> {
         if (IsCheckedValue(val))
         {
             script.Checked = true;
+            script.EnableChecked = true;
         }
         else
         {
             script.Checked = false;
+            script.EnableChecked = !isMultiply || maxCount == 1 || checkedValue.Count < maxCount || maxCount <= 0;
         }
     }
 }
