@@ -91,8 +91,11 @@ public sealed class SignInitResp
             signRewards.Add(sr);
         }
 
-        // totalSignReward is not created in the constructor, so the target must already hold one,
-        // or this throws.
+        // totalSignReward is not created in the constructor, so one is created here when missing.
+        if (totalSignReward == null)
+        {
+            totalSignReward = new TotalSignReward();
+        }
         totalSignReward.CopyFrom(sou.totalSignReward);
     }
 
