@@ -64,7 +64,10 @@ public sealed class SkillColliderNew : ISkillCollider
             }
             yield return null;
         }
-        this.Halt();
+        if (this.runningId == id)
+        {
+            this.Halt();
+        }
     }
     
     public override void StartTest()
