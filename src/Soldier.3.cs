@@ -734,7 +734,7 @@ public sealed partial class Soldier : AnimationBehaviour
 
 		/// <summary>
 		/// Buff_C is sampled before starting so the once-only start hook fires only on the
-		/// transition from no records to some, and never for negative durations.
+		/// transition from no records to some.
 		/// </summary>
 		internal virtual void AddBuff(BuffRec once)
 		{
@@ -744,7 +744,7 @@ public sealed partial class Soldier : AnimationBehaviour
 				onStartI(once);
 			}
 			Buff_Start_(once);
-			if (!pos && Buff_C && once.duration >= 0)
+			if (!pos && Buff_C)
 			{
 				Buff_OnStartInvoker();
 			}
