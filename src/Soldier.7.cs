@@ -1035,9 +1035,13 @@ public sealed partial class Soldier : AnimationBehaviour
 			A((SingletonBehaviour<LevelBehaviour>.instance.A != LevelBehaviour.Mode.PVE_SHOWSKILL) ? 0 : owner.bhk);
 			if (restoreSelected)
 			{
-				// selectedIndex indexes groupSkills but was checked against the full skill list,
-				// so it only matches when the chosen group keeps the original order.
-				groupSkills[selectedIndex].A(value);
+				// selectedIndex was checked against the full skill list, so it is mapped to the
+				// selected skill's position in groupSkills, or -1 if that group lacks it.
+				selectedIndex = groupSkills.IndexOf(allSkills[selectedIndex]);
+				if (selectedIndex >= 0)
+				{
+					groupSkills[selectedIndex].A(value);
+				}
 			}
 		}
 
