@@ -182,6 +182,8 @@ public sealed partial class Soldier : AnimationBehaviour {
 			int signal;
 			while (this.A(channel, out signal, out args)) {
 				if (signal == 8) {
+					bec = this.MoveSpeed;
+					bgu = MoveState.A;
 					this.B(signal, args);
 					yield break;
 				}
