@@ -1044,9 +1044,12 @@ public sealed partial class Soldier : AnimationBehaviour
             public override void RefreshHint(Soldier target, UnityEngine.Vector2 mousePos)
             {
                 List<Soldier> enemyList = SingletonBehaviour<LevelBehaviour>.instance.jer(m_refOwner.biv.bek);
-                // Markers are only added here and are recycled in OutHint. Clear drops references
-                // without recycling, so calling this twice before OutHint leaves the first batch
-                // unrecycled.
+                // Markers are only added here and are recycled in OutHint. Markers from an
+                // earlier call are recycled before the list is cleared.
+                for (int j = 0; j < m_sh_aims.Count; j++)
+                {
+                    SingletonBehaviour<ObjectCache>.instance.Recycle(m_sh_aims[j]);
+                }
                 m_sh_aims.Clear();
                 for (int i = 0; i < enemyList.Count; i++)
                 {
@@ -1139,11 +1142,11 @@ public sealed partial class Soldier : AnimationBehaviour
                     m_hintGo.transform.rotation = ownerTran.rotation;
                     UnityEngine.Vector3 ownerPos = ownerTran.position;
                     // The collider offset is rotated with the owner so the hint follows the
-                    // owner's facing; the damage shape below uses the unrotated offset.
+                    // owner's facing; the damage shape below uses the same rotated offset.
                     UnityEngine.Vector3 hintOffsetTemp = ownerTran.rotation * new UnityEngine.Vector3(m_hintOffset.x, 0.1f, m_hintOffset.z);
                     m_hintGo.transform.position = new UnityEngine.Vector3(ownerPos.x + hintOffsetTemp.x, 0.1f, ownerPos.z + hintOffsetTemp.z);
                     Utils.SetActive(m_hintGo, true);
-                    m_getDamageShape.SetPivot(m_refOwner.biv.bdw + new UnityEngine.Vector2(m_hintOffset.x, m_hintOffset.z),
+                    m_getDamageShape.SetPivot(m_refOwner.biv.bdw + new UnityEngine.Vector2(hintOffsetTemp.x, hintOffsetTemp.z),
                         Utils.ToVec2(m_refOwner.Owner.transform.rotation * UnityEngine.Vector3.forward));
                 }
                 RefreshSkillTargetPoints(m_getDamageShape);
