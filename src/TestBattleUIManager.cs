@@ -88,6 +88,8 @@ public sealed class TestBattleUIManager : MonoBehaviour
 		for (int i = wuJiangParent.transform.childCount - 1; i >= 0; --i) {
 			GameObject.Destroy (wuJiangParent.transform.GetChild (i).gameObject);
 		}
+		fightWuJiangs.Clear ();
+		cnt = 0;
     }
 
     void AddPerson(object obj)
