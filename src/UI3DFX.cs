@@ -21,6 +21,7 @@ public sealed class UI3DFX : MonoBehaviour {
 	public bool IsPlaying { get { return this.isPlaying; } }
 	private bool isPlaying;
 	private static int index;
+	private int instanceIndex;
 	private bool isInitialized;
 	private bool toPlay;
 	private Action onFinished;
@@ -39,6 +40,7 @@ public sealed class UI3DFX : MonoBehaviour {
 
 	private void Awake() {
 		index++;
+		this.instanceIndex = index;
 		this.init();
 	}
 
@@ -46,7 +48,7 @@ public sealed class UI3DFX : MonoBehaviour {
 		if (string.IsNullOrEmpty(this.fxName)) {
 			return;
 		}
-		this.groupName = UI3DFX.groupNamePre + index;
+		this.groupName = UI3DFX.groupNamePre + this.instanceIndex;
 		this.isInitialized = false;
 		ObjectCache.instance.CacheAssets(
 			                false,
