@@ -522,6 +522,7 @@ public sealed class UIController : SingletonBehaviour<UIController>
         else
         {
             Debug.Log("no window to return back or sender has not the same uimanager");
+            isShowingWindow = false;
         }
     }
 
@@ -859,6 +860,10 @@ public sealed class UIController : SingletonBehaviour<UIController>
             {
                 DoTransTo(name, sender, pars, before3D, destoryOld, onFinished, clear);
             }, name);
+        }
+        else
+        {
+            isShowingWindow = false;
         }
     }
 
