@@ -330,11 +330,11 @@ public class UIManager : MonoBehaviour
         Invoke(sender, eventName);
     }
     /// <summary>
-    /// The selected flag is not forwarded, so the handler receives only the sender.
+    /// The handler receives the sender and the selected flag.
     /// </summary>
     public void OnSelect(GameObject sender, string eventName, bool selected)
     {
-        Invoke (sender, eventName);
+        Invoke (sender, eventName, selected);
     }
 
     public void OnClick(GameObject sender, string eventName)
