@@ -74,15 +74,11 @@ public sealed class ValidationItem
 		{
 			return this.fromLastTime;
 		}
-        // Clamps to the range 0 to 255 so the Skill byte in ToBytes cannot overflow; zero or
+        // ToBytes caps the Skill byte at 255; zero or
         // negative gaps are stored as 0.
         set
         {
-            if (value > 255f)
-            {
-                this.fromLastTime = 255f;
-            }
-            else if (value <= 0f)
+            if (value <= 0f)
             {
                 this.fromLastTime = 0f;
             }
@@ -137,9 +133,13 @@ public sealed class ValidationItem
         {
             if (this.atkType == AttackType.Skill)
             {
-                // Skill gaps are stored in whole seconds, up to 255 because the FromLastTime
-                // setter clamps them.
-                bytes.Add((byte)(Mathf.RoundToInt(this.fromLastTime)));
+                // Skill gaps are stored in whole seconds and capped at 255.
+                int timeStamps = Mathf.RoundToInt(this.fromLastTime);
+                if (timeStamps > 255)
+                {
+                    timeStamps = 255;
+                }
+                bytes.Add((byte)timeStamps);
             }
             else
             {
