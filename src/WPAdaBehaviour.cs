@@ -209,7 +209,10 @@ public sealed class WPAdaBehaviour : SingletonBehaviour<WPAdaBehaviour>
 
     public static void SendMsgToUnity(CallbackId id, string msg)
     {
-        callbackQueue.Enqueue(new CallbackRec(id, msg));
+        lock (callbackQueue)
+        {
+            callbackQueue.Enqueue(new CallbackRec(id, msg));
+        }
     }
 
     /// <summary>
@@ -218,9 +221,18 @@ public sealed class WPAdaBehaviour : SingletonBehaviour<WPAdaBehaviour>
     /// </summary>
     void Update()
     {
-        if (callbackQueue.Count > 0)
+        bool hasRec = false;
+        CallbackRec rec = default(CallbackRec);
+        lock (callbackQueue)
         {
-            CallbackRec rec = callbackQueue.Dequeue();
+            if (callbackQueue.Count > 0)
+            {
+                rec = callbackQueue.Dequeue();
+                hasRec = true;
+            }
+        }
+        if (hasRec)
+        {
             switch (rec.id)
             {
                 case CallbackId.onLogin:
