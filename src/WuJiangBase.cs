@@ -301,7 +301,8 @@ public sealed class WuJiangBase
 
 	private bool CanSkillUpgrade(int skillBreakLevel, int skillType)
 	{
-		bool flag = level == ResTableFullNameWrapper.GetIntItem("skillbreakuplevel", skillBreakLevel.ToString(), "level");
+		int skillLevel = skillType == 0 ? this.skill0Level : (skillType == 1 ? this.skill1Level : this.skill2Level);
+		bool flag = skillLevel == ResTableFullNameWrapper.GetIntItem("skillbreakuplevel", skillBreakLevel.ToString(), "level");
 		if (flag)
 		{
 			IResTable resTable = ResTableContainer.jgv("wujiangskillupmat");
@@ -678,6 +679,7 @@ public sealed class ExclusiveWeapon
 		this.alreadyInputNum = weapon.alreadyInputNum;
 		this.forgeRestTime = weapon.forgeRestTime;
 		this.forgeLevel = weapon.forgeLevel;
+		this.breakLevel = weapon.breakLevel;
 		// The list is cleared and refilled rather than reassigned, so holders of this list keep
 		// seeing current attributes. The attribute items themselves are shared with the source.
 		this.exclusiveAttributes.Clear();
