@@ -120,8 +120,8 @@ public sealed class buysilverUIManager : UIManager {
 			myResp = resp.resp;
 			BindValue ();
 			onUpdate ();
-			// Counts is set by the click handlers after BuySilver(count) is called; the reply only
-			// reads it later, so it holds the latest click.
+			// Counts is set to the count of the request this reply answers just before LoadValue
+			// runs, so it matches the request that was sent.
 			if (Counts < 10) {
 				goSuccess.SetActive (true);
 				oneProp.BindValue (resp.results [0]);
@@ -280,7 +280,10 @@ public sealed class buysilverUIManager : UIManager {
 					
 					// Silver changes only when LoadValue receives a successful reply; the consume
 					// report above is sent before the request.
-					SingletonBehaviour<HttpWrapper>.instance.BuySilver (count, LoadValue, null);
+					SingletonBehaviour<HttpWrapper>.instance.BuySilver (count, (BuySilverResp resp) => {
+						Counts = count;
+						LoadValue (resp);
+					}, null);
 					if (!fx3.IsPlaying) {
 						fx3.Play ();
 					}
