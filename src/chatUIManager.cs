@@ -248,6 +248,8 @@ public sealed class chatUIManager : UIManager
             {
                 Localization loc = Localization.instance;
 
+                this.initChat();
+
                 if (isSysChat)
                 {
                     pageTable.gameObject.SetActive(true);
@@ -259,8 +261,6 @@ public sealed class chatUIManager : UIManager
                 {
                     pageTable.gameObject.SetActive(false);
                 }
-
-                this.initChat();
 
                 onFinished();
 
@@ -321,6 +321,7 @@ public sealed class chatUIManager : UIManager
         {
             isInSyncChat = true;
 
+            var page = current;
             SysChatReq req = new SysChatReq()
             {
                 time = this.currentTime,
@@ -329,6 +330,10 @@ public sealed class chatUIManager : UIManager
 
             SingletonBehaviour<HttpWrapper>.instance.syncChatInfo(req, (x) =>
             {
+                if (page != current)
+                {
+                    return;
+                }
                 this.addChat(x.detailList);
                 if (x.detailList != null && x.detailList.Count != 0)
                 {
@@ -511,8 +516,9 @@ public sealed class chatUIManager : UIManager
             return;
         }
 
-        // Player details are cached by sender id. Repeated taps on detail or challenge for the
-        // same sender then make only one FriendDetail request.
+        // Player details are cached by sender id. Later taps on detail or challenge for the
+        // same sender reuse the cached details once the first reply has arrived.
+        var senderId = selectDetail.senderId;
         if (players.ContainsKey(selectDetail.senderId))
         {
             ShowWindowWithOthersHide(this.gameObject, "ui_win_playerdetail", new object[] { players[selectDetail.senderId] }, true, () => { this.gameObject.SetActive(false); });
@@ -526,8 +532,8 @@ public sealed class chatUIManager : UIManager
 
             SingletonBehaviour<HttpWrapper>.instance.HttpRequest<SingleReq, PlayerBaseInfo>("FriendDetail", req, resp =>
             {
-                players.Add(selectDetail.senderId, resp as PlayerBaseInfo);
-                ShowWindowWithOthersHide(this.gameObject, "ui_win_playerdetail", new object[] { players[selectDetail.senderId] }, true, () => { this.gameObject.SetActive(false); });
+                players[senderId] = resp as PlayerBaseInfo;
+                ShowWindowWithOthersHide(this.gameObject, "ui_win_playerdetail", new object[] { players[senderId] }, true, () => { this.gameObject.SetActive(false); });
             }, null, true, true, true, true);
         }
     }
@@ -661,6 +667,7 @@ public sealed class chatUIManager : UIManager
     {
         if (selectDetail == null) return;
 
+        var senderId = selectDetail.senderId;
         if (players.ContainsKey(selectDetail.senderId))
         {
             // The cached or fetched details become the opponent. They are passed with myInfo and
@@ -677,8 +684,8 @@ public sealed class chatUIManager : UIManager
             };
             SingletonBehaviour<HttpWrapper>.instance.HttpRequest<SingleReq, PlayerBaseInfo>("FriendDetail", req, resp =>
             {
-                players.Add(selectDetail.senderId, resp as PlayerBaseInfo);
-                oppInfo = players[selectDetail.senderId] as PlayerBaseInfo;
+                players[senderId] = resp as PlayerBaseInfo;
+                oppInfo = players[senderId] as PlayerBaseInfo;
                 System.Action<PlayerBaseInfo, PlayerBaseInfo> act = DoBattle;
                 ShowWindow(this.gameObject, "ui_win_friendbattle", new object[] { myInfo, oppInfo, act }, true, null);
             }, null, true, true, true, true);

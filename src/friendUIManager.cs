@@ -220,9 +220,7 @@ public sealed class friendUIManager : UIManager
             req.playerId = playerId;
             HttpWrapper.instance.HttpRequest<SingleReq, PlayerBaseInfo>("FriendDetail", req, (resp) =>
             {
-                // Dictionary.Add throws if the key already exists. Two quick clicks on the same
-                // uncached player can both miss the cache and both add in their callbacks.
-                players.Add(playerId, resp);
+                players[playerId] = resp;
                 ShowWindowWithOthersHide(gameObject, "ui_win_playerdetail", new object[] { players[playerId] }, true, () =>
                 {
                     gameObject.SetActive(false);
@@ -391,9 +389,9 @@ public sealed class friendUIManager : UIManager
             req.playerId = record.playerId;
             HttpWrapper.instance.HttpRequest<SingleReq, PlayerBaseInfo>("FriendDetail", req, (resp) =>
             {
-                // The same duplicate-key rule applies here. The player cache is shared with
-                // FriendDetail, so a profile fetched by either path is reused by the other.
-                players.Add(record.playerId, resp);
+                // The player cache is shared with FriendDetail, so a profile fetched by either
+                // path is reused by the other.
+                players[record.playerId] = resp;
                 oppInfo = players[record.playerId];
                 Action<PlayerBaseInfo, PlayerBaseInfo> cb = DoBattle;
                 ShowWindow(gameObject, "ui_win_friendbattle", new object[] { myInfo, players[record.playerId], cb }, true, null);

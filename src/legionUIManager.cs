@@ -269,7 +269,7 @@ public sealed class legionUIManager : UIManager {
 			HttpWrapper.instance.HttpRequest<SingleReq, PlayerBaseInfo>("FriendDetail", req, delegate(PlayerBaseInfo resp) {
 				// The fetched details are stored before the challenge window opens, so the next
 				// click on the same member skips the request.
-				players.Add(member.playerId, resp);
+				players[member.playerId] = resp;
 				this.oppInfo = this.players[member.playerId];
 				Action<PlayerBaseInfo, PlayerBaseInfo> act = DoBattle;
 				ShowWindow(this.gameObject, "ui_win_friendbattle", new object[]{

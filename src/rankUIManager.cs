@@ -129,9 +129,7 @@ public sealed class rankUIManager : UIManager
             {
                 SingletonBehaviour<HttpWrapper>.instance.WangZheRankPlayerDetail(player.playerBaseInfo.playerID, delegate (WangZheRankPlayerInfo resp)
                 {
-                    // Add throws if the id is already present, which happens when a second click
-                    // lands before the first reply returns.
-                    players.Add(player.playerBaseInfo.playerID, resp);
+                    players[player.playerBaseInfo.playerID] = resp;
                     ShowWindow(gameObject, "ui_win_wangzheoppformation", new object[] { resp }, true);
                 }, null);
             }

@@ -206,9 +206,7 @@ public sealed class wangzheUIManager : UIManager
 			ShowWindow(UIController.instance.uiManager.gameObject, "ui_win_wangzheoppformation", new object[]{info});
 		} else {
 			HttpWrapper.instance.WangZheRankPlayerDetail (rankInfo.playerBaseInfo.playerID, resp => {
-				// Dictionary.Add throws if the id was added in the meantime, for example by a
-				// second click before the first response arrived.
-				players.Add(rankInfo.playerBaseInfo.playerID, resp);
+				players[rankInfo.playerBaseInfo.playerID] = resp;
 				ShowWindow(UIController.instance.uiManager.gameObject, "ui_win_wangzheoppformation", new object[]{resp});
 			}, null);
 		}
@@ -245,7 +243,7 @@ public sealed class wangzheUIManager : UIManager
 			ShowRecord(record);
 		} else {	
 			HttpWrapper.instance.WangZheRankPlayerDetail (record.oppInfo.playerID, resp => {
-				players.Add(record.oppInfo.playerID, resp);
+				players[record.oppInfo.playerID] = resp;
 				record.wangzheInfo = resp;
 				ShowRecord(record);
 			}, null);
