@@ -186,7 +186,7 @@ public sealed class dropguideUIManager : UIManager
                 var levelId = SingletonBehaviour<HttpWrapper>.instance.CurrentLevelId;
 
                 //未达到开放等级
-                if ((item.dropSource.type == (int)EDropType.vipbuycoin && playerInfo.Level < sysInfo.unlockPvpLadderLevel && levelId >= sysInfo.unlockPvpLadderLevelId)
+                if ((item.dropSource.type == (int)EDropType.vipbuycoin && (playerInfo.Level < sysInfo.unlockPvpLadderLevel || levelId < sysInfo.unlockPvpLadderLevelId))
                     || (item.dropSource.type == (int)EDropType.shangcheng && playerInfo.Level < sysInfo.unlockLilianLevel))
                 {
                     SingletonBehaviour<FloatView>.instance.Show(Localization.instance.Get("guideStatus_1"), 2, 0.5f);
