@@ -392,7 +392,8 @@ public sealed class exploreUIManager : UIManager
                 List<EventResult> results = getResults(false);
                 eventList.UpdateList(results, results.Count - 1);
                 eventList.Reposition();
-                rewardList.UpdateList(getAllRewards(false));
+                rewardItemList = getAllRewards(false);
+                rewardList.UpdateList(rewardItemList);
                 rewardList.Reposition();
                 exploreBtn.gameObject.SetActive(false);
                 startedLabel.text = Localization.instance.Get("explorestarted");
