@@ -33,7 +33,7 @@ public sealed class hubaosearchUIManager : UIManager
 		ShowWindowAni = true;
 		BackWindowAni = true;
 		ShowShadow = true;
-		// Makes the top bar reload, and silver changes rerun LoadValue through BindUpdateOther.
+		// Makes the top bar reload, and silver changes refresh the search button through BindUpdateOther.
 		resetTopWindow = true;
 
 		var labels = GetComponent<UILabelContainer>().labels;
@@ -82,7 +82,7 @@ public sealed class hubaosearchUIManager : UIManager
 
 	protected override void DoEnable()
 	{
-		TopWindowContent.instance.BindUpdateOther(LoadValue);
+		TopWindowContent.instance.BindUpdateOther(() => ButtonHelper.SetButtonEnabledOrange(searchBtn, HttpWrapper.instance.PlayerInfo.silver >= myResp.searchMoney));
 	}
 
 	private void LoadValue()
@@ -97,8 +97,7 @@ public sealed class hubaosearchUIManager : UIManager
 		// Search is enabled only while silver covers its cost.
 		ButtonHelper.SetButtonEnabledOrange(searchBtn, HttpWrapper.instance.PlayerInfo.silver >= myResp.searchMoney);
 		ButtonHelper.SetButtonEnabledOrange(robBtn, true, false);
-		// LoadValue may run again without StopCoroutine, so a second timer can run alongside the
-		// first.
+		// Callers that run LoadValue again stop the running timer first.
 		StartCoroutine("ShowTime");
 
 		for(var i = 0; i < wuJiangs.Count; i++)
