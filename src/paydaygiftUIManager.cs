@@ -63,7 +63,10 @@ public sealed class PayDayGiftResp
         this.startTimeString = sou.startTimeString;
         this.endTimeString = sou.endTimeString;
         
-        if (this.totalGift != null && sou.totalGift != null) {
+        if (sou.totalGift != null) {
+            if (this.totalGift == null) {
+                this.totalGift = new HuoDongGift();
+            }
             this.totalGift.CopyFrom(sou.totalGift);
         }
 
