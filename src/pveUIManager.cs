@@ -691,9 +691,12 @@ public sealed class pveUIManager : BaseUIManager
 				}
 			}
 			// Places the non-special reward marker in the gap after the last special milestone
-			// below it; index 0..2 selects passXiaoGuanPositions. A FindIndex result of 0 or -1
-			// gives -1 or -2 here and would fail the list lookup.
+			// below it; index 0..2 selects passXiaoGuanPositions. A reward below the first
+			// milestone uses the first position, one above the last milestone the last position.
 			int index = levelIds.FindIndex(id => id > nextReward.levelId)-1;
+			if (index < -1)
+				index = levelIds.Count - 1;
+			index = Mathf.Clamp(index, 0, passXiaoGuanPositions.Count - 1);
 			passRewardXiaoGuanObj.transform.localPosition = passXiaoGuanPositions[index];
 			UISprite sprite = passRewardXiaoGuanObj.GetComponentInChildren<UISprite>();
 			UI3DFX fx = passRewardXiaoGuanObj.GetComponentInChildren<UI3DFX>();
