@@ -607,6 +607,10 @@ public sealed class startUIManager : UIManager
                     SingletonBehaviour<HttpWrapper>.instance.User = resp.userId;
                 }, delegate ()
                 {
+                    this.notice = notice;
+                    this.activity = activity;
+                    Utils.SetActive(firstLogin, true);
+                    Utils.SetActive(hgLogin, false);
 
                 });
             }
