@@ -141,6 +141,7 @@ public sealed class summonUIManager : UIManager
     //当前武将
     private void LoadWuJiangDetail(WuJiangBase wuJ)
     {
+        checkIndex = FindIndex(wuJ.name);
         currentWuJiang = wuJ;
 
         if (reload3d)
@@ -309,7 +310,8 @@ public sealed class summonUIManager : UIManager
     {
         SingletonBehaviour<HttpWrapper>.instance.InitSummon(resp =>
         {
-            wujiangs = resp;
+            wujiangs = GetAllWuJiang(resp);
+            SortList();
             LoadValue();
         }, null);
     }
