@@ -361,6 +361,8 @@ public sealed class wangzheUIManager : UIManager
 						GenSDKHelper.instance.consume (wrapper.serverDbName, wrapper.serverName, wrapper.PlayerInfo.playerId, wrapper.PlayerInfo.nickName, info.info.buyMoney, "BuyWangZheCount", wrapper.PlayerInfo.gold, 1);
 						HttpWrapper.instance.BuyWangZheCount(success => {
 							if(success) {	
+								WangZhePB latest = HttpWrapper.instance.GetWangZheInfo();
+								this.info.info.CopyFrom(latest.info);
 								loadValue(info);
 								TopWindowContent.instance.UpdateValue();
 							}
