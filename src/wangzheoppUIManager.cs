@@ -105,7 +105,8 @@ public sealed class wangzheoppUIManager : UIManager
 	{
 		//查看对手详细
 		this.ShowWindow (gameObject, "ui_win_wangzheoppformation", new object[] {
-			this.opp.nickName,
+			new WangZheRankPlayerInfo { nickName = this.opp.nickName, rank = this.opp.rank,
+				formations = this.opp.formations, wuJiangs = this.opp.wuJiangs },
 			this.opp.formations,
 			this.opp.wuJiangs
 		});
