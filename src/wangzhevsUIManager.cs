@@ -67,7 +67,7 @@ public sealed class wangzhevsUIManager : UIManager {
 	}
 	
 	private void OnOppDetailClick(GameObject sender) {
-		ShowWindow (gameObject, "ui_win_wangzheoppformation", new object[] { opp.nickName, opp.formations, opp.wuJiangs});
+		ShowWindow (gameObject, "ui_win_wangzheoppformation", new object[] { new WangZheRankPlayerInfo { nickName = opp.nickName, rank = opp.rank, formations = opp.formations, wuJiangs = opp.wuJiangs }, opp.formations, opp.wuJiangs});
 	}
 	
 	private void OnCloseBtnClick(GameObject sender) {
