@@ -1323,7 +1323,7 @@ public sealed class wujiangdetailUIManager : UIManager
                 }
             }, null);
         }
-        if (httpWrapper.PlayerInfo.gold < horseResp.conciseMoney)
+        if ((packItem == null || packItem.count <= 0) && httpWrapper.PlayerInfo.gold < horseResp.conciseMoney)
         {
             isConsiseOver = true;
             SingletonBehaviour<FloatView>.instance.Show(loc.Get("horseconcise_5") + string.Format(loc.Get("horseConciseCount"), consiseCount), 2f, 0.5f);
@@ -2965,7 +2965,7 @@ public sealed class wujiangdetailUIManager : UIManager
         {
             backStars[j].SetActive(j < i);
         }
-        for (int j = 0; j < attrDetail.star; j++)
+        for (int j = 0; j < stars.Count; j++)
         {
             stars[j].SetActive(j < attrDetail.star);
         }
