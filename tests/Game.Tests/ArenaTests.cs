@@ -135,6 +135,11 @@ public class ArenaTests : PlayTest
 		Click("ui_win_wangzhe/window/OppBtn");
 		AwaitText("ui_win_wangzheopp/window/par2/rank", "19");
 		AwaitWindow<wangzheoppUIManager>();
+		Click("ui_win_wangzheopp/window/OppDetail");
+		AwaitWindow<wangzheoppformationUIManager>();
+		Assert.EndsWith("'s teams", Text("ui_win_wangzheoppformation/window/title"));
+		Click("ui_win_wangzheoppformation/window/CloseBtn");
+		AwaitWindow<wangzheoppUIManager>();
 		Click("ui_win_wangzheopp/window/FightBtn");
 		WaitFor("root/ui_win_pvpbattle", 30000);
 
@@ -244,6 +249,11 @@ public class ArenaTests : PlayTest
 		Assert.Equal("???", Text("ui_win_wangzhevs/window/oppWindow/par1/fight"));
 		Assert.Null(EngineLoop.Find("ui_win_wangzhevs/window/oppWindow/par0/onClick"));
 		Assert.Equal("Liu Bei", Text("ui_win_wangzhevs/window/myWindow/par0/formationBtnLabel/wujiangName"));
+		Click("ui_win_wangzhevs/window/OppDetail");
+		AwaitText("ui_win_wangzheoppformation/window/title", "Guan's teams");
+		AwaitWindow<wangzheoppformationUIManager>();
+		Click("ui_win_wangzheoppformation/window/CloseBtn");
+		AwaitWindow<wangzhevsUIManager>();
 		Click("ui_win_wangzhevs/window/CloseBtn");
 		AwaitWindow<wangzhehostilityUIManager>();
 		Click("ui_win_wangzhehostility/window/TiaoZhan");

@@ -89,6 +89,22 @@ public class GiftsTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// Asking again for the stamina window while it is open leaves the window free to close.
+	[Fact]
+	public void TheStaminaWindowAskedForTwiceStillCloses()
+	{
+		LoginToMain();
+
+		Click("topwindow/panel/addPower");
+		AwaitWindow<buypowerUIManager>();
+		Click("topwindow/panel/addPower");
+		Click("root/ui_win_buypower/window/CloseBtn");
+		AwaitWindow<mainUIManager>();
+
+		Assert.IsType<mainUIManager>(UIController.instance.uiManager);
+		Assert.Equal(0, EngineLoop.exceptionCount);
+	}
+
 	[Fact]
 	public void BuyingStaminaUsesTheOneBuyOfVip0()
 	{

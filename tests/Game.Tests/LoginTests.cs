@@ -9,6 +9,18 @@ public class LoginTests : PlayTest
 {
 	static new string Text(string path) => Await(path, go => go.GetComponent<UILabel>().text != "").GetComponent<UILabel>().text;
 
+	// A stored login that the server refuses gives the login choice back.
+	[Fact]
+	public void AStoredLoginThatTheServerRefusesGivesTheLoginChoiceBack()
+	{
+		LocalPrefs.SetBool("IsLogin", true);
+		LocalPrefs.SetString("PlayerId", "unknown");
+		Click("LoginGame");
+
+		WaitFor("ui_win_start/firstLogin/NewLogin");
+		Assert.Null(EngineLoop.Find("ui_win_start/hgLogin"));
+	}
+
 	[Fact]
 	public void RegisterChooseZoneAndNameReachTheMainScreen()
 	{

@@ -157,6 +157,20 @@ public class StartTests : PlayTest
 		Assert.Equal(0, EngineLoop.exceptionCount);
 	}
 
+	// An update's file replaces the older copy that an earlier update left in the download folder.
+	[Fact]
+	public void AnUpdateReplacesTheCopyThatAnEarlierUpdateLeft()
+	{
+		string news = Path.Combine(PathManager.instance.DownloadPath, "language", "news.txt");
+		Directory.CreateDirectory(Path.GetDirectoryName(news));
+		File.WriteAllText(news, "old");
+		server.Package = Package("1.0.1");
+		Click("LoginGame");
+		WaitFor("ui_win_start/firstLogin/AnonNewLogin");
+
+		Assert.Equal("news", File.ReadAllText(news));
+	}
+
 	[Fact]
 	public void ANewerMainVersionSendsThePlayerToTheStore()
 	{
