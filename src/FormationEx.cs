@@ -1,43 +1,65 @@
-using UnityEngine;
+using System;
 using System.Collections.Generic;
-
-public class FormationWuJiangEx
-{
-    public WuJiangBase wuJiang; 
-}
+using ProtoBuf;
 
 /// <summary>
-/// One list entry: the hero plus its lock and in-lineup flags.
+/// 阵法
 /// </summary>
-public sealed class FormationWuJiangExt<T>
+public sealed class FormationEx
 {
-    public T wuJiangEx;
-    public bool isLock;
-    public bool isSelected;
+	public Formation
+		formation;
 
-    public void CopyFrom(FormationWuJiangExt<T> sou)
-    {
-        if (sou == null)
-        {
-            return;
-        }
-        // Copies the reference, not a clone, so both entries share the same hero object.
-        this.wuJiangEx = sou.wuJiangEx;
-        this.isLock = sou.isLock;
-        this.isSelected = sou.isSelected;
-    }
-}
+	public List<WuJiangBase> wuJiangs;
 
-public sealed class FormationResp<T>
-{
-    public List<T> wuJiangs;
-    /// <summary>
-    /// Lineup heroes are stored by name, in slot order.
-    /// </summary>
-    public List<string> formationWuJiangs;
-    public FormationResp()
-    {
-        wuJiangs = new List<T>();
-        formationWuJiangs = new List<string>();
-    }
+	public FormationEx ()
+	{
+		this.wuJiangs = new List<WuJiangBase> ();
+	}
+
+	/// <summary>
+	/// 计算出组合的战斗力
+	/// </summary>
+	public int formationFight ()
+	{
+		int ret = 0;
+		foreach (var name in formation.wuJiangs) {
+			var wj = this.formationWuJiang (name);
+			if (wj != null) {
+				ret += wj.Fight;
+			}
+		}
+		return ret;
+	}
+
+	/// <summary>
+	/// Same as formationFight, but sums the lowercase fight field of each hero.
+	/// </summary>
+	public int formationBasicFight ()
+	{
+		int ret = 0;
+		foreach (var name in formation.wuJiangs) {
+			var wj = this.formationWuJiang (name);
+			if (wj != null) {
+				ret += wj.fight;
+			}
+		}
+		return ret;
+	}
+
+	/// <summary>
+	/// 通过获取指定的将领
+	/// </summary>
+	/// <param name="name">Name.</param>
+	public WuJiangBase formationWuJiang (string name)
+	{
+		if (!string.IsNullOrEmpty (name) && this.wuJiangs != null) {
+			for (var i = 0; i < this.wuJiangs.Count; i++) {
+				if (this.wuJiangs [i].name.Equals (name)) {
+					return this.wuJiangs [i];
+				}
+			}
+		}
+		return null;
+	}
 }
