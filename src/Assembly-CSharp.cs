@@ -335,15 +335,15 @@ public sealed class hubaoUIManager : UIManager
       this.main3DCamera.orthographic = false;
     }
     SingletonBehaviour<AudioManager>.instance.PlayBg("music_main", true, 2f, 1f);
-    // 29 equals Notify_HuBaoBattle; the handler stores the opponent that a battle notice sends.
-    MsgCenterT<int>.instance.Subscribe(29, new System.Action<object>(this.SetOppInfo));
+    // The handler stores the opponent that a battle notice sends.
+    MsgCenterT<int>.instance.Subscribe(Notify_HuBaoBattle, new System.Action<object>(this.SetOppInfo));
     SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther(new System.Action(this.LoadValue));
   }
 
   protected override void DoDisable()
   {
     // The handler passed here must match the one passed to Subscribe.
-    MsgCenterT<int>.instance.Unsubscribe(29, new System.Action<object>(this.SetOppInfo));
+    MsgCenterT<int>.instance.Unsubscribe(Notify_HuBaoBattle, new System.Action<object>(this.SetOppInfo));
   }
 
   protected override void DoActive()

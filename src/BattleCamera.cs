@@ -1246,7 +1246,7 @@ public sealed class BattleCamera : SingletonBehaviour<BattleCamera>
                         && Mathf.Abs(realPosZ - playerLeftPosX.y) < 8f)
                     {
                         camState = PVECamState.Boss;
-                        MsgCenterT<int>.instance.Broadcast(124, null);
+                        MsgCenterT<int>.instance.Broadcast(ConstantMessages.MSG_BOSS_COME, null);
                         yield return StartCoroutine(camSeqDict.Start(this, "boss"));
                     }
                 }

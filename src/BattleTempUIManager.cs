@@ -15,11 +15,11 @@ public sealed class BattleTempUIManager : UIManager
     {
         // Message 116 is raised when a battle level is loaded; unsubscribing in DoDisable keeps a
         // hidden manager from handling it.
-        MsgCenterT<int>.instance.Subscribe(116, LevelLoaded);
+        MsgCenterT<int>.instance.Subscribe(LevelMsgType.LevelLoaded, LevelLoaded);
     }
     protected override void DoDisable()
     {
-        MsgCenterT<int>.instance.Unsubscribe(116, LevelLoaded);
+        MsgCenterT<int>.instance.Unsubscribe(LevelMsgType.LevelLoaded, LevelLoaded);
     }
     /// <summary>
     /// The payload is an object array: the soldiers, then an action that is run once the result

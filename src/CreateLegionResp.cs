@@ -8,7 +8,7 @@ public sealed class CreateLegionResp {
 }
 
 /// <summary>
-/// Result codes for CreateLegionResp.status; the window compares against the raw values 0 and 2.
+/// Result codes for CreateLegionResp.status; the create window checks status_success and status_sameName.
 /// </summary>
 public sealed class CreateLegionStatus {
     // 成功

@@ -56,15 +56,15 @@ public sealed class FightWuJiang : MonoBehaviour
 		// Every portrait hears every broadcast, so handlers filter by their bound soldier or by
 		// showFire. OnDestroy must remove each subscription made here.
 		MsgCenterT<int>.instance.Subscribe(131, OnClickWujiang);
-		MsgCenterT<int>.instance.Subscribe(138, GradeUp);
-		MsgCenterT<int>.instance.Subscribe(139, GradeClear);
+		MsgCenterT<int>.instance.Subscribe(LevelMsgType.GradeUp, GradeUp);
+		MsgCenterT<int>.instance.Subscribe(LevelMsgType.GradeClear, GradeClear);
     }
 
 	void OnDestroy()
 	{
 		MsgCenterT<int>.instance.Unsubscribe(131, OnClickWujiang);
-		MsgCenterT<int>.instance.Unsubscribe(138, GradeUp);
-		MsgCenterT<int>.instance.Unsubscribe(139, GradeClear);
+		MsgCenterT<int>.instance.Unsubscribe(LevelMsgType.GradeUp, GradeUp);
+		MsgCenterT<int>.instance.Unsubscribe(LevelMsgType.GradeClear, GradeClear);
 	}
 
 	/// <summary>

@@ -185,7 +185,7 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     protected override void Awake()
     {
         base.Awake();
-        MsgCenterT<int>.instance.Subscribe(2, onReConnect);
+        MsgCenterT<int>.instance.Subscribe((int)MsgDef.MsgType.reConnect, onReConnect);
     }
 
     /// <summary>

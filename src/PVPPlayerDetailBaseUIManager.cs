@@ -18,7 +18,7 @@ public class PVPPlayerDetailBaseUIManager : playerdetailUIManager
     protected void StartFightClick(List<string> wuJiangs)
     {
         // Broadcast with id 28 before the transition.
-        MsgCenterT<int>.instance.Broadcast(28, oppInfo);
+        MsgCenterT<int>.instance.Broadcast(pvpUIManager.Notify_PVPBattle, oppInfo);
 
         var req = new StartPVPReq();
         req.oppId = oppInfo.playerID;

@@ -55,7 +55,7 @@ public sealed class RankBtnItemProp : CheckedItemBase<int>
 
                 // Id 10 matches RankType.Army; its icon is forced to 80x80 after MakePixelPerfect,
                 // which would otherwise use the sprite's native size.
-                if (id == 10)
+                if (id == RankType.Army)
                 {
                     int len = 80;
                     icon.height = icon.width = len;

@@ -265,7 +265,7 @@ public sealed class addLegionUIManager : UIManager {
 					ShowWarning(loc.Get("tip"), loc.Get("addStatus_0"), loc.Get("sure"), delegate {
 						ReturnBack(gameObject, delegate {
 							// Broadcasts message 1002 after the window returns.
-							MsgCenterT<int>.instance.Broadcast(1002, null);
+							MsgCenterT<int>.instance.Broadcast(WorkMsg.Notify_RestartLegion, null);
 						});
 					});
 				} else {

@@ -180,7 +180,7 @@ internal sealed class bigMillionaireUIManager : UIManager
 
     private void OnRankBtnClick(GameObject sender)
     {
-        ShowWindow(gameObject, "ui_win_singlerank", new object[] { 12, curResp.singleRankResp.players, Localization.instance.Get("bigMillionaireRankFormat") }, true, null);
+        ShowWindow(gameObject, "ui_win_singlerank", new object[] { RankType.BigMillionaire, curResp.singleRankResp.players, Localization.instance.Get("bigMillionaireRankFormat") }, true, null);
     }
 
     private void OnRewardBtnClick(GameObject sender)

@@ -106,16 +106,16 @@ public sealed class createLegionUIManager : UIManager {
 					SingletonBehaviour<HttpWrapper>.instance.HttpRequest<CreateLegionReq, CreateLegionResp>("CreateLegion", info, delegate(CreateLegionResp resp) {
 						// Name taken: the input is cleared and the window stays open for a new
 						// try.
-						if (resp.status == 2) {
+						if (resp.status == CreateLegionStatus.status_sameName) {
 							// 名字已存在的情况
 							nameInput.value = string.Empty;
 							ShowWarning(loc.Get("tip"), loc.Get("warning_samelegionName"), loc.Get("sure"), null, false);
 						} else {
 							// Any other status shows a text keyed by its number, then closes.
 							SingletonBehaviour<FloatView>.instance.Show(loc.Get("createLegionStatus_" + resp.status), 2f, 0.5f);
-							if (resp.status == 0) {
-								// Only on success is message 1002 broadcast after closing.
-								ReturnBack(gameObject, 2, () => MsgCenterT<int>.instance.Broadcast(1002, null));
+							if (resp.status == CreateLegionStatus.status_success) {
+								// Only on success is Notify_RestartLegion broadcast after closing.
+								ReturnBack(gameObject, 2, () => MsgCenterT<int>.instance.Broadcast(WorkMsg.Notify_RestartLegion, null));
 							} else {
 								ReturnBack(gameObject, 2, null);
 							}

@@ -233,7 +233,7 @@ public sealed class dailyTaskUIManager : UIManager
 					onUpdate();
 				
 				if(levelup)
-					MsgCenterT<int>.instance.Broadcast(122, null);
+					MsgCenterT<int>.instance.Broadcast((int)GameMsg.PLAY_LEVEL_UP_SOUND, null);
 			}
 		}, null);
 	}

@@ -71,7 +71,7 @@ public sealed class donateUIManager : UIManager {
 		SingletonBehaviour<HttpWrapper>.instance.HttpRequest<DonateReq, DonateResp>("donate", req, (resp) => {
 				var localization = Localization.instance;
 				
-				if (resp.status == 0) {
+				if (resp.status == DonateStatus.status_Success) {
 					var text = string.Empty;
 					// Only tier 2 is priced in gold, so it picks the gold wording.
 					if (type == 2) {
@@ -100,7 +100,7 @@ public sealed class donateUIManager : UIManager {
 							// Status 2 closes with a different ReturnBack overload and skips the
 							// refresh; every other failure status still passes the response
 							// objects to doUpdate.
-							if (resp.status == 2) {
+							if (resp.status == DonateStatus.status_NotInArmy) {
 								ReturnBack(gameObject, 2, null);
 							}
 							else {

@@ -255,11 +255,11 @@ public sealed class hengsaobattleendUIManager : UIManager
     protected override void DeActive()
     {
         SingletonBehaviour<BattleCamera>.instance.E();
-        MsgCenterT<int>.instance.Broadcast((int)Messages.PVE_KILL_NOTICE, null);
+        MsgCenterT<int>.instance.Broadcast(Messages.PVE_KILL_NOTICE, null);
     }
 
     protected void OnSureClick(GameObject sender)
     {
-        ReturnBack(gameObject, (int)Messages.PVE_KILL_NOTICE);
+        ReturnBack(gameObject, 3);
     }
 }

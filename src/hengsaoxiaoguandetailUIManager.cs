@@ -152,7 +152,7 @@ public sealed class hengsaoxiaoguandetailUIManager : UIManager
                 // listener runs with this popup closed.
                 this.ReturnBack(SingletonBehaviour<UIController>.instance.uiManager.gameObject, 2, delegate
                 {
-                    MsgCenterT<int>.instance.Broadcast(125, obj);
+                    MsgCenterT<int>.instance.Broadcast((int)UIEvents.PVE_StartFight, obj);
                 });
             }
             else if (SingletonBehaviour<BattleLoading>.instance != null)
@@ -190,7 +190,7 @@ public sealed class hengsaoxiaoguandetailUIManager : UIManager
                     {
                         // Same message as the formation path, with the payload built here from the
                         // current formation's generals.
-                        MsgCenterT<int>.instance.Broadcast(125, new object[]
+                        MsgCenterT<int>.instance.Broadcast((int)UIEvents.PVE_StartFight, new object[]
                         {
                             this.formation.wuJiangs
                         });

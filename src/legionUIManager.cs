@@ -341,7 +341,7 @@ public sealed class legionUIManager : UIManager {
 					member.CopyFrom(resp.member);
 					this.memberList.UpdateValue(member);
 				}
-				if (resp.status == 0) {
+				if (resp.status == LegionPacketStatus.Status_Success) {
 					this.ShowWindow(this.gameObject, "ui_win_legionpacket", new object[]{
 						member.nickName,
 						resp.gold,
@@ -367,9 +367,9 @@ public sealed class legionUIManager : UIManager {
 						this.updateAction();
 					}
 					this.UpdateMemberHint();
-				} else if (resp.status == 1) {
+				} else if (resp.status == LegionPacketStatus.Status_PacketIsEmpty) {
 					ShowWarning(loc.Get("tip"), loc.Get("pickPacket_1"), loc.Get("sure"), null);
-				} else if (resp.status == 2) {
+				} else if (resp.status == LegionPacketStatus.Status_NotInArmy) {
 					// Status 2 closes the guild screen after the warning.
 					ShowWarning(loc.Get("tip"), loc.Get("pickPacket_2"), loc.Get("sure"), delegate() {
 						this.OnCloseClick(this.gameObject);
@@ -418,11 +418,11 @@ public sealed class legionUIManager : UIManager {
 			// A message is shown for every failure and for every refusal, except a refusal that
 			// returns status 6, which stays silent. A successful accept shows nothing here.
 			if (resp.status != 0 || !accept) {
-				if (resp.status != 6 || accept) {
+				if (resp.status != ApplyStatus.Deny || accept) {
 					Localization loc = Localization.instance;
 					// Statuses 1 and 7 close the guild screen after the warning; every other
 					// status only floats its localized text.
-					if (resp.status == 1 || resp.status == 7) {
+					if (resp.status == ApplyStatus.NoAuthority || resp.status == ApplyStatus.NoSuchArmy) {
 						// 该公会已解散，关闭页面。
 						ShowWarning(loc.Get("tip"), loc.Get("LegionApplyStatus_" + resp.status), loc.Get("sure"), delegate() {
 							this.OnCloseClick(this.gameObject);

@@ -215,7 +215,7 @@ public sealed class legionbossUIManager : UIManager
 		SingletonBehaviour<AudioManager>.instance.PlayBg("music_main", true, 2f, 1f);
 		// Message 125 carries the formation result back after the battle loading screen returns
 		// here.
-		MsgCenterT<int>.instance.Subscribe(125, new Action<object>(this.StartFightClick));
+		MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, new Action<object>(this.StartFightClick));
 		SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther(new Action(this.ReloadBoss));
 		base.StartCoroutine("RefreshActiveTime");
 	}
@@ -223,7 +223,7 @@ public sealed class legionbossUIManager : UIManager
 	protected override void DoDisable()
 	{
 		// Unsubscribes with a new delegate to the same method, which matches by target and method.
-		MsgCenterT<int>.instance.Unsubscribe(125, new Action<object>(this.StartFightClick));
+		MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, new Action<object>(this.StartFightClick));
 	}
 
 	private void StartFightClick(object obj)
@@ -414,7 +414,7 @@ public sealed class legionbossUIManager : UIManager
 				this.LoadValue();
 				this.ShowWarning(loc.Get("tip"), loc.Get("legionboss_summonstatus_" + resp.status), loc.Get("sure"), delegate
 				{
-					if (resp.status == 3)
+					if (resp.status == SummonStatus.NoSuchArmy)
 					{
 						this.OnCloseBtnClick(base.gameObject);
 					}
@@ -456,7 +456,7 @@ public sealed class legionbossUIManager : UIManager
 				{
 					// Broadcast after returning so this screen, now subscribed again, builds the
 					// battle request.
-					MsgCenterT<int>.instance.Broadcast(125, obj);
+					MsgCenterT<int>.instance.Broadcast((int)UIEvents.PVE_StartFight, obj);
 				});
 			}
 			else if (SingletonBehaviour<BattleLoading>.instance != null)

@@ -106,7 +106,7 @@ public sealed class legionbossbattleendUIManager : BattleEndManager
 				mainUIManager mainUIManager = SingletonBehaviour<UIController>.instance.uiManager as mainUIManager;
 				if (mainUIManager != null)
 				{
-					MsgCenterT<int>.instance.Broadcast(1002, null);
+					MsgCenterT<int>.instance.Broadcast(WorkMsg.Notify_RestartLegion, null);
 				}
 			});
 		}

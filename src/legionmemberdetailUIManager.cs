@@ -211,7 +211,7 @@ public sealed class legionmemberdetailUIManager : UIManager
             HttpWrapper.instance.HttpRequest<AppointReq, AppointResp>("Appoint", req, (resp) =>
             {
                 // Status codes follow AppointStatus: 0 success, 2 no such member, 4 rank full.
-                if (resp.status == 0)
+                if (resp.status == AppointStatus.status_Success)
                 {
                     //如果更换总理成功
                     if (duty == "Chief")
@@ -241,7 +241,7 @@ public sealed class legionmemberdetailUIManager : UIManager
 
                 }
                 //该职位人数已达上限
-                else if (resp.status == 4)
+                else if (resp.status == AppointStatus.status_MaxCount)
                 {
                     ShowWarning(loc.Get("tip"), loc.Get("AppointStatus_" + resp.status), loc.Get("sure"), () =>
                     {
@@ -255,7 +255,7 @@ public sealed class legionmemberdetailUIManager : UIManager
                     }, false);
                 }
                 //玩家已经退出军团
-                else if (resp.status == 2)
+                else if (resp.status == AppointStatus.status_NoSuchMember)
                 {
                     // The "AppointStatus_1" text is used here though the status is 2; the member
                     // is then removed from the caller's list.
@@ -301,7 +301,7 @@ public sealed class legionmemberdetailUIManager : UIManager
             req.memberId = member.playerId;
             HttpWrapper.instance.HttpRequest<DemoteReq, DemoteResp>("Demote", req, (resp) =>
             {
-                if (resp.status == 0)
+                if (resp.status == DemoteStatus.status_Success)
                 {
                     ReturnBack(this.gameObject, () =>
                     {
@@ -311,7 +311,7 @@ public sealed class legionmemberdetailUIManager : UIManager
                     });
 
                 }
-                else if (resp.status == 3)
+                else if (resp.status == DemoteStatus.status_TargetIsNotSubChief)
                 {
                     ShowWarning(loc.Get("tip"), loc.Get("DemoteStatus_" + resp.status), loc.Get("sure"), () =>
                     {
@@ -346,14 +346,14 @@ public sealed class legionmemberdetailUIManager : UIManager
             HttpWrapper.instance.HttpRequest<DimissReq, DimissResp>("Dimiss", req, (resp) =>
             {
 
-                if (resp.status == 0)
+                if (resp.status == DimissStatus.status_Success)
                 {
                     ReturnBack(this.gameObject, () =>
                     {
                         doDelete(member);
                     });
                 }
-                else if (resp.status == 2)
+                else if (resp.status == DimissStatus.status_TargetNotInTheArmy)
                 {
                     ShowWarning(loc.Get("tip"), loc.Get("DismissStatus_" + resp.status), loc.Get("sure"), () =>
                     {
@@ -363,7 +363,7 @@ public sealed class legionmemberdetailUIManager : UIManager
                         });
                     }, false);
                 }
-                else if (resp.status == 4)
+                else if (resp.status == DimissStatus.status_CanNotDismissTarget)
                 {
                     // A null callback keeps this window open so the chief can try another action.
                     ShowWarning(loc.Get("tip"), loc.Get("DismissStatus_" + resp.status), loc.Get("sure"), null, false);

@@ -286,7 +286,7 @@ public sealed class legiontechUIManager : UIManager
 		                                                                                                   // Status 0 is experience gained and status 1 is a
 		                                                                                                   // level-up; both update the data and animate the
 		                                                                                                   // bar.
-		                                                                                                   if (resp.result.status == 0 || resp.result.status == 1)
+		                                                                                                   if (resp.result.status == LegionResearchStatus.AddExp || resp.result.status == LegionResearchStatus.LevelUp)
 		                                                                                                   {
 		                                                                                                       legionTech.UpdateTech(resp.tech);
 		                                                                                                       StartCoroutine(expMoving(oldLevel,
@@ -295,18 +295,18 @@ public sealed class legiontechUIManager : UIManager
 		                                                                                                   }
 		                                                                                                   // Status 7 means too little of this currency; the
 		                                                                                                   // message names the research type.
-		                                                                                                   if (resp.result.status == 7)
+		                                                                                                   if (resp.result.status == LegionResearchStatus.MoneyNotEnough)
 		                                                                                                   {
 		                                                                                                       SingletonBehaviour<FloatView>.instance.Show(
 		                                                                                                                                                   String.Format(loc.Get("legiontech_" + 7),
 		                                                                                                                                                          loc.Get("legiontech_researchtype_" + researchType)), 2, 0.5f);
 		                                                                                                   }
-		                                                                                                   else if (resp.result.status == 0)
+		                                                                                                   else if (resp.result.status == LegionResearchStatus.AddExp)
 		                                                                                                   {
 		                                                                                                       expList[0].gameObject.SetActive(true);
 		                                                                                                       expList[0].BindValue(resp.result.addExp, resp.result.multiple);
 		                                                                                                   }
-		                                                                                                   else if (resp.result.status == 1)
+		                                                                                                   else if (resp.result.status == LegionResearchStatus.LevelUp)
 		                                                                                                   {
                                                                                                                StartCoroutine(floatExpOne(resp.result));
 		                                                                                                       success.SetActive(true);

@@ -81,7 +81,7 @@ public sealed class legionwarbattleendUIManager : UIManager
     protected override void DeActive()
     {
         SingletonBehaviour<BattleCamera>.instance.EndPVEBattleCameraSpecial();
-        MsgCenterT<Int32>.instance.Broadcast(3, null);
+        MsgCenterT<int>.instance.Broadcast(Messages.PVE_KILL_NOTICE, null);
     }
 
     private void LoadValue(LegionWarBattleEndResp resp)

@@ -203,7 +203,7 @@ public sealed class limitbossUIManager : UIManager
 		AudioManager.instance.PlayBg("music_main", true, 2f, 1.0f);
 		// Message 125 carries the chosen team back to this screen after ReturnBack; DoDisable must
 		// unsubscribe the same handler or a stale screen could start a fight.
-		MsgCenterT<int>.instance.Subscribe(125, StartFightClick);
+		MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, StartFightClick);
 
 		TopWindowContent.instance.BindUpdateOther(UpdateValue);
 
@@ -255,7 +255,7 @@ public sealed class limitbossUIManager : UIManager
 
 	protected override void DoDisable()
 	{
-		MsgCenterT<int>.instance.Unsubscribe(125, StartFightClick);
+		MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, StartFightClick);
 	}
 
 	private void StartFightClick(object obj)
@@ -311,7 +311,7 @@ public sealed class limitbossUIManager : UIManager
 	{
 		HttpWrapper.instance.GetLimitBossRank(30, ((resp) =>
 		{
-			ShowWindow(this.gameObject, "ui_win_singlerank", new object[] { 11, resp.players, Localization.instance.Get("xianrenrankformat") }, true, null);
+			ShowWindow(this.gameObject, "ui_win_singlerank", new object[] { RankType.LimitBoss, resp.players, Localization.instance.Get("xianrenrankformat") }, true, null);
 		}), null);
 	}
 
@@ -329,7 +329,7 @@ public sealed class limitbossUIManager : UIManager
 					{
 						// Broadcast only after returning to the root UI so the subscriber on
 						// message 125 handles it from there.
-						MsgCenterT<int>.instance.Broadcast(125, obj);
+						MsgCenterT<int>.instance.Broadcast((int)UIEvents.PVE_StartFight, obj);
 					});
 				}
 				else if(BattleLoading.instance!=null)

@@ -76,13 +76,13 @@ public sealed class limitbossbattleUIManager : BattleBaseUIManager
 	{
 		base.DoActive();
 		
-		MsgCenterT<int>.instance.Subscribe(129, DoPVEStart);
+		MsgCenterT<int>.instance.Subscribe(ConstantMessages.START_PVE, DoPVEStart);
 	}
 	
 	protected override void DeActive()
 	{
 		base.DeActive();
-		MsgCenterT<int>.instance.Unsubscribe(129, DoPVEStart);
+		MsgCenterT<int>.instance.Unsubscribe(ConstantMessages.START_PVE, DoPVEStart);
 	}
 
 

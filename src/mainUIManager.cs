@@ -1681,7 +1681,7 @@ public sealed class mainUIManager : BaseUIManager
             chuzhengFX.Play();
         }
 
-        MsgCenterT<int>.instance.Subscribe(1002, RestartLegion);
+        MsgCenterT<int>.instance.Subscribe(WorkMsg.Notify_RestartLegion, RestartLegion);
     }
 
     protected override void DoDisable()
@@ -1695,7 +1695,7 @@ public sealed class mainUIManager : BaseUIManager
         StopCoroutine("syncChatDetail");
         fromDisable = true;
 
-        MsgCenterT<int>.instance.Unsubscribe(1002, RestartLegion);
+        MsgCenterT<int>.instance.Unsubscribe(WorkMsg.Notify_RestartLegion, RestartLegion);
     }
 
     void RestartLegion(object obj)

@@ -493,7 +493,7 @@ public sealed class mowangUIManager : UIManager
 
         // Message 125 is the fight start broadcast from OnFormationFight. The subscription is
         // removed in DoDisable, so the two must stay paired.
-        MsgCenterT<int>.instance.Subscribe(125, StartFightClick);
+        MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, StartFightClick);
         SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther(UpdateValue);
         if (!fx.IsPlaying)
         {
@@ -591,7 +591,7 @@ public sealed class mowangUIManager : UIManager
     protected override void DoDisable()
     {
         fx.Stop();
-        MsgCenterT<int>.instance.Unsubscribe(125, StartFightClick);
+        MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, StartFightClick);
     }
 
     private void StartFightClick(object obj)
@@ -693,7 +693,7 @@ public sealed class mowangUIManager : UIManager
                     // the message 125 broadcast.
                     this.ReturnBack(SingletonBehaviour<UIController>.instance.uiManager.gameObject, 1, (Action)delegate()
                     {
-                        MsgCenterT<int>.instance.Broadcast(125, obj);
+                        MsgCenterT<int>.instance.Broadcast((int)UIEvents.PVE_StartFight, obj);
                     });
                 }
                 else

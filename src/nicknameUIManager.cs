@@ -73,7 +73,7 @@ public sealed class nicknameUIManager : UIManager
                             });
                         }, delegate() {
                             this.ReturnBack (this.gameObject, delegate() {      
-                                MsgCenterT<int>.instance.Broadcast(1001, null);
+                                MsgCenterT<int>.instance.Broadcast(WorkMsg.Notify_ResetZone, null);
                             });
                         });
                        

@@ -52,7 +52,7 @@ public sealed class prologueUIManager : UIManager
 			if (SingletonBehaviour<NewGuideController>.instance != null) {
 				SingletonBehaviour<NewGuideController>.instance.CheckGuide(ToMain, delegate() {
 					this.ReturnHome(this.gameObject, delegate() {
-						MsgCenterT<int>.instance.Broadcast(1001, null);
+						MsgCenterT<int>.instance.Broadcast(WorkMsg.Notify_ResetZone, null);
 					});
 				});
 			} else {

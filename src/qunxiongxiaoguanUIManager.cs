@@ -111,13 +111,13 @@ public sealed class qunxiongxiaoguanUIManager : UIManager
     {
         // The subscription lives only while the window is enabled; DoDisable removes it, so an
         // enable without a matching disable would add a second handler.
-        MsgCenterT<int>.instance.Subscribe(cmd: 125, action: StartFightClick);
+        MsgCenterT<int>.instance.Subscribe(cmd: (int)UIEvents.PVE_StartFight, action: StartFightClick);
         AudioManager.instance.PlayBg("music_main", true, 2, 1);
     }
 
     protected override void DoDisable()
     {
-        MsgCenterT<int>.instance.Unsubscribe(cmd: 125, action: StartFightClick);
+        MsgCenterT<int>.instance.Unsubscribe(cmd: (int)UIEvents.PVE_StartFight, action: StartFightClick);
     }
 
     void StartFightClick(object obj)

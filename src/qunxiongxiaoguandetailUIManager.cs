@@ -167,7 +167,7 @@ public sealed class qunxiongxiaoguandetailUIManager : UIManager
 					// stored formation.
 					ReturnBack(SingletonBehaviour<UIController>.instance.uiManager.gameObject, 2, delegate()
 					{
-						MsgCenterT<int>.instance.Broadcast(125, obj);
+						MsgCenterT<int>.instance.Broadcast((int)UIEvents.PVE_StartFight, obj);
 					});
 				}
 				else
@@ -202,7 +202,7 @@ public sealed class qunxiongxiaoguandetailUIManager : UIManager
 				{
 					ReturnBack(gameObject, delegate()
 					{
-						MsgCenterT<int>.instance.Broadcast(125, new object[]{formation.wuJiangs});
+						MsgCenterT<int>.instance.Broadcast((int)UIEvents.PVE_StartFight, new object[]{formation.wuJiangs});
 					});
 				}
 				else

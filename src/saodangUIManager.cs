@@ -283,7 +283,7 @@ public sealed class saodangUIManager : UIManager
         // Broadcast only when the player's level rose.
         if (resp.playerNewLevel > resp.playerOldLevel)
         {
-            MsgCenterT<int>.instance.Broadcast(122, null);
+            MsgCenterT<int>.instance.Broadcast((int)GameMsg.PLAY_LEVEL_UP_SOUND, null);
         }
         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
         if (OnBackChange != null)

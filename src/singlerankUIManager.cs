@@ -79,7 +79,7 @@ public sealed class singlerankUIManager : UIManager
     private void OnDetailClick(RankPlayerInfo player)
     {
         // Entries without a player id and both ladder rank types open no details.
-        if (string.IsNullOrEmpty(player.playerBaseInfo.playerID) || type == (int)RankType.Rank_Tianti || type == (int)RankType.Rank_Tiantis) 
+        if (string.IsNullOrEmpty(player.playerBaseInfo.playerID) || type == RankType.Rank_Tianti || type == RankType.Rank_Tiantis) 
                                 return;
 
         if (onDetailEvent != null)

@@ -217,8 +217,8 @@ public sealed class wangzheUIManager : UIManager
 		
 		var action = new System.Action<RankPlayerInfo> (OnRankDetail);
 		
-		HttpWrapper.instance.LoadLadder(3, 50, resp => {
-			ShowWindow(gameObject, "ui_win_singlerank", new object[] {3, resp.infos, string.Empty, action});
+		HttpWrapper.instance.LoadLadder(RankType.WangZhe, 50, resp => {
+			ShowWindow(gameObject, "ui_win_singlerank", new object[] {RankType.WangZhe, resp.infos, string.Empty, action});
 		}, null);
 	}
 	

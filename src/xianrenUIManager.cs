@@ -140,7 +140,7 @@ public sealed class xianrenUIManager : UIManager
         SingletonBehaviour<AudioManager>.instance.PlayBg("music_main", true, 2, 1);
         // Subscribed on enable and unsubscribed in DoDisable, so a hidden screen does not start
         // fights.
-        MsgCenterT<int>.instance.Subscribe(125, StartFightClick);
+        MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, StartFightClick);
     }
 
     private void LoadValue()
@@ -159,7 +159,7 @@ public sealed class xianrenUIManager : UIManager
 
     protected override void DoDisable()
     {
-        MsgCenterT<int>.instance.Unsubscribe(125, StartFightClick);
+        MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, StartFightClick);
     }
 
     private void StartFightClick(object obj)
