@@ -282,7 +282,7 @@ public sealed class hubaoUIManager : UIManager
     // The escort state is taken before caching assets, because the cache callback renders it.
     this.myResp = SingletonBehaviour<HttpWrapper>.instance.GetHuBaoResp();
     List<string> toLoad = new List<string>() { "ui_win_receiveditemview", "ui_item_receiveditem", "ui_win_rule" };
-    SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, this.groupName, (System.Action<float>) null, (System.Action) (() =>
+    SingletonBehaviour<ObjectCache>.instance.CacheAssets(false, this.groupName, null, () =>
     {
       this.vipObj.SetActive(false);
       HuoDongBottomView.Show(this.gameObject.GetComponentInChildren<UIPanel>().gameObject, EHuoDongType.HuBao);
@@ -290,9 +290,9 @@ public sealed class hubaoUIManager : UIManager
       onFinished();
       // The rule dialog opens after onFinished, so the screen has already finished showing beneath
       // it.
-      RuleDialogView.ShowRuleDialogView(this.gameObject, ERuleDialogType.HuBao, (System.Action) null);
+      RuleDialogView.ShowRuleDialogView(this.gameObject, ERuleDialogType.HuBao, null);
       this.ReloadValue();
-    }), toLoad.ToArray());
+    }, toLoad.ToArray());
   }
 
   public override void AfterReloadValue()
@@ -303,22 +303,22 @@ public sealed class hubaoUIManager : UIManager
   private void ReloadValue()
   {
     // The response argument is not read; LoadValue renders from myResp.
-    SingletonBehaviour<HttpWrapper>.instance.LoadHuBao((System.Action<HuBaoResp>) (resp => this.LoadValue()), (System.Action) null);
+    SingletonBehaviour<HttpWrapper>.instance.LoadHuBao(resp => this.LoadValue(), null);
   }
 
   protected override void DeActive()
   {
-    UnityEngine.Object.Destroy((UnityEngine.Object) this.cfwCam);
-    this.cfwCam = (GameObject) null;
+    UnityEngine.Object.Destroy(this.cfwCam);
+    this.cfwCam = null;
     SingletonBehaviour<UI3DHelper>.instance.RecycleAll();
-    SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther((System.Action) null);
+    SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther(null);
   }
 
   protected override void DoEnable()
   {
     base.DoEnable();
     // The camera is created once per activation and destroyed in DeActive.
-    if (!(UnityEngine.Object) this.cfwCam)
+    if (!this.cfwCam)
     {
       this.cfwCam = new GameObject("HuBaoCam");
       this.main3DCamera = this.cfwCam.AddComponent<Camera>();
@@ -336,14 +336,14 @@ public sealed class hubaoUIManager : UIManager
     }
     SingletonBehaviour<AudioManager>.instance.PlayBg("music_main", true, 2f, 1f);
     // The handler stores the opponent that a battle notice sends.
-    MsgCenterT<int>.instance.Subscribe(Notify_HuBaoBattle, new System.Action<object>(this.SetOppInfo));
-    SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther(new System.Action(this.LoadValue));
+    MsgCenterT<int>.instance.Subscribe(Notify_HuBaoBattle, this.SetOppInfo);
+    SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther(this.LoadValue);
   }
 
   protected override void DoDisable()
   {
     // The handler passed here must match the one passed to Subscribe.
-    MsgCenterT<int>.instance.Unsubscribe(Notify_HuBaoBattle, new System.Action<object>(this.SetOppInfo));
+    MsgCenterT<int>.instance.Unsubscribe(Notify_HuBaoBattle, this.SetOppInfo);
   }
 
   protected override void DoActive()
@@ -358,7 +358,7 @@ public sealed class hubaoUIManager : UIManager
 
   private void LoadValue()
   {
-    this.robPower.text = string.Format(Localization.instance.Get("leavecountformat"), (object) this.myResp.robPower, (object) this.myResp.maxRobPower);
+    this.robPower.text = string.Format(Localization.instance.Get("leavecountformat"), this.myResp.robPower, this.myResp.maxRobPower);
     this.searchMoney.text = this.myResp.searchMoney.ToString();
     // Search is enabled only when rob power is above 0 and silver covers the search cost.
     ButtonHelper.SetButtonEnabledOrange(this.searchBtn, this.myResp.robPower > 0 && !(SingletonBehaviour<HttpWrapper>.instance.PlayerInfo.silver < this.myResp.searchMoney), true);
@@ -367,7 +367,7 @@ public sealed class hubaoUIManager : UIManager
       HuBaoItemProp prop = this.props[index];
       // Props are matched to myResp.items by position, so items needs at least as many entries as
       // there are props (four).
-      prop.BindValue(this.myResp.items[index], new System.Action<HuBaoItem>(this.OnItemClick));
+      prop.BindValue(this.myResp.items[index], this.OnItemClick);
     }
     this.StartCoroutine("ShowPowerTime");
   }
@@ -392,7 +392,7 @@ public sealed class hubaoUIManager : UIManager
     this.timeObj.SetActive(true);
     this.timeBack.width = 350;
     // NextRobPowerTime is in milliseconds. For example, 90500 formats as "00:01:30.5000000".
-    this.time.text = global::System.TimeSpan.FromMilliseconds((double) SingletonBehaviour<HttpWrapper>.instance.NextRobPowerTime).ToString();
+    this.time.text = TimeSpan.FromMilliseconds((double) SingletonBehaviour<HttpWrapper>.instance.NextRobPowerTime).ToString();
   }
 
   private void OnItemClick(HuBaoItem item)
@@ -407,12 +407,12 @@ public sealed class hubaoUIManager : UIManager
       // item detail. Status 2 claims the reward. Any other status is ignored.
       if (item.status == 0)
       {
-        System.Action onClose = new System.Action(this.LoadValue);
-        this.ShowWindow(this.gameObject, "ui_win_hubaodetail", new object[2]{ (object) item, (object) onClose }, true, (System.Action) null);
+        System.Action onClose = this.LoadValue;
+        this.ShowWindow(this.gameObject, "ui_win_hubaodetail", new object[] { item, onClose }, true, null);
       }
       else if (item.status == 1)
       {
-        this.ShowWindow(this.gameObject, "ui_win_hubaoitemdetail", new object[1]{ (object) item }, true, (System.Action) null);
+        this.ShowWindow(this.gameObject, "ui_win_hubaoitemdetail", new object[] { item }, true, null);
       }
       else
       {
@@ -426,7 +426,7 @@ public sealed class hubaoUIManager : UIManager
         // difference is reported, as gold - beforeGold.
         int beforeGold = wrapper.PlayerInfo.gold;
         List<string> allWuJiangNames = SingletonBehaviour<HttpWrapper>.instance.GetAllWuJiangNames();
-        SingletonBehaviour<HttpWrapper>.instance.GetHuBaoReward(item.pos, (System.Action<HuBaoRewardResp>) (resp =>
+        SingletonBehaviour<HttpWrapper>.instance.GetHuBaoReward(item.pos, resp =>
         {
           int gold = wrapper.PlayerInfo.gold;
           if (gold > beforeGold)
@@ -435,8 +435,8 @@ public sealed class hubaoUIManager : UIManager
           SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
           // viewObj is kept through the callback so the received-item view can be reused next
           // time.
-          ReceivedItemView.ShowReceivedItemView(this.gameObject, this.viewObj, this.getRewardItems(itemType, resp), allWuJiangNames, (System.Action<GameObject>) (o => this.viewObj = o), false);
-        }), (System.Action) null);
+          ReceivedItemView.ShowReceivedItemView(this.gameObject, this.viewObj, this.getRewardItems(itemType, resp), allWuJiangNames, o => this.viewObj = o, false);
+        }, null);
       }
     }
   }
@@ -454,19 +454,11 @@ public sealed class hubaoUIManager : UIManager
         str = "money_hb";
         break;
     }
-    List<RewardItem> list = new List<RewardItem>();
-    List<RewardItem> rewardItemList1 = list;
-    RewardItem rewardItem1 = new RewardItem();
-    rewardItem1.itemName = "money_gold";
-    rewardItem1.count = resp.rewardGold;
-    RewardItem rewardItem2 = rewardItem1;
-    rewardItemList1.Add(rewardItem2);
-    List<RewardItem> rewardItemList2 = list;
-    RewardItem rewardItem3 = new RewardItem();
-    rewardItem3.itemName = str;
-    rewardItem3.count = resp.rewardVal;
-    RewardItem rewardItem4 = rewardItem3;
-    rewardItemList2.Add(rewardItem4);
+    List<RewardItem> list = new List<RewardItem>()
+    {
+      new RewardItem() { itemName = "money_gold", count = resp.rewardGold },
+      new RewardItem() { itemName = str, count = resp.rewardVal }
+    };
     return list;
   }
 
@@ -488,7 +480,7 @@ public sealed class hubaoUIManager : UIManager
 
   private void OnRuleClick(GameObject sender)
   {
-    RuleView.ShowRuleView(this.gameObject, this.ruleObj, ERuleType.HuBao, (System.Action<GameObject>) (o => this.ruleObj = o));
+    RuleView.ShowRuleView(this.gameObject, this.ruleObj, ERuleType.HuBao, o => this.ruleObj = o);
   }
 
   private void OnRuleCloseClick(GameObject sender)
@@ -505,40 +497,40 @@ public sealed class hubaoUIManager : UIManager
     HttpWrapper instance = SingletonBehaviour<HttpWrapper>.instance;
     // The silver use is reported before the search result is known.
     SingletonBehaviour<GenSDKHelper>.instance.useItem(instance.serverDbName, instance.serverName, instance.PlayerInfo.playerId, instance.PlayerInfo.nickName, string.Empty, "Silver", string.Empty, this.myResp.searchMoney);
-    SingletonBehaviour<HttpWrapper>.instance.HuBaoSearch(string.Empty, (System.Action<HuBaoSearchResp>) (resp =>
+    SingletonBehaviour<HttpWrapper>.instance.HuBaoSearch(string.Empty, resp =>
     {
       if (resp.success)
       {
         this.LoadValue();
         // The window receives the search response, this screen's state and the value 2.
-        this.ShowWindow(this.gameObject, "ui_win_hubaosearch", new object[3]{ (object) resp, (object) this.myResp, (object) 2 }, true, (System.Action) null);
+        this.ShowWindow(this.gameObject, "ui_win_hubaosearch", new object[] { resp, this.myResp, 2 }, true, null);
         SingletonBehaviour<TopWindowContent>.instance.UpdateValue();
       }
       else
         SingletonBehaviour<FloatView>.instance.Show(Localization.instance.Get("hubaosearchfail"), 2f, 0.5f);
-    }), (System.Action) null);
+    }, null);
   }
 
   private void OnRobRecordClick(GameObject sender)
   {
-    this.ShowWindow(this.gameObject, "ui_win_hubaorobrecord", (object[]) null, true, (System.Action) null);
+    this.ShowWindow(this.gameObject, "ui_win_hubaorobrecord", null, true, null);
   }
 
   private void OnStoreClick(GameObject sender)
   {
-    this.ShowWindowWithOthersHide(sender, "ui_win_store", new object[1]{ (object) "hb" }, true, (System.Action) null);
+    this.ShowWindowWithOthersHide(sender, "ui_win_store", new object[] { "hb" }, true, null);
   }
 
   private void OnCloseBtnClick(GameObject sender)
   {
-    this.ReturnBack(sender, (System.Action) null);
+    this.ReturnBack(sender, null);
   }
 
   private bool ShowHint(GameObject obj)
   {
     Transform ruleDialog = this.gameObject.transform.Find("ui_win_ruledialog");
     // True when there is no rule dialog or it is hidden.
-    if (!((UnityEngine.Object) ruleDialog != (UnityEngine.Object) null))
+    if (ruleDialog == null)
       return true;
     return !ruleDialog.gameObject.activeSelf;
   }
@@ -587,8 +579,8 @@ public sealed class HuSongItemProp : MonoBehaviour
     this.rightFx = fxes[1];
     this.leftClick = wrappers[1];
     this.rightClick = wrappers[2];
-    this.leftClick.onClick = new System.Action<GameObject>(this.OnLeftClick);
-    this.rightClick.onClick = new System.Action<GameObject>(this.OnRightClick);
+    this.leftClick.onClick = this.OnLeftClick;
+    this.rightClick.onClick = this.OnRightClick;
   }
 
   public HuSongItem CurrentItem
@@ -636,18 +628,18 @@ public sealed class HuSongItemProp : MonoBehaviour
     {
       // Matching is by grade only, so items in one list are expected to have distinct grades. The
       // index is -1 when the current grade is not in the list.
-      return this.items.FindIndex((System.Predicate<HuSongItem>) (i => i.grade == this.currentItem.grade));
+      return this.items.FindIndex(i => i.grade == this.currentItem.grade);
     }
   }
 
   private void UpdateValue()
   {
     string key = HuBaoTbl.GetKey(this.currentItem.type, this.currentItem.grade);
-    this.itemName.text = ResTableFullNameWrapper.GetItem("hubao", key, "name");
-    this.desp.text = ResTableFullNameWrapper.GetItem("hubao", key, "desp");
-    this.icon.spriteName = ResTableFullNameWrapper.GetItem("hubao", key, "icon");
+    this.itemName.text = ResTableFullNameWrapper.GetItem(HuBaoTbl.HuBao_tbl, key, HuBaoTbl.HuBao_name);
+    this.desp.text = ResTableFullNameWrapper.GetItem(HuBaoTbl.HuBao_tbl, key, HuBaoTbl.HuBao_desp);
+    this.icon.spriteName = ResTableFullNameWrapper.GetItem(HuBaoTbl.HuBao_tbl, key, HuBaoTbl.HuBao_icon);
     this.icon.MakePixelPerfect();
-    this.rewardIcon.spriteName = ResTableFullNameWrapper.GetItem("hubao", key, "rewardIcon");
+    this.rewardIcon.spriteName = ResTableFullNameWrapper.GetItem(HuBaoTbl.HuBao_tbl, key, HuBaoTbl.HuBao_rewardIcon);
     this.rewardIcon.MakePixelPerfect();
     this.hour.text = this.currentItem.hour.ToString();
     int currentIndex = this.CurrentIndex;
@@ -702,7 +694,7 @@ public sealed class HuSongItemProp : MonoBehaviour
 
   public void BindValue(List<HuSongItem> gradeItems, int currentType, System.Action<HuSongItem> clickEvent)
   {
-    this.onClick.onClick = new System.Action<GameObject>(this.OnClickEvent);
+    this.onClick.onClick = this.OnClickEvent;
     this.onHuSongClick = clickEvent;
     this.items = gradeItems;
     // The first bind selects the last item. Later binds keep the player's choice even when a new
@@ -713,26 +705,18 @@ public sealed class HuSongItemProp : MonoBehaviour
     if (this.currentItem.type == currentType)
     {
       this.selectedObj.SetActive(true);
-      UILabel uiLabel = this.husongLabel;
       Color color = new Color(90f / 255f, 226f / 255f, 246f / 255f);
-      Color color1;
-      this.hour.color = color1 = color;
-      Color color2;
-      this.hourLabel.color = color2 = color1;
-      Color color3;
-      uiLabel.color = color3 = color2;
+      this.hour.color = color;
+      this.hourLabel.color = color;
+      this.husongLabel.color = color;
     }
     else
     {
       this.selectedObj.SetActive(false);
-      UILabel uiLabel = this.husongLabel;
       Color color = new Color(200f / 255f, 200f / 255f, 200f / 255f);
-      Color color1;
-      this.hour.color = color1 = color;
-      Color color2;
-      this.hourLabel.color = color2 = color1;
-      Color color3;
-      uiLabel.color = color3 = color2;
+      this.hour.color = color;
+      this.hourLabel.color = color;
+      this.husongLabel.color = color;
     }
     this.UpdateValue();
   }
@@ -762,7 +746,7 @@ public sealed class HudBloodTitle : HudTitleBase
   protected override bool isShouldHide(float time)
   {
     // The title hides once the time passed exceeds 0.8.
-    return (double) time > 0.800000011920929;
+    return time > 0.8f;
   }
 
   protected override void DoBindValue(object[] pars)
@@ -788,7 +772,7 @@ public sealed class HudBloodTitle : HudTitleBase
     float num = (float) this.currentBlood / (float) this.totalBlood;
     // Damage larger than what remains leaves the ratio negative, so it is clamped. For example,
     // total 1000, current 200 and a hit of 300 give -100/1000, which shows as 0.
-    if ((double) num <= 0.0)
+    if (num <= 0f)
       this.blood.value = 0.0f;
     else
       this.blood.value = num;

@@ -320,19 +320,19 @@ public sealed class ObjectCache : SingletonBehaviour<ObjectCache>
 		if (!this.assets.TryGetValue(name, out objectCacheRec))
 		{
 			Debug.LogError("Object " + name + " is not found.");
-			return (T)((object)null);
+			return null;
 		}
 		GameObject gameObject = objectCacheRec.CachedObject as GameObject;
 		if (gameObject == null)
 		{
 			Debug.LogError(name + " is not a Component object");
-			return (T)((object)null);
+			return null;
 		}
 		T component = gameObject.GetComponent<T>();
 		if (component == null)
 		{
 			Debug.LogError(string.Format("GameObject {0} has no component of type {1} attached.", name, typeof(T).Name));
-			return (T)((object)null);
+			return null;
 		}
 		objectCacheRec.LastTime = Time.realtimeSinceStartup;
 		return component;

@@ -111,13 +111,13 @@ public sealed class hengsaoxiaoguanUIManager : UIManager
     {
         // The subscription lives only while the screen is enabled and is removed in DoDisable with
         // an equal delegate.
-        MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, new Action<object>(this.StartFightClick));
+        MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, this.StartFightClick);
         SingletonBehaviour<AudioManager>.instance.PlayBg("music_main", true, 2f, 1f);
     }
 
     protected override void DoDisable()
     {
-        MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, new Action<object>(this.StartFightClick));
+        MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, this.StartFightClick);
     }
 
     private void StartFightClick(object obj)

@@ -215,7 +215,7 @@ public sealed class legionbossUIManager : UIManager
 		SingletonBehaviour<AudioManager>.instance.PlayBg("music_main", true, 2f, 1f);
 		// Message 125 carries the formation result back after the battle loading screen returns
 		// here.
-		MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, new Action<object>(this.StartFightClick));
+		MsgCenterT<int>.instance.Subscribe((int)UIEvents.PVE_StartFight, this.StartFightClick);
 		SingletonBehaviour<TopWindowContent>.instance.BindUpdateOther(new Action(this.ReloadBoss));
 		base.StartCoroutine("RefreshActiveTime");
 	}
@@ -223,7 +223,7 @@ public sealed class legionbossUIManager : UIManager
 	protected override void DoDisable()
 	{
 		// Unsubscribes with a new delegate to the same method, which matches by target and method.
-		MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, new Action<object>(this.StartFightClick));
+		MsgCenterT<int>.instance.Unsubscribe((int)UIEvents.PVE_StartFight, this.StartFightClick);
 	}
 
 	private void StartFightClick(object obj)
