@@ -443,21 +443,21 @@ public sealed class hubaoUIManager : UIManager
 
   private List<RewardItem> getRewardItems(int itemType, HuBaoRewardResp resp)
   {
-    string str = "money_silver";
+    string rewardItemName = "money_silver";
     // Type 0 and any type not listed fall back to silver. The gold reward is always listed first.
     switch (itemType)
     {
       case 1:
-        str = "item_xiaohao_jingyan_3";
+        rewardItemName = "item_xiaohao_jingyan_3";
         break;
       case 2:
-        str = "money_hb";
+        rewardItemName = "money_hb";
         break;
     }
     List<RewardItem> list = new List<RewardItem>()
     {
       new RewardItem() { itemName = "money_gold", count = resp.rewardGold },
-      new RewardItem() { itemName = str, count = resp.rewardVal }
+      new RewardItem() { itemName = rewardItemName, count = resp.rewardVal }
     };
     return list;
   }
@@ -494,9 +494,9 @@ public sealed class hubaoUIManager : UIManager
     // search is sent.
     if (!SingletonBehaviour<TopWindowContent>.instance.CheckSilver(this.myResp.searchMoney) || !CheckStatusHelper.CheckRobPower(this.myResp.robPower))
       return;
-    HttpWrapper instance = SingletonBehaviour<HttpWrapper>.instance;
+    HttpWrapper wrapper = SingletonBehaviour<HttpWrapper>.instance;
     // The silver use is reported before the search result is known.
-    SingletonBehaviour<GenSDKHelper>.instance.useItem(instance.serverDbName, instance.serverName, instance.PlayerInfo.playerId, instance.PlayerInfo.nickName, string.Empty, "Silver", string.Empty, this.myResp.searchMoney);
+    SingletonBehaviour<GenSDKHelper>.instance.useItem(wrapper.serverDbName, wrapper.serverName, wrapper.PlayerInfo.playerId, wrapper.PlayerInfo.nickName, string.Empty, "Silver", string.Empty, this.myResp.searchMoney);
     SingletonBehaviour<HttpWrapper>.instance.HuBaoSearch(string.Empty, resp =>
     {
       if (resp.success)

@@ -30,41 +30,41 @@ public sealed class DialogManager : SingletonScriptable<DialogManager>
 		string[] ids = tbl.GetCol (DialogID);
         foreach (string aID in ids)
         {
-			var temp = tbl.GetRow(aID,new string[]{
+			var row = tbl.GetRow(aID,new string[]{
 				DialogGuanQia, DialogSubID, DialogZhenYing, DialogWuJiang, DialogContent });
 
 			
 			List<TalkItem> content;
 			// Rows are grouped by the guanqia column; each group is sorted by subid afterwards.
-			if(contents.ContainsKey(temp[0]))
+			if(contents.ContainsKey(row[0]))
 			{
-				content = contents[temp[0]];
+				content = contents[row[0]];
 			}
 			else
 			{
 				content = new List<TalkItem>();
-				contents.Add(temp[0], content);
+				contents.Add(row[0], content);
 			}
 			
 			// subid must be an integer or int.Parse throws and loading stops.
-			int subid = int.Parse(temp[1]);
+			int subid = int.Parse(row[1]);
 			
 			// Any zhenying value besides 1, 2 or 3 is treated as own side.
 			DialogType type = DialogType.self;
-			if(temp[2].Equals("1"))  //0-己方  1-敌方
+			if(row[2].Equals("1"))  //0-己方  1-敌方
 			{
 				type = DialogType.enemy;
 			}
-			else if(temp[2].Equals("2"))//2-【我】
+			else if(row[2].Equals("2"))//2-【我】
 			{
 				type = DialogType.Me;
 			}
-			else if(temp[2].Equals("3"))//3-无人
+			else if(row[2].Equals("3"))//3-无人
 			{
 				type = DialogType.NoPerson;
 			}
 
-			var talkItem = new TalkItem(subid,type ,temp[3],temp[4]);
+			var talkItem = new TalkItem(subid,type ,row[3],row[4]);
 			content.Add(talkItem);
 		}
 		

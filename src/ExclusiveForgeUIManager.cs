@@ -205,17 +205,17 @@ public sealed class ExclusiveForgeUIManager : UIManager
             camera2.nearClipPlane = -200f;
             camera2.farClipPlane = 200f;
             float scale = SingletonBehaviour<ScaleManager>.instance.Scale;
-            float num = UnityEngine.Screen.height / scale;
+            float scaledHeight = UnityEngine.Screen.height / scale;
             camera2.transform.localPosition = new Vector3(0f, 0f * scale, 0f);
             camera2.transform.localRotation = Quaternion.Euler(Vector3.zero);
             // Puts a 534-unit-high viewport in the middle of the screen in scaled UI units; with a
             // scaled height of 1068, the rect starts at 0.25 and is 0.5 high.
-            float num2 = (num / 2f - 267f) / num;
-            float num3 = 534f / num;
+            float viewportY = (scaledHeight / 2f - 267f) / scaledHeight;
+            float viewportHeight = 534f / scaledHeight;
             // The orthographic size matches the viewport height in pixels, so effects keep a 1:1
             // pixel scale.
-            camera2.orthographicSize = UnityEngine.Screen.height / 2f * num3;
-            camera2.rect = new Rect(0f, num2, 1f, num3);
+            camera2.orthographicSize = UnityEngine.Screen.height / 2f * viewportHeight;
+            camera2.rect = new Rect(0f, viewportY, 1f, viewportHeight);
             // A UICamera lets the 3D effect layer receive UI events.
             UICamera uICamera = _selectedCfwCam.AddComponent<UICamera>();
             uICamera.eventType = UICamera.EventType.UI;
@@ -462,15 +462,15 @@ public sealed class ExclusiveForgeUIManager : UIManager
             hintFightForceValue = true;
         }
 
-        int num = 0;
-        int num2 = 0;
+        int currentFight = 0;
+        int fightGain = 0;
         if (hintFightForceValue)
         {
             _fightForceAdditionObj.SetActive(true);
-            num = SingletonBehaviour<HttpWrapper>.instance.GetWuJiang(_currentWeapon.wuJiangName).fight;
+            currentFight = SingletonBehaviour<HttpWrapper>.instance.GetWuJiang(_currentWeapon.wuJiangName).fight;
             // Gain is the hero's current fight value minus the value stored when the weapon was
             // last selected.
-            num2 = num - _oldFightVal;
+            fightGain = currentFight - _oldFightVal;
         }
         else
         {
@@ -490,7 +490,7 @@ public sealed class ExclusiveForgeUIManager : UIManager
             _successPanel.transform.localPosition = new Vector3(0f, y);
             if (hintFightForceValue)
             {
-                _fightForceAddition.text = "+" + num2;
+                _fightForceAddition.text = "+" + fightGain;
             }
 
             yield return null;
@@ -811,12 +811,12 @@ public sealed class ExclusiveForgeUIManager : UIManager
         int cost = _currentQuenchingMaterial.cost;
         int expAddition = _currentQuenchingMaterial.expAddition;
         int alreadyInputNum = _currentWeapon.alreadyInputNum;
-        int num2 = num * cost;
-        int num3 = num * expAddition;
+        int moneyCost = num * cost;
+        int expGain = num * expAddition;
         _quenchingAlreadyInput.text = _inputTips + (num + alreadyInputNum) + "/" + _limitNum;
         _inputNum.text = num + "/" + _selectedQuenchingMaterialNum;
-        _totalExp.text = num3.ToString();
-        _quenchingMoneyCost.text = num2.ToString();
+        _totalExp.text = expGain.ToString();
+        _quenchingMoneyCost.text = moneyCost.ToString();
         // A selected material always has stock here, since only items with a non-zero package
         // count are listed, so the divisor is non-zero.
         _inputSlider.value = (float)num / (float)_selectedQuenchingMaterialNum;
@@ -826,11 +826,11 @@ public sealed class ExclusiveForgeUIManager : UIManager
     {
         // Base completeness is the weapon's stored exp over the required exp; _maxQuenchingExp of
         // zero makes this division yield infinity or NaN.
-        float num2 = (float)_currentWeapon.currentQuenchingExp / (float)_maxQuenchingExp;
-        _quenchingSlider.fillAmount = num2;
+        float storedRatio = (float)_currentWeapon.currentQuenchingExp / (float)_maxQuenchingExp;
+        _quenchingSlider.fillAmount = storedRatio;
         // The percentage is cut, not rounded, to one decimal: 45.678 becomes "45.6"; whole values
         // without a dot are left as they are.
-        string text = (num2 * 100f).ToString();
+        string text = (storedRatio * 100f).ToString();
         int dotIndex = text.IndexOf('.');
         if (dotIndex >= 0)
         {
@@ -839,7 +839,7 @@ public sealed class ExclusiveForgeUIManager : UIManager
         string text2 = text + "%/100%";
         if (_currentQuenchingMaterial == null)
         {
-            _hintSlider.fillAmount = num2;
+            _hintSlider.fillAmount = storedRatio;
             _quenchingCompleteness.text = text2;
             return;
         }
@@ -847,14 +847,14 @@ public sealed class ExclusiveForgeUIManager : UIManager
         // With a material selected, the hint bar previews stored exp plus num times that
         // material's exp, e.g. 300 stored plus 4 x 50 over 1000 fills to 0.5.
         int expAddition = _currentQuenchingMaterial.expAddition;
-        int num3 = num * expAddition;
-        int num4 = _currentWeapon.currentQuenchingExp + num3;
-        _hintSlider.fillAmount = (float)num4 / (float)_maxQuenchingExp;
-        float num5 = (float)num3 / (float)_maxQuenchingExp;
-        float num6 = num5 * 100f;
+        int addedExp = num * expAddition;
+        int previewExp = _currentWeapon.currentQuenchingExp + addedExp;
+        _hintSlider.fillAmount = (float)previewExp / (float)_maxQuenchingExp;
+        float addedRatio = (float)addedExp / (float)_maxQuenchingExp;
+        float addedPercent = addedRatio * 100f;
         // NGUI colour tags: the preview gain is shown in green inside yellow brackets, with one
         // decimal.
-        string text3 = "[F9C835]([-][7EB45B]+" + num6.ToString("0.0") + "%[-][F9C835])[-]";
+        string text3 = "[F9C835]([-][7EB45B]+" + addedPercent.ToString("0.0") + "%[-][F9C835])[-]";
         // Zero or negative input shows only the base percentage, without the green gain suffix.
         if (num <= 0)
         {
@@ -1000,17 +1000,17 @@ public sealed class ExclusiveForgeUIManager : UIManager
     {
         // The cost is charged per started minute of remaining time: 125 s with a per-minute cost
         // of 10 gives 2*10 plus 10 for the 5 leftover seconds, 30 in total.
-        int num = (int)(_currentWeapon.forgeRestTime / 1000);
+        int restSeconds = (int)(_currentWeapon.forgeRestTime / 1000);
         int fastForgeCost = SingletonBehaviour<HttpWrapper>.instance.GetFastForgeCost(_currentWeapon.forgeLevel);
-        int num2 = num / 60;
-        int num3 = num % 60;
-        int num4 = num2 * fastForgeCost;
-        if (num3 > 0)
+        int wholeMinutes = restSeconds / 60;
+        int leftoverSeconds = restSeconds % 60;
+        int totalCost = wholeMinutes * fastForgeCost;
+        if (leftoverSeconds > 0)
         {
-            num4 += fastForgeCost;
+            totalCost += fastForgeCost;
         }
 
-        return num4;
+        return totalCost;
     }
 
     private void OnForgeCompleteBtnClick(GameObject sender)
@@ -1125,10 +1125,10 @@ public sealed class ExclusiveForgeUIManager : UIManager
             return false;
         }
 
-        int num = _currentQuenchingMaterial.expAddition * InputNum;
-        int num2 = _maxQuenchingExp;
+        int addedExp = _currentQuenchingMaterial.expAddition * InputNum;
+        int maxExp = _maxQuenchingExp;
         // Allows overshoot of the required exp by less than 100 points.
-        return _currentWeapon.currentQuenchingExp + num >= num2 + 100;
+        return _currentWeapon.currentQuenchingExp + addedExp >= maxExp + 100;
     }
 
     private bool CheckIsInputNumMax()

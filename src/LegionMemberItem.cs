@@ -100,24 +100,24 @@ public sealed class LegionMemberItem : ListItemBase<LegionMember>
         while (packetIcon.activeInHierarchy)
         {
             // Uses real time, so the bounce keeps its pace when timeScale is changed or zero.
-            var tmp1 = Time.realtimeSinceStartup;
+            var swingStart = Time.realtimeSinceStartup;
             // Disabling the component cuts the current half-swing short; the outer loop still runs
             // while the icon stays active.
-            while (Time.realtimeSinceStartup < tmp1 + time && enabled)
+            while (Time.realtimeSinceStartup < swingStart + time && enabled)
             {
                 // Fraction 0..1 of the elapsed second, e.g. 0.5 s gives y = 18.5.
-                var d = (Time.realtimeSinceStartup - tmp1) / time;
-                var d2 = MyTween.Linear(from, to, d);
-                packetIcon.transform.localPosition = new Vector3(0, d2);
+                var d = (Time.realtimeSinceStartup - swingStart) / time;
+                var y = MyTween.Linear(from, to, d);
+                packetIcon.transform.localPosition = new Vector3(0, y);
                 yield return null;
             }
 
-            tmp1 = Time.realtimeSinceStartup;
-            while (Time.realtimeSinceStartup < tmp1 + time && enabled)
+            swingStart = Time.realtimeSinceStartup;
+            while (Time.realtimeSinceStartup < swingStart + time && enabled)
             {
-                var d = (Time.realtimeSinceStartup - tmp1) / time;
-                var d2 = MyTween.Linear(to, from, d);
-                packetIcon.transform.localPosition = new Vector3(0, d2);
+                var d = (Time.realtimeSinceStartup - swingStart) / time;
+                var y = MyTween.Linear(to, from, d);
+                packetIcon.transform.localPosition = new Vector3(0, y);
                 yield return null;
             }
             yield return null;

@@ -128,46 +128,46 @@ public sealed class ObjectCache : SingletonBehaviour<ObjectCache>
 
 	private IEnumerator DoCacheAssets(bool isPermanent, string groupName, string[] assetNames, Action<float> onCaching, Action onfinished)
 	{
-		// num counts finished names, including skipped ones. The loop waits at batch boundaries
+		// finished counts names done, including skipped ones. The loop waits at batch boundaries
 		// about a fifth of the list apart. With 12 names the step is 2: after issuing index 2 it
 		// waits until 2 are done, then the next boundary is 3.
-		int num = 0;
-		int num2 = assetNames.Length;
-		int num3 = num2 / 5;
+		int finished = 0;
+		int total = assetNames.Length;
+		int batchStep = total / 5;
 		// Under 10 names, or with no progress callback, the boundary is the last index, so
 		// everything is issued before any wait.
-		int num4 = (num3 <= 1) ? (num2 - 1) : (num3 - 1);
+		int nextBoundary = (batchStep <= 1) ? (total - 1) : (batchStep - 1);
 		if (onCaching == null)
 		{
-			num3 = 0;
-			num4 = num2 - 1;
+			batchStep = 0;
+			nextBoundary = total - 1;
 		}
 		int i;
-		for (i = 0; i < num2; i++)
+		for (i = 0; i < total; i++)
 		{
 			if (string.IsNullOrEmpty(assetNames[i]))
 			{
 				Debug.LogError(string.Format("assetName {0} is null !", assetNames[i]));
-				num++;
+				finished++;
 			}
 			else
 			{
 				this.DoCacheAsset(isPermanent, groupName, assetNames[i], delegate
 				{
-					num++;
+					finished++;
 					if (onCaching != null)
 					{
 						// Progress runs from 0.4 to 1.0 over the finished names.
-						onCaching(0.4f + (float)num * 0.6f / (float)assetNames.Length);
+						onCaching(0.4f + (float)finished * 0.6f / (float)assetNames.Length);
 					}
 				});
 			}
-			if (i > num4)
+			if (i > nextBoundary)
 			{
-				num4 = Mathf.Min(num2 - 1, num4 + num3);
-				if (num < i)
+				nextBoundary = Mathf.Min(total - 1, nextBoundary + batchStep);
+				if (finished < i)
 				{
-					while (num < i)
+					while (finished < i)
 					{
 						yield return null;
 					}
@@ -175,7 +175,7 @@ public sealed class ObjectCache : SingletonBehaviour<ObjectCache>
 			}
 		}
 		// An empty array skips both loops and finishes at once.
-		while (num < num2)
+		while (finished < total)
 		{
 			yield return null;
 		}

@@ -185,10 +185,10 @@ public sealed class qunxiongxiaoguandetailUIManager : UIManager
 	{
 		if(CheckLeaveCount())
 		{
-			System.Action<object[]> v1 = OnFormationFight;
-			string v2 = Localization.instance.Get("fight");
+			System.Action<object[]> onFight = OnFormationFight;
+			string fightText = Localization.instance.Get("fight");
 
-			ShowWindow(gameObject, "ui_win_pveformation", new object[]{formation, v1, v2, null}, true, null);
+			ShowWindow(gameObject, "ui_win_pveformation", new object[]{formation, onFight, fightText, null}, true, null);
 		}
 	}
 
