@@ -141,6 +141,8 @@ public class BossTests : PlayTest
 		Click("root/ui_win_hubao/window/CloseBtn");
 		OpenHuBao(false);
 		Await("root/ui_win_hubao/window/item0/time", Shows("Arrived"));
+		// The reopened screen's reload of the escort lands before the claim, not after it.
+		Frames(30);
 		Click("root/ui_win_hubao/window/item0/onClick");
 		Await("topwindow/panel/silver", Shows("11000"));
 		Assert.Equal("x1000", WaitFor("ui_win_receiveditemview/window/itemList/grid").transform.GetChild(1).Find("itemObj/lbCount").GetComponent<UILabel>().text);
