@@ -139,26 +139,11 @@ public class BattleBaseUIManager : UIManager
             // indexes it.
             if (wuJiangs.Length > fightWuJiangs.Count)
             {
-                // The split path fills the first five slots and then the second column, each
-                // starting after the portraits already present.
-                if (wuJiangParent1 != null && wuJiangs.Length - fightWuJiangs.Count > 5)
+                // New portraits start after the ones already present; with a second column, the
+                // sixth and later go there.
+                for (int i = fightWuJiangs.Count; i < wuJiangs.Length; i++)
                 {
-                    for (int i = fightWuJiangs.Count; i < 5; i++)
-                    {
-                        InitWuJiangs(cache, wuJiangParent, wuJiangs[i].name);
-                    }
-
-                    for (int i = fightWuJiangs.Count; i < wuJiangs.Length; i++)
-                    {
-                        InitWuJiangs(cache, wuJiangParent1, wuJiangs[i].name);
-                    }
-                }
-                else
-                {
-                    for (int i = fightWuJiangs.Count; i < wuJiangs.Length; i++)
-                    {
-                        InitWuJiangs(cache, wuJiangParent1 != null && i >= 5 ? wuJiangParent1 : wuJiangParent, wuJiangs[i].name);
-                    }
+                    InitWuJiangs(cache, wuJiangParent1 != null && i >= 5 ? wuJiangParent1 : wuJiangParent, wuJiangs[i].name);
                 }
             }
             else if (wuJiangs.Length < fightWuJiangs.Count)

@@ -136,18 +136,16 @@ public sealed class DownloadManager: SingletonBehaviour<DownloadManager> {
 					string directoryPath = Path.GetDirectoryName(outputPath);
 					CheckDirectory(directoryPath);
 					if(!zipEntry.IsDirectory) {
-						{
-							byte[] buffer = new byte[4096];
-							Stream zipStream = file.GetInputStream(zipEntry);
-							using(FileStream outputStream = File.Create(outputPath)) {
-								while (true) {
-									int bytesCount = zipStream.Read(buffer, 0, buffer.Length);
-									if (bytesCount > 0) {
-										outputStream.Write(buffer, 0, bytesCount);
-									}
-									else {
-										break;
-									}
+						byte[] buffer = new byte[4096];
+						Stream zipStream = file.GetInputStream(zipEntry);
+						using(FileStream outputStream = File.Create(outputPath)) {
+							while (true) {
+								int bytesCount = zipStream.Read(buffer, 0, buffer.Length);
+								if (bytesCount > 0) {
+									outputStream.Write(buffer, 0, bytesCount);
+								}
+								else {
+									break;
 								}
 							}
 						}

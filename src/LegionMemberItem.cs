@@ -64,8 +64,6 @@ public sealed class LegionMemberItem : ListItemBase<LegionMember>
         StopCoroutine("ShowPacket");
         if (gameObject.activeInHierarchy && val.packets.Count > 0)
             StartCoroutine("ShowPacket");
-        else
-            StopCoroutine("ShowPacket");
 
         // The action button is hidden on the player's own row.
         onBtnClick.gameObject.SetActive(HttpWrapper.instance.PlayerInfo.playerId != val.playerId);
@@ -84,8 +82,6 @@ public sealed class LegionMemberItem : ListItemBase<LegionMember>
         StopCoroutine("ShowPacket");
         if (Value.packets.Count > 0)
             StartCoroutine("ShowPacket");
-        else
-            StopCoroutine("ShowPacket");
 	}
 
     /// <summary>

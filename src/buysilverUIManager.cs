@@ -189,14 +189,10 @@ public sealed class buysilverUIManager : UIManager {
 	
 	private	void OnBuyBtnClick (GameObject sender) {
 		BuySilver (1);
-		// Counts is assigned after the request path is started; it is read only when the server
-		// reply reaches LoadValue.
-		Counts = 1;
 	}
 	
 	private void OnBuyTenBtnClick (GameObject sender) {
 		BuySilver (10);
-		Counts = 10;
 	}
 	
 	private void BuySilver (int count) {
