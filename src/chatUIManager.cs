@@ -519,15 +519,15 @@ public sealed class chatUIManager : UIManager
         // Player details are cached by sender id. Later taps on detail or challenge for the
         // same sender reuse the cached details once the first reply has arrived.
         var senderId = selectDetail.senderId;
-        if (players.ContainsKey(selectDetail.senderId))
+        if (players.ContainsKey(senderId))
         {
-            ShowWindowWithOthersHide(this.gameObject, "ui_win_playerdetail", new object[] { players[selectDetail.senderId] }, true, () => { this.gameObject.SetActive(false); });
+            ShowWindowWithOthersHide(this.gameObject, "ui_win_playerdetail", new object[] { players[senderId] }, true, () => { this.gameObject.SetActive(false); });
         }
         else
         {
             var req = new SingleReq
             {
-                playerId = selectDetail.senderId
+                playerId = senderId
             };
 
             SingletonBehaviour<HttpWrapper>.instance.HttpRequest<SingleReq, PlayerBaseInfo>("FriendDetail", req, resp =>
@@ -668,11 +668,11 @@ public sealed class chatUIManager : UIManager
         if (selectDetail == null) return;
 
         var senderId = selectDetail.senderId;
-        if (players.ContainsKey(selectDetail.senderId))
+        if (players.ContainsKey(senderId))
         {
             // The cached or fetched details become the opponent. They are passed with myInfo and
             // DoBattle into the challenge window, which calls DoBattle when the player confirms.
-            oppInfo = players[selectDetail.senderId] as PlayerBaseInfo;
+            oppInfo = players[senderId] as PlayerBaseInfo;
             System.Action<PlayerBaseInfo, PlayerBaseInfo> act = DoBattle;
             ShowWindow(this.gameObject, "ui_win_friendbattle", new object[] { myInfo, oppInfo, act }, true, null);
         }
@@ -680,7 +680,7 @@ public sealed class chatUIManager : UIManager
         {
             var req = new SingleReq
             {
-                playerId = selectDetail.senderId
+                playerId = senderId
             };
             SingletonBehaviour<HttpWrapper>.instance.HttpRequest<SingleReq, PlayerBaseInfo>("FriendDetail", req, resp =>
             {

@@ -583,6 +583,15 @@ public sealed class startUIManager : UIManager
         {
             Utils.SetActive(progressPanel.gameObject, false);
             Utils.SetActive(u9login.gameObject, false);
+            // The login choice, with the notice kept for the login that follows; also shown when
+            // the stored login is refused.
+            System.Action showLoginChoice = delegate ()
+            {
+                this.notice = notice;
+                this.activity = activity;
+                Utils.SetActive(firstLogin, true);
+                Utils.SetActive(hgLogin, false);
+            };
 
             if (LocalPrefs.GetBool("IsLogin") && !string.IsNullOrEmpty(LocalPrefs.GetString("PlayerId")))
             {
@@ -605,21 +614,11 @@ public sealed class startUIManager : UIManager
                     afterLogin(resp.resp);
                     SingletonBehaviour<HttpWrapper>.instance.IsAnonLogin = resp.isAnnoLogin;
                     SingletonBehaviour<HttpWrapper>.instance.User = resp.userId;
-                }, delegate ()
-                {
-                    this.notice = notice;
-                    this.activity = activity;
-                    Utils.SetActive(firstLogin, true);
-                    Utils.SetActive(hgLogin, false);
-
-                });
+                }, showLoginChoice);
             }
             else
             {
-                this.notice = notice;
-                this.activity = activity;
-                Utils.SetActive(firstLogin, true);
-                Utils.SetActive(hgLogin, false);
+                showLoginChoice();
             }
         }
         else

@@ -111,7 +111,7 @@ namespace LocalUtils
             if (mail.status == PlayerMailDetail.Status_DontShow)
             {
                 mails.Remove(mail);
-                mailList.UpdateList(mails.FindAll(m => { return m.mailType == (int)currentMailType; }),0);
+                InitList(currentMailType);
             }
             mailList.UpdateValue(mail);
             UpdateAllattachBtn();
@@ -338,7 +338,7 @@ namespace LocalUtils
                     }
                 }
                 UpdateAlldeleteBtn();
-                mailList.UpdateList(mails.FindAll(m => { return m.mailType == (int)currentMailType; }),0);
+                InitList(currentMailType);
             }, null);
         }
 
