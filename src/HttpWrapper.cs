@@ -1027,8 +1027,8 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     /// <summary>
     /// Coroutine behind HttpRequest. It serializes the request with protobuf, AES-encrypts it when
     /// er is true, posts it to ServerURL + "server.do", then routes the result to onError or
-    /// onFinished. Only the first retry is automatic, because the nested call leaves retry at its
-    /// default of true. Every request goes to the same endpoint; the url argument, the command
+    /// onFinished. Only the first retry is automatic, because the nested call turns retry off.
+    /// Every request goes to the same endpoint; the url argument, the command
     /// name, goes with it to Util.BuildWWW, which sends it in the request header "cmd".
     /// </summary>
     IEnumerator DoHttpRequest<ReqT, RespT>(string url, ReqT req, Action<RespT> onFinished, System.Action onError, bool er = true, bool dr = true, bool showLoading = true, bool retry = true)
@@ -1091,10 +1091,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             if (retry)
             {
                 Logger.Info("url:" + url + " retry...");
-                // The retry argument is left out of this call, so it defaults to true and every
-                // further retry also retries. This continues for as long as the server keeps
-                // returning an empty body.
-                yield return StartCoroutine(DoHttpRequest(url, req, onFinished, onError, er, dr, showLoading));
+                // The retry is sent with retry off, so a second empty body shows the retry alert
+                // instead of retrying again.
+                yield return StartCoroutine(DoHttpRequest(url, req, onFinished, onError, er, dr, showLoading, false));
             }
             else
             {

@@ -119,6 +119,24 @@ public class HttpWrapperTests : IDisposable
         Assert.False((bool)isInited.GetValue(SingletonBehaviour<HttpWrapper>.instance));
     }
 
+    [Fact]
+    public void AnEmptyReplyIsRetriedOnceOnly()
+    {
+        answer = new ServerAccept();
+        int failures = 0;
+
+        SingletonBehaviour<HttpWrapper>.instance.HttpRequest<ServerAccept, ServerAccept>("Anything", new ServerAccept(), null, () => failures++);
+        RunUntil(() => failures >= 2);
+        for (int i = 0; i < 100; i++)
+        {
+            EngineLoop.RunFrame();
+            Thread.Sleep(5);
+        }
+
+        Assert.Equal(2, failures);
+        Assert.Equal(new[] { "Anything", "Anything" }, commands.ToArray());
+    }
+
     public void Dispose()
     {
         listener.Close();
