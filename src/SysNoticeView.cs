@@ -149,10 +149,10 @@ public sealed class SysNoticeView : SingletonBehaviour<SysNoticeView>
         //重新开始游戏的时候没有这个
         if (sysNoticeList == null)
             yield break;
-        // Chains the next notice as a new coroutine before clearing the flag, so the flag stays
-        // true while notices remain.
+        // Clears the flag before chaining the next notice, whose start sets it again, so the flag
+        // stays true while notices remain.
+        isLabelMoving = false;
         if (sysNoticeList.Count > 0 && gameObject.activeSelf)
             StartCoroutine(noticeLabelMoving());
-        isLabelMoving = false;
     }
 }

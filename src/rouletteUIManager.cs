@@ -229,12 +229,15 @@ public sealed class rouletteUIManager : UIManager
 
         BindFreeTime();
 
-        // Started on every LoadValue, so each refresh or finished spin adds more copies of these
-        // coroutines, since none are stopped first.
+        // Restarted on every LoadValue; the copies from an earlier load are stopped first, so one
+        // of each runs.
+        StopCoroutine("Refresh");
         StartCoroutine("Refresh");
 
+        StopCoroutine("ShowFreeTime");
         StartCoroutine("ShowFreeTime");
 
+        StopCoroutine("ShowRefreshTime");
         StartCoroutine("ShowRefreshTime");
     }
     readonly List<float> progressVals;
@@ -404,6 +407,7 @@ public sealed class rouletteUIManager : UIManager
 
         BindFreeTime();
 
+        StopCoroutine("ShowFreeTime");
         StartCoroutine("ShowFreeTime");
     }
 
