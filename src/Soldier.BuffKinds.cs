@@ -870,7 +870,7 @@ public sealed partial class Soldier : AnimationBehaviour {
 		#region methods
 
 		internal override void B(BuffRec A) {
-			if (!((Buff)this).Buff_C)
+			if (((Buff)this).Buff_C)
 				return;
 
 			base.B(A);

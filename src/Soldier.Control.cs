@@ -185,7 +185,7 @@ public sealed partial class Soldier : AnimationBehaviour
                             // crowding count bgn and the ±20 side bias both count 15 per unit.
                             // With bgn 2 on the side the air friends favour, that adds (2 - 20) *
                             // 15 = -270.
-                            dist += (targets[i].bgn + tunaPos) * 15;
+                            dist += (targets[i].bgn - tunaPos) * 15;
                         }
                         else
                         {

@@ -204,6 +204,10 @@ public sealed partial class Soldier : AnimationBehaviour
                 //如果辅助技能A影响的是B的某一类技能，选择了A的施加者，需要显示出B的作用范围。比如方天极戟破阵，应显示出华云飞的战戟乱击的施放范围
                 if (aimHints.Count > 0)
                 {
+                    for (int i = 0; i < aimHints.Count; i++)
+                    {
+                        SingletonBehaviour<ObjectCache>.instance.Recycle(aimHints[i]);
+                    }
                     aimHints.Clear();
                 }
                 if (enbuffedRiders.Count > 0)
@@ -950,8 +954,9 @@ public sealed partial class Soldier : AnimationBehaviour
                                 if (IsAlive(targetSoldier))
                                 {
                                     // This type homes on the head each frame. It re-aims its
-                                    // direction and rotation toward the latest head position.
-                                    tLastPos = targetSoldier.head.position;
+                                    // direction and rotation toward the latest head position, or
+                                    // toward the default head height when there is no head.
+                                    tLastPos = targetSoldier.head == null ? targetSoldier.transform.position + Vector3.up * beyondHeadY : targetSoldier.head.position;
                                 }
 
                                 Vector3 curp = skillObj.transform.position;
@@ -1008,8 +1013,8 @@ public sealed partial class Soldier : AnimationBehaviour
             if (SingletonBehaviour<AudioManager>.instance.SoundEnabled)
             {
                 float soundLen;
-                // When onlyTargetAudible is set, the overload without soundTarget is used.
-                if (onlyTargetAudible)
+                // When onlyTargetAudible is set, the overload with soundTarget is used.
+                if (!onlyTargetAudible)
                 {
                     soundLen = master.PlaySoundAndSimulateSilence(master.audioSource, skillSound, 1f, true);
                 }

@@ -767,7 +767,7 @@ public sealed partial class Soldier : AnimationBehaviour
 		
 		public bool jft()
 		{
-			return !this.biv.IsControlled && !this.bkn && this.jfq() == 1f && this.B();
+			return !this.biv.IsControlled && !this.bkn && this.B() && this.jfq() == 1f;
 		}
 		
 		public float jfq()
@@ -913,6 +913,10 @@ public sealed partial class Soldier : AnimationBehaviour
 			}
 			List<Soldier> list3 = (list.Count < list2.Count) ? list2 : list;
 			count = list3.Count;
+			if (count == 0)
+			{
+				return this.biv.bdw + 2f * this.biv.Facing;
+			}
 			if (count == 0x1)
 			{
 				return list3[0].bdw;
