@@ -126,9 +126,9 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
     }
 
     /// <summary>
-    /// When the reply names a general, only that general's item is updated. Otherwise every cached
-    /// item is refreshed, and onFinished runs once per item with resp.liezhuanDetail set to that
-    /// item.
+    /// When the reply names a general, only that general's item is updated and onFinished runs once.
+    /// Otherwise every cached item is refreshed, and onFinished runs once per item with
+    /// resp.liezhuanDetail set to that item.
     /// </summary>
     public void doGetLieZhuanInitResp(System.Action<LieZhuanInitResp> onFinished)
     {
@@ -139,6 +139,10 @@ public sealed partial class HttpWrapper : SingletonBehaviour<HttpWrapper>
             {
                 wuJCache.UpdateLieZhuanItem(resp.liezhuanDetail);
                 LieZhuanInfo.instance.curWuJiangName = resp.liezhuanDetail.wjName;
+                if (onFinished != null)
+                {
+                    onFinished(resp);
+                }
             }
             else
             {
